@@ -1,0 +1,120 @@
+using DG.Tweening;
+using UnityEngine;
+using UnityEngine.UI;
+
+using EnhancedUI.EnhancedScroller;
+
+/// <summary>
+/// Episode list. Scroller rows run in reverse, so row 0 is the last episode.
+/// </summary>
+public class EpisodeInfoScrollview : MonoBehaviour, IEnhancedScrollerDelegate
+{
+    public static EpisodeInfoScrollview main;
+    public EnhancedScroller enhancedScroller;
+    [SerializeField]
+    LevelMapDisplayer mmDisplayer;
+
+    public Sprite lockedSprite;
+    public Sprite clearedSprite;
+    public Sprite curSprite;
+    [SerializeField]
+    EnhancedScrollerCellView eViewItemPrefab;
+
+    bool isStarted;
+
+    int itemNumber;
+
+    public float viewItemSize = 170f;
+    public int curEpisodeScrollViewIndex;
+    private bool isLoading;
+
+    void Awake()
+    {
+        main = this;
+        enhancedScroller.Delegate = this;
+    }
+    void Start()
+    {
+        isStarted = true;
+        // The first OnEnable runs before Start and is skipped by isStarted, so Start runs it once
+        // itself.
+        OnEnable();
+        
+    }
+
+    void OnEnable()
+    {
+        if (isStarted==false)
+        {
+            return;
+        }
+        itemNumber = LevelMapAssistant.main.lepisodeInfo.Count;
+        LevelMapAssistant.main.UpdateEpisodeGroupState();
+        DelayCall();
+    }
+
+    private void OnDisable()
+    {
+        enhancedScroller.ClearAll();
+    }
+
+    void DelayCall()
+    {
+        // The focused episode maps to its reversed row. With 10 episodes and focus 2, the row is
+        // 7.
+        curEpisodeScrollViewIndex =
+            (LevelMapAssistant.main.lepisodeInfo.Count - 1) - LevelMapAssistant.main.focusedEpisodeIndex;
+        enhancedScroller.ReloadData(0);
+        enhancedScroller.JumpToDataIndex(curEpisodeScrollViewIndex);
+    }
+
+
+    public EnhancedScrollerCellView GetCellView(EnhancedScroller scroller, int dataIndex, int cellIndex)
+    {
+        
+        EpisodeScrollViewItem cellView = enhancedScroller.GetCellView(eViewItemPrefab)
+            as EpisodeScrollViewItem;
+
+        cellView.name = "Cell " + dataIndex.ToString();
+
+
+        // Reversed mapping, clamped into range. With 10 items, row 0 shows episode 9.
+        var nIndex = (itemNumber - 1) - dataIndex;
+        nIndex = Mathf.Max(nIndex, 0);
+        nIndex = Mathf.Min(nIndex, itemNumber-1);
+
+        cellView.SetInfo(LevelMapAssistant.main.lepisodeInfo[nIndex], nIndex);
+        return cellView;
+
+    }
+
+    public float GetCellViewSize(EnhancedScroller scroller, int dataIndex)
+    {
+
+        return viewItemSize; 
+    }
+
+    public int GetNumberOfCells(EnhancedScroller scroller)
+    {
+        return itemNumber;
+    }
+
+
+
+
+
+    public void ForcuseLevelMap(EpisodeInfo ei)
+    {
+        if (isLoading)
+        {
+            return;
+        }
+        // Further taps are ignored until the jump's callback clears the flag.
+        isLoading = true;
+       
+        int levelNumber = ei.startLevelNumber;
+        mmDisplayer.JumpToLevel(levelNumber,()=> { isLoading = false; }, true);
+    }
+
+
+}

@@ -1,0 +1,215 @@
+using System.Collections.Generic;
+using UnityEngine;
+using EnhancedUI.EnhancedScroller;
+using System.Linq;
+using Yurowm.GameCore;
+
+/// <summary>
+/// Feeds floors to the scroller in reverse order: data index 0 is the "coming soon" cell at the top
+/// and the last index is floor 0.
+/// </summary>
+public class MyLevelMapDisplayer : MonoBehaviour, IEnhancedScrollerDelegate
+{
+    public static MyLevelMapDisplayer main;
+
+    public EnhancedScroller masterScroller;
+    public EnhancedScrollerCellView LevelbtnGroupPrefab;
+
+    [SerializeField] int MiniumOffset = 4;
+    [SerializeField] int floorNumber = 8;
+    [SerializeField] float height = 256;
+
+    public int focuseFloorIndex;
+    bool isStarted;
+    int MaxColumCount;
+
+    public System.Action OnRefresh = delegate () { };
+
+
+    readonly int inviteCharaterNum = 2;
+    List<MyInviteCharacter> lInviteCharacter = new List<MyInviteCharacter>();
+
+    public Transform mTrans;
+    List<int> inviteCharacterFloor = new List<int>();
+
+    bool isInitalInviteCharacter;
+    public bool isNextLevelPlay;
+    void Awake()
+    {
+        main = this;
+        Debug.Log("Screen.height   "+ Screen.height);
+        // Needs MyLevelMapManager.main to be set before this Awake runs.
+        MaxColumCount = MyLevelMapManager.main.lFloorInfo.Count;
+    }
+
+    void Start()
+    {
+        for (int i = 0; i < inviteCharaterNum; i++)
+        {
+            Transform trans = MonoBehaviourAssistant<MyGameAssistant>.main.GetItemInstance("inviteCharacter");
+            trans.SetParent(mTrans);
+            trans.gameObject.SetActive(false);
+            lInviteCharacter.Add(trans.GetComponent<MyInviteCharacter>());
+        }
+
+        masterScroller.scrollerSnapped += OnSnaped;
+        masterScroller.Delegate = this;
+        masterScroller.ReloadData(0f);
+        isStarted = true;
+        // OnEnable returns early before Start, so it is called again here once the scroller is
+        // ready.
+        OnEnable();
+
+        ItemCounter.refresh += Refresh;
+    }
+
+    void Refresh()
+    {
+        if (!isInitalInviteCharacter)
+        {
+            if (Online.main.mode == FacebookMode.Online)
+            {
+                // Runs only once, in Online mode, and gives each invite character a different
+                // random friend.
+                isInitalInviteCharacter = true;
+                List<string> fIDs = Online.main.FriendList.Select(x => x.facebookID).ToList();
+                for(int i = 0; i < lInviteCharacter.Count; i ++)
+                {
+                    if(fIDs.Count <= 0)break;
+
+                    string tempStr = fIDs.GetRandom<string>();
+                    lInviteCharacter[i].SetInfo(tempStr);
+                    fIDs.Remove(tempStr );
+                }
+            }
+        }
+    }
+
+    public MyInviteCharacter GetInviteCharacter(int floorIndex)
+    {
+        if (!inviteCharacterFloor.Contains(floorIndex)) return null;
+        for (int i = 0; i < lInviteCharacter.Count; i++)
+            if (!lInviteCharacter[i].mGo.activeSelf) return lInviteCharacter[i];
+
+        return null;
+    }
+
+
+
+    /// <summary>
+    /// This is called by the scroller when the snapping has finished
+    /// </summary>
+    /// <param name="scroller"></param>
+    /// <param name="cellIndex"></param>
+    /// <param name="dataIndex"></param>
+    /// <param name="cellView"></param>
+    void OnSnaped(EnhancedScroller scroller, int cellIndex, int dataIndex, EnhancedScrollerCellView cellView)
+    {
+        focuseFloorIndex = cellIndex;
+        Debug.Log("  cellIndex  " + cellIndex + "  dataIndex " + dataIndex);
+    }
+
+    void OnEnable()
+    {
+        if (!isStarted) return;
+        int col;
+        if (LevelDesign.selected == null)
+        {
+            col = MyLevelMapManager.main.GetFloorIndex(CurrentUser.main.level, false);
+            focuseFloorIndex = GerForcusedFloor(CurrentUser.main.level);
+        }
+        else
+        {
+            // After a win with isNextLevelPlay, the map focuses on the next level; the flag is
+            // cleared at the end.
+            col = MyLevelMapManager.main.GetFloorIndex(LevelDesign.selected.number + (isNextLevelPlay ? 1 : 0), false);
+            focuseFloorIndex = GerForcusedFloor(LevelDesign.selected.number + (isNextLevelPlay ? 1 : 0));
+        }
+
+        masterScroller.JumpToDataIndex(focuseFloorIndex, 0, 0f, false, EnhancedScroller.TweenType.immediate);
+
+
+        inviteCharacterFloor.Clear();
+        // The floor is kept in 2..MaxColumCount-2, so the invite floors either side (col-1, col+1)
+        // stay inside the list.
+        col = Mathf.Max(2, col);
+        col = Mathf.Min(MaxColumCount - 2, col);
+        inviteCharacterFloor.Add(col - 1);
+        if (col + 1 < MaxColumCount) inviteCharacterFloor.Add(col + 1);
+
+        OnRefresh();
+        isNextLevelPlay = false;
+    }
+
+    void OnDisable()
+    {
+        inviteCharacterFloor.Clear();
+    }
+
+    public int GerForcusedFloor(int levelNumber)
+    {
+        int col = 0;
+
+        col = MyLevelMapManager.main.GetFloorIndex(levelNumber, true);
+
+
+        col -= MiniumOffset; // 스크롤 건너 뛰기 방지
+        col = Mathf.Max(col, 0);
+
+        // Keeps at least four floors below the focused one; with fewer than four floors this goes
+        // negative.
+        col = Mathf.Min(col, MaxColumCount - 4);
+
+        Debug.Log("GerForcusedFloor " + col);
+        return col;
+    }
+
+    public int GetNumberOfCells(EnhancedScroller scroller)
+    {
+        // One extra cell for the "coming soon" row.
+        return MaxColumCount + 1;
+    }
+    public float GetCellViewSize(EnhancedScroller scroller, int dataIndex)
+    {
+
+        // The top cell is twice as tall.
+        if (dataIndex == 0) return 2f * height;
+        else return height;
+    }
+
+
+    public EnhancedScrollerCellView GetCellView(EnhancedScroller scroller, int dataIndex, int cellIndex)
+    {
+        MyLevelButtonGroup cellView = scroller.GetCellView(LevelbtnGroupPrefab) as MyLevelButtonGroup;
+        cellView.name = "Master Cell " + dataIndex.ToString();
+
+        // Data index d maps to floor MaxColumCount-d; d = 0 gives MaxColumCount, the "coming soon"
+        // cell, which passes floor 0 only as a placeholder.
+        int col = MaxColumCount - dataIndex;
+        col = Mathf.Max(col, 0);
+        col = Mathf.Min(col, MaxColumCount);
+
+        if (col >= MaxColumCount)
+        {
+            cellView.SetData(this, MyLevelMapManager.main.lFloorInfo[0], true, col);
+        }
+        else
+        {
+            cellView.SetData(this, MyLevelMapManager.main.lFloorInfo[col], false, col);
+        }
+        return cellView;
+    }
+
+    public void JumpToLevel(int index)
+    {
+        // Stops a running jump before a new one starts.
+        masterScroller.StopAllCoroutines();
+        focuseFloorIndex = GerForcusedFloor(index);
+        masterScroller.JumpToDataIndex(focuseFloorIndex, 0, 0f, false, EnhancedScroller.TweenType.easeOutCubic, 0.5f, null, EnhancedScroller.LoopJumpDirectionEnum.Down);
+    }
+
+    public int GetForcusedFloorLevel()
+    {
+        return MyLevelMapManager.main.GetLevelNumberAtFloor(focuseFloorIndex);
+    }
+}

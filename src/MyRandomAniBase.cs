@@ -1,0 +1,244 @@
+using DG.Tweening;
+using System.Collections;
+using System.Linq;
+using UnityEngine;
+using static UnityEngine.Random;
+/// <summary>
+/// Cycles an Animator's IdleState float among weighted idle states, blending between them over
+/// _transitionTime, and triggers hit, heal and destroy on request.
+/// </summary>
+public class MyRandomAniBase : MonoBehaviour
+{
+    [SerializeField] protected Animator animator;
+
+    protected static readonly string IdleState = "IdleState";
+
+    protected static readonly string HitTrigger = "hit";
+    protected static readonly string HealTrigger = "heal";
+    protected static readonly string DestroyTrigger = "destroy";
+
+    protected static readonly int DefaultIdleState = 0;
+
+    protected float totalIdleWeight;
+    [SerializeField]
+    protected float _transitionTime = 1;
+
+    [SerializeField] 
+    protected IdleStateInfo[] idleInfos;
+    protected WaitForEndOfFrame wfef = new WaitForEndOfFrame();
+    protected WaitForSeconds wfs;
+     private void Awake()
+    {
+        // The wait is built once, so changing _transitionTime after Awake does not change it.
+        wfs = new WaitForSeconds(_transitionTime);
+
+        if (idleInfos != null)
+        {
+            totalIdleWeight = idleInfos.Sum(x => x.weight);
+        }
+    }
+    
+    private void OnEnable()
+    {
+        PlayRandomIdle();
+    }
+    private static int DestroyStateHash = Animator.StringToHash("Base Layer.destroy");
+    protected StateType curEvent;
+
+    public enum StateType
+    {
+        Idle,
+        Hit,
+        Destroy,
+        Heal,
+        None,
+    }
+    /// <summary>
+    /// Rebinding and toggling the animator resets its state, so enabling it again starts from idle.
+    /// </summary>
+    private void OnDisable()
+    {
+        StopAllCoroutines();
+        if (animator.isInitialized) animator.Rebind();
+        curEvent = StateType.Idle;
+        animator.enabled = false;
+        animator.enabled = true;
+    }
+    protected virtual IEnumerator IRandomIdle()
+    {
+        curEvent = StateType.Idle;
+        yield return null;
+        IdleStateInfo id = idleInfos[0];
+        float total = 0;
+        int stateValue = 0;
+        int beforeState = 0;
+
+        if (animator)
+        {
+            animator.SetFloat(IdleState, stateValue);
+        }
+
+        do
+        {
+            int maxTryCount = 0;
+            while (true)
+            {
+
+                // Weighted pick: subtract weights until the draw is used up. With weights {1,3} a
+                // draw of 2.5 picks the second entry.
+                total = Random.Range(0f, totalIdleWeight);
+                for (int i = 0; i < idleInfos.Length; i++)
+                {
+                    total -= idleInfos[i].weight;
+
+                    if (total <= 0)
+                    {
+                        id = idleInfos[i];
+                        break;
+                    }
+                }
+
+                stateValue = id.stateValue;
+                // A non-default state is not repeated back to back. After 20 redraws it falls back
+                // to idleInfos[DefaultIdleState], which uses index 0 as an array index.
+                if (stateValue != DefaultIdleState && beforeState == stateValue)
+                {
+                    if (maxTryCount < 20)
+                    {
+                        maxTryCount++;
+                        continue;
+                    }
+                    else
+                    {
+                        id = idleInfos[DefaultIdleState];
+                        stateValue = id.stateValue;
+                    }
+                }
+                break;
+            }
+
+            bool isWait = true;
+
+            if (beforeState != stateValue)
+            {
+                DOVirtual.Float(beforeState, stateValue, _transitionTime, (float a) =>
+                {
+                    if (animator && animator.isActiveAndEnabled)
+                        animator.SetFloat(IdleState, a);
+                })
+            .OnComplete(() => { isWait = false; });
+
+                // Waits the transition time first, then the isWait loop below covers the tween
+                // running past it.
+                yield return wfs;
+            }
+            else
+            {
+                isWait = false;
+            }
+
+            while (isWait) yield return null;
+
+            if (animator)
+            {
+                animator.SetFloat(IdleState, stateValue);
+
+                // On the default state the animator can be turned off after a frame to save
+                // updates, and it is turned back on for any other state.
+                if (isDisableAnimatorOnDefaultState)
+                {
+                    if (DefaultIdleState == stateValue)
+                    {
+                        yield return wfef;
+                        animator.enabled = false;
+                    }
+                    else
+                    {
+                        if (!animator.enabled) animator.enabled = true;
+                    }
+                }
+            }
+
+            beforeState = stateValue;
+            yield return new WaitForSeconds(id.animationTime);
+
+            // Waits until the animator has layers again, for example after a rebind, before the
+            // next pick.
+            while (animator.layerCount == 0)
+            {
+                yield return null;
+            }
+
+        } while (curEvent != StateType.Destroy);
+    }
+    public bool isDisableAnimatorOnDefaultState = false;
+
+    void PlayRandomIdle()
+    {
+        if (idleInfos == null || idleInfos.Length == 0) return;
+
+        StartCoroutine(IRandomIdle());
+    }
+
+    public void SetState(StateType et)
+    {
+        // Destroy is final, so any later state request is ignored.
+        if (curEvent == StateType.Destroy) return;
+
+        if (et == StateType.Idle)
+        {
+            // Idle only restarts the loop when it is not already in idle, so it does not start a
+            // second coroutine.
+            if (curEvent == StateType.Idle) return;
+            PlayRandomIdle();
+            return;
+        }
+
+        curEvent = et;
+
+        switch (et)
+        {
+            case StateType.Hit: animator.SetTrigger(HitTrigger); break;
+            case StateType.Destroy: animator.SetTrigger(DestroyTrigger); break;
+            case StateType.Heal: animator.SetTrigger(HealTrigger); break;
+
+        }
+    }
+  
+    /// <summary>
+    /// Completes once the base layer is in the destroy state and has played to its end
+    /// (normalizedTime &gt;= 1).
+    /// </summary>
+    public IEnumerator ICheckDestroyAniFinish()
+    {
+        while (true)
+        {
+            if (animator.GetCurrentAnimatorStateInfo(0).fullPathHash == DestroyStateHash)
+            {
+                if (animator.GetCurrentAnimatorStateInfo(0).normalizedTime >= 1)
+                {
+                    yield break;
+                }
+            }
+            yield return null;
+        }
+    }
+
+    public void SetHit()
+    {
+        SetState(StateType.Hit);
+    }
+    public void SetHeal()
+    {
+        SetState(StateType.Heal);
+    }
+
+}
+
+[System.Serializable]
+public class IdleStateInfo
+{
+    public int stateValue;
+    public float weight = 1;
+    public float animationTime = 1;
+}
