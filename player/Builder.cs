@@ -2,6 +2,7 @@
 // fields set by name (private [SerializeField] ones too), and each unset field of a Component or
 // GameObject type filled with a new child object named after the field.
 using System;
+using System.Collections.Generic;
 using System.Reflection;
 using UnityEngine;
 
@@ -9,13 +10,18 @@ namespace Player {
     public static class Builder {
         const BindingFlags fieldFlags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
 
-        // fieldsAndValues: name, value, name, value...; set before the unset fields are filled.
+        // fieldsAndValues: name, value, name, value...; set before the unset fields are filled (a
+        // field given as null stays unset).
         public static T Make<T>(Transform parent, string name, params object[] fieldsAndValues) where T : Component {
             GameObject go = new GameObject(name, typeof(RectTransform));
             if (parent != null) go.transform.SetParent(parent, false);
             T component = go.AddComponent<T>();
-            for (int i = 0; i + 1 < fieldsAndValues.Length; i += 2) Set(component, (string) fieldsAndValues[i], fieldsAndValues[i + 1]);
-            Fill(component, 0);
+            List<string> given = new List<string>();
+            for (int i = 0; i + 1 < fieldsAndValues.Length; i += 2) {
+                Set(component, (string) fieldsAndValues[i], fieldsAndValues[i + 1]);
+                given.Add((string) fieldsAndValues[i]);
+            }
+            Fill(component, given, 0);
             return component;
         }
 
@@ -47,12 +53,12 @@ namespace Player {
             return ns.StartsWith("UnityEngine") || ns == "TMPro";
         }
 
-        static void Fill(Component component, int depth) {
+        static void Fill(Component component, List<string> given, int depth) {
             if (depth > 3) return;
             for (Type t = component.GetType(); t != null && !IsEngineType(t); t = t.BaseType)
                 foreach (FieldInfo f in t.GetFields(fieldFlags | BindingFlags.DeclaredOnly)) {
                     bool serialized = f.IsPublic || f.IsDefined(typeof(SerializeField), false);
-                    if (!serialized || f.IsStatic || f.IsInitOnly || f.IsDefined(typeof(NonSerializedAttribute), false)) continue;
+                    if (!serialized || f.IsStatic || f.IsInitOnly || f.IsDefined(typeof(NonSerializedAttribute), false) || given.Contains(f.Name)) continue;
                     Type type = f.FieldType;
                     bool isObject = type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type);
                     if (!isObject || type.IsAbstract || f.GetValue(component) as UnityEngine.Object != null) continue;
@@ -63,7 +69,7 @@ namespace Player {
                     else {
                         Component added = child.AddComponent(type);
                         f.SetValue(component, added);
-                        Fill(added, depth + 1);
+                        Fill(added, new List<string>(), depth + 1);
                     }
                 }
         }

@@ -9,13 +9,16 @@ using UnityEngine.SceneManagement;
 
 namespace Player {
     public static class Game {
-        // Settings (environment variables): the data folder, the system language and the internet state.
+        // Settings (environment variables): the data folder, the system language, the internet state,
+        // the version file's URL and the game server's replies file.
         public static void ApplySettings() {
             Application.persistentDataPath = Environment.GetEnvironmentVariable("GAME_DATA") ?? Path.Combine(Environment.CurrentDirectory, "data");
             string language = Environment.GetEnvironmentVariable("GAME_LANGUAGE");
             if (!string.IsNullOrEmpty(language)) Application.systemLanguage = (SystemLanguage) Enum.Parse(typeof(SystemLanguage), language, true);
             Application.internetReachability = Environment.GetEnvironmentVariable("GAME_INTERNET") == "off"
                 ? NetworkReachability.NotReachable : NetworkReachability.ReachableViaLocalAreaNetwork;
+            GameScene.gameVersionUrl = Environment.GetEnvironmentVariable("GAME_VERSION_URL") ?? "";
+            GameSparks.Core.GS.RepliesFile = Environment.GetEnvironmentVariable("GAME_SPARKS_REPLIES");
         }
 
         public static void Start() {
@@ -32,9 +35,12 @@ namespace Player {
             if (words.Length == 0 || words[0].StartsWith("#")) return true;
             switch (words[0]) {
                 case "tap":
-                    IPointerClickHandler handler = Find(words.Length > 1 ? words[1] : "");
-                    if (handler == null) output.WriteLine("nothing to tap named " + (words.Length > 1 ? words[1] : ""));
-                    else handler.OnPointerClick(new PointerEventData());
+                    string target = words.Length > 1 ? words[1] : "";
+                    IPointerClickHandler handler = Find<IPointerClickHandler>(target);
+                    IMapButton mapButton = Find<IMapButton>(target);
+                    if (handler != null) handler.OnPointerClick(new PointerEventData());
+                    else if (mapButton != null) mapButton.OnClick();
+                    else output.WriteLine("nothing to tap named " + target);
                     EngineLoop.Step();
                     break;
                 case "key":
@@ -57,10 +63,10 @@ namespace Player {
         }
 
         // The first active object of that name that takes a click.
-        static IPointerClickHandler Find(string name) {
+        static T Find<T>(string name) where T : class {
             foreach (GameObject root in EngineLoop.SceneRoots())
-                foreach (IPointerClickHandler h in root.GetComponentsInChildren<IPointerClickHandler>())
-                    if (((Component) h).name == name && (!(h is Behaviour b) || b.isActiveAndEnabled)) return h;
+                foreach (T h in root.GetComponentsInChildren<T>())
+                    if (((Component) (object) h).name == name && (!(h is Behaviour b) || b.isActiveAndEnabled)) return h;
             return null;
         }
 

@@ -7,12 +7,15 @@ using TMPro;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
+using Yurowm.GameCore;
 
 namespace Player {
     public static class Screen {
         public static string Describe() {
             StringBuilder sb = new StringBuilder();
             sb.AppendLine("scene " + EngineLoop.sceneName);
+            UIAssistant ui = UnityEngine.Object.FindObjectOfType<UIAssistant>(true);
+            if (ui && ui.GetCurrentPage() != null) sb.AppendLine("page " + ui.GetCurrentPage().name);
             foreach (GameObject root in EngineLoop.SceneRoots()) Append(sb, root, 1);
             return sb.ToString();
         }
@@ -37,6 +40,7 @@ namespace Player {
                 else if (c is TMP_Text tmp) parts.Add("\"" + tmp.text + "\"");
                 else if (c is Slider slider) parts.Add("slider " + slider.value.ToString("0.##", CultureInfo.InvariantCulture));
                 else if (c is Button button) parts.Add(button.interactable ? "[button]" : "[button, off]");
+                else if (c is Image image) parts.Add(image.sprite ? "[" + image.sprite.name + "]" : "[image]");
                 else if (c is IPointerClickHandler) parts.Add("[tap]");
             }
             return parts.Count == 0 ? "" : ": " + string.Join(" ", parts);

@@ -157,7 +157,7 @@ public class LevelAssistant : MonoBehaviourAssistant<LevelAssistant> {
         UIAssistant.ProtectPreviousPage = false;
     }
 
-	[SerializeField] LevelMapDisplayer lmDisplayer;
+	[SerializeField] MyLevelMapDisplayer lmDisplayer;
 
     int prefixCount = 0;
     int resouceCount = 0;

@@ -19,7 +19,7 @@ public class LevelButton : IMapButton , IAnimated
 	public static List<LevelButton> all = new List<LevelButton>();
 	
 	public int level;
-	public ScoreStarFromMemory stars;
+	public MyScoreStarFromMemory stars;
 	public TextMeshPro levelNumber;
 	
 	[SerializeField]

@@ -43,7 +43,7 @@ public class MyCoinRewardMaker : MonoBehaviour
 			count10--;
 			MyCollectionEffect rc = MySpawnPool.main.GetItem(MySpawnPool.ItemType.UI, coin_10EffectPrefab).GetComponent<MyCollectionEffect>();
 			rc.transform.SetParent(MonoBehaviourAssistant<MyGameAssistant>.main.effectPoolTrans);
-			rc.SetTarget(startPos, endPos);
+			rc.SetTarget(startPos, endPos, UnityEngine.Random.Range(rc.speedTime.min, rc.speedTime.max));
 			rc.SetItemInfo(ItemID.coin, 10);
 			rc.onReach = () =>
 			{
@@ -60,7 +60,7 @@ public class MyCoinRewardMaker : MonoBehaviour
 			count1--;
 			MyCollectionEffect rc = MySpawnPool.main.GetItem(MySpawnPool.ItemType.UI, coin_1EffectPrefab).GetComponent<MyCollectionEffect>();
 			rc.transform.SetParent(MonoBehaviourAssistant<MyGameAssistant>.main.effectPoolTrans);
-			rc.SetTarget(startPos, endPos);
+			rc.SetTarget(startPos, endPos, UnityEngine.Random.Range(rc.speedTime.min, rc.speedTime.max));
 			rc.SetItemInfo(ItemID.coin, 1);
 			rc.onReach = () =>
 			{

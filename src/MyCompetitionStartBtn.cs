@@ -42,7 +42,7 @@ public class MyCompetitionStartBtn : MonoBehaviour
                         UIAssistant.main.ShowPage("NotEnoughLifes");
                         break;
                     }
-                    SessionAssistant.main.StartSession(null);
+                    SessionAssistant.main.StartSession();
                     break;
                 case Mode.TreasureHunter:
                     if (TreasureHunterManager.main.isExpired || !TrueTime.IsKnown)

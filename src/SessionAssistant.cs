@@ -87,7 +87,7 @@ public class SessionAssistant : MonoBehaviourAssistant<SessionAssistant> {
         if (nStep != NextStep.None) return;
         // Only the pause-menu restart fires onLevelEnd here; IQuit fires it again later, so
         // handlers must tolerate being called twice.
-        Project.onLevelEnd();
+        Project.onLevelEnd.Invoke();
         StopAllCoroutines();
         nStep = NextStep.RestartFromPause;
         StartCoroutine(IQuit(true));
@@ -154,10 +154,10 @@ public class SessionAssistant : MonoBehaviourAssistant<SessionAssistant> {
         
         while (CPanel.uiAnimation > 0) yield return null;
         
-        Project.onMySessionQuit();
+        Project.onMySessionQuit.Invoke();
         
-        Project.onLevelClose();
-        Project.onLevelEnd();
+        Project.onLevelClose.Invoke();
+        Project.onLevelEnd.Invoke();
 
         FieldAssistant.main.RemoveField();
         // Delegates are cleared after onMySessionQuit, onLevelClose and onLevelEnd have run;

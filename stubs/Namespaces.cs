@@ -15,7 +15,6 @@ namespace Stores { }
 namespace Firebase.Analytics { }
 namespace Facebook.MiniJSON { }
 namespace GameSparks.Api.Messages { }
-namespace GameSparks.Api.Responses { }
 namespace Sirenix.Serialization { }
 namespace MEC { }
 namespace Soomla.Store { }

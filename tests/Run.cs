@@ -1,36 +1,37 @@
-// Runs the program as the player does, on a fresh data folder, with its log kept for the test.
+// Runs the program as a player does: `dotnet player.dll` with typed commands on standard input and
+// settings in the environment, on a fresh data folder that later runs of the same test share.
 using System;
+using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
-using Player;
-using UnityEngine;
-using Xunit;
-
-[assembly: CollectionBehavior(DisableTestParallelization = true)]
+using System.Linq;
 
 public class Run : IDisposable {
     public readonly string data = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
-    public readonly StringWriter log = new StringWriter();
+    public readonly Dictionary<string, string> settings = new Dictionary<string, string>();
+    public string log = "";
 
-    public Run(SystemLanguage language = SystemLanguage.English) {
-        Application.persistentDataPath = data;
-        Application.systemLanguage = language;
-        Debug.output = log;
-        Game.Start();
+    public Run(string language = "English") {
+        settings["GAME_DATA"] = data;
+        settings["GAME_LANGUAGE"] = language;
     }
 
-    // Starts the program again on the same data folder.
-    public void Restart() {
-        PlayerPrefs.Save();
-        Game.Start();
+    // One start of the program; returns each `screen` it printed, in order.
+    public List<string> Play(params string[] commands) {
+        ProcessStartInfo start = new ProcessStartInfo("dotnet", Path.Combine(AppContext.BaseDirectory, "player.dll")) {
+            RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true
+        };
+        foreach (KeyValuePair<string, string> s in settings) start.Environment[s.Key] = s.Value;
+        using (Process p = Process.Start(start)) {
+            var error = p.StandardError.ReadToEndAsync();
+            p.StandardInput.Write(string.Join("\n", commands) + "\nquit\n");
+            p.StandardInput.Close();
+            string output = p.StandardOutput.ReadToEnd();
+            p.WaitForExit();
+            log += error.Result;
+            return output.Split("scene ").Skip(1).Select(s => "scene " + s).ToList();
+        }
     }
-
-    public string Do(params string[] commands) {
-        StringWriter output = new StringWriter();
-        foreach (string c in commands) Game.Run(c, output);
-        return output.ToString();
-    }
-
-    public string Screen() { return Do("screen"); }
 
     public void Dispose() {
         if (Directory.Exists(data)) Directory.Delete(data, true);

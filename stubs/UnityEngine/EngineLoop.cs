@@ -37,6 +37,11 @@ namespace UnityEngine {
 
         // Forgets every object, as when the program starts again.
         public static void Reset() {
+            foreach (GameObject root in roots.ToArray())
+                foreach (GameObject go in root.transform.Subtree()) {
+                    go.destroyed = true;
+                    foreach (Component c in go.components) c.destroyed = true;
+                }
             roots.Clear();
             pendingRoots.Clear();
             live.Clear();

@@ -1,4 +1,4 @@
-// Stand-in for Unity's math value types: Vector2, Vector3, Quaternion, Color, Rect, Mathf and Random,
+// Stand-in for Unity's math value types: Vector2, Vector3, Quaternion, Color, Rect, Bounds, Mathf and Random,
 // with the same formulas as the engine.
 using System;
 
@@ -197,6 +197,17 @@ namespace UnityEngine {
         public float yMin { get { return y; } }
         public float xMax { get { return x + width; } }
         public float yMax { get { return y + height; } }
+    }
+
+    [Serializable]
+    public struct Bounds {
+        public Vector3 center, size;
+
+        public Bounds(Vector3 center, Vector3 size) { this.center = center; this.size = size; }
+
+        public Vector3 extents { get { return size * 0.5f; } }
+        public Vector3 min { get { return center - extents; } }
+        public Vector3 max { get { return center + extents; } }
     }
 
     public static class Mathf {

@@ -78,19 +78,23 @@ namespace UnityEngine {
             if (go != null) go.transform.root.gameObject.dontDestroyOnLoad = true;
         }
 
-        public static T FindObjectOfType<T>() where T : Object {
-            foreach (T o in FindObjectsOfType<T>()) return o;
+        public static T FindObjectOfType<T>() where T : Object { return FindObjectOfType<T>(false); }
+
+        public static T FindObjectOfType<T>(bool includeInactive) where T : Object {
+            foreach (T o in FindObjectsOfType<T>(includeInactive)) return o;
             return null;
         }
 
-        public static T[] FindObjectsOfType<T>() where T : Object {
+        public static T[] FindObjectsOfType<T>() where T : Object { return FindObjectsOfType<T>(false); }
+
+        public static T[] FindObjectsOfType<T>(bool includeInactive) where T : Object {
             List<T> result = new List<T>();
             foreach (GameObject root in EngineLoop.SceneRoots())
                 foreach (GameObject go in root.transform.Subtree()) {
-                    if (!go.activeInHierarchy) continue;
+                    if (!includeInactive && !go.activeInHierarchy) continue;
                     if (go is T tg) result.Add(tg);
                     foreach (Component c in go.components)
-                        if (c is T tc && (!(c is Behaviour b) || b.enabled)) result.Add(tc);
+                        if (c is T tc && (includeInactive || !(c is Behaviour b) || b.enabled)) result.Add(tc);
                 }
             return result.ToArray();
         }

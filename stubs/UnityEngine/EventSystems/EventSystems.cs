@@ -7,6 +7,10 @@ namespace UnityEngine.EventSystems {
         void OnPointerClick(PointerEventData eventData);
     }
 
+    public interface IPointerUpHandler : IEventSystemHandler {
+        void OnPointerUp(PointerEventData eventData);
+    }
+
     public class BaseEventData { }
 
     public class PointerEventData : BaseEventData {

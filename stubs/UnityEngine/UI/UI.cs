@@ -10,6 +10,11 @@ namespace UnityEngine.UI {
         [SerializeField] Color m_Color = Color.white;
 
         public virtual Color color { get { return m_Color; } set { m_Color = value; } }
+
+        // Unity rebuilds the mesh, layout or material on the next canvas update; a data holder has none to rebuild.
+        public virtual void SetVerticesDirty() { }
+        public virtual void SetLayoutDirty() { }
+        public virtual void SetMaterialDirty() { }
     }
 
     public class MaskableGraphic : Graphic { }
@@ -17,13 +22,23 @@ namespace UnityEngine.UI {
     public class Text : MaskableGraphic {
         [SerializeField] string m_Text = "";
 
+        [SerializeField] Font m_Font;
+
         public virtual string text { get { return m_Text; } set { m_Text = value ?? ""; } }
+        public Font font { get { return m_Font; } set { m_Font = value; } }
     }
 
     public class Selectable : UIBehaviour {
         [SerializeField] bool m_Interactable = true;
+        [SerializeField] Graphic m_TargetGraphic;
 
         public bool interactable { get { return m_Interactable; } set { m_Interactable = value; } }
+
+        // Unset, it is the Graphic on the same object, which Unity's editor assigns when the control is added.
+        public Graphic targetGraphic {
+            get { return m_TargetGraphic != null ? m_TargetGraphic : GetComponent<Graphic>(); }
+            set { m_TargetGraphic = value; }
+        }
 
         public virtual bool IsInteractable() { return m_Interactable; }
     }

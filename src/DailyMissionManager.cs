@@ -1,0 +1,34 @@
+using UnityEngine;
+using Yurowm.GameCore;
+
+/// <summary>
+/// The daily mission mode. The mission's level and period come from the server; until it has
+/// named them the mission counts as expired.
+/// </summary>
+public class DailyMissionManager : MonoBehaviour {
+    public static DailyMissionManager main;
+
+    public bool isExpired = true;
+    public LevelDesign missionLevel;
+    public int dailyScore;
+    public int weeklyScore;
+
+    void Awake() {
+        main = this;
+    }
+
+    public void StartBtn() {
+        if (isExpired || missionLevel == null) return;
+        LevelAssistant.curMode = LevelAssistant.MyLevelMode.DailyMission;
+        SessionAssistant.main.StartSession(missionLevel);
+    }
+
+    /// <summary>
+    /// Adds the session's score to the day's and the week's totals.
+    /// </summary>
+    public void SetScore() {
+        int score = SessionInfo.current.GetScore();
+        dailyScore += score;
+        weeklyScore += score;
+    }
+}

@@ -1,0 +1,64 @@
+// Game class missing from the scripts: one invitable friend in the social window's invite mode.
+using System.Collections;
+using System.Linq;
+using UnityEngine;
+using Yurowm.GameCore;
+
+public class InviteFriendSlot : MonoBehaviour
+{
+    [SerializeField] GameObject checkbox;
+    [SerializeField] Animation anim;
+    [HideInInspector] public string targetFID;
+    // The picture-derived id that invite rewards are counted by.
+    [HideInInspector] public string identifyID;
+
+    bool isDestroying;
+
+    bool _isChecked;
+    public bool IsChecked
+    {
+        get => _isChecked;
+        set
+        {
+            _isChecked = value;
+            checkbox.SetActive(_isChecked);
+        }
+    }
+
+    public void CheckClick()
+    {
+        if (CPanel.uiAnimation > 0 || isDestroying || MySocialManager.IsProcessing || MyFBFuction.IsProcessing) return;
+        IsChecked = !IsChecked && CanCheck();
+        if (MySocialManager.main)
+            MySocialManager.main.UpdateRequestInviteCount();
+        if (MyFBFuction.main)
+            MyFBFuction.main.CheckInviteSlot(this);
+    }
+
+    bool CanCheck()
+    {
+        if (MyFBFuction.main)
+            return MyFBFuction.main.CanCheckInviteRequest();
+        return MySocialManager.main.lRequestInviteSlot.Count(x => x.IsChecked) < MySocialManager.maxCheckCount;
+    }
+
+    // The invite has been sent: the slot leaves the lists at once and goes when its animation ends.
+    public void Disappear()
+    {
+        if (isDestroying) return;
+        isDestroying = true;
+        if (MySocialManager.main)
+            MySocialManager.main.lRequestInviteSlot.Remove(this);
+        if (MyFBFuction.main)
+            MyFBFuction.main.lRequestInviteSlot.Remove(this);
+        anim.Play();
+        StartCoroutine(DestroyAfterAnimation());
+    }
+
+    IEnumerator DestroyAfterAnimation()
+    {
+        while (anim.isPlaying)
+            yield return null;
+        Destroy(gameObject);
+    }
+}

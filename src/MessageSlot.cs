@@ -1,0 +1,78 @@
+// Game class missing from the scripts: one received message in the social window (a friend's gift
+// or request, named by its item data such as "Request_Life"). A request can be answered with one
+// send a day to the same friend.
+using System;
+using System.Linq;
+using UnityEngine;
+using Yurowm.GameCore;
+
+public class MessageSlot : MonoBehaviour
+{
+    [SerializeField] GameObject checkbox;
+    [HideInInspector] public string fromId;
+    [HideInInspector] public string itemData;
+
+    static readonly TimeSpan sendLimit = TimeSpan.FromDays(1);
+    const string SendTimeKey = "SocialSendTime_";
+
+    // Gifts are taken, not answered.
+    public bool isGift
+    {
+        get
+        {
+            string command = (itemData ?? "").Split('~')[0];
+            return command == MySocialManager.Send_Life || command == MySocialManager.Send_Key;
+        }
+    }
+
+    public bool isSendReady => !isGift && IsSendReady(fromId);
+
+    bool _isChecked;
+    public bool IsChecked
+    {
+        get => _isChecked;
+        set
+        {
+            _isChecked = value;
+            checkbox.SetActive(_isChecked);
+        }
+    }
+
+    public void CheckClick()
+    {
+        if (CPanel.uiAnimation > 0 || MySocialManager.IsProcessing) return;
+        var manager = MySocialManager.main;
+        IsChecked = !IsChecked && isSendReady
+            && manager.lMessageSlot.Count(x => x.IsChecked) < MySocialManager.maxCheckCount;
+        manager.UpdateMessageSlotCheckCount();
+    }
+
+    // The message has been answered: it leaves the inbox and the send to its sender is recorded.
+    public void RemoveMessage()
+    {
+        if (MySocialManager.main)
+            MySocialManager.main.ConsumeGiftItem(this);
+        PlayerPrefs.SetString(SendTimeKey + fromId, DateTime.UtcNow.Ticks.ToString());
+        PlayerPrefs.Save();
+    }
+
+    // A slot whose sender can't be answered again yet is unchecked.
+    public void RefreshLimit()
+    {
+        if (!isSendReady)
+            IsChecked = false;
+    }
+
+    public void DestroySelf()
+    {
+        Destroy(gameObject);
+    }
+
+    public static bool IsSendReady(string friendId)
+    {
+        long ticks;
+        if (!long.TryParse(PlayerPrefs.GetString(SendTimeKey + friendId), out ticks))
+            return true;
+        return DateTime.UtcNow - new DateTime(ticks, DateTimeKind.Utc) >= sendLimit;
+    }
+}

@@ -1,0 +1,87 @@
+// Replaces DOTween's TweenSettingsExtensions (chained setters, Sequence building) and
+// TweenExtensions (Kill, Complete, IsActive, IsPlaying). A null or dead tween is ignored, as in DOTween.
+namespace DG.Tweening {
+    public static class TweenSettingsExtensions {
+        public static T SetEase<T>(this T t, Ease ease) where T : Tween {
+            if (t != null) t.easeType = ease;
+            return t;
+        }
+
+        public static T SetDelay<T>(this T t, float delay) where T : Tween {
+            if (t != null && !t.started && t.owner == null) t.delay = delay;
+            return t;
+        }
+
+        // loops -1 repeats for ever.
+        public static T SetLoops<T>(this T t, int loops, LoopType loopType = LoopType.Restart) where T : Tween {
+            if (t != null && !t.started && t.owner == null) {
+                t.loops = loops == 0 ? 1 : loops;
+                t.loopType = loopType;
+            }
+            return t;
+        }
+
+        public static T SetTarget<T>(this T t, object target) where T : Tween {
+            if (t != null) t.target = target;
+            return t;
+        }
+
+        public static T OnComplete<T>(this T t, TweenCallback action) where T : Tween {
+            if (t != null) t.onComplete = action;
+            return t;
+        }
+
+        public static T OnUpdate<T>(this T t, TweenCallback action) where T : Tween {
+            if (t != null) t.onUpdate = action;
+            return t;
+        }
+
+        public static Sequence Append(this Sequence s, Tween t) {
+            s.Place(s.duration, t);
+            return s;
+        }
+
+        public static Sequence Join(this Sequence s, Tween t) {
+            s.Place(s.lastInsert, t);
+            return s;
+        }
+
+        public static Sequence Insert(this Sequence s, float atPosition, Tween t) {
+            s.Place(atPosition, t);
+            return s;
+        }
+
+        public static Sequence AppendInterval(this Sequence s, float interval) {
+            s.lastInsert = s.duration;
+            s.duration += interval;
+            return s;
+        }
+
+        public static Sequence PrependInterval(this Sequence s, float interval) {
+            s.Shift(interval);
+            return s;
+        }
+
+        public static Sequence AppendCallback(this Sequence s, TweenCallback callback) {
+            s.PlaceCallback(s.duration, callback);
+            return s;
+        }
+    }
+
+    public static class TweenExtensions {
+        // complete: moves the tween to its end (firing OnComplete) before killing it.
+        public static void Kill(this Tween t, bool complete = false) {
+            if (t == null || !t.active) return;
+            if (complete) t.DoComplete();
+            if (t.active) t.DoKill();
+        }
+
+        public static void Complete(this Tween t) {
+            if (t != null) t.DoComplete();
+        }
+
+        public static bool IsActive(this Tween t) { return t != null && t.active; }
+
+        public static bool IsPlaying(this Tween t) { return t != null && t.active && !t.completed; }
+    }
+}

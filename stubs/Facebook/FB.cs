@@ -1,0 +1,60 @@
+// Stand-in for the Facebook SDK for Unity (Facebook.Unity), which can't be reached here: Init works,
+// log-in comes back cancelled (the player stays a guest), Graph API calls and app requests answer with
+// an error. Callbacks run at once, inside the call.
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace Facebook.Unity {
+    public delegate void InitDelegate();
+    public delegate void HideUnityDelegate(bool isUnityShown);
+    public delegate void FacebookDelegate<T>(T result) where T : IResult;
+
+    public enum HttpMethod { GET, POST, DELETE }
+
+    public interface IResult {
+        string Error { get; }
+        bool Cancelled { get; }
+        string RawResult { get; }
+    }
+
+    public interface ILoginResult : IResult { }
+    public interface IGraphResult : IResult { }
+    public interface IAppRequestResult : IResult { }
+
+    class Result : ILoginResult, IGraphResult, IAppRequestResult {
+        public string Error { get; set; }
+        public bool Cancelled { get; set; }
+        public string RawResult { get; set; }
+    }
+
+    public static class FB {
+        const string unreachable = "Facebook can't be reached";
+
+        public static bool IsInitialized { get; private set; }
+        public static bool IsLoggedIn { get { return false; } }
+
+        public static void Init(InitDelegate onInitComplete = null, HideUnityDelegate onHideUnity = null, string authResponse = null) {
+            IsInitialized = true;
+            if (onInitComplete != null) onInitComplete();
+        }
+
+        public static void LogInWithReadPermissions(IEnumerable<string> permissions = null, FacebookDelegate<ILoginResult> callback = null) {
+            Debug.Log("Facebook log-in: cancelled (Facebook can't be reached), the player stays a guest");
+            if (callback != null) callback(new Result { Cancelled = true, RawResult = "{\"cancelled\":true}" });
+        }
+
+        public static void LogOut() { }
+
+        public static void API(string query, HttpMethod method, FacebookDelegate<IGraphResult> callback = null, IDictionary<string, string> formData = null) {
+            Debug.Log("Facebook API " + method + " " + query + ": " + unreachable);
+            if (callback != null) callback(new Result { Error = unreachable, RawResult = "" });
+        }
+
+        public static void AppRequest(string message, IEnumerable<string> to = null, IEnumerable<object> filters = null,
+            IEnumerable<string> excludeIds = null, int? maxRecipients = null, string data = "", string title = "",
+            FacebookDelegate<IAppRequestResult> callback = null) {
+            Debug.Log("Facebook app request \"" + title + "\": " + unreachable);
+            if (callback != null) callback(new Result { Error = unreachable, RawResult = "" });
+        }
+    }
+}

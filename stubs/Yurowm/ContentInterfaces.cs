@@ -1,0 +1,30 @@
+// Replacement for the match-3 framework's content interfaces: bombs, destroyable and layered content,
+// and content that names its sounds and animation clips.
+using System.Collections;
+
+namespace Yurowm.GameCore {
+    public interface IBomb {
+        void Explode();
+    }
+
+    public interface IDestroyable {
+        int destroyReward { get; }
+        // The score of a layer taken off layered content; content without layers keeps none.
+        int destroyLayerReward { get { return 0; } }
+        IEnumerator Destroying();
+    }
+
+    public interface ILayered {
+        int layer { get; set; }
+        int GetLayerCount();
+        void OnChangeLayer(int layer);
+    }
+
+    public interface ISounded {
+        IEnumerator GetSoundNames();
+    }
+
+    public interface IAnimated {
+        IEnumerator GetAnimationNames();
+    }
+}

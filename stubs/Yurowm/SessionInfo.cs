@@ -1,0 +1,139 @@
+// Replacement for the match-3 framework's SessionInfo: one play of a level. It holds the design, the
+// rule that runs it, the score, the moves left and the colour mask (the level's colours mapped to
+// the ones in play this time, drawn from Project.randomSeed).
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+
+namespace Yurowm.GameCore {
+    public class SessionInfo {
+        public static SessionInfo current { get; set; }
+
+        static SessionInfo() {
+            EngineLoop.onReset += () => current = null;
+        }
+
+        public const string SavedSessionKey = "SavedSession";
+
+        public class ActiveArea {
+            public int up;
+            public int down;
+        }
+
+        public LevelDesign design;
+        public LevelRule rule;
+        public int level;
+        public bool isPlaying { get; set; }
+        public Dictionary<ItemColor, ItemColor> colorMask = new Dictionary<ItemColor, ItemColor>();
+        public System.Random random;
+
+        public ActiveArea activeArea = new ActiveArea();
+        public int deepIndex;
+        public bool isAntigravitationMode;
+        public bool boosterSelected { get; set; }
+        public int matchCount;
+
+        int score;
+        int movesCount;
+        int movesMade;
+        StarType lastStar = StarType.None;
+
+        public SessionInfo(LevelDesign design) {
+            this.design = design;
+            level = design.number;
+            movesCount = design.movesCount;
+            random = new System.Random(Project.randomSeed);
+
+            List<ItemColor> colors = ItemColorUtils.physicalColors.OrderBy(c => random.Next()).ToList();
+            for (int i = 0; i < design.colorCount && i < colors.Count; i++)
+                colorMask[ItemColorUtils.physicalColors[i]] = colors[i];
+
+            activeArea.down = 0;
+            activeArea.up = Mathf.Max(0, design.height - 1);
+            isAntigravitationMode = design.extensions.Any(x => x.name == "AntiGravitation");
+
+            LevelRule prefab = design.type;
+            if (prefab) {
+                rule = Object.Instantiate(prefab);
+                rule.name = prefab.name;
+                rule.Initialize(this);
+            } else
+                Debug.LogError("SessionInfo: no rule prefab '" + design.levelRulType + "' for level " + design.number);
+        }
+
+        // The colour in play for a colour of the level; any other value passes unchanged.
+        public ItemColor MaskColor(ItemColor color) {
+            return colorMask.TryGetValue(color, out ItemColor c) ? c : color;
+        }
+
+        public ItemColor GetRandomColor() {
+            List<ItemColor> colors = colorMask.Values.ToList();
+            return colors.Count > 0 ? colors[random.Next(colors.Count)] : ItemColor.Red;
+        }
+
+        public int GetScore() { return score; }
+
+        public void AddScorePoint(int points) {
+            if (points == 0) return;
+            score += points;
+            Project.onScoreChanged.Invoke();
+        }
+
+        public int GetStarCount() {
+            if (design == null) return 0;
+            if (score >= design.thirdStarScore && design.thirdStarScore > 0) return 3;
+            if (score >= design.secondStarScore && design.secondStarScore > 0) return 2;
+            if (score >= design.firstStarScore && design.firstStarScore > 0) return 1;
+            return 0;
+        }
+
+        public StarType GetStar() {
+            lastStar = (StarType) GetStarCount();
+            return lastStar;
+        }
+
+        // Sets the score to the third star's, when below it.
+        public void ReachTheThiedStar() {
+            if (score < design.thirdStarScore) AddScorePoint(design.thirdStarScore - score);
+        }
+
+        public int GetMovesCount() { return movesCount; }
+
+        public int GetMovesMade() { return movesMade; }
+
+        public void AddMove() { AddMove(1); }
+
+        public void AddMove(int count) {
+            movesCount += count;
+            Project.onMoveCountChange.Invoke();
+        }
+
+        // The player used a move.
+        public void SpendMove() {
+            movesCount = Mathf.Max(0, movesCount - 1);
+            movesMade++;
+            Project.onMoveCountChange.Invoke();
+        }
+
+        // Takes the given moves away without playing them (a burning fuse, a penalty).
+        public void BurnMoves(int count) {
+            movesCount = Mathf.Max(0, movesCount - count);
+            Project.onMoveCountChange.Invoke();
+        }
+
+        public string[] SessionEventKeys() {
+            return new[] {
+                "Level", level.ToString(),
+                "Rule", design.levelRulType,
+                "Score", score.ToString(),
+                "Stars", GetStarCount().ToString(),
+                "MovesLeft", movesCount.ToString(),
+                "MovesMade", movesMade.ToString()
+            };
+        }
+
+        public static void RemoveSavedSession() {
+            PlayerPrefs.DeleteKey(SavedSessionKey);
+        }
+    }
+}
