@@ -1,11 +1,14 @@
 // The start: Unity's part of the program. It registers the scenes, loads the title scene, runs the
 // frame loop and carries out typed commands, one a line.
 using System;
+using System.Collections.Generic;
+using TMPro;
 using System.Globalization;
 using System.IO;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
+using UnityEngine.UI;
 
 namespace Player {
     public static class Game {
@@ -35,13 +38,17 @@ namespace Player {
             if (words.Length == 0 || words[0].StartsWith("#")) return true;
             switch (words[0]) {
                 case "tap":
-                    string target = words.Length > 1 ? words[1] : "";
+                    string target = string.Join(" ", words, 1, words.Length - 1);
                     IPointerClickHandler handler = Find<IPointerClickHandler>(target);
                     IMapButton mapButton = Find<IMapButton>(target);
                     if (handler != null) handler.OnPointerClick(new PointerEventData());
                     else if (mapButton != null) mapButton.OnClick();
+                    else if (GameObject.Find(target)) Drag(output, target, target);
                     else output.WriteLine("nothing to tap named " + target);
                     EngineLoop.Step();
+                    break;
+                case "drag":
+                    Drag(output, words[1..]);
                     break;
                 case "key":
                     Input.PressKey((KeyCode) Enum.Parse(typeof(KeyCode), words[1], true));
@@ -62,12 +69,50 @@ namespace Player {
             return !Application.quitRequested;
         }
 
-        // The first active object of that name that takes a click.
+        // Presses the pointer on the first object, moves it over the others and releases it on the
+        // last, a frame each; the pressed object's pointer handlers hear of it.
+        static void Drag(TextWriter output, params string[] names) {
+            List<Vector3> points = new List<Vector3>();
+            GameObject pressed = null;
+            foreach (string name in names) {
+                GameObject go = GameObject.Find(name);
+                if (!go) {
+                    output.WriteLine("nothing to drag over named " + name);
+                    return;
+                }
+                pressed = pressed ?? go;
+                points.Add(go.transform is RectTransform || !Camera.main ? go.transform.position : Camera.main.WorldToScreenPoint(go.transform.position));
+            }
+            for (int i = 0; i < points.Count; i++) {
+                PointerEventData data = new PointerEventData { position = points[i] };
+                if (i == 0) Input.PointerDown(points[i]);
+                else Input.PointerMove(points[i]);
+                foreach (Component c in pressed.GetComponents<Component>()) {
+                    if (i == 0 && c is IPointerDownHandler down) down.OnPointerDown(data);
+                    if (i > 0 && c is IDragHandler drag) drag.OnDrag(data);
+                }
+                EngineLoop.Step();
+            }
+            Input.PointerUp(points[points.Count - 1]);
+            foreach (Component c in pressed.GetComponents<Component>())
+                if (c is IPointerUpHandler up) up.OnPointerUp(new PointerEventData { position = points[points.Count - 1] });
+            EngineLoop.Step();
+        }
+
+        // The first active object of that name that takes a click, else the first whose label reads so.
         static T Find<T>(string name) where T : class {
+            List<T> all = new List<T>();
             foreach (GameObject root in EngineLoop.SceneRoots())
                 foreach (T h in root.GetComponentsInChildren<T>())
-                    if (((Component) (object) h).name == name && (!(h is Behaviour b) || b.isActiveAndEnabled)) return h;
-            return null;
+                    if (!(h is Behaviour b) || b.isActiveAndEnabled) all.Add(h);
+            return all.Find(h => ((Component) (object) h).name == name) ?? all.Find(h => Labels((Component) (object) h).Contains(name));
+        }
+
+        static List<string> Labels(Component c) {
+            List<string> labels = new List<string>();
+            foreach (Text t in c.GetComponentsInChildren<Text>()) labels.Add(t.text);
+            foreach (TMP_Text t in c.GetComponentsInChildren<TMP_Text>()) labels.Add(t.text);
+            return labels;
         }
 
         public static void Main() {

@@ -26,7 +26,7 @@ namespace Player {
             Builder.Make<AudioAssistant>(m, "AudioAssistant");
             Builder.Make<ServiceAssistant>(m, "ServiceAssistant");
             Builder.Make<Advertising>(m, "Advertising");
-            Builder.Make<LevelMapAssistant>(m, "LevelMapAssistant");
+            MapPages.BuildManagers(m);
             Builder.Make<LevelAssistant>(m, "LevelAssistant", "lmDisplayer", null);
             Builder.Make<SessionAssistant>(m, "SessionAssistant");
 
@@ -36,7 +36,7 @@ namespace Player {
             // The start page: version check, loading bar, guest play and Facebook log-in.
             CPanel launch = Panel<InitalPage>(ui, pages, "InitalPage", true).GetComponent<CPanel>();
 
-            CPanel levelList = Panel<CPanel>(ui, pages, "LevelList", false);
+            CPanel levelList = MapPages.BuildLevelList(ui, pages);
             BackButton(levelList.transform, "backBtn", true, null);
             CPanel logoutConfirm = Panel<CPanel>(ui, pages, "LogoutConfirm", false);
             Button logoutOpen = Builder.Make<Button>(levelList.transform, "logoutBtn");
@@ -63,12 +63,13 @@ namespace Player {
             Page(ui, "LevelList", levelList);
             Page(ui, "AllHide");
             Page(ui, "SelectSavedDataWindow", select.GetComponent<CPanel>());
+            MapPages.BuildPopups(ui, pages, levelList);
 
             Builder.Make<Question>(canvas.transform, "Question", "windowPrefab", QuestionWindowPrefab());
         }
 
         // A panel with its component T; only the start page is active when the scene opens.
-        static T Panel<T>(UIAssistant ui, Transform parent, string name, bool active) where T : Component {
+        public static T Panel<T>(UIAssistant ui, Transform parent, string name, bool active) where T : Component {
             T component = Builder.Make<T>(parent, name);
             CPanel panel = component.GetComponent<CPanel>() ?? component.gameObject.AddComponent<CPanel>();
             ui.panels.Add(panel);
@@ -76,12 +77,12 @@ namespace Player {
             return component;
         }
 
-        static void Page(UIAssistant ui, string name, params CPanel[] panels) {
+        public static void Page(UIAssistant ui, string name, params CPanel[] panels) {
             ui.pages.Add(new UIAssistant.Page { name = name, panels = new List<CPanel>(panels) });
         }
 
         // A button that the Android back key presses: back a page, to a page, or its own onClick.
-        static Button BackButton(Transform parent, string name, bool previousPage, string pageName) {
+        public static Button BackButton(Transform parent, string name, bool previousPage, string pageName) {
             Button button = Builder.Make<Button>(parent, name);
             AndroidBackButton back = button.gameObject.AddComponent<AndroidBackButton>();
             back.isShowPreviousPage = previousPage;

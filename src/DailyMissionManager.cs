@@ -3,11 +3,12 @@ using Yurowm.GameCore;
 
 /// <summary>
 /// The daily mission mode. The mission's level and period come from the server; until it has
-/// named them the mission counts as expired.
+/// named them the mission is not initialized and counts as expired.
 /// </summary>
 public class DailyMissionManager : MonoBehaviour {
     public static DailyMissionManager main;
 
+    public bool IsInitialized;
     public bool isExpired = true;
     public LevelDesign missionLevel;
     public int dailyScore;
@@ -15,6 +16,10 @@ public class DailyMissionManager : MonoBehaviour {
 
     void Awake() {
         main = this;
+    }
+
+    public void OpenMenu() {
+        UIAssistant.main.ShowPage("DailyMissionMenu");
     }
 
     public void StartBtn() {

@@ -12,7 +12,7 @@ public class EpisodeInfoScrollview : MonoBehaviour, IEnhancedScrollerDelegate
     public static EpisodeInfoScrollview main;
     public EnhancedScroller enhancedScroller;
     [SerializeField]
-    LevelMapDisplayer mmDisplayer;
+    MyLevelMapDisplayer mmDisplayer;
 
     public Sprite lockedSprite;
     public Sprite clearedSprite;

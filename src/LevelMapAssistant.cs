@@ -13,6 +13,7 @@ public class LevelMapAssistant : MonoBehaviourAssistant<LevelMapAssistant> {
     }
 
     public int levelsPerEpisode = 20;
+    public List<GameObject> episodeIcons = new List<GameObject>();
     public float mapSize = 1080f;
     public int focusedEpisodeIndex;
 
@@ -40,6 +41,7 @@ public class LevelMapAssistant : MonoBehaviourAssistant<LevelMapAssistant> {
                 episode.startLevelNumber = first;
                 episode.endLevelNumber = Mathf.Min(first + levelsPerEpisode - 1, maxLevel);
                 episode.levelCount = episode.endLevelNumber - first + 1;
+                if (episodeIcons.Count > 0) episode.iconPrefab = episodeIcons[episode.order % episodeIcons.Count];
                 episodes.Add(episode);
             }
             lepisodeInfos[mode] = episodes;

@@ -23,7 +23,7 @@ public class LongTimeNoSeeGiftIBoxOnMap : IMapButton
     [SerializeField]
     string targetPosTag;
     public int order;
-    LevelMapDisplayer lp;
+    MyLevelMapDisplayer lp;
 
     private void Awake()
     {
@@ -43,7 +43,7 @@ public class LongTimeNoSeeGiftIBoxOnMap : IMapButton
         var targetTransform = ObjectTag.GetFirst(targetPosTag).transform;
         // The box's position is projected through the map camera to the screen, then back into
         // game-camera world space, so the coins start where the box appears.
-        var startPos = GameCamera.camera.ScreenToWorldPoint(LevelMapDisplayer.mapCamera.WorldToScreenPoint(transform.position));
+        var startPos = GameCamera.camera.ScreenToWorldPoint(MyLevelMapDisplayer.mapCamera.WorldToScreenPoint(transform.position));
         MyGameAssistant.main.GetCoinRewardMaker().MakeCoin(startPos, targetTransform.position, rewardCoin);
         // The box is destroyed only after the coins are emitted.
         Destroy(gameObject);
@@ -54,7 +54,7 @@ public class LongTimeNoSeeGiftIBoxOnMap : IMapButton
         lp.ConsumeGiftBox(this);
         StartCoroutine(IAnimation());
     }
-    public void SetIndex(LevelMapDisplayer lp, int order)
+    public void SetIndex(MyLevelMapDisplayer lp, int order)
     {
         this.lp = lp;
         this.order = order;

@@ -129,6 +129,10 @@ public class MyLevelMapDisplayer : MonoBehaviour, IEnhancedScrollerDelegate
         masterScroller.JumpToDataIndex(focuseFloorIndex, 0, 0f, false, EnhancedScroller.TweenType.immediate);
 
 
+        // Loads the mode's levels on the map; the buttons refresh again once they are in.
+        int lastFloor = MaxColumCount - 1;
+        MonoBehaviourAssistant<LevelAssistant>.main.LoadEpisodeLevel(1, MyLevelMapManager.main.lFloorInfo[lastFloor].startlevelNumber + MyLevelMapManager.main.lFloorInfo[lastFloor].activeGateIndex.Length - 1, () => { OnRefresh(); SpawnEpisodeNodes(); });
+
         inviteCharacterFloor.Clear();
         // The floor is kept in 2..MaxColumCount-2, so the invite floors either side (col-1, col+1)
         // stay inside the list.
@@ -206,6 +210,59 @@ public class MyLevelMapDisplayer : MonoBehaviour, IEnhancedScrollerDelegate
         masterScroller.StopAllCoroutines();
         focuseFloorIndex = GerForcusedFloor(index);
         masterScroller.JumpToDataIndex(focuseFloorIndex, 0, 0f, false, EnhancedScroller.TweenType.easeOutCubic, 0.5f, null, EnhancedScroller.LoopJumpDirectionEnum.Down);
+    }
+
+    /// <summary>
+    /// Scrolls the map to the floor of the level, with a tween when isTween, then calls onDone.
+    /// </summary>
+    public void JumpToLevel(int level, System.Action onDone, bool isTween)
+    {
+        masterScroller.StopAllCoroutines();
+        focuseFloorIndex = GerForcusedFloor(level);
+        masterScroller.JumpToDataIndex(focuseFloorIndex, 0, 0f, false, isTween ? EnhancedScroller.TweenType.easeOutCubic : EnhancedScroller.TweenType.immediate, isTween ? 0.5f : 0f, onDone);
+    }
+
+    /// <summary>
+    /// The camera that draws the map.
+    /// </summary>
+    public static Camera mapCamera
+    {
+        get { return Camera.main; }
+    }
+
+    [SerializeField] Transform episodeNodesRoot;
+    [SerializeField] float episodeNodeSpacing = 2f;
+
+    /// <summary>
+    /// The episode map: a node for each loaded level of the mode, made from the button of its state
+    /// (locked, current or played), one above the other.
+    /// </summary>
+    void SpawnEpisodeNodes()
+    {
+        if (!episodeNodesRoot) return;
+        episodeNodesRoot.DestroyChilds();
+        foreach (int level in MonoBehaviourAssistant<LevelAssistant>.main.designs.Keys.OrderBy(x => x))
+        {
+            LevelButtonType type = LevelButton.IsLocked(level) ? LevelButtonType.LevelButtonLocked
+                : LevelButton.IsItCurrentLevel(level) ? LevelButtonType.LevelButtonCurrent : LevelButtonType.LevelButton;
+            Transform node = MonoBehaviourAssistant<MyGameAssistant>.main.GetLevelBtn(type);
+            node.name = "Node" + level;
+            node.SetParent(episodeNodesRoot, false);
+            node.localPosition = new Vector3(0f, level * episodeNodeSpacing, 0f);
+            LevelButton button = node.GetComponent<LevelButton>();
+            button.level = level;
+            button.Initialize(0.1f * level);
+        }
+    }
+
+    readonly List<int> consumedGiftBoxes = new List<int>();
+
+    /// <summary>
+    /// Records the gift box of that order as taken, so the map offers it no more.
+    /// </summary>
+    public void ConsumeGiftBox(LongTimeNoSeeGiftIBoxOnMap box)
+    {
+        consumedGiftBoxes.Add(box.order);
     }
 
     public int GetForcusedFloorLevel()

@@ -24,6 +24,6 @@ public class StartLevelButton : MonoBehaviour
         if (CPanel.uiAnimation > 0)
             return;
 
-        SessionAssistant.main.StartSession(null);
+        SessionAssistant.main.StartSession();
     }
 }

@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using Newtonsoft.Json.Linq;
 
 public class Run : IDisposable {
     public readonly string data = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
@@ -31,6 +32,25 @@ public class Run : IDisposable {
             log += error.Result;
             return output.Split("scene ").Skip(1).Select(s => "scene " + s).ToList();
         }
+    }
+
+    // Changes the saved player profile (CurrentUser's JSON in PlayerPrefs) between two runs.
+    public void EditProfile(Action<JObject> edit) {
+        string file = Path.Combine(data, "PlayerPrefs.json");
+        JObject prefs = JObject.Parse(File.ReadAllText(file));
+        JObject user = JObject.Parse((string) prefs["strings"]["CurrentUser"] ?? "{ items: { life: 5 }, values: {}, sessions: {} }");
+        edit(user);
+        prefs["strings"]["CurrentUser"] = user.ToString();
+        File.WriteAllText(file, prefs.ToString());
+    }
+
+    // Best scores of a mode's levels, as the profile keeps them.
+    public void SetBestScores(string mode, params int[] scores) {
+        EditProfile(user => {
+            JObject levels = new JObject();
+            for (int i = 0; i < scores.Length; i++) levels[(i + 1).ToString()] = new JObject { ["bestScore"] = scores[i] };
+            user["sessions"][mode] = new JObject { ["levels"] = levels };
+        });
     }
 
     public void Dispose() {

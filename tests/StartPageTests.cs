@@ -3,7 +3,6 @@ using System.Net;
 using System.Net.Sockets;
 using System.Text;
 using System.Threading;
-using Newtonsoft.Json.Linq;
 using Xunit;
 
 public class StartPageTests {
@@ -92,12 +91,7 @@ public class StartPageTests {
             Assert.DoesNotContain("LogoutConfirm", screens[3]);
 
             // A saved auto-login flag logs in at the start, without the buttons.
-            string prefs = System.IO.Path.Combine(run.data, "PlayerPrefs.json");
-            JObject saved = JObject.Parse(System.IO.File.ReadAllText(prefs));
-            JObject user = JObject.Parse((string) saved["strings"]["CurrentUser"]);
-            user["values"]["AutoLogin"] = "1";
-            saved["strings"]["CurrentUser"] = user.ToString();
-            System.IO.File.WriteAllText(prefs, saved.ToString());
+            run.EditProfile(user => user["values"]["AutoLogin"] = "1");
             run.log = "";
             screens = run.Play("wait 1", "screen");
             Assert.Contains("Facebook log-in failed: cancelled", run.log);

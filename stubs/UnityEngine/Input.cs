@@ -1,5 +1,5 @@
-// Stand-in for UnityEngine.Input: keys come from the player's typed commands and count as pressed
-// for one frame.
+// Stand-in for UnityEngine.Input: keys and the pointer (mouse button 0) come from the player's
+// typed commands; a key or a press/release counts for one frame.
 using System.Collections.Generic;
 
 namespace UnityEngine {
@@ -7,14 +7,43 @@ namespace UnityEngine {
 
     public static class Input {
         static readonly HashSet<KeyCode> down = new HashSet<KeyCode>();
+        static bool pressed, pressedNow, releasedNow;
+
+        public static Vector3 mousePosition { get; private set; }
 
         // The player's `key` command.
         public static void PressKey(KeyCode key) { down.Add(key); }
 
+        // The player's `tap` and `drag` commands, at screen positions.
+        public static void PointerDown(Vector3 position) {
+            mousePosition = position;
+            pressed = pressedNow = true;
+        }
+
+        public static void PointerMove(Vector3 position) { mousePosition = position; }
+
+        public static void PointerUp(Vector3 position) {
+            mousePosition = position;
+            pressed = false;
+            releasedNow = true;
+        }
+
         public static bool GetKeyDown(KeyCode key) { return down.Contains(key); }
 
-        internal static void EndFrame() { down.Clear(); }
+        public static bool GetMouseButtonDown(int button) { return button == 0 && pressedNow; }
 
-        internal static void Reset() { down.Clear(); }
+        public static bool GetMouseButton(int button) { return button == 0 && pressed; }
+
+        public static bool GetMouseButtonUp(int button) { return button == 0 && releasedNow; }
+
+        internal static void EndFrame() {
+            down.Clear();
+            pressedNow = releasedNow = false;
+        }
+
+        internal static void Reset() {
+            EndFrame();
+            pressed = false;
+        }
     }
 }

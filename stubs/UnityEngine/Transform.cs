@@ -141,12 +141,18 @@ namespace UnityEngine {
         }
     }
 
+    // Stand-in for RectTransform: anchors and size as data; anchoredPosition is the local position.
     public class RectTransform : Transform {
         public Vector2 anchorMin = new Vector2(0.5f, 0.5f);
         public Vector2 anchorMax = new Vector2(0.5f, 0.5f);
         public Vector2 pivot = new Vector2(0.5f, 0.5f);
         public Vector2 sizeDelta = new Vector2(100f, 100f);
-        public Vector2 anchoredPosition;
+
+        // UI objects sit on a screen-space canvas: their position is in screen pixels.
+        public Vector2 anchoredPosition {
+            get { return localPosition; }
+            set { localPosition = new Vector3(value.x, value.y, localPosition.z); }
+        }
 
         public Vector2 offsetMin {
             get { return anchoredPosition - Vector2.Scale(sizeDelta, pivot); }

@@ -76,7 +76,7 @@ public class FieldAssistant : MonoBehaviourAssistant<FieldAssistant> {
         if (!string.IsNullOrEmpty(slotPrefab) && Content.GetPrefab<Slot>(slotPrefab))
             slot = Content.GetItem<Slot>(slotPrefab);
         if (!slot) slot = new GameObject("Slot").AddComponent<Slot>();
-        slot.name = "Slot " + settings.position;
+        slot.name = "Slot_" + settings.position.x + "_" + settings.position.y;
         slot.transform.SetParent(sceneFolder, false);
         slot.position = settings.position;
         slot.generator = settings.generator;

@@ -7,6 +7,14 @@ namespace UnityEngine.EventSystems {
         void OnPointerClick(PointerEventData eventData);
     }
 
+    public interface IPointerDownHandler : IEventSystemHandler {
+        void OnPointerDown(PointerEventData eventData);
+    }
+
+    public interface IDragHandler : IEventSystemHandler {
+        void OnDrag(PointerEventData eventData);
+    }
+
     public interface IPointerUpHandler : IEventSystemHandler {
         void OnPointerUp(PointerEventData eventData);
     }

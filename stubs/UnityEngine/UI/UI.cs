@@ -56,7 +56,8 @@ namespace UnityEngine.UI {
         }
     }
 
-    public class Slider : Selectable {
+    // A press or drag on the slider sets its value from the pointer's place along its width.
+    public class Slider : Selectable, IPointerDownHandler, IDragHandler {
         [Serializable]
         public class SliderEvent : UnityEvent<float> { }
 
@@ -68,6 +69,15 @@ namespace UnityEngine.UI {
         public float minValue { get { return m_MinValue; } set { m_MinValue = value; this.value = m_Value; } }
         public float maxValue { get { return m_MaxValue; } set { m_MaxValue = value; this.value = m_Value; } }
         public SliderEvent onValueChanged { get { return m_OnValueChanged; } set { m_OnValueChanged = value; } }
+
+        public void OnPointerDown(PointerEventData eventData) { OnDrag(eventData); }
+
+        public void OnDrag(PointerEventData eventData) {
+            if (!IsActive() || !IsInteractable()) return;
+            float width = ((RectTransform) transform).sizeDelta.x * transform.lossyScale.x;
+            float left = transform.position.x - width / 2f;
+            value = m_MinValue + (m_MaxValue - m_MinValue) * Mathf.Clamp01((eventData.position.x - left) / width);
+        }
 
         public virtual float value {
             get { return m_Value; }

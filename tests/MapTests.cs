@@ -1,0 +1,93 @@
+using System.Linq;
+using Xunit;
+
+public class MapTests {
+    static readonly string[] toMap = { "tap confirmBtn", "wait 1", "tap justPlayBtn", "wait 1" };
+
+    static string[] ToMap(params string[] more) { return toMap.Concat(more).ToArray(); }
+
+    static string MapPart(string screen) { return screen.Substring(0, screen.IndexOf("episodeNodesRoot")); }
+
+    [Fact]
+    public void FloorMapShowsReachedLevelsAndTapOpensThePopup() {
+        using (Run run = new Run()) {
+            run.Play("tap confirmBtn", "wait 1");
+            run.SetBestScores("ClickMode", 2500);
+            var screens = run.Play(ToMap("screen", "tap 2", "wait 1", "screen", "tap closeBtn", "wait 0.5", "tap 3", "wait 1", "screen"));
+            string map = MapPart(screens[0]);
+            Assert.Contains("levelNumber: \"1\"", map);
+            Assert.Contains("star2: [star]", map);
+            Assert.Contains("star3: [nostar]", map);
+            Assert.Contains("levelNumber2: \"2\"", map);
+            Assert.DoesNotContain("\"3\"", map);
+            Assert.Contains("page LevelSelectedPopup", screens[1]);
+            Assert.Contains("page LevelList", screens[2]);
+        }
+    }
+
+    [Fact]
+    public void EpisodeNodeMovesTheCursorAndOpensThePopup() {
+        using (Run run = new Run()) {
+            var screens = run.Play(ToMap("tap Node2", "wait 1", "screen", "tap Node1", "wait 1", "screen"));
+            Assert.Contains("page LevelList", screens[0]);
+            Assert.Contains("page LevelSelectedPopup", screens[1]);
+            Assert.Contains("rule: \"Tap groups of two or more\"", screens[1]);
+        }
+    }
+
+    [Fact]
+    public void EpisodeListJumpsTheMapToAnOpenEpisode() {
+        using (Run run = new Run()) {
+            var screens = run.Play(ToMap("drag minimap minimapTop", "wait 1", "tap 3 ~ 3", "wait 1", "screen", "tap 1 ~ 2", "wait 1", "screen"));
+            Assert.Contains("bgImage: [locked]", screens[0]);
+            Assert.Contains("Coming soon", screens[0]);
+            Assert.DoesNotContain("Coming soon", screens[1]);
+            Assert.Contains("levelNumber2: \"1\"", screens[1]);
+        }
+    }
+
+    [Fact]
+    public void MinimapJumpsTheMapToTheLevelUnderIt() {
+        using (Run run = new Run()) {
+            var screens = run.Play(ToMap("drag minimap minimapTop", "wait 1", "screen", "drag minimap minimapBottom", "wait 1", "screen"));
+            Assert.Contains("minimap: slider 1", screens[0]);
+            Assert.Contains("Coming soon", screens[0]);
+            Assert.DoesNotContain("levelNumber2: \"1\"", screens[0]);
+            Assert.Contains("levelNumber2: \"1\"", screens[1]);
+        }
+    }
+
+    [Fact]
+    public void ModeButtonSwitchesMapsEachWithItsOwnLastLevel() {
+        using (Run run = new Run()) {
+            run.Play("tap confirmBtn", "wait 1");
+            run.SetBestScores("SwapMode", 100, 100);
+            var screens = run.Play(ToMap("screen", "tap SwapModeBtn", "wait 2", "screen"));
+            Assert.Contains("levelNumber2: \"1\"", MapPart(screens[0]));
+            Assert.Contains("levelNumber2: \"3\"", MapPart(screens[1]));
+            Assert.Contains("SwapModeBtn: [button]\n        selected", screens[1]);
+
+            // The last episode mode comes back after a restart.
+            screens = run.Play(ToMap("screen"));
+            Assert.Contains("levelNumber2: \"3\"", MapPart(screens[0]));
+        }
+    }
+
+    [Fact]
+    public void PopupShowsRuleAndBestStarsAndPlayNeedsALife() {
+        using (Run run = new Run()) {
+            run.Play("tap confirmBtn", "wait 1");
+            run.SetBestScores("ClickMode", 2500);
+            var screens = run.Play(ToMap("tap 1", "wait 3", "screen", "tap playBtn", "wait 0.5"));
+            Assert.Contains("rulePicture: [click]", screens[0]);
+            Assert.Contains("Tap groups of two or more", screens[0]);
+            Assert.Contains("star2: [star]", screens[0].Substring(screens[0].IndexOf("bestStars")));
+            Assert.DoesNotContain("star3", screens[0].Substring(screens[0].IndexOf("bestStars")));
+            Assert.Contains("Sound: LevelPlay", run.log);
+
+            run.EditProfile(user => user["items"]["life"] = 0);
+            screens = run.Play(ToMap("tap 1", "wait 1", "screen"));
+            Assert.Contains("page NotEnoughLifes", screens[0]);
+        }
+    }
+}
