@@ -39,7 +39,9 @@ namespace Player {
             MyLevelMapDisplayer map = Builder.Make<MyLevelMapDisplayer>(levelList.transform, "Map", "LevelbtnGroupPrefab", FloorPrefab(), "mTrans", null);
             map.mTrans = map.transform;
             Transform nodes = (Transform) Builder.Get(map, "episodeNodesRoot");
-            Builder.Make<EpisodeCurLevelCursor>(nodes.parent, "cursor");
+            EpisodeCurLevelCursor cursor = Builder.Make<EpisodeCurLevelCursor>(nodes.parent, "cursor");
+            cursor.gameObject.AddComponent<LevelBtnTrigger>();
+            cursor.gameObject.AddComponent<BoxCollider2D>().isTrigger = true;
             Builder.Make<MapBackgroundSpawner>(nodes.parent, "background", "episodeBackgrounds",
                 new List<Sprite> { Resources.Load<Sprite>("meadow"), Resources.Load<Sprite>("forest") });
             map.masterScroller.container = map.masterScroller.transform;
@@ -110,6 +112,7 @@ namespace Player {
         static Transform NodePrefab(string name, bool locked, Transform help) {
             LevelButton node = Builder.Prefab<LevelButton>(name, "isLockedBtn", locked, "helpIndicatorPreb", help, "mTrans", null);
             node.mTrans = node.transform;
+            node.gameObject.AddComponent<BoxCollider2D>();
             Stars(node.stars);
             Builder.Set(node.stars, "mGo", node.stars.gameObject);
             return node.transform;

@@ -41,6 +41,7 @@ namespace Player {
                 else if (c is Slider slider) parts.Add("slider " + slider.value.ToString("0.##", CultureInfo.InvariantCulture));
                 else if (c is Button button) parts.Add(button.interactable ? "[button]" : "[button, off]");
                 else if (c is Image image) parts.Add(image.sprite ? "[" + image.sprite.name + "]" : "[image]");
+                else if (c is SpriteRenderer sprite && sprite.sprite) parts.Add("[" + sprite.sprite.name + "]");
                 else if (c is IPointerClickHandler) parts.Add("[tap]");
             }
             return parts.Count == 0 ? "" : ": " + string.Join(" ", parts);

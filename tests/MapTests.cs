@@ -26,12 +26,18 @@ public class MapTests {
     }
 
     [Fact]
-    public void EpisodeNodeMovesTheCursorAndOpensThePopup() {
+    public void EpisodeNodeMovesTheCursorAndOpensThePopupAndTheBackgroundFollows() {
         using (Run run = new Run()) {
             var screens = run.Play(ToMap("tap Node2", "wait 1", "screen", "tap Node1", "wait 1", "screen"));
             Assert.Contains("page LevelList", screens[0]);
             Assert.Contains("page LevelSelectedPopup", screens[1]);
             Assert.Contains("rule: \"Tap groups of two or more\"", screens[1]);
+            Assert.Contains("background: [meadow]", screens[1]);
+
+            run.SetBestScores("ClickMode", 100, 100);
+            screens = run.Play(ToMap("tap Node3", "wait 1", "screen"));
+            Assert.Contains("page LevelSelectedPopup", screens[0]);
+            Assert.Contains("background: [forest]", screens[0]);
         }
     }
 

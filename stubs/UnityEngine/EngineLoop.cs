@@ -182,6 +182,7 @@ namespace UnityEngine {
                 if (Send(next, "Start", null) is IEnumerator routine) ((MonoBehaviour) next).StartCoroutine(routine);
             }
             startQueue.RemoveAll(b => b.started || b.destroyed);
+            Physics2D.Step();
             foreach (Behaviour b in live.ToArray())
                 if (b.enabledLive && b.started) Send(b, "Update", null);
             RunInvokes();
