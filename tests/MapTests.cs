@@ -12,7 +12,7 @@ public class MapTests {
     public void FloorMapShowsReachedLevelsAndTapOpensThePopup() {
         using (Run run = new Run()) {
             run.Play("tap confirmBtn", "wait 1");
-            run.SetBestScores("ClickMode", 2500);
+            run.SetBestScores("ClickMode", 600);
             var screens = run.Play(ToMap("screen", "tap 2", "wait 1", "screen", "tap closeBtn", "wait 0.5", "tap 3", "wait 1", "screen"));
             string map = MapPart(screens[0]);
             Assert.Contains("levelNumber: \"1\"", map);
@@ -83,7 +83,7 @@ public class MapTests {
     public void PopupShowsRuleAndBestStarsAndPlayNeedsALife() {
         using (Run run = new Run()) {
             run.Play("tap confirmBtn", "wait 1");
-            run.SetBestScores("ClickMode", 2500);
+            run.SetBestScores("ClickMode", 600);
             var screens = run.Play(ToMap("tap 1", "wait 3", "screen", "tap playBtn", "wait 0.5"));
             Assert.Contains("rulePicture: [click]", screens[0]);
             Assert.Contains("Tap groups of two or more", screens[0]);

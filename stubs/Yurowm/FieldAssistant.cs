@@ -1,6 +1,7 @@
 // Replacement for the match-3 framework's FieldAssistant: builds the board of a session from its
 // LevelDesign (slots, their pieces, random chips in the empty ones, the level extensions), adds and
-// replaces content during play, gives board positions, and removes the whole field at the end.
+// replaces content during play, lets chips fall (with what rides on them) and generators refill,
+// gives board positions, and removes the whole field at the end.
 // It is declared in the global namespace: MyGameData's `using static FieldAssistant;` cannot see the
 // project-wide import of Yurowm.GameCore, and nothing names it qualified.
 using System.Collections;
@@ -97,6 +98,10 @@ public class FieldAssistant : MonoBehaviourAssistant<FieldAssistant> {
         ISlotContent prefab = Content.GetPrefab<ISlotContent>(info.name);
         if (!prefab) {
             Debug.LogError("FieldAssistant: no slot content '" + info.name + "' at " + slot.position);
+            return;
+        }
+        if (prefab is ILevelRuleExclusive exclusive && session.rule && !exclusive.IsCompatibleWith(session.rule)) {
+            Debug.LogWarning("FieldAssistant: '" + info.name + "' does not play in " + session.rule.name);
             return;
         }
         ISlotContent content = Content.Emit(prefab);
@@ -216,6 +221,9 @@ public class FieldAssistant : MonoBehaviourAssistant<FieldAssistant> {
                     slot.DetachContent(chip);
                     target.AttachContent(chip);
                     chip.transform.position = position;
+                    // What rides on the chip goes with it.
+                    foreach (ISlotContent item in slot.GetAllModifier.Where(x => x is IMyGravitableItem).ToList())
+                        ((IMyGravitableItem) item).ChangeRootChip(target);
                     moved = again = true;
                     break;
                 }

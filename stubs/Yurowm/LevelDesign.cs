@@ -34,7 +34,7 @@ namespace Yurowm.GameCore {
         public int width, height;
 
         public List<SlotSettings> slots = new List<SlotSettings>();
-        public List<SlotContent> goals = new List<SlotContent>();
+        public List<LevelGoalInfo> goals = new List<LevelGoalInfo>();
         public List<ILevelExtension.LevelExtensionInfo> extensions = new List<ILevelExtension.LevelExtensionInfo>();
 
         XElement source;
@@ -125,7 +125,7 @@ namespace Yurowm.GameCore {
                 height = Mathf.Max(height, slots.Max(s => s.position.y) + 1);
             }
 
-            goals = List(x, "goals", "goal").Select(SlotContent.Deserialize).ToList();
+            goals = List(x, "goals", "goal").Select(LevelGoalInfo.Deserialize).ToList();
 
             extensions.Clear();
             foreach (XElement xe in List(x, "extensions", "extension")) {

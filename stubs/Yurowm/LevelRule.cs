@@ -1,25 +1,25 @@
 // Replacement for the match-3 framework's LevelRule: the prefab of a way to play (click, swap,
-// chain). A session instantiates it; Run builds the field and plays it; Complete and Fail end it
-// and show the rule's result page.
+// chain). A session instantiates it; Run builds the field, its goals and reactions, and plays it;
+// after each move the reactions of the session run with gravity between until the board is still.
+// Complete (leftover-move bonus, statistics, reward, complete page) and Fail (failed-target
+// effects, fail page) end it. Its score bonuses are Feedback.cs's ScoreBonus.
+using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 namespace Yurowm.GameCore {
-    // A named bonus that a rule can award (a caption with its score and sound).
-    [System.Serializable]
-    public class ScoreBonus {
-        public string name;
-        public int score;
-        public string text;
-        public string clip;
-    }
-
     public abstract class LevelRule : MonoBehaviour {
         // The pages shown at the end (serialized on the rule prefab).
         public string completePage = "YouWin";
         public string failPage = "YouLose";
         public float endDelay = 0.5f;
+        // Each move left at the end scores this in the bonus and hits a random chip.
+        public int bonusMoveScore = 100;
+        public float bonusMoveDelay = 0.15f;
+        // A pass of the match reactions that keeps asking for more stops here.
+        public int maxReactionPasses = 50;
         public List<ScoreBonus> scoreBonus = new List<ScoreBonus>();
 
         [System.NonSerialized] public SessionInfo session;
@@ -31,6 +31,7 @@ namespace Yurowm.GameCore {
         public bool isShowAdsExtraResource;
 
         PlayingMode mode = PlayingMode.PreLevel;
+        readonly HashSet<Reaction> initialized = new HashSet<Reaction>();
 
         public PlayingMode GetMode() { return mode; }
 
@@ -56,6 +57,8 @@ namespace Yurowm.GameCore {
             session.isPlaying = true;
             SetMode(PlayingMode.PreLevel);
             FieldAssistant.main.CreateField(session);
+            session.CreateGoals();
+            InitializeReactions();
             UIAssistant.main.ShowPage("Field");
             Project.onMySessionStart.Invoke();
             Project.onLevelStart.Invoke();
@@ -82,10 +85,10 @@ namespace Yurowm.GameCore {
         public IEnumerator Gravity() {
             SetMode(PlayingMode.Gravity);
             while (true) {
-                ISlotContent.gravityLockers.RemoveAll(x => x == null || (x is Object o && !o));
+                ISlotContent.gravityLockers.RemoveAll(x => x == null || (x is UnityEngine.Object o && !o));
                 while (ISlotContent.gravityLockers.Count > 0) {
                     yield return null;
-                    ISlotContent.gravityLockers.RemoveAll(x => x == null || (x is Object o && !o));
+                    ISlotContent.gravityLockers.RemoveAll(x => x == null || (x is UnityEngine.Object o && !o));
                 }
                 bool moved = FieldAssistant.main.GravityStep(session);
                 yield return StartCoroutine(FieldAssistant.main.Falling());
@@ -93,8 +96,101 @@ namespace Yurowm.GameCore {
             }
         }
 
+        // One of each reaction of the build; those suitable now are prepared for the session, the
+        // others when they first become suitable.
+        void InitializeReactions() {
+            initialized.Clear();
+            session.reactions = Reaction.Sort(Reaction.CreateAll());
+            foreach (Reaction r in session.reactions) Ready(r);
+        }
+
+        bool Ready(Reaction reaction) {
+            try {
+                if (!reaction.IsSuitable()) return false;
+                if (initialized.Add(reaction)) reaction.MyInital();
+                return true;
+            } catch (Exception e) {
+                Debug.LogException(e);
+                return false;
+            }
+        }
+
+        // After a move has been played and the board has settled: the match reactions, again while
+        // one asks to repeat, then the move reactions once; a move reaction that changed the board
+        // lets the match reactions run again.
+        protected IEnumerator Reactions() {
+            bool moveReactionsDone = false;
+            int passes = 0;
+            while (true) {
+                bool repeat = false;
+                yield return StartCoroutine(RunReactions(ReactionType.Match, r => repeat |= r == ReactionResult.GravityAndRepeate));
+                OnReactionPass();
+                if (requireAddMatchReaction) {
+                    requireAddMatchReaction = false;
+                    repeat = true;
+                }
+                if (repeat && ++passes < maxReactionPasses) continue;
+                if (moveReactionsDone) break;
+                moveReactionsDone = true;
+                bool changed = false;
+                yield return StartCoroutine(RunReactions(ReactionType.Move, r => changed |= r != ReactionResult.Complete));
+                if (!changed) break;
+            }
+        }
+
+        // A pass of the match reactions is over.
+        protected virtual void OnReactionPass() { }
+
+        IEnumerator RunReactions(ReactionType type, Action<ReactionResult> onResult) {
+            if (session.reactions == null) yield break;
+            foreach (Reaction reaction in session.reactions.Where(r => r.GetReactionType() == type).ToList()) {
+                if (!Ready(reaction)) continue;
+                ReactionResult? result = null;
+                yield return StartCoroutine(React(reaction, r => result = r));
+                if (result == null) continue;
+                if (result != ReactionResult.Complete) yield return StartCoroutine(Gravity());
+                onResult(result.Value);
+            }
+        }
+
+        // Plays the reaction until it yields its result; what else it yields is waited for.
+        IEnumerator React(Reaction reaction, Action<ReactionResult> onResult) {
+            IEnumerator routine = reaction.React();
+            if (routine == null) yield break;
+            while (true) {
+                try {
+                    if (!routine.MoveNext()) yield break;
+                } catch (Exception e) {
+                    Debug.LogException(e);
+                    yield break;
+                }
+                if (routine.Current is ReactionResult result) {
+                    onResult(result);
+                    yield break;
+                }
+                yield return routine.Current;
+            }
+        }
+
+        // Every goal reached; with no goals, the first star's score.
+        public virtual bool IsTargetReached() {
+            List<ILevelGoal> goals = session.GetGoals().ToList();
+            if (goals.Count > 0) return goals.All(g => g.IsComplete());
+            return session.GetScore() >= Mathf.Max(1, session.design.firstStarScore);
+        }
+
+        public virtual bool IsFailed() {
+            return session.GetGoals().Any(g => g.IsFailed());
+        }
+
+        // Waits for the effects still flying to the goal counters (at most a few seconds).
+        protected IEnumerator WaitForEffects() {
+            float until = Time.time + 5f;
+            while (ILiveContent.Contains<StrikeEffect>() && Time.time < until) yield return null;
+        }
+
         public void Complete() {
-            if (mode == PlayingMode.Complete || mode == PlayingMode.Failed) return;
+            if (mode == PlayingMode.Bonus || mode == PlayingMode.Complete || mode == PlayingMode.Failed) return;
             targetIsReached = true;
             StopAllCoroutines();
             StartCoroutine(CompleteRoutine());
@@ -103,27 +199,92 @@ namespace Yurowm.GameCore {
         IEnumerator CompleteRoutine() {
             SetMode(PlayingMode.Bonus);
             yield return StartCoroutine(Bonus());
+            yield return StartCoroutine(WaitForEffects());
             SetMode(PlayingMode.Complete);
+            SaveResult(true);
             Project.onLevelComplete.Invoke();
+            BerryAnalytics.Event("Level Complete", session.SessionEventKeys());
             yield return new WaitForSeconds(endDelay);
             if (!string.IsNullOrEmpty(completePage)) UIAssistant.main.ShowPage(completePage);
         }
 
-        // What remains of the moves turns into score (rules may play bombs instead).
+        // Each move left hits a random chip and scores bonusMoveScore; then the board settles and
+        // the scene's complete bonuses play.
         protected virtual IEnumerator Bonus() {
-            yield break;
+            while (session.GetMovesCount() > 0) {
+                session.BurnMoves(1);
+                session.AddScorePoint(bonusMoveScore);
+                Slot slot = Slot.allActive.Values.Where(s => s.IsMatchable).GetRandom();
+                if (slot) slot.HitAndScore(new HitContext(slot, HitReason.Reaction));
+                yield return new WaitForSeconds(bonusMoveDelay);
+            }
+            yield return StartCoroutine(Gravity());
+            SetMode(PlayingMode.Bonus);
+            foreach (CompleteBonus prefab in Content.GetPrefabList<CompleteBonus>()) {
+                CompleteBonus bonus = Content.Emit(prefab);
+                if (!bonus) continue;
+                yield return StartCoroutine(bonus.Logic());
+                while (!bonus.IsComplete()) yield return null;
+                bonus.Kill();
+            }
+        }
+
+        // The level's statistics (best score, plays) and, on a win, the stars' coin reward.
+        void SaveResult(bool win) {
+            int score = session.GetScore();
+            if (win) {
+                int oldStars = StarsOf(CurrentUser.main.GetSession(LevelAssistant.curMode).GetScore(session.level));
+                int newStars = StarsOf(score);
+                SessionAssistant.winSessionCounter++;
+                if (MyWinRewardManager.main) MyWinRewardManager.main.SetReward(Mathf.Max(0, newStars - oldStars));
+            }
+            CurrentUser.main.UpdateLevelStatistic(LevelAssistant.curMode, session.level, s => {
+                s.totalCount++;
+                if (win) s.bestScore = Mathf.Max(s.bestScore, score);
+            });
+            CurrentUser.main.Save();
+        }
+
+        int StarsOf(int score) {
+            LevelDesign d = session.design;
+            int stars = 0;
+            if (score >= d.firstStarScore) stars++;
+            if (score >= d.secondStarScore) stars++;
+            if (score >= d.thirdStarScore) stars++;
+            return score > 0 ? stars : 0;
         }
 
         public void Fail() {
-            if (mode == PlayingMode.Complete || mode == PlayingMode.Failed) return;
+            if (mode == PlayingMode.Bonus || mode == PlayingMode.Complete || mode == PlayingMode.Failed) return;
             StopAllCoroutines();
             StartCoroutine(FailRoutine());
         }
 
+        // The failed-target effect (a scene prefab, when there is one) carries off a piece of each
+        // goal that was not reached.
         IEnumerator FailRoutine() {
             SetMode(PlayingMode.Failed);
+            yield return StartCoroutine(WaitForEffects());
+            FaildedTargetEffect prefab = Content.GetPrefab<FaildedTargetEffect>();
+            if (prefab) {
+                List<FaildedTargetEffect> effects = new List<FaildedTargetEffect>();
+                foreach (ILevelGoal goal in session.GetGoals().Where(g => !g.IsComplete())) {
+                    ISlotContent target = goal.GetFailedTarget();
+                    if (!target) continue;
+                    FaildedTargetEffect effect = Content.Emit(prefab);
+                    effect.SetTarget(target);
+                    effect.Play();
+                    effects.Add(effect);
+                }
+                while (effects.Any(e => e && e.isAlive && !e.IsComplete())) yield return null;
+                // The end of the Eat clip (its animation event in the scene) takes the eaten copy away.
+                foreach (FaildedTargetEffect e in effects)
+                    if (e) e.OnEatAnimation();
+            }
             while (isFailedAnimation) yield return null;
+            SaveResult(false);
             Project.onLevelFailed.Invoke();
+            BerryAnalytics.Event("Level Failed", session.SessionEventKeys());
             yield return new WaitForSeconds(endDelay);
             if (!string.IsNullOrEmpty(failPage)) UIAssistant.main.ShowPage(failPage);
         }

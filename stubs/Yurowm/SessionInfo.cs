@@ -1,6 +1,6 @@
 // Replacement for the match-3 framework's SessionInfo: one play of a level. It holds the design, the
-// rule that runs it, the score, the moves left and the colour mask (the level's colours mapped to
-// the ones in play this time, drawn from Project.randomSeed).
+// rule that runs it, the level's goals and the field reactions, the score, the moves left and the
+// colour mask (the level's colours mapped to the ones in play this time, drawn from Project.randomSeed).
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
@@ -32,6 +32,8 @@ namespace Yurowm.GameCore {
         public bool isAntigravitationMode;
         public bool boosterSelected { get; set; }
         public int matchCount;
+        public List<Reaction> reactions = new List<Reaction>();
+        List<ILevelGoal> goals = new List<ILevelGoal>();
 
         int score;
         int movesCount;
@@ -119,6 +121,31 @@ namespace Yurowm.GameCore {
         public void BurnMoves(int count) {
             movesCount = Mathf.Max(0, movesCount - count);
             Project.onMoveCountChange.Invoke();
+        }
+
+        // The goals of the level: one live goal (a Content prefab named by the level) for each.
+        public void CreateGoals() {
+            goals.Clear();
+            foreach (LevelGoalInfo info in design.goals) {
+                ILevelGoal prefab = Content.GetPrefab<ILevelGoal>(info.name);
+                if (!prefab) {
+                    Debug.LogError("SessionInfo: no level goal '" + info.name + "' for level " + design.number);
+                    continue;
+                }
+                ILevelGoal goal = Content.Emit(prefab);
+                if (FieldAssistant.main && FieldAssistant.main.sceneFolder) goal.transform.SetParent(FieldAssistant.main.sceneFolder, false);
+                goal.Setup(this, info);
+                goals.Add(goal);
+            }
+        }
+
+        public IEnumerable<ILevelGoal> GetGoals() {
+            goals.RemoveAll(g => !g);
+            return goals;
+        }
+
+        public bool IsLevelGoal<T>() {
+            return GetGoals().Any(g => g is T);
         }
 
         public string[] SessionEventKeys() {

@@ -1,0 +1,167 @@
+// Replacement for the match-3 framework's MatchClickRule: the click (tap) mode. The player taps a
+// chip; its group (the chips of the same colour joined to it through straight neighbours) is hit
+// when it has two or more, which spends a move; the board falls and refills and the reactions run.
+// The level is complete when its goals are reached (no goals: the first star's score) and failed
+// when the moves run out first. When no group is left, the chips are shuffled.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+
+namespace Yurowm.GameCore {
+    public class MatchClickRule : LevelRule {
+        // The chips of the player's last tap, for the match reactions (the match reactor counts them).
+        public static int MyMatchingCount { get; set; }
+
+        static MatchClickRule() {
+            EngineLoop.onReset += () => MyMatchingCount = 0;
+        }
+
+        public int minGroupSize = 2;
+
+        public override void Initialize(SessionInfo session) {
+            base.Initialize(session);
+            MyMatchingCount = 0;
+        }
+
+        protected override IEnumerator Gameplay() {
+            yield return StartCoroutine(Gravity());
+            while (true) {
+                yield return StartCoroutine(WaitForEffects());
+                if (IsTargetReached()) {
+                    Complete();
+                    yield break;
+                }
+                if (session.GetMovesCount() <= 0 || IsFailed()) {
+                    Fail();
+                    yield break;
+                }
+                if (!HasGroup()) yield return StartCoroutine(Shuffle());
+
+                // A tap on a chip without a group does nothing.
+                WaitForMove();
+                Slot tapped = null;
+                List<Slot> group = new List<Slot>();
+                while (group.Count < minGroupSize) {
+                    yield return null;
+                    tapped = TakeTap();
+                    group.Clear();
+                    if (tapped) MyMatcher(group, tapped);
+                }
+
+                SetMode(PlayingMode.Matching);
+                session.SpendMove();
+                MyMatchingCount = group.Count;
+                bool matched = false;
+                MyMatch(tapped, group, () => matched = true);
+                while (!matched) yield return null;
+                yield return StartCoroutine(Gravity());
+                yield return StartCoroutine(Reactions());
+            }
+        }
+
+        Slot pressed;
+
+        // A tap: the pointer pressed and released over the same slot.
+        Slot TakeTap() {
+            Slot result = null;
+            if (Input.GetMouseButtonDown(0)) pressed = SlotAt(Input.mousePosition);
+            if (Input.GetMouseButtonUp(0)) {
+                Slot released = SlotAt(Input.mousePosition);
+                if (released && released == pressed) result = released;
+                pressed = null;
+            }
+            return result;
+        }
+
+        // The slot under a screen position.
+        public static Slot SlotAt(Vector3 screenPosition) {
+            Camera camera = Camera.main ? Camera.main : GameCamera.camera;
+            if (!camera) return null;
+            Vector3 point = camera.ScreenToWorldPoint(screenPosition);
+            float half = FieldAssistant.SlotOffset / 2f;
+            foreach (Slot slot in Slot.allActive.Values) {
+                Vector3 p = slot.transform.position;
+                if (Mathf.Abs(point.x - p.x) <= half && Mathf.Abs(point.y - p.y) <= half) return slot;
+            }
+            return null;
+        }
+
+        // The group of start: the matchable slots of the same colour joined to it through straight
+        // neighbours, start first.
+        public void MyMatcher(List<Slot> result, Slot start) {
+            if (!start || !start.IsMatchable || !ItemColorUtils.IsColored(start.color)) return;
+            ItemColor color = start.color;
+            Queue<Slot> queue = new Queue<Slot>();
+            if (!result.Contains(start)) result.Add(start);
+            queue.Enqueue(start);
+            while (queue.Count > 0) {
+                Slot slot = queue.Dequeue();
+                foreach (Slot near in slot.nearStraightSlot.Values) {
+                    if (!near || result.Contains(near) || !near.IsMatchable) continue;
+                    if (!ItemColorUtils.IsMatchWith(color, near.color)) continue;
+                    result.Add(near);
+                    queue.Enqueue(near);
+                }
+            }
+        }
+
+        // Hits the group as one match from origin (its score goes to the session) and calls
+        // onComplete once its pieces are gone.
+        public void MyMatch(Slot origin, List<Slot> group, Action onComplete) {
+            StartCoroutine(Matching(origin, group.ToList(), onComplete));
+        }
+
+        // The match plays from the next frame, once the piece that started it has finished its own
+        // part (a reactor hides itself after calling this).
+        IEnumerator Matching(Slot origin, List<Slot> group, Action onComplete) {
+            yield return null;
+            matchDate++;
+            session.matchCount++;
+            HitContext context = new HitContext(group, HitReason.Matching, origin);
+            List<ISlotContent> hit = group.Where(s => s).SelectMany(s => s.Content()).ToList();
+            foreach (Slot slot in group)
+                if (slot) slot.HitAndScore(context);
+            float until = Time.time + 5f;
+            while (hit.Any(c => c && c.isAlive && c.destroying) && Time.time < until) yield return null;
+            if (onComplete != null) onComplete();
+        }
+
+        protected override void OnReactionPass() {
+            MyMatchingCount = 0;
+        }
+
+        // Is there a group to tap?
+        public bool HasGroup() {
+            List<Slot> seen = new List<Slot>();
+            foreach (Slot slot in Slot.allActive.Values) {
+                if (seen.Contains(slot) || !slot.IsMatchable) continue;
+                List<Slot> group = new List<Slot>();
+                MyMatcher(group, slot);
+                if (group.Count >= minGroupSize) return true;
+                seen.AddRange(group);
+            }
+            return false;
+        }
+
+        // Deals the free chips out again over their slots until a group is there.
+        IEnumerator Shuffle() {
+            List<Slot> slots = Slot.allActive.Values.Where(s => s.IsMatchable && s.chip is IColored).ToList();
+            if (slots.Count < minGroupSize) yield break;
+            SetMode(PlayingMode.Gravity);
+            List<IChip> chips = slots.Select(s => s.chip).ToList();
+            for (int attempt = 0; attempt < 20; attempt++) {
+                chips.Shuffle();
+                for (int i = 0; i < slots.Count; i++) {
+                    Vector3 position = chips[i].transform.position;
+                    slots[i].AttachContent(chips[i]);
+                    chips[i].transform.position = position;
+                }
+                if (HasGroup()) break;
+            }
+            Project.OnMyShuffle.Invoke();
+            yield return StartCoroutine(FieldAssistant.main.Falling());
+        }
+    }
+}
