@@ -13,7 +13,7 @@ using UnityEngine.UI;
 namespace Player {
     public static class Game {
         // Settings (environment variables): the data folder, the system language, the internet state,
-        // the version file's URL and the game server's replies file.
+        // the version file's URL, the game server's replies file and the random seed.
         public static void ApplySettings() {
             Application.persistentDataPath = Environment.GetEnvironmentVariable("GAME_DATA") ?? Path.Combine(Environment.CurrentDirectory, "data");
             string language = Environment.GetEnvironmentVariable("GAME_LANGUAGE");
@@ -22,6 +22,8 @@ namespace Player {
                 ? NetworkReachability.NotReachable : NetworkReachability.ReachableViaLocalAreaNetwork;
             GameScene.gameVersionUrl = Environment.GetEnvironmentVariable("GAME_VERSION_URL") ?? "";
             GameSparks.Core.GS.RepliesFile = Environment.GetEnvironmentVariable("GAME_SPARKS_REPLIES");
+            string seed = Environment.GetEnvironmentVariable("GAME_SEED");
+            if (!string.IsNullOrEmpty(seed)) UnityEngine.Random.InitState(int.Parse(seed));
         }
 
         public static void Start() {

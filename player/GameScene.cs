@@ -19,7 +19,7 @@ namespace Player {
             Transform m = managers.transform;
             Builder.Make<Project>(m, "Project", "gameVersion", 1, "gameVersionUrl", gameVersionUrl);
             UIAssistant ui = Builder.Make<UIAssistant>(m, "UIAssistant");
-            Builder.Make<Content>(m, "Content");
+            Content content = Builder.Make<Content>(m, "Content");
             Builder.Make<ProfileAssistant>(m, "ProfileAssistant");
             Builder.Make<Online>(m, "Online");
             Builder.Make<LocalizationAssistant>(m, "LocalizationAssistant");
@@ -28,6 +28,7 @@ namespace Player {
             Builder.Make<Advertising>(m, "Advertising");
             MapPages.BuildManagers(m);
             Builder.Make<LevelAssistant>(m, "LevelAssistant", "lmDisplayer", null);
+            FieldPages.BuildManagers(m, content);
             Builder.Make<SessionAssistant>(m, "SessionAssistant");
 
             GameObject canvas = new GameObject("Canvas", typeof(RectTransform));
@@ -64,6 +65,7 @@ namespace Player {
             Page(ui, "AllHide");
             Page(ui, "SelectSavedDataWindow", select.GetComponent<CPanel>());
             MapPages.BuildPopups(ui, pages, levelList);
+            FieldPages.BuildPages(ui, pages);
 
             Builder.Make<Question>(canvas.transform, "Question", "windowPrefab", QuestionWindowPrefab());
         }

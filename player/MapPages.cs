@@ -30,7 +30,7 @@ namespace Player {
                 "levelBtn", NodePrefab("LevelButton", false, help.transform), "levelBtn_WIP", null, "levelAvata", null,
                 "lPrefabInfos", new List<PrefabInfo> { new PrefabInfo { key = "inviteCharacter", prefab = invite.transform } },
                 "startLevelButtonHelpIndicatorPreb", Builder.Prefab<Text>("StartLevelHelp").transform,
-                "painterBlockRocketEffect", null, "effect", null);
+                "painterBlockRocketEffect", null, "effect", null, "myCoinRewardMakerPrefab", FieldPages.CoinRewardMakerPrefab());
         }
 
         public static CPanel BuildLevelList(UIAssistant ui, Transform pages) {
@@ -66,6 +66,9 @@ namespace Player {
                 mark.transform.SetParent(minimap.transform, false);
                 ((RectTransform) mark.transform).anchoredPosition = new Vector2(end == "minimapTop" ? 400f : -400f, 0f);
             }
+
+            Builder.Make<CollectStarRewardManager>(levelList.transform, "starReward", "rewardItems",
+                new List<RewardItem> { new RewardItem { item = ItemID.coin, itemCount = 100 } });
 
             foreach (LevelAssistant.MyLevelMode mode in new[] { LevelAssistant.MyLevelMode.ClickMode, LevelAssistant.MyLevelMode.SwapMode, LevelAssistant.MyLevelMode.ChainMode }) {
                 LevelModeChangeBtn modeBtn = Builder.Make<LevelModeChangeBtn>(levelList.transform, mode + "Btn", "button", null, "mode", mode);

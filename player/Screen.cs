@@ -17,7 +17,39 @@ namespace Player {
             UIAssistant ui = UnityEngine.Object.FindObjectOfType<UIAssistant>(true);
             if (ui && ui.GetCurrentPage() != null) sb.AppendLine("page " + ui.GetCurrentPage().name);
             foreach (GameObject root in EngineLoop.SceneRoots()) Append(sb, root, 1);
+            if (SessionInfo.current != null && Slot.all.Count > 0) Board(sb);
             return sb.ToString();
+        }
+
+        // The board, top row first: each slot's chip by its colour's initial, another piece by the
+        // start of its name, "." for an empty slot and a blank where there is no slot.
+        static void Board(StringBuilder sb) {
+            sb.AppendLine("board (moves " + SessionInfo.current.GetMovesCount() + ", score " + SessionInfo.current.GetScore() + ")");
+            int maxX = 0, maxY = 0;
+            foreach (int2 p in Slot.all.Keys) {
+                maxX = Mathf.Max(maxX, p.x);
+                maxY = Mathf.Max(maxY, p.y);
+            }
+            for (int y = maxY; y >= 0; y--) {
+                sb.Append(y.ToString().PadLeft(4)).Append(':');
+                for (int x = 0; x <= maxX; x++) {
+                    Slot slot;
+                    Slot.all.TryGetValue(new int2(x, y), out slot);
+                    sb.Append(' ').Append(slot ? Cell(slot) : "  ");
+                }
+                sb.AppendLine();
+            }
+            sb.Append("     ");
+            for (int x = 0; x <= maxX; x++) sb.Append(' ').Append(x.ToString().PadLeft(2));
+            sb.AppendLine();
+        }
+
+        static string Cell(Slot slot) {
+            ISlotContent content = slot.GetCurrentContent();
+            if (!content) return " .";
+            if (content is SimpleChip chip) return " " + chip.color.ToString().Substring(0, 1);
+            string name = content.GetType().Name;
+            return name.Substring(0, 2);
         }
 
         // Returns whether the object or anything under it was shown.

@@ -14,6 +14,8 @@ public class LevelMapAssistant : MonoBehaviourAssistant<LevelMapAssistant> {
 
     public int levelsPerEpisode = 20;
     public List<GameObject> episodeIcons = new List<GameObject>();
+    // The board backgrounds, one an episode in order (the last serves the episodes past the list).
+    public List<MyFieldBGItem> fieldBGs = new List<MyFieldBGItem>();
     public float mapSize = 1080f;
     public int focusedEpisodeIndex;
 
@@ -84,5 +86,22 @@ public class LevelMapAssistant : MonoBehaviourAssistant<LevelMapAssistant> {
 
     public int GetMaxLocationOrder() {
         return lepisodeInfo.Count - 1;
+    }
+
+    /// <summary>
+    /// A new copy of the board background of the level's episode, its order set to the episode's;
+    /// a blank one when the scene has none.
+    /// </summary>
+    public MyFieldBGItem CreateNewFieldBGByLevelNumber(int level) {
+        int order = GetLocationOrder(level);
+        MyFieldBGItem item;
+        if (fieldBGs.Count > 0) {
+            MyFieldBGItem prefab = fieldBGs.Find(x => x && x.order == order) ?? fieldBGs[Mathf.Min(order, fieldBGs.Count - 1)];
+            item = Instantiate(prefab);
+            item.name = prefab.name;
+        } else
+            item = new GameObject("FieldBG").AddComponent<MyFieldBGItem>();
+        item.order = order;
+        return item;
     }
 }

@@ -34,14 +34,25 @@ public class Run : IDisposable {
         }
     }
 
-    // Changes the saved player profile (CurrentUser's JSON in PlayerPrefs) between two runs.
-    public void EditProfile(Action<JObject> edit) {
+    // The saved player profile (CurrentUser's JSON in PlayerPrefs).
+    JObject Prefs() {
         string file = Path.Combine(data, "PlayerPrefs.json");
-        JObject prefs = JObject.Parse(File.ReadAllText(file));
+        return File.Exists(file) ? JObject.Parse(File.ReadAllText(file)) : JObject.Parse("{ ints: {}, floats: {}, strings: {} }");
+    }
+
+    public JObject Profile() {
+        JObject prefs = JObject.Parse(File.ReadAllText(Path.Combine(data, "PlayerPrefs.json")));
+        return JObject.Parse((string) prefs["strings"]["CurrentUser"]);
+    }
+
+    // Changes the saved player profile between two runs.
+    public void EditProfile(Action<JObject> edit) {
+        JObject prefs = Prefs();
         JObject user = JObject.Parse((string) prefs["strings"]["CurrentUser"] ?? "{ items: { life: 5 }, values: {}, sessions: {} }");
         edit(user);
         prefs["strings"]["CurrentUser"] = user.ToString();
-        File.WriteAllText(file, prefs.ToString());
+        Directory.CreateDirectory(data);
+        File.WriteAllText(Path.Combine(data, "PlayerPrefs.json"), prefs.ToString());
     }
 
     // Best scores of a mode's levels, as the profile keeps them.
@@ -53,7 +64,10 @@ public class Run : IDisposable {
         });
     }
 
-    public void Dispose() {
+    // Forgets all that the runs saved: the next run starts as a first launch.
+    public void Forget() {
         if (Directory.Exists(data)) Directory.Delete(data, true);
     }
+
+    public void Dispose() { Forget(); }
 }

@@ -168,8 +168,18 @@ namespace Yurowm.GameCore {
             return row > SessionInfo.current.deepIndex + HalfHeight;
         }
 
+        // On a deep level: when none of the pieces still wanted is in view and some are below it,
+        // the view moves down until the highest of them is MoveThreshold rows over its bottom;
+        // ChangeIndexInfinity when none is left.
         public override int ChangeDeepIndex() {
-            return _ChangeDeepIndex = 0;
+            SessionInfo s = session ?? SessionInfo.current;
+            if (s == null || !s.design.deep || !target) return _ChangeDeepIndex = 0;
+            List<ISlotContent> targets = ILiveContent.GetAll(c => c.slot && CheckTargets(c), target);
+            if (targets.Count == 0) return _ChangeDeepIndex = ChangeIndexInfinity;
+            if (targets.Any(c => c.slot.position.y >= s.activeArea.down && c.slot.position.y <= s.activeArea.up)) return _ChangeDeepIndex = 0;
+            List<int> below = targets.Select(c => c.slot.position.y).Where(y => y < s.activeArea.down).ToList();
+            if (below.Count == 0) return _ChangeDeepIndex = 0;
+            return _ChangeDeepIndex = below.Max() - MoveThreshold - s.deepIndex;
         }
 
         public override ISlotContent GetFailedTarget() {

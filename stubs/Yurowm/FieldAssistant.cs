@@ -39,6 +39,9 @@ public class FieldAssistant : MonoBehaviourAssistant<FieldAssistant> {
 
         sceneFolder = new GameObject("Field").transform;
         sceneFolder.SetParent(transform, false);
+        // A deep level's rows stand on the field's origin, row y between y and y + 1 slots up (the
+        // deep mask is placed by row numbers).
+        if (design.deep) sceneFolder.localPosition = new Vector3(0, height * SlotOffset / 2f, 0);
 
         foreach (SlotSettings settings in design.slots)
             CreateSlot(settings);
@@ -68,8 +71,28 @@ public class FieldAssistant : MonoBehaviourAssistant<FieldAssistant> {
             extension.Setup(info);
         }
 
-        if (GameCamera.main)
+        if (design.deep) {
+            foreach (Slot slot in Slot.all.Values)
+                slot.isActiveSlot = slot.position.y <= session.activeArea.up && slot.position.y >= session.activeArea.down;
+            Slot.RefreshAllActive();
+            Slot.AllCulculateFallingSlot();
+            ShowActiveArea(session);
+        } else if (GameCamera.main)
             GameCamera.main.ShowField(sceneFolder.position, Mathf.Max(width, height) * SlotOffset * 0.5f + GameCamera.main.fieldMargin);
+    }
+
+    // Frames the rows of the session's active area (the view of a deep level).
+    public void ShowActiveArea(SessionInfo session) {
+        if (!GameCamera.main) return;
+        int rows = session.activeArea.up - session.activeArea.down + 1;
+        Vector3 center = (GetPosition(new int2(0, session.activeArea.down)) + GetPosition(new int2(width - 1, session.activeArea.up))) / 2f;
+        GameCamera.main.ShowField(center, Mathf.Max(width, rows) * SlotOffset * 0.5f + GameCamera.main.fieldMargin);
+    }
+
+    // New chips come in through generators and, on a deep level, through the top row of the view.
+    static bool IsGenerator(Slot slot, SessionInfo session) {
+        if (slot.generator) return true;
+        return session != null && session.design != null && session.design.deep && slot.position.y == session.activeArea.up;
     }
 
     Slot CreateSlot(SlotSettings settings) {
@@ -228,7 +251,7 @@ public class FieldAssistant : MonoBehaviourAssistant<FieldAssistant> {
                     break;
                 }
             }
-            foreach (Slot slot in Slot.allActive.Values.Where(s => s.generator).ToList()) {
+            foreach (Slot slot in Slot.allActive.Values.Where(s => IsGenerator(s, session)).ToList()) {
                 if (!CanTakeChip(slot)) continue;
                 IChip prefab = Content.GetPrefab<IChip>(defaultChip);
                 if (!prefab) break;

@@ -36,17 +36,18 @@ namespace Yurowm.GameCore {
             _camera = GetComponent<Camera>();
         }
 
-        // The lower-left and upper-right corners of what the camera sees, in world space.
-        public static void GetCorner(out Vector3 min, out Vector3 max) {
+        // The upper-left and lower-right corners of what the camera sees, in world space (the deep
+        // mask takes the visible height as the first one's y less the second one's).
+        public static void GetCorner(out Vector3 topLeft, out Vector3 bottomRight) {
             Camera cam = camera;
             if (!cam) {
-                min = new Vector3(-5, -5, 0);
-                max = new Vector3(5, 5, 0);
+                topLeft = new Vector3(-5, 5, 0);
+                bottomRight = new Vector3(5, -5, 0);
                 return;
             }
-            min = cam.ScreenToWorldPoint(new Vector3(0, 0, 0));
-            max = cam.ScreenToWorldPoint(new Vector3(Screen.width, Screen.height, 0));
-            min.z = max.z = 0;
+            topLeft = cam.ScreenToWorldPoint(new Vector3(0, Screen.height, 0));
+            bottomRight = cam.ScreenToWorldPoint(new Vector3(Screen.width, 0, 0));
+            topLeft.z = bottomRight.z = 0;
         }
 
         public void ShowField(Vector3 center, float size) {

@@ -1,7 +1,7 @@
 // Replacement for the match-3 framework's LevelDesign: one level's data, read from the framework's
 // level file (plain XML, see Resources/ClickMode/_Num_1.xml). Preload reads the number and header;
 // Load reads the slots, their pieces, the goals and the extensions.
-//   <level number rule moves colors star1 star2 star3 [hard deep combo matchReaction matchReactionCount]>
+//   <level number rule moves colors star1 star2 star3 [hard deep combo matchReaction matchReactionCount booster]>
 //     <goals><goal name="..." key="value"/></goals>
 //     <slots><slot x y [generator]><content name="..." key="value"/></slot></slots>
 //     <extensions><extension name="..."><slot x y key="value"/></extension></extensions>
@@ -32,6 +32,8 @@ namespace Yurowm.GameCore {
         public bool isActiveMatchReaction;
         public int requireMatchReactionCount;
         public int width, height;
+        // A booster (Content prefab name) that the level offers armed and free at its start.
+        public string booster = "";
 
         public List<SlotSettings> slots = new List<SlotSettings>();
         public List<LevelGoalInfo> goals = new List<LevelGoalInfo>();
@@ -102,6 +104,7 @@ namespace Yurowm.GameCore {
             requireMatchReactionCount = Int(x, "matchReactionCount");
             width = Int(x, "width");
             height = Int(x, "height");
+            booster = Value(x, "booster") ?? "";
         }
 
         static IEnumerable<XElement> List(XElement x, string list, string item) {
@@ -149,6 +152,7 @@ namespace Yurowm.GameCore {
             if (hard) x.Add(new XAttribute("hard", true));
             if (deep) x.Add(new XAttribute("deep", true));
             if (comboNumber != 0) x.Add(new XAttribute("combo", comboNumber));
+            if (!string.IsNullOrEmpty(booster)) x.Add(new XAttribute("booster", booster));
             if (isActiveMatchReaction) x.Add(new XAttribute("matchReaction", true), new XAttribute("matchReactionCount", requireMatchReactionCount));
             x.Add(new XElement("goals", goals.Select(g => g.Serialize("goal"))));
             x.Add(new XElement("slots", slots.Select(s => {

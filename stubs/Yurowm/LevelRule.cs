@@ -21,6 +21,9 @@ namespace Yurowm.GameCore {
         // A pass of the match reactions that keeps asking for more stops here.
         public int maxReactionPasses = 50;
         public List<ScoreBonus> scoreBonus = new List<ScoreBonus>();
+        // What the out-of-moves offer gives, and its price in coins.
+        public int extraMovesCount = 5;
+        public int extraMovesPrice = 100;
 
         [System.NonSerialized] public SessionInfo session;
         public int matchDate { get; set; }
@@ -58,12 +61,24 @@ namespace Yurowm.GameCore {
             SetMode(PlayingMode.PreLevel);
             FieldAssistant.main.CreateField(session);
             session.CreateGoals();
+            EmitHelpers();
             InitializeReactions();
             UIAssistant.main.ShowPage("Field");
             Project.onMySessionStart.Invoke();
             Project.onLevelStart.Invoke();
             yield return null;
             yield return StartCoroutine(Gameplay());
+        }
+
+        // The rule's helpers: the Content prefabs of live content (not slot content) that play only
+        // with some rules and with this one, under the scene's "RuleHelpers" object (the combo meter).
+        protected virtual void EmitHelpers() {
+            GameObject root = ObjectTag.GetFirst("RuleHelpers");
+            foreach (ILiveContent prefab in Content.GetPrefabList<ILiveContent>(p => p is ILevelRuleExclusive && !(p is ISlotContent))) {
+                if (!((ILevelRuleExclusive) prefab).IsCompatibleWith(this)) continue;
+                ILiveContent helper = Content.Emit(prefab);
+                if (root) helper.transform.SetParent(root.transform, false);
+            }
         }
 
         // The play itself, until Complete or Fail; the rule decides what a move is.
@@ -170,6 +185,146 @@ namespace Yurowm.GameCore {
                 }
                 yield return routine.Current;
             }
+        }
+
+        // The moves have run out with the target not reached: the scene's out-of-moves window
+        // (NoMoreMove, "NoMoreMoves" panel) offers extraMovesCount moves for extraMovesPrice coins
+        // (the "Store" page opens when the player is short, and the offer comes back after it) or
+        // for a rewarded ad, each once a session. Gives true when the moves were added; giving up,
+        // or nothing left to offer, gives false.
+        protected IEnumerator OfferExtraMoves(Action<bool> result) {
+            NoMoreMove offer = NoMoreMove.main;
+            while (true) {
+                bool canAd = !isShowAdsExtraResource && Advertising.main && Advertising.main.CountOfReadyAds(AdType.Rewarded) > 0;
+                if (!offer || (isBuyExtraResource && !canAd)) {
+                    result(false);
+                    yield break;
+                }
+                // The panel is shown first, so the window that ShowWindow puts under it stays enabled.
+                UIAssistant.main.SetPanelVisible("NoMoreMoves");
+                offer.ShowWindow();
+                while (offer.Wait()) yield return null;
+                NoMoreMove.ResultMode answer = offer.GetResult();
+                if (answer == NoMoreMove.ResultMode.BuyBtn) {
+                    if (CurrentUser.main[ItemID.coin] < extraMovesPrice) {
+                        UIAssistant.main.ShowPage("Store");
+                        while (CurrentPage() == "Store") yield return null;
+                        if (CurrentPage() != "Field") UIAssistant.main.ShowPage("Field");
+                        continue;
+                    }
+                    CurrentUser.main[ItemID.coin] -= extraMovesPrice;
+                    CurrentUser.main.Save();
+                    isBuyExtraResource = true;
+                } else if (answer == NoMoreMove.ResultMode.ShowAdBtn) {
+                    isShowAdsExtraResource = true;
+                } else {
+                    result(false);
+                    yield break;
+                }
+                BerryAnalytics.Event("Extra Moves", "Level:" + session.level, "Way:" + answer);
+                if (MyGameAssistant.main) yield return StartCoroutine(MyGameAssistant.main.MakeExtraMove(extraMovesCount));
+                else session.AddMove(extraMovesCount);
+                result(true);
+                yield break;
+            }
+        }
+
+        static string CurrentPage() {
+            UIAssistant.Page page = UIAssistant.main ? UIAssistant.main.GetCurrentPage() : null;
+            return page != null ? page.name : null;
+        }
+
+        // Out of moves (or a goal lost): the offer of extra moves, else the level fails. True when
+        // the play goes on.
+        protected IEnumerator CheckMoves(Action<bool> goOn) {
+            if (IsFailed()) {
+                goOn(false);
+                yield break;
+            }
+            if (session.GetMovesCount() > 0) {
+                goOn(true);
+                yield break;
+            }
+            bool more = false;
+            yield return StartCoroutine(OfferExtraMoves(r => more = r));
+            goOn(more && session.GetMovesCount() > 0);
+        }
+
+        // A booster is armed for the player's next tap.
+        protected bool IsBoosterArmed() {
+            return session.boosterSelected && session.mBooster;
+        }
+
+        // The armed booster plays on the tapped slot instead of a move (an owned one is used up);
+        // then the board settles and the reactions run.
+        protected IEnumerator UseBooster(Slot target) {
+            IBooster prefab = session.mBooster;
+            bool free = session.freeBooster;
+            session.boosterSelected = false;
+            session.mBooster = null;
+            session.freeBooster = false;
+            if (!prefab || !target) yield break;
+            SetMode(PlayingMode.Matching);
+            if (!free) {
+                CurrentUser.main[prefab.itemID] = Mathf.Max(0, CurrentUser.main[prefab.itemID] - 1);
+                CurrentUser.main.Save();
+            }
+            IBooster booster = Instantiate(prefab, transform);
+            booster.name = prefab.name;
+            booster.Initialize();
+            yield return StartCoroutine(booster.Use(target));
+            Destroy(booster.gameObject);
+            yield return StartCoroutine(WaitForDestroying());
+            yield return StartCoroutine(Gravity());
+            yield return StartCoroutine(Reactions());
+        }
+
+        // Waits while content on the board plays its destruction (at most a few seconds).
+        protected IEnumerator WaitForDestroying() {
+            float until = Time.time + 5f;
+            while (Slot.all.Values.Any(s => s && s.Content().Any(c => c.destroying)) && Time.time < until) yield return null;
+        }
+
+        // Deep levels: after a move the goals may ask the view to move (the deepest ask wins); the
+        // rows that come into view join the play and those that leave it wait.
+        protected IEnumerator DeepStep() {
+            if (!session.design.deep) yield break;
+            int change = 0;
+            foreach (ILevelGoal goal in session.GetGoals()) {
+                int c = goal is IDeepLevelGoal deepGoal ? deepGoal.ChangeDeepIndex() : goal.ChangeDeepIndex();
+                if (c == 0 || c == CollectionGoal.ChangeIndexInfinity) continue;
+                if (change == 0 || c < change) change = c;
+            }
+            int height = session.design.height;
+            int index = Mathf.Clamp(session.deepIndex + change, 0, Mathf.Max(0, height - ILevelGoal.DHeight));
+            if (index == session.deepIndex) yield break;
+            session.deepIndex = index;
+            session.activeArea.down = index;
+            session.activeArea.up = Mathf.Min(height, index + ILevelGoal.DHeight) - 1;
+            Slot.DeActiveDeepModeSlot();
+            FieldAssistant.main.ShowActiveArea(session);
+            if (GameCamera.main) yield return new WaitForSeconds(GameCamera.main.moveTime);
+            foreach (SetDeepModeMask mask in FindObjectsOfType<SetDeepModeMask>()) mask.SetMask();
+            yield return StartCoroutine(Gravity());
+        }
+
+        // Deals the free coloured chips out again over their slots until hasMove (at most 20 times).
+        protected IEnumerator ShuffleUntil(Func<bool> hasMove) {
+            List<Slot> slots = Slot.allActive.Values.Where(s => s.IsMatchable && s.chip is IColored).ToList();
+            if (slots.Count < 2) yield break;
+            SetMode(PlayingMode.Gravity);
+            List<IChip> chips = slots.Select(s => s.chip).ToList();
+            for (int attempt = 0; attempt < 20; attempt++) {
+                chips.Shuffle();
+                for (int i = 0; i < slots.Count; i++) {
+                    Vector3 position = chips[i].transform.position;
+                    slots[i].AttachContent(chips[i]);
+                    chips[i].transform.position = position;
+                }
+                if (hasMove()) break;
+            }
+            Project.OnMyShuffle.Invoke();
+            yield return StartCoroutine(FieldAssistant.main.Falling());
         }
 
         // Every goal reached; with no goals, the first star's score.

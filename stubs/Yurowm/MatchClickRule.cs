@@ -33,13 +33,15 @@ namespace Yurowm.GameCore {
                     Complete();
                     yield break;
                 }
-                if (session.GetMovesCount() <= 0 || IsFailed()) {
+                bool goOn = true;
+                yield return StartCoroutine(CheckMoves(r => goOn = r));
+                if (!goOn) {
                     Fail();
                     yield break;
                 }
                 if (!HasGroup()) yield return StartCoroutine(Shuffle());
 
-                // A tap on a chip without a group does nothing.
+                // A tap on a chip without a group does nothing; with a booster armed, the tap is its.
                 WaitForMove();
                 Slot tapped = null;
                 List<Slot> group = new List<Slot>();
@@ -47,7 +49,13 @@ namespace Yurowm.GameCore {
                     yield return null;
                     tapped = TakeTap();
                     group.Clear();
+                    if (tapped && IsBoosterArmed()) break;
                     if (tapped) MyMatcher(group, tapped);
+                }
+                if (group.Count < minGroupSize) {
+                    yield return StartCoroutine(UseBooster(tapped));
+                    yield return StartCoroutine(DeepStep());
+                    continue;
                 }
 
                 SetMode(PlayingMode.Matching);
@@ -58,6 +66,7 @@ namespace Yurowm.GameCore {
                 while (!matched) yield return null;
                 yield return StartCoroutine(Gravity());
                 yield return StartCoroutine(Reactions());
+                yield return StartCoroutine(DeepStep());
             }
         }
 

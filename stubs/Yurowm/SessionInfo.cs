@@ -31,6 +31,9 @@ namespace Yurowm.GameCore {
         public int deepIndex;
         public bool isAntigravitationMode;
         public bool boosterSelected { get; set; }
+        // The booster armed for the player's next tap; a booster that the level offers costs no item.
+        public IBooster mBooster { get; set; }
+        public bool freeBooster;
         public int matchCount;
         public List<Reaction> reactions = new List<Reaction>();
         List<ILevelGoal> goals = new List<ILevelGoal>();
@@ -42,6 +45,7 @@ namespace Yurowm.GameCore {
 
         public SessionInfo(LevelDesign design) {
             this.design = design;
+            if (!design.IsLoaded()) design.Load();
             level = design.number;
             movesCount = design.movesCount;
             random = new System.Random(Project.randomSeed);
@@ -52,7 +56,23 @@ namespace Yurowm.GameCore {
 
             activeArea.down = 0;
             activeArea.up = Mathf.Max(0, design.height - 1);
+            // A deep level shows DHeight rows at a time, from its top down.
+            if (design.deep) {
+                deepIndex = Mathf.Max(0, design.height - ILevelGoal.DHeight);
+                activeArea.down = deepIndex;
+                activeArea.up = Mathf.Min(design.height, deepIndex + ILevelGoal.DHeight) - 1;
+            }
             isAntigravitationMode = design.extensions.Any(x => x.name == "AntiGravitation");
+
+            if (!string.IsNullOrEmpty(design.booster)) {
+                IBooster booster = Content.GetPrefab<IBooster>(design.booster);
+                if (booster) {
+                    mBooster = booster;
+                    boosterSelected = true;
+                    freeBooster = true;
+                } else
+                    Debug.LogError("SessionInfo: no booster '" + design.booster + "' for level " + design.number);
+            }
 
             LevelRule prefab = design.type;
             if (prefab) {
@@ -115,6 +135,12 @@ namespace Yurowm.GameCore {
             movesCount = Mathf.Max(0, movesCount - 1);
             movesMade++;
             Project.onMoveCountChange.Invoke();
+        }
+
+        // A move of the player that also tells the combo meter of the swap mode how it went.
+        public void BurnMove(MyComboPower.Combo combo) {
+            SpendMove();
+            MyComboPower.SetComboCount(combo);
         }
 
         // Takes the given moves away without playing them (a burning fuse, a penalty).

@@ -6,7 +6,7 @@ using System.Collections.Generic;
 using UnityEngine;
 
 namespace Yurowm.GameCore {
-    public class SimpleChip : IChip, IColored, IDestroyable {
+    public class SimpleChip : IChip, IColored, IDestroyable, IDefaultSlotContent {
         [System.Serializable]
         public class ColorSprite {
             public ItemColor color;

@@ -1,0 +1,97 @@
+// The game scene's playing field, as the scene file would hold it: the field and its camera, the
+// pieces, rules and goals that Content hands out, the HUD of the "Field" page, the pause page and
+// the win ("YouWin") and fail ("YouLose") pages.
+using System.Collections.Generic;
+using TMPro;
+using UnityEngine;
+using UnityEngine.UI;
+using Yurowm.GameCore;
+
+namespace Player {
+    public static class FieldPages {
+        public static void BuildManagers(Transform managers, Content content) {
+            Builder.Make<FieldAssistant>(managers, "FieldAssistant", "defaultChip", "SimpleChip", "sceneFolder", null);
+            Builder.Make<MyWinRewardManager>(managers, "MyWinRewardManager", "collectionEffect", null);
+            Builder.Make<MySpawnPool>(managers, "MySpawnPool");
+            GameObject camera = new GameObject("MainCamera");
+            camera.tag = "MainCamera";
+            camera.AddComponent<Camera>().orthographic = true;
+            camera.AddComponent<GameCamera>();
+            foreach (string tag in new[] { "RuleHelpers", "BottomDeep", "MovesCounter", "EffectPool", "TestCoinStart", "TestCoinTarget2" })
+                Builder.Make<ObjectTag>(managers, tag, "tagName", tag);
+
+            Register(content, Builder.Prefab<MatchClickRule>("MatchClick", "completePage", "YouWin", "failPage", "YouLose"));
+            SimpleChip chip = Builder.Prefab<SimpleChip>("SimpleChip");
+            chip.gameObject.AddComponent<ContentAnimator>();
+            chip.gameObject.AddComponent<ContentSound>();
+            Register(content, chip);
+            TargetCounter counter = Builder.Prefab<TargetCounter>("TargetCounter");
+            Register(content, counter);
+            Register(content, Builder.Prefab<CollectionGoal>("CollectionGoal", "counter", counter, "collectionEffect", null));
+            Register(content, Builder.Prefab<ColorCollectionGoal>("ColorCollectionGoal", "counter", counter, "collectionEffect", null));
+        }
+
+        static void Register(Content content, Component prefab) { content.cItems.Add(prefab.gameObject); }
+
+        // Flies the coins of a reward to the coin counter, ten or one a piece.
+        public static Transform CoinRewardMakerPrefab() {
+            return Builder.Prefab<MyCoinRewardMaker>("CoinRewardMaker", "coin_10EffectPrefab", CoinEffectPrefab("Coins10"),
+                "coin_1EffectPrefab", CoinEffectPrefab("Coin1"), "tEffect", null).transform;
+        }
+
+        static GameObject CoinEffectPrefab(string name) {
+            // A pool item: its own gameObject and transform fields are set in its Awake.
+            MyCollectionEffect effect = Builder.Prefab<MyCollectionEffect>(name, "gameObject", null, "transform", null);
+            effect.speedTime = new FloatRange(0.2f, 0.4f);
+            effect.offsetRange = new Vector3(1f, 1f, 0f);
+            return ((Component) effect).gameObject;
+        }
+
+        public static void BuildPages(UIAssistant ui, Transform pages) {
+            CPanel field = GameScene.Panel<CPanel>(ui, pages, "Field", false);
+            Builder.Make<TargetPanel>(field.transform, "goals");
+            Text score = Builder.Make<Text>(field.transform, "score");
+            score.gameObject.AddComponent<ScoreCounter>();
+            Builder.Make<Image>(field.transform, "scoreBar").gameObject.AddComponent<ScoreBar>();
+            foreach (StarType star in new[] { StarType.First, StarType.Second, StarType.Third }) {
+                Image image = Builder.Make<Image>(field.transform, "star" + (int) star);
+                image.sprite = Resources.Load<Sprite>("star");
+                image.gameObject.AddComponent<StarImageActivator>().starType = star;
+            }
+            Button pause = Builder.Make<Button>(field.transform, "pauseBtn");
+            GameScene.Page(ui, "Field", field);
+
+            CPanel pausePage = GameScene.Panel<CPanel>(ui, pages, "Pause", false);
+            pause.onClick.AddPersistentListener(ui, "ShowPage", "Pause");
+            GameScene.BackButton(pausePage.transform, "continueBtn", true, null);
+            ActionButton(pausePage, "quitBtn", SessionAssistant.NextStep.JustQuit, true);
+            ActionButton(pausePage, "restartBtn", SessionAssistant.NextStep.RestartFromPause, true);
+            GameScene.Page(ui, "Pause", field, pausePage);
+
+            CPanel win = GameScene.Panel<CPanel>(ui, pages, "YouWin", false);
+            MyWinRewardWindow window = win.gameObject.AddComponent<MyWinRewardWindow>();
+            Builder.Set(window, "coinLbl", Builder.Make<TextMeshProUGUI>(win.transform, "coinLbl"));
+            window.star1 = StarImage(win, 1);
+            window.star2 = StarImage(win, 2);
+            window.star3 = StarImage(win, 3);
+            Builder.Make<MySessionPlayNextLevelBtn>(win.transform, "nextBtn");
+            ActionButton(win, "closeBtn", SessionAssistant.NextStep.JustQuit, false);
+            GameScene.Page(ui, "YouWin", win);
+
+            CPanel lose = GameScene.Panel<CPanel>(ui, pages, "YouLose", false);
+            Builder.Make<MySessionRestartLevelBtn>(lose.transform, "retryBtn");
+            ActionButton(lose, "closeBtn", SessionAssistant.NextStep.JustQuit, false);
+            GameScene.Page(ui, "YouLose", lose);
+        }
+
+        static GameObject StarImage(CPanel page, int number) {
+            Image image = Builder.Make<Image>(page.transform, "star" + number);
+            image.sprite = Resources.Load<Sprite>("star");
+            return image.gameObject;
+        }
+
+        static void ActionButton(CPanel page, string name, SessionAssistant.NextStep step, bool burnLife) {
+            MySessionActionBtn action = Builder.Make<MySessionActionBtn>(page.transform, name, "isBurnLife", burnLife, "Mode", step);
+        }
+    }
+}

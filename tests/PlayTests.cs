@@ -1,0 +1,118 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Xunit;
+
+public class PlayTests {
+    static readonly string[] toLevel1 = { "tap confirmBtn", "wait 1", "tap justPlayBtn", "wait 1", "tap 1", "wait 1", "tap playBtn", "wait 2" };
+
+    static Run NewRun() {
+        Run run = new Run();
+        run.settings["GAME_SEED"] = "7";
+        return run;
+    }
+
+    // Plays from the start with the taps so far, choosing each next tap from the board shown, until
+    // a page other than "Field" opens; returns the taps and the last screen.
+    static string PlayLevel(Run run, string[] start, Func<Board, string> choose, List<string> taps, Action setup = null) {
+        return PlayLevel(run, start, (b, screen) => choose(b), taps, setup);
+    }
+
+    static string PlayLevel(Run run, string[] start, Func<Board, string, string> choose, List<string> taps, Action setup = null) {
+        while (true) {
+            run.Forget();
+            if (setup != null) setup();
+            string screen = run.Play(start.Concat(taps).Append("screen").ToArray()).Last();
+            if (!screen.Contains("page Field")) return screen;
+            string tap = choose(new Board(screen), screen);
+            Assert.NotNull(tap);
+            taps.Add(tap);
+            taps.Add("wait 2");
+            Assert.True(taps.Count < 60, "the level does not end");
+        }
+    }
+
+    [Fact]
+    public void TapOnAGroupClearsItSpendsAMoveAndMovesTheCounters() {
+        using (Run run = NewRun()) {
+            string before = run.Play(toLevel1.Append("screen").ToArray()).Last();
+            Board board = new Board(before);
+            string group = board.Group();
+            run.Forget();
+            string tapped = run.Play(toLevel1.Concat(new[] { group, "wait 2", "screen" }).ToArray()).Last();
+            Board after = new Board(tapped);
+            Assert.Equal(board.moves - 1, after.moves);
+            Assert.True(after.score > 0);
+            Assert.Contains("label: \"12\"", before);
+            Assert.DoesNotContain("label: \"12\"", tapped);
+            Assert.Contains("score: \"" + after.score + "\"", tapped);
+
+            run.Forget();
+            string lone = run.Play(toLevel1.Concat(new[] { group, "wait 2", after.Lone(), "wait 2", "screen" }).ToArray()).Last();
+            Assert.Equal(after.moves, new Board(lone).moves);
+        }
+    }
+
+    [Fact]
+    public void ReachingTheGoalWinsPaysCoinsAndSavesTheBestScore() {
+        using (Run run = NewRun()) {
+            List<string> taps = new List<string>();
+            Assert.Contains("page YouWin", PlayLevel(run, toLevel1, b => b.Group(), taps));
+            run.Forget();
+            var screens = run.Play(toLevel1.Concat(taps).Concat(new[] { "wait 5", "screen", "tap closeBtn", "wait 3", "screen" }).ToArray());
+            int score = new Board(screens[0]).score;
+            Assert.InRange(score, 500, 899);
+            Assert.Contains("star2: [star]", screens[0]);
+            Assert.DoesNotContain("star3", screens[0].Substring(screens[0].IndexOf("YouWin")));
+            Assert.Equal(200, (int) run.Profile()["items"]["coin"]);
+            Assert.Equal(score, (int) run.Profile()["sessions"]["ClickMode"]["levels"]["1"]["bestScore"]);
+            Assert.Contains("page LevelList", screens[1]);
+            Assert.Contains("levelNumber2: \"2\"", screens[1]);
+        }
+    }
+
+    [Fact]
+    public void RunningOutOfMovesFailsTheLevel() {
+        using (Run run = NewRun()) {
+            string[] toLevel2 = { "tap confirmBtn", "wait 1", "tap justPlayBtn", "wait 1", "tap 2", "wait 1", "tap playBtn", "wait 2" };
+            // Taps avoid the colour that the goal counts, found as the one whose tap moved the counter.
+            List<string> colours = new List<string> { "R", "G", "B", "Y", "P", "O" };
+            string lastColour = null, lastGoal = null;
+            Func<Board, string, string> avoidGoal = (b, screen) => {
+                string goal = screen.Substring(screen.IndexOf("label: \"") + 8).Split('"')[0];
+                if (lastGoal != null && goal != lastGoal) colours.Remove(lastColour);
+                string tap = b.Group(colours.ToArray()) ?? b.Group();
+                lastColour = b.Colour(tap);
+                lastGoal = goal;
+                return tap;
+            };
+            List<string> taps = new List<string>();
+            string end = PlayLevel(run, toLevel2, avoidGoal, taps, () => run.SetBestScores("ClickMode", 600));
+            Assert.Contains("page YouLose", end);
+            Assert.Equal(0, new Board(end).moves);
+            Assert.Contains("retryBtn: [button]", end);
+        }
+    }
+
+    [Fact]
+    public void PauseQuitBurnsALifeAndRestartAndNextLevelOpenTheirPopups() {
+        using (Run run = NewRun()) {
+            var screens = run.Play(toLevel1.Concat(new[] { "tap pauseBtn", "wait 0.5", "tap quitBtn", "wait 3", "screen" }).ToArray());
+            Assert.Contains("page LevelList", screens[0]);
+            Assert.Equal(4, (int) run.Profile()["items"]["life"]);
+
+            run.Forget();
+            screens = run.Play(toLevel1.Concat(new[] { "tap pauseBtn", "wait 0.5", "tap restartBtn", "wait 3", "screen" }).ToArray());
+            Assert.Contains("page LevelSelectedPopup", screens[0]);
+
+            List<string> taps = new List<string>();
+            PlayLevel(run, toLevel1, b => b.Group(), taps);
+            run.Forget();
+            screens = run.Play(toLevel1.Concat(taps).Concat(new[] { "wait 5", "tap nextBtn", "wait 4", "screen" }).ToArray());
+            // Level 2's popup: no best stars yet, where level 1's shows the two just won.
+            Assert.Contains("page LevelSelectedPopup", screens[0]);
+            Assert.DoesNotContain("bestStars", screens[0]);
+            Assert.Equal(5, (int) run.Profile()["items"]["life"]);
+        }
+    }
+}
