@@ -29,6 +29,15 @@ namespace Player {
             Register(content, counter);
             Register(content, Builder.Prefab<CollectionGoal>("CollectionGoal", "counter", counter, "collectionEffect", null));
             Register(content, Builder.Prefab<ColorCollectionGoal>("ColorCollectionGoal", "counter", counter, "collectionEffect", null));
+
+            // Click mode's match reactor: a gauge that fills with matches, then a reactor rides a chip.
+            Register(content, Builder.Prefab<MatchReactorSpawner>("MatchReactorSpawner"));
+            MatchReactorSpawnEffect spawnEffect = Builder.Prefab<MatchReactorSpawnEffect>("MatchReactorSpawnEffect");
+            spawnEffect.speed = new FloatRange(5f, 8f);
+            spawnEffect.offsetDistace = new FloatRange(0.5f, 1f);
+            spawnEffect.offsetAngle = new FloatRange(-30f, 30f);
+            Register(content, spawnEffect);
+            Register(content, Builder.Prefab<MyMatchReactor>("MyMatchReactor", "effectGos", new GameObject[0], "slotRenderer", null, "parentChip", null));
         }
 
         static void Register(Content content, Component prefab) { content.cItems.Add(prefab.gameObject); }
@@ -59,6 +68,8 @@ namespace Player {
                 image.gameObject.AddComponent<StarImageActivator>().starType = star;
             }
             Button pause = Builder.Make<Button>(field.transform, "pauseBtn");
+            Builder.Make<TopPanelBGDisplayer>(field.transform, "topBar", "swapModeBG", TopBarPrefab("swapTopBar"),
+                "clickModeBG", TopBarPrefab("clickTopBar"), "chainModeBG", TopBarPrefab("chainTopBar"));
             GameScene.Page(ui, "Field", field);
 
             CPanel pausePage = GameScene.Panel<CPanel>(ui, pages, "Pause", false);
@@ -82,6 +93,12 @@ namespace Player {
             Builder.Make<MySessionRestartLevelBtn>(lose.transform, "retryBtn");
             ActionButton(lose, "closeBtn", SessionAssistant.NextStep.JustQuit, false);
             GameScene.Page(ui, "YouLose", lose);
+        }
+
+        static MyFieldTopPaneBG TopBarPrefab(string name) {
+            MyFieldTopPaneBG bar = Builder.Prefab<MyFieldTopPaneBG>(name, "myRT", null);
+            bar.myRT = (RectTransform) bar.transform;
+            return bar;
         }
 
         static GameObject StarImage(CPanel page, int number) {

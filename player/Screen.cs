@@ -1,6 +1,7 @@
 // What a player would see: each active object that shows something (texts, buttons, sliders),
 // under the active objects that hold it.
 using System.Collections.Generic;
+using System.Linq;
 using System.Globalization;
 using System.Text;
 using TMPro;
@@ -21,8 +22,9 @@ namespace Player {
             return sb.ToString();
         }
 
-        // The board, top row first: each slot's chip by its colour's initial, another piece by the
-        // start of its name, "." for an empty slot and a blank where there is no slot.
+        // The board, top row first: each slot's chip by its colour's initial ("*" after it when a
+        // modifier rides on it), another piece by the start of its name, "." for an empty slot and
+        // a blank where there is no slot.
         static void Board(StringBuilder sb) {
             sb.AppendLine("board (moves " + SessionInfo.current.GetMovesCount() + ", score " + SessionInfo.current.GetScore() + ")");
             int maxX = 0, maxY = 0;
@@ -39,7 +41,7 @@ namespace Player {
                 }
                 sb.AppendLine();
             }
-            sb.Append("     ");
+            sb.Append("    ");
             for (int x = 0; x <= maxX; x++) sb.Append(' ').Append(x.ToString().PadLeft(2));
             sb.AppendLine();
         }
@@ -47,7 +49,7 @@ namespace Player {
         static string Cell(Slot slot) {
             ISlotContent content = slot.GetCurrentContent();
             if (!content) return " .";
-            if (content is SimpleChip chip) return " " + chip.color.ToString().Substring(0, 1);
+            if (content is SimpleChip chip) return chip.color.ToString().Substring(0, 1) + (slot.GetAllModifier.Any() ? "*" : " ");
             string name = content.GetType().Name;
             return name.Substring(0, 2);
         }
@@ -72,7 +74,8 @@ namespace Player {
                 else if (c is TMP_Text tmp) parts.Add("\"" + tmp.text + "\"");
                 else if (c is Slider slider) parts.Add("slider " + slider.value.ToString("0.##", CultureInfo.InvariantCulture));
                 else if (c is Button button) parts.Add(button.interactable ? "[button]" : "[button, off]");
-                else if (c is Image image) parts.Add(image.sprite ? "[" + image.sprite.name + "]" : "[image]");
+                else if (c is Image image) parts.Add("[" + (image.sprite ? image.sprite.name : "image")
+                    + (image.fillAmount < 1f ? " " + Mathf.RoundToInt(image.fillAmount * 100f) + "%" : "") + "]");
                 else if (c is SpriteRenderer sprite && sprite.sprite) parts.Add("[" + sprite.sprite.name + "]");
                 else if (c is IPointerClickHandler) parts.Add("[tap]");
             }

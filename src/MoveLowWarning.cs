@@ -67,7 +67,7 @@ public class MoveLowWarning : MonoBehaviour
     {
 
         // More than 5 moves: stop any warning. 5 or fewer: start it.
-        if (SessionInfo.current.design.movesCount > 5)
+        if (SessionInfo.current.GetMovesCount() > 5)
         {
             if (isWarning)
             {

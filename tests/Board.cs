@@ -4,6 +4,8 @@ using System.Linq;
 
 public class Board {
     public readonly Dictionary<(int x, int y), string> cells = new Dictionary<(int x, int y), string>();
+    // The slots with a modifier on their chip (shown with "*").
+    public readonly HashSet<(int x, int y)> modified = new HashSet<(int x, int y)>();
     public readonly int moves, score;
 
     public Board(string screen) {
@@ -14,7 +16,11 @@ public class Board {
         foreach (string line in lines.Skip(1).Where(l => l.Contains(':'))) {
             int y = int.Parse(line.Substring(0, line.IndexOf(':')).Trim());
             string row = line.Substring(line.IndexOf(':') + 1);
-            for (int x = 0; x * 3 + 3 <= row.Length; x++) cells[(x, y)] = row.Substring(x * 3 + 1, 2).Trim();
+            for (int x = 0; x * 3 + 3 <= row.Length; x++) {
+                string cell = row.Substring(x * 3 + 1, 2).Trim();
+                if (cell.EndsWith("*")) modified.Add((x, y));
+                cells[(x, y)] = cell.TrimEnd('*');
+            }
         }
     }
 

@@ -18,12 +18,13 @@ public class PlayTests {
         return PlayLevel(run, start, (b, screen) => choose(b), taps, setup);
     }
 
-    static string PlayLevel(Run run, string[] start, Func<Board, string, string> choose, List<string> taps, Action setup = null) {
+    static string PlayLevel(Run run, string[] start, Func<Board, string, string> choose, List<string> taps, Action setup = null,
+        Func<string, bool> until = null) {
         while (true) {
             run.Forget();
             if (setup != null) setup();
             string screen = run.Play(start.Concat(taps).Append("screen").ToArray()).Last();
-            if (!screen.Contains("page Field")) return screen;
+            if (!screen.Contains("page Field") || until != null && until(screen)) return screen;
             string tap = choose(new Board(screen), screen);
             Assert.NotNull(tap);
             taps.Add(tap);
@@ -113,6 +114,22 @@ public class PlayTests {
             Assert.Contains("page LevelSelectedPopup", screens[0]);
             Assert.DoesNotContain("bestStars", screens[0]);
             Assert.Equal(5, (int) run.Profile()["items"]["life"]);
+        }
+    }
+
+    [Fact]
+    public void MatchesFillTheReactorGaugeThenAReactorSpawnsAndHits() {
+        using (Run run = NewRun()) {
+            string[] toLevel3 = { "tap confirmBtn", "wait 1", "tap justPlayBtn", "wait 1", "tap 3", "wait 1", "tap playBtn", "wait 2" };
+            List<string> taps = new List<string>();
+            string first = PlayLevel(run, toLevel3, (b, s) => b.Group(), taps, () => run.SetBestScores("ClickMode", 600, 800),
+                s => s.Contains("gage: [image"));
+            Assert.Contains("MatchReactorSpawner", first);
+            Assert.DoesNotContain("Sound: Spawn", run.log);
+            PlayLevel(run, toLevel3, (b, s) => b.Group(), taps, () => run.SetBestScores("ClickMode", 600, 800));
+            string level = run.log.Substring(run.log.LastIndexOf("Sound: LevelPlay"));
+            Assert.Contains("Sound: Spawn", level);
+            Assert.Contains("Sound: Hit", level.Substring(level.IndexOf("Sound: Spawn")));
         }
     }
 }
