@@ -13,6 +13,7 @@ namespace Player {
             Builder.Make<FieldAssistant>(managers, "FieldAssistant", "defaultChip", "SimpleChip", "sceneFolder", null);
             Builder.Make<MyWinRewardManager>(managers, "MyWinRewardManager", "collectionEffect", null);
             Builder.Make<MySpawnPool>(managers, "MySpawnPool");
+
             GameObject camera = new GameObject("MainCamera");
             camera.tag = "MainCamera";
             camera.AddComponent<Camera>().orthographic = true;
@@ -21,6 +22,31 @@ namespace Player {
                 Builder.Make<ObjectTag>(managers, tag, "tagName", tag);
 
             Register(content, Builder.Prefab<MatchClickRule>("MatchClick", "completePage", "YouWin", "failPage", "YouLose"));
+            Register(content, Builder.Prefab<MatchThreeSwapRule>("MatchThreeSwap", "completePage", "YouWin", "failPage", "YouLose"));
+            Register(content, Builder.Prefab<MatchChainRule>("MatchChain", "completePage", "YouWin", "failPage", "YouLose"));
+            LineBomb hLine = Builder.Prefab<LineBomb>("HLineBomb", "horizontal", true, "vertical", false);
+            foreach (Component bomb in new Component[] { hLine, Builder.Prefab<LineBomb>("VLineBomb", "horizontal", false, "vertical", true),
+                Builder.Prefab<LineBomb>("CrossBomb", "horizontal", true, "vertical", true), Builder.Prefab<SimpleBomb>("SimpleBomb") }) {
+                bomb.gameObject.AddComponent<ContentAnimator>();
+                bomb.gameObject.AddComponent<ContentSound>();
+                Register(content, bomb);
+            }
+            Register(content, Builder.Prefab<HammerBooster>("HammerBooster", "itemID", ItemID.glove));
+
+            // Swap mode's combo meter and chain mode's next-bomb sign.
+            NodeEffect node = Builder.Prefab<NodeEffect>("NodeEffect");
+            node.speed = new FloatRange(5f, 8f);
+            node.offsetDistace = new FloatRange(0.5f, 1f);
+            node.offsetAngle = new FloatRange(-30f, 30f);
+            Register(content, node);
+            MyComboPower combo = Builder.Prefab<MyComboPower>("MyComboPower", "nodeEffect", node, "reference", hLine, "mGo", null, "starteMark", null);
+            combo.mGo = combo.gameObject;
+            LinearAnimatior mark = Builder.Make<Image>(combo.transform, "starteMark").gameObject.AddComponent<LinearAnimatior>();
+            Builder.Set(combo, "starteMark", mark);
+            Register(content, combo);
+            MatchChainCombinationIndicator indicator = Builder.Prefab<MatchChainCombinationIndicator>("MatchChainCombinationIndicator", "mGo", null);
+            Builder.Set(indicator, "mGo", indicator.gameObject);
+            Register(content, indicator);
             SimpleChip chip = Builder.Prefab<SimpleChip>("SimpleChip");
             chip.gameObject.AddComponent<ContentAnimator>();
             chip.gameObject.AddComponent<ContentSound>();
@@ -71,6 +97,24 @@ namespace Player {
             Builder.Make<TopPanelBGDisplayer>(field.transform, "topBar", "swapModeBG", TopBarPrefab("swapTopBar"),
                 "clickModeBG", TopBarPrefab("clickTopBar"), "chainModeBG", TopBarPrefab("chainTopBar"));
             GameScene.Page(ui, "Field", field);
+
+            Builder.Make<MoveLowWarning>(field.transform, "moves", "endColor", Color.red);
+            BoosterPanel boosters = Builder.Make<BoosterPanel>(field.transform, "boosters");
+            Button hammer = Builder.Make<Button>(boosters.transform, "hammerBtn");
+            hammer.onClick.AddPersistentListener(boosters, "Select", "HammerBooster");
+            boosters.counters.Add(Builder.Make<Text>(hammer.transform, "HammerBooster"));
+            Builder.Make<MyAdRewardBoostItem>(field.transform, "adBooster");
+            SetDeepModeMask deepMask = Builder.Prefab<SetDeepModeMask>("DeepMask");
+            Builder.Make<MyFieldBgManager>(field.transform, "fieldBackground", "sMask", deepMask, "_maskBg", Builder.Prefab<DeepModeMasBg>("DeepModeMasBg"));
+
+            // Out of moves: the offer's window goes into this panel, over the field.
+            CPanel noMoreMoves = GameScene.Panel<CPanel>(ui, pages, "NoMoreMoves", false);
+            Builder.Make<NoMoreMove>(pages, "NoMoreMove", "windowPrefab", Builder.Prefab<NoMoreMoveWindow>("NoMoreMoveWindow").gameObject,
+                "windowRoot", noMoreMoves.transform);
+            CPanel store = GameScene.Panel<CPanel>(ui, pages, "Store", false);
+            Builder.Make<Text>(store.transform, "message").text = "Store";
+            GameScene.BackButton(store.transform, "closeBtn", true, null);
+            GameScene.Page(ui, "Store", store);
 
             CPanel pausePage = GameScene.Panel<CPanel>(ui, pages, "Pause", false);
             pause.onClick.AddPersistentListener(ui, "ShowPage", "Pause");

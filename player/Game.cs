@@ -13,7 +13,7 @@ using UnityEngine.UI;
 namespace Player {
     public static class Game {
         // Settings (environment variables): the data folder, the system language, the internet state,
-        // the version file's URL, the game server's replies file and the random seed.
+        // the version file's URL, the game server's replies file, the test level and the random seed.
         public static void ApplySettings() {
             Application.persistentDataPath = Environment.GetEnvironmentVariable("GAME_DATA") ?? Path.Combine(Environment.CurrentDirectory, "data");
             string language = Environment.GetEnvironmentVariable("GAME_LANGUAGE");
@@ -22,6 +22,14 @@ namespace Player {
                 ? NetworkReachability.NotReachable : NetworkReachability.ReachableViaLocalAreaNetwork;
             GameScene.gameVersionUrl = Environment.GetEnvironmentVariable("GAME_VERSION_URL") ?? "";
             GameSparks.Core.GS.RepliesFile = Environment.GetEnvironmentVariable("GAME_SPARKS_REPLIES");
+            // "SwapMode 1 ai": start that level of that folder at once, and let the bot play it.
+            string test = Environment.GetEnvironmentVariable("GAME_TEST_LEVEL");
+            if (!string.IsNullOrEmpty(test)) {
+                string[] parts = test.Split(' ');
+                PlayerPrefs.SetString("TestFolder", parts[0]);
+                PlayerPrefs.SetInt("TestLevel", int.Parse(parts[1]));
+                PlayerPrefs.SetInt("TestLevelAI", parts.Length > 2 && parts[2] == "ai" ? 1 : 0);
+            }
             string seed = Environment.GetEnvironmentVariable("GAME_SEED");
             if (!string.IsNullOrEmpty(seed)) UnityEngine.Random.InitState(int.Parse(seed));
         }

@@ -22,21 +22,22 @@ namespace Player {
             return sb.ToString();
         }
 
-        // The board, top row first: each slot's chip by its colour's initial ("*" after it when a
+        // The board's active slots, top row first: each slot's chip by its colour's initial ("*" after it when a
         // modifier rides on it), another piece by the start of its name, "." for an empty slot and
         // a blank where there is no slot.
         static void Board(StringBuilder sb) {
             sb.AppendLine("board (moves " + SessionInfo.current.GetMovesCount() + ", score " + SessionInfo.current.GetScore() + ")");
             int maxX = 0, maxY = 0;
-            foreach (int2 p in Slot.all.Keys) {
+            foreach (int2 p in Slot.all.Keys.Where(p => Slot.all[p].gameObject.activeInHierarchy)) {
                 maxX = Mathf.Max(maxX, p.x);
                 maxY = Mathf.Max(maxY, p.y);
             }
-            for (int y = maxY; y >= 0; y--) {
+            int minY = Slot.all.Where(s => s.Value.gameObject.activeInHierarchy).Min(s => s.Key.y);
+            for (int y = maxY; y >= minY; y--) {
                 sb.Append(y.ToString().PadLeft(4)).Append(':');
                 for (int x = 0; x <= maxX; x++) {
                     Slot slot;
-                    Slot.all.TryGetValue(new int2(x, y), out slot);
+                    if (Slot.all.TryGetValue(new int2(x, y), out slot) && !slot.gameObject.activeInHierarchy) slot = null;
                     sb.Append(' ').Append(slot ? Cell(slot) : "  ");
                 }
                 sb.AppendLine();
@@ -75,7 +76,8 @@ namespace Player {
                 else if (c is Slider slider) parts.Add("slider " + slider.value.ToString("0.##", CultureInfo.InvariantCulture));
                 else if (c is Button button) parts.Add(button.interactable ? "[button]" : "[button, off]");
                 else if (c is Image image) parts.Add("[" + (image.sprite ? image.sprite.name : "image")
-                    + (image.fillAmount < 1f ? " " + Mathf.RoundToInt(image.fillAmount * 100f) + "%" : "") + "]");
+                    + (image.fillAmount < 1f ? " " + Mathf.RoundToInt(image.fillAmount * 100f) + "%" : "")
+                    + (image.color != Color.white ? " tinted" : "") + "]");
                 else if (c is SpriteRenderer sprite && sprite.sprite) parts.Add("[" + sprite.sprite.name + "]");
                 else if (c is IPointerClickHandler) parts.Add("[tap]");
             }

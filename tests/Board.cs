@@ -44,6 +44,53 @@ public class Board {
         return cells[(int.Parse(p[0]), int.Parse(p[1]))];
     }
 
+    // A swap of straight neighbours that makes a line of at least `length` (or, with makesLine
+    // false, one that makes no line of three), as the command that drags it.
+    public string Swap(bool makesLine = true, int length = 3) {
+        foreach (var a in cells.Keys.OrderBy(k => k.y).ThenBy(k => k.x))
+            foreach (var s in new[] { (1, 0), (0, 1) }) {
+                var b = (a.x + s.Item1, a.y + s.Item2);
+                if (!cells.ContainsKey(b) || !IsChip(cells[a]) || !IsChip(cells[b]) || cells[a] == cells[b]) continue;
+                Dictionary<(int x, int y), string> swapped = new Dictionary<(int x, int y), string>(cells) { [a] = cells[b], [b] = cells[a] };
+                int line = System.Math.Max(Line(swapped, a), Line(swapped, b));
+                if (makesLine ? line >= length : line < 3) return "drag Slot_" + a.x + "_" + a.y + " Slot_" + b.Item1 + "_" + b.Item2;
+            }
+        return null;
+    }
+
+    static int Line(Dictionary<(int x, int y), string> c, (int x, int y) p) {
+        int best = 0;
+        foreach (var d in new[] { (1, 0), (0, 1) }) {
+            int n = 1;
+            for (int i = 1; c.TryGetValue((p.x + d.Item1 * i, p.y + d.Item2 * i), out string v) && v == c[p]; i++) n++;
+            for (int i = 1; c.TryGetValue((p.x - d.Item1 * i, p.y - d.Item2 * i), out string v) && v == c[p]; i++) n++;
+            best = System.Math.Max(best, n);
+        }
+        return best;
+    }
+
+    // A path of `length` same-coloured chips, each next to the one before (straight or diagonal).
+    public string Chain(int length) {
+        foreach (var start in cells.Keys.Where(k => IsChip(cells[k])).OrderBy(k => k.y).ThenBy(k => k.x)) {
+            List<(int x, int y)> path = Path(new List<(int x, int y)> { start }, length);
+            if (path != null) return "drag " + string.Join(" ", path.Select(p => "Slot_" + p.x + "_" + p.y));
+        }
+        return null;
+    }
+
+    List<(int x, int y)> Path(List<(int x, int y)> path, int length) {
+        if (path.Count == length) return path;
+        var last = path[path.Count - 1];
+        for (int dx = -1; dx <= 1; dx++)
+            for (int dy = -1; dy <= 1; dy++) {
+                var next = (last.x + dx, last.y + dy);
+                if (path.Contains(next) || !cells.TryGetValue(next, out string c) || c != cells[path[0]]) continue;
+                List<(int x, int y)> found = Path(path.Append(next).ToList(), length);
+                if (found != null) return found;
+            }
+        return null;
+    }
+
     public string Lone() {
         var p = cells.Keys.First(k => IsChip(cells[k]) && !HasTwin(k));
         return "tap Slot_" + p.x + "_" + p.y;

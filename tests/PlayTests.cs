@@ -72,26 +72,64 @@ public class PlayTests {
         }
     }
 
+    static readonly string[] toLevel2 = { "tap confirmBtn", "wait 1", "tap justPlayBtn", "wait 1", "tap 2", "wait 1", "tap playBtn", "wait 2" };
+    static List<string> outOfMoves;
+
+    // Taps that spend level 2's moves without reaching its goal: they avoid the colour that the goal
+    // counts, found as the one whose tap moved the counter. The moves run out with the offer open.
+    static List<string> RunOutOfMoves(Run run) {
+        if (outOfMoves != null) return outOfMoves;
+        List<string> colours = new List<string> { "R", "G", "B", "Y", "P", "O" };
+        string lastColour = null, lastGoal = null;
+        Func<Board, string, string> avoidGoal = (b, screen) => {
+            string goal = screen.Substring(screen.IndexOf("label: \"") + 8).Split('"')[0];
+            if (lastGoal != null && goal != lastGoal) colours.Remove(lastColour);
+            string tap = b.Group(colours.ToArray()) ?? b.Group();
+            lastColour = b.Colour(tap);
+            lastGoal = goal;
+            return tap;
+        };
+        List<string> taps = new List<string>();
+        Assert.Contains("NoMoreMoveWindow", PlayLevel(run, toLevel2, avoidGoal, taps, () => run.SetBestScores("ClickMode", 600),
+            s => s.Contains("NoMoreMoveWindow")));
+        return outOfMoves = taps;
+    }
+
     [Fact]
-    public void RunningOutOfMovesFailsTheLevel() {
+    public void RunningOutOfMovesAndGivingUpFailsTheLevel() {
         using (Run run = NewRun()) {
-            string[] toLevel2 = { "tap confirmBtn", "wait 1", "tap justPlayBtn", "wait 1", "tap 2", "wait 1", "tap playBtn", "wait 2" };
-            // Taps avoid the colour that the goal counts, found as the one whose tap moved the counter.
-            List<string> colours = new List<string> { "R", "G", "B", "Y", "P", "O" };
-            string lastColour = null, lastGoal = null;
-            Func<Board, string, string> avoidGoal = (b, screen) => {
-                string goal = screen.Substring(screen.IndexOf("label: \"") + 8).Split('"')[0];
-                if (lastGoal != null && goal != lastGoal) colours.Remove(lastColour);
-                string tap = b.Group(colours.ToArray()) ?? b.Group();
-                lastColour = b.Colour(tap);
-                lastGoal = goal;
-                return tap;
-            };
-            List<string> taps = new List<string>();
-            string end = PlayLevel(run, toLevel2, avoidGoal, taps, () => run.SetBestScores("ClickMode", 600));
+            List<string> taps = RunOutOfMoves(run);
+            run.Forget();
+            run.SetBestScores("ClickMode", 600);
+            string end = run.Play(toLevel2.Concat(taps).Concat(new[] { "tap cancelBtn", "wait 3", "screen" }).ToArray()).Last();
             Assert.Contains("page YouLose", end);
             Assert.Equal(0, new Board(end).moves);
             Assert.Contains("retryBtn: [button]", end);
+        }
+    }
+
+    [Fact]
+    public void OutOfMovesOffersExtraMovesForCoins() {
+        using (Run run = NewRun()) {
+            List<string> taps = RunOutOfMoves(run);
+            run.Forget();
+            run.SetBestScores("ClickMode", 600);
+            var screens = run.Play(toLevel2.Take(toLevel2.Length - 2).Concat(new[] { "tap playBtn", "wait 2", "screen" }).Concat(taps)
+                .Concat(new[] { "screen", "tap buyBtn", "wait 1", "screen" }).ToArray());
+            Assert.DoesNotContain("moveBg: [image tinted]", screens[0]);
+            Assert.Contains("buyBtn: [button]", screens[1]);
+            Assert.Contains("moveBg: [image tinted]", screens[1]);
+            Assert.DoesNotContain("showAdBtn", screens[1]);
+            Assert.Contains("page Store", screens[2]);
+
+            run.Forget();
+            run.SetBestScores("ClickMode", 600);
+            run.EditProfile(user => user["items"]["coin"] = 500);
+            string bought = run.Play(toLevel2.Concat(taps).Concat(new[] { "tap buyBtn", "wait 2", "screen" }).ToArray()).Last();
+            Assert.Contains("page Field", bought);
+            Assert.DoesNotContain("NoMoreMoveWindow", bought);
+            Assert.Equal(5, new Board(bought).moves);
+            Assert.Equal(400, (int) run.Profile()["items"]["coin"]);
         }
     }
 
