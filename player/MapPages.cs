@@ -17,8 +17,14 @@ namespace Player {
             for (int f = 0; f < floors; f++)
                 floorInfo.Add(new FloorInfo { activeGateIndex = new[] { 0, 1, 2 }, startlevelNumber = 1 + f * gatesPerFloor });
             Builder.Make<MyLevelMapManager>(managers, "MyLevelMapManager", "lFloorInfo", floorInfo);
+            List<MyFieldBGItem> fieldBGs = new List<MyFieldBGItem>();
+            foreach (string name in new[] { "fieldMeadow", "fieldForest" }) {
+                MyFieldBGItem item = Builder.Prefab<MyFieldBGItem>(name, "order", fieldBGs.Count, "bgSprite", Resources.Load<Sprite>(name));
+                item.gameObject.AddComponent<SpriteRenderer>().sprite = item.bgSprite;
+                fieldBGs.Add(item);
+            }
             Builder.Make<LevelMapAssistant>(managers, "LevelMapAssistant", "levelsPerEpisode", 2,
-                "episodeIcons", new List<GameObject> { Builder.Prefab<Image>("EpisodeIcon").gameObject });
+                "episodeIcons", new List<GameObject> { Builder.Prefab<Image>("EpisodeIcon").gameObject }, "fieldBGs", fieldBGs);
 
             MyInviteCharacter invite = Builder.Prefab<MyInviteCharacter>("inviteCharacter");
             invite.mGo = invite.gameObject;

@@ -18,7 +18,7 @@ namespace Player {
             UIAssistant ui = UnityEngine.Object.FindObjectOfType<UIAssistant>(true);
             if (ui && ui.GetCurrentPage() != null) sb.AppendLine("page " + ui.GetCurrentPage().name);
             foreach (GameObject root in EngineLoop.SceneRoots()) Append(sb, root, 1);
-            if (SessionInfo.current != null && Slot.all.Count > 0) Board(sb);
+            if (SessionInfo.current != null && Slot.allActive.Count > 0) Board(sb);
             return sb.ToString();
         }
 
@@ -28,16 +28,16 @@ namespace Player {
         static void Board(StringBuilder sb) {
             sb.AppendLine("board (moves " + SessionInfo.current.GetMovesCount() + ", score " + SessionInfo.current.GetScore() + ")");
             int maxX = 0, maxY = 0;
-            foreach (int2 p in Slot.all.Keys.Where(p => Slot.all[p].gameObject.activeInHierarchy)) {
+            foreach (int2 p in Slot.allActive.Keys) {
                 maxX = Mathf.Max(maxX, p.x);
                 maxY = Mathf.Max(maxY, p.y);
             }
-            int minY = Slot.all.Where(s => s.Value.gameObject.activeInHierarchy).Min(s => s.Key.y);
+            int minY = Slot.allActive.Keys.Min(p => p.y);
             for (int y = maxY; y >= minY; y--) {
                 sb.Append(y.ToString().PadLeft(4)).Append(':');
                 for (int x = 0; x <= maxX; x++) {
                     Slot slot;
-                    if (Slot.all.TryGetValue(new int2(x, y), out slot) && !slot.gameObject.activeInHierarchy) slot = null;
+                    Slot.allActive.TryGetValue(new int2(x, y), out slot);
                     sb.Append(' ').Append(slot ? Cell(slot) : "  ");
                 }
                 sb.AppendLine();

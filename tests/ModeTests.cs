@@ -58,4 +58,32 @@ public class ModeTests {
             Assert.Contains("Li", five.cells.Values);
         }
     }
+
+    [Fact]
+    public void LevelBackgroundFollowsItsNumberAndADeepLevelShowsOnlyItsView() {
+        using (Run run = NewRun()) {
+            run.settings["GAME_TEST_LEVEL"] = "SwapMode 3";
+            string deep = run.Play("tap confirmBtn", "wait 2", "screen").Last();
+            Board board = new Board(deep);
+            Assert.Equal(9, board.cells.Keys.Select(k => k.y).Distinct().Count());
+            Assert.Equal(5, board.cells.Keys.Min(k => k.y));
+            Assert.Contains("[fieldForest]", deep);
+            run.Forget();
+            run.settings["GAME_TEST_LEVEL"] = "SwapMode 1";
+            string first = run.Play("tap confirmBtn", "wait 2", "screen").Last();
+            Assert.Contains("[fieldMeadow]", first);
+            Assert.Equal(0, new Board(first).cells.Keys.Min(k => k.y));
+        }
+    }
+
+    [Fact]
+    public void TestLevelSettingStartsTheLevelAndTheBotPlaysIt() {
+        using (Run run = NewRun()) {
+            run.settings["GAME_TEST_LEVEL"] = "SwapMode 1 ai";
+            var screens = run.Play("tap confirmBtn", "wait 2", "screen", "tap answer0", "wait 15", "screen");
+            Assert.Contains("QuestionWindow", screens[0]);
+            Assert.Contains("page YouWin", screens[1]);
+            Assert.DoesNotContain("MovesMade, 0", run.log);
+        }
+    }
 }

@@ -64,9 +64,11 @@ namespace Yurowm.GameCore {
             EmitHelpers();
             InitializeReactions();
             UIAssistant.main.ShowPage("Field");
+            // The level starts on the next frame, once whoever started the session has set up
+            // (LevelAssistant's test level hands the level to the bot after StartSession).
+            yield return null;
             Project.onMySessionStart.Invoke();
             Project.onLevelStart.Invoke();
-            yield return null;
             yield return StartCoroutine(Gameplay());
         }
 

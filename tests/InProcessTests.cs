@@ -1,0 +1,72 @@
+using System;
+using System.IO;
+using Player;
+using UnityEngine;
+using Xunit;
+using Yurowm.GameCore;
+
+// Tests that run the game inside the test process, where the test itself does what nothing in the
+// game does: open a page that the game never opens, or give the ad stand-in an ad to show.
+public class InProcessTests {
+    readonly string data = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
+    readonly StringWriter log = new StringWriter();
+    readonly StringWriter output = new StringWriter();
+
+    void Start() {
+        Application.persistentDataPath = data;
+        Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+        Debug.output = log;
+        Game.Start();
+    }
+
+    void Do(params string[] commands) {
+        foreach (string c in commands) Game.Run(c, output);
+    }
+
+    [Fact]
+    public void SavedDataWindowPicksRecordAOrBThenConfirms() {
+        Start();
+        Do("tap confirmBtn", "wait 1", "tap justPlayBtn", "wait 0.5");
+        // Nothing in the game opens this page (its OpenWindow is never started): the test does.
+        UIAssistant.main.ShowPage("SelectSavedDataWindow");
+        Game.Run("wait 0.5", output);
+        string before = Player.Screen.Describe();
+        Game.Run("tap bBtn", output);
+        Game.Run("tap aBtn", output);
+        string picked = Player.Screen.Describe();
+        Game.Run("tap confirmBtn", output);
+        Game.Run("wait 0.5", output);
+        string after = Player.Screen.Describe();
+        Directory.Delete(data, true);
+
+        Assert.DoesNotContain("confirmBtn", before);
+        Assert.Contains("aSelectedImage: [image]", picked);
+        Assert.DoesNotContain("bSelectedImage", picked);
+        Assert.Contains("confirmBtn: [button]", picked);
+        Assert.Contains("SelectSavedDataWindow  SelectBtn   True", log.ToString());
+        Assert.Contains("page LevelList", after);
+    }
+
+    [Fact]
+    public void AdBoosterGivesARandomBoosterOnlyWhenAnAdIsWatched() {
+        Advertising.readyAds = 0;
+        Start();
+        Do("tap confirmBtn", "wait 1", "tap justPlayBtn", "wait 1", "tap 1", "wait 1", "tap playBtn", "wait 2");
+        string noAd = Player.Screen.Describe();
+        Advertising.readyAds = 1;
+        Do("tap pauseBtn", "wait 0.5", "tap quitBtn", "wait 3", "tap 1", "wait 1", "tap playBtn", "wait 2");
+        string adReady = Player.Screen.Describe();
+        Do("tap showAdBtn", "wait 0.5");
+        bool armed = SessionInfo.current.boosterSelected;
+        IBooster booster = SessionInfo.current.mBooster;
+        int owned = CurrentUser.main[ItemID.glove];
+        Directory.Delete(data, true);
+
+        Assert.DoesNotContain("showAdBtn", noAd);
+        Assert.Contains("showAdBtn: [button]", adReady);
+        Assert.True(armed);
+        Assert.IsType<HammerBooster>(booster);
+        Assert.Equal(1, owned);
+        Assert.Equal(0, Advertising.readyAds);
+    }
+}
