@@ -24,9 +24,11 @@ namespace Player {
             Register(content, Builder.Prefab<MatchClickRule>("MatchClick", "completePage", "YouWin", "failPage", "YouLose"));
             Register(content, Builder.Prefab<MatchThreeSwapRule>("MatchThreeSwap", "completePage", "YouWin", "failPage", "YouLose"));
             Register(content, Builder.Prefab<MatchChainRule>("MatchChain", "completePage", "YouWin", "failPage", "YouLose"));
-            LineBomb hLine = Builder.Prefab<LineBomb>("HLineBomb", "horizontal", true, "vertical", false);
-            foreach (Component bomb in new Component[] { hLine, Builder.Prefab<LineBomb>("VLineBomb", "horizontal", false, "vertical", true),
-                Builder.Prefab<LineBomb>("CrossBomb", "horizontal", true, "vertical", true), Builder.Prefab<SimpleBomb>("SimpleBomb") }) {
+            LineBomb hLine = Builder.Prefab<LineBomb>("HLineBomb", "horizontal", true, "vertical", false, "icon", Resources.Load<Sprite>("hLineBomb"));
+            foreach (Component bomb in new Component[] { hLine,
+                Builder.Prefab<LineBomb>("VLineBomb", "horizontal", false, "vertical", true, "icon", Resources.Load<Sprite>("vLineBomb")),
+                Builder.Prefab<LineBomb>("CrossBomb", "horizontal", true, "vertical", true, "icon", Resources.Load<Sprite>("crossBomb")),
+                Builder.Prefab<SimpleBomb>("SimpleBomb", "icon", Resources.Load<Sprite>("simpleBomb")) }) {
                 bomb.gameObject.AddComponent<ContentAnimator>();
                 bomb.gameObject.AddComponent<ContentSound>();
                 Register(content, bomb);

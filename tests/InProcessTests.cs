@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using Player;
 using UnityEngine;
@@ -68,5 +69,29 @@ public class InProcessTests {
         Assert.IsType<HammerBooster>(booster);
         Assert.Equal(1, owned);
         Assert.Equal(0, Advertising.readyAds);
+    }
+
+    [Fact]
+    public void ChainIndicatorShowsTheBombThatTheChainWillMake() {
+        Application.persistentDataPath = data;
+        PlayerPrefs.SetString("TestFolder", "ChainMode");
+        PlayerPrefs.SetInt("TestLevel", 2);
+        Start();
+        Do("tap confirmBtn", "wait 2");
+        string chain = new Board(Player.Screen.Describe()).Chain(5);
+        Camera camera = Camera.main;
+        string[] slots = chain.Substring(5).Split(' ');
+        List<string> seen = new List<string>();
+        for (int i = 0; i < slots.Length; i++) {
+            Vector3 point = camera.WorldToScreenPoint(GameObject.Find(slots[i]).transform.position);
+            if (i == 0) Input.PointerDown(point);
+            else Input.PointerMove(point);
+            EngineLoop.Step();
+            seen.Add(Player.Screen.Describe());
+        }
+        Directory.Delete(data, true);
+
+        Assert.DoesNotContain("indicatorIcon: [hLineBomb]", seen[1]);
+        Assert.Contains("indicatorIcon: [hLineBomb]", seen[4]);
     }
 }
