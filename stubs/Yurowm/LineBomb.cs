@@ -6,39 +6,12 @@ using System.Collections.Generic;
 using UnityEngine;
 
 namespace Yurowm.GameCore {
-    public class LineBomb : IChip, IColored, IDestroyable, IBomb, IMyGetIcon {
+    public class LineBomb : SimpleBomb {
         public bool horizontal = true;
         public bool vertical;
-        public SpriteRenderer body;
-        public SpriteRenderer helper;
-        public Sprite icon;
-        public int reward = 60;
         public float stepDelay = 0.03f;
 
-        [SerializeField] ItemColor _color = ItemColor.Unknown;
-
-        public ItemColor color {
-            get { return _color; }
-            set {
-                _color = value;
-                if (body) body.color = RealColors.Get(_color);
-            }
-        }
-
-        public int destroyReward { get { return reward; } }
-
-        public override void Initialize() {
-            base.Initialize();
-            if (helper) helper.gameObject.SetActive(false);
-        }
-
-        // A hint icon over the bomb (null hides it), tinted with the given colour.
-        public void SetHelperSprite(Sprite helperIcon, ItemColor color) {
-            if (!helper) return;
-            helper.sprite = helperIcon;
-            helper.color = RealColors.Get(color);
-            helper.gameObject.SetActive(helperIcon);
-        }
+        public LineBomb() { reward = 60; }
 
         public IEnumerable<Side> Sides() {
             if (horizontal) {
@@ -51,14 +24,7 @@ namespace Yurowm.GameCore {
             }
         }
 
-        // Sets it off where it is: it is destroyed by an explosion hit and its lines go off.
-        public void Explode() {
-            if (destroying) return;
-            if (slot) slot.HitAndScore(new HitContext(slot, HitReason.BombExplosion));
-            else MyDestroy();
-        }
-
-        public IEnumerator Destroying() {
+        public override IEnumerator Destroying() {
             if (sound) sound.Play("Destroying");
             int2 origin = slot ? slot.position : int2.zero;
             List<Side> sides = new List<Side>(Sides());
@@ -78,24 +44,6 @@ namespace Yurowm.GameCore {
                 }
             }
             if (animator) yield return animator.PlayAndWait("Destroying");
-        }
-
-        public Sprite GetIcon(ItemColor c) {
-            return icon ? icon : GetContentIcon(c);
-        }
-
-        public override Sprite GetContentIcon(ItemColor c) {
-            if (icon) return icon;
-            return body ? body.sprite : base.GetContentIcon(c);
-        }
-
-        public override IEnumerator GetAnimationNames() {
-            yield return "Awake";
-            yield return "Destroying";
-        }
-
-        public override IEnumerator GetSoundNames() {
-            yield return "Destroying";
         }
     }
 }

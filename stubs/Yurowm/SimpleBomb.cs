@@ -43,7 +43,7 @@ namespace Yurowm.GameCore {
             else MyDestroy();
         }
 
-        public IEnumerator Destroying() {
+        public virtual IEnumerator Destroying() {
             if (sound) sound.Play("Destroying");
             if (slot) {
                 int2 origin = slot.position;
