@@ -39,7 +39,7 @@ namespace Yurowm.GameCore {
                     Fail();
                     yield break;
                 }
-                if (!HasGroup()) yield return StartCoroutine(Shuffle());
+                if (!HasGroup()) yield return StartCoroutine(ShuffleUntil(HasGroup));
 
                 // A tap on a chip without a group does nothing; with a booster armed, the tap is its.
                 WaitForMove();
@@ -152,25 +152,6 @@ namespace Yurowm.GameCore {
                 seen.AddRange(group);
             }
             return false;
-        }
-
-        // Deals the free chips out again over their slots until a group is there.
-        IEnumerator Shuffle() {
-            List<Slot> slots = Slot.allActive.Values.Where(s => s.IsMatchable && s.chip is IColored).ToList();
-            if (slots.Count < minGroupSize) yield break;
-            SetMode(PlayingMode.Gravity);
-            List<IChip> chips = slots.Select(s => s.chip).ToList();
-            for (int attempt = 0; attempt < 20; attempt++) {
-                chips.Shuffle();
-                for (int i = 0; i < slots.Count; i++) {
-                    Vector3 position = chips[i].transform.position;
-                    slots[i].AttachContent(chips[i]);
-                    chips[i].transform.position = position;
-                }
-                if (HasGroup()) break;
-            }
-            Project.OnMyShuffle.Invoke();
-            yield return StartCoroutine(FieldAssistant.main.Falling());
         }
     }
 }
