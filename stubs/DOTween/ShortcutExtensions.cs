@@ -154,12 +154,6 @@ namespace DG.Tweening {
             return new Tweener(target, duration, () => start = target.alpha, e => target.alpha = Lerp(start, endValue, e));
         }
 
-        public static Tweener DOFillAmount(this Image target, float endValue, float duration) {
-            float start = 0f;
-            endValue = Mathf.Clamp01(endValue);
-            return new Tweener(target, duration, () => start = target.fillAmount, e => target.fillAmount = Lerp(start, endValue, e));
-        }
-
         // Kills the tweens whose target is this component; complete first moves them to their end.
         public static int DOKill(this Component target, bool complete = false) {
             return DOTween.Kill(target, complete);
@@ -172,10 +166,5 @@ namespace DG.Tweening {
             return new Tweener(null, duration, null, e => onVirtualUpdate(from + (to - from) * e));
         }
 
-        public static Tween DelayedCall(float delay, TweenCallback callback, bool ignoreTimeScale = true) {
-            Sequence s = DOTween.Sequence().AppendInterval(delay).AppendCallback(callback);
-            s.isIndependentUpdate = ignoreTimeScale;
-            return s;
-        }
     }
 }

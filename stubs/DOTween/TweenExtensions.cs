@@ -57,11 +57,6 @@ namespace DG.Tweening {
             return s;
         }
 
-        public static Sequence PrependInterval(this Sequence s, float interval) {
-            s.Shift(interval);
-            return s;
-        }
-
         public static Sequence AppendCallback(this Sequence s, TweenCallback callback) {
             s.PlaceCallback(s.duration, callback);
             return s;

@@ -187,15 +187,11 @@ namespace GameSparks.Api.Responses {
         public List<_LeaderboardData> Data =>
             (response.GetGSDataList("data") ?? new List<GSData>()).Select(x => new _LeaderboardData(x)).ToList();
 
-        public string LeaderboardShortCode => response.GetString("leaderboardShortCode");
-
         public class _LeaderboardData : GSTypedResponse {
             public _LeaderboardData(GSData data) : base(data) { }
 
             public long? Rank => response.GetLong("rank");
             public string UserName => response.GetString("userName");
-            public string UserId => response.GetString("userId");
-            public GSData ExternalIds => response.GetGSData("externalIds");
         }
     }
 }

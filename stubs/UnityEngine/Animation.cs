@@ -17,8 +17,6 @@ namespace UnityEngine {
     }
 
     public class AnimationEvent {
-        public string functionName = "";
-        public string stringParameter = "";
         public float time;
     }
 
@@ -62,12 +60,6 @@ namespace UnityEngine {
                 AnimationState s;
                 return States().TryGetValue(name, out s) ? s : null;
             }
-        }
-
-        public void AddClip(AnimationClip clip, string newName) {
-            Dictionary<string, AnimationState> all = States();
-            m_Animations.Add(clip);
-            all[newName] = new AnimationState { clip = clip, name = newName, wrapMode = clip.wrapMode };
         }
 
         public bool IsPlaying(string name) {

@@ -14,7 +14,6 @@ namespace UnityEngine {
         internal float stateTime;
 
         public int fullPathHash { get { return Animator.StringToHash(layerName + "." + stateName); } }
-        public int shortNameHash { get { return Animator.StringToHash(stateName); } }
         public float length { get { return stateLength; } }
         public float normalizedTime { get { return stateLength > 0f ? stateTime / stateLength : 1f; } }
 
@@ -65,8 +64,6 @@ namespace UnityEngine {
             Enter(name);
         }
 
-        public void ResetTrigger(string name) { parameters.Remove(name); }
-
         public void SetBool(string name, bool value) {
             parameters[name] = value;
             if (value) Enter(name);
@@ -76,8 +73,6 @@ namespace UnityEngine {
         public void SetInteger(string name, int value) { parameters[name] = value; }
         public void SetFloat(string name, float value) { parameters[name] = value; }
 
-        public bool GetBool(string name) { return parameters.TryGetValue(name, out object v) && v is bool b && b; }
-        public int GetInteger(string name) { return parameters.TryGetValue(name, out object v) && v is int i ? i : 0; }
         public float GetFloat(string name) { return parameters.TryGetValue(name, out object v) && v is float f ? f : 0f; }
 
         public void Play(string stateName) { Enter(stateName); }

@@ -47,7 +47,6 @@ namespace UnityEngine {
         // The size of what the camera draws into: its target texture, or the screen.
         public int pixelWidth { get { return m_TargetTexture != null ? m_TargetTexture.width : Screen.width; } }
         public int pixelHeight { get { return m_TargetTexture != null ? m_TargetTexture.height : Screen.height; } }
-        public float aspect { get { return pixelHeight > 0 ? (float) pixelWidth / pixelHeight : 1f; } }
 
         // World units per pixel.
         float unitsPerPixel { get { return pixelHeight > 0 ? 2f * m_OrthographicSize / pixelHeight : 0f; } }

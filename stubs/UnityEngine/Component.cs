@@ -65,8 +65,6 @@ namespace UnityEngine {
 
         public bool useGUILayout { get; set; } = true;
 
-        public static void print(object message) { Debug.Log(message); }
-
         public Coroutine StartCoroutine(IEnumerator routine) {
             if (routine == null) throw new NullReferenceException("routine is null");
             if (!gameObject.live) {
@@ -105,8 +103,6 @@ namespace UnityEngine {
         }
 
         public void Invoke(string methodName, float time) { EngineLoop.ScheduleInvoke(this, methodName, time, -1f); }
-
-        public void InvokeRepeating(string methodName, float time, float repeatRate) { EngineLoop.ScheduleInvoke(this, methodName, time, repeatRate); }
 
         public void CancelInvoke() { EngineLoop.CancelInvoke(this, null); }
 

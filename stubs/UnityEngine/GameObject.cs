@@ -54,8 +54,6 @@ namespace UnityEngine {
             }
         }
 
-        public bool isStatic { get; set; }
-
         public void SetActive(bool value) {
             if (activeSelfValue == value) return;
             activeSelfValue = value;
@@ -138,11 +136,5 @@ namespace UnityEngine {
             return null;
         }
 
-        public static GameObject FindWithTag(string tag) {
-            foreach (GameObject root in EngineLoop.SceneRoots())
-                foreach (GameObject go in root.transform.Subtree())
-                    if (go.tag == tag && go.activeInHierarchy) return go;
-            return null;
-        }
     }
 }

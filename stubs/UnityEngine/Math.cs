@@ -162,12 +162,8 @@ namespace UnityEngine {
 
         public static Color white { get { return new Color(1, 1, 1, 1); } }
         public static Color black { get { return new Color(0, 0, 0, 1); } }
-        public static Color clear { get { return new Color(0, 0, 0, 0); } }
         public static Color red { get { return new Color(1, 0, 0, 1); } }
-        public static Color green { get { return new Color(0, 1, 0, 1); } }
-        public static Color blue { get { return new Color(0, 0, 1, 1); } }
         public static Color yellow { get { return new Color(1, 0.92156863f, 0.015686275f, 1); } }
-        public static Color gray { get { return new Color(0.5f, 0.5f, 0.5f, 1); } }
 
         public static Color Lerp(Color a, Color b, float t) {
             t = Mathf.Clamp01(t);
@@ -193,10 +189,6 @@ namespace UnityEngine {
         public Vector2 position { get { return new Vector2(x, y); } }
         public Vector2 size { get { return new Vector2(width, height); } }
         public Vector2 center { get { return new Vector2(x + width / 2f, y + height / 2f); } }
-        public float xMin { get { return x; } }
-        public float yMin { get { return y; } }
-        public float xMax { get { return x + width; } }
-        public float yMax { get { return y + height; } }
     }
 
     [Serializable]
@@ -215,7 +207,6 @@ namespace UnityEngine {
         public const float Deg2Rad = PI / 180f;
         public const float Rad2Deg = 180f / PI;
         public const float Epsilon = float.Epsilon;
-        public const float Infinity = float.PositiveInfinity;
 
         public static float Abs(float f) { return Math.Abs(f); }
         public static int Abs(int i) { return Math.Abs(i); }
@@ -237,17 +228,14 @@ namespace UnityEngine {
         public static float Cos(float f) { return (float) Math.Cos(f); }
         public static float Atan2(float y, float x) { return (float) Math.Atan2(y, x); }
         public static float Floor(float f) { return (float) Math.Floor(f); }
-        public static float Ceil(float f) { return (float) Math.Ceiling(f); }
         public static float Round(float f) { return (float) Math.Round(f, MidpointRounding.ToEven); }
         public static int FloorToInt(float f) { return (int) Math.Floor(f); }
         public static int CeilToInt(float f) { return (int) Math.Ceiling(f); }
         public static int RoundToInt(float f) { return (int) Math.Round(f, MidpointRounding.ToEven); }
         public static float Lerp(float a, float b, float t) { return a + (b - a) * Clamp01(t); }
         public static float LerpUnclamped(float a, float b, float t) { return a + (b - a) * t; }
-        public static float InverseLerp(float a, float b, float v) { return a != b ? Clamp01((v - a) / (b - a)) : 0f; }
         public static float Repeat(float t, float length) { return Clamp(t - Floor(t / length) * length, 0f, length); }
         public static float PingPong(float t, float length) { t = Repeat(t, length * 2f); return length - Abs(t - length); }
-        public static bool Approximately(float a, float b) { return Abs(b - a) < Max(1e-6f * Max(Abs(a), Abs(b)), Epsilon * 8f); }
 
         public static float MoveTowards(float current, float target, float maxDelta) {
             if (Abs(target - current) <= maxDelta) return target;
@@ -267,11 +255,5 @@ namespace UnityEngine {
 
         public static float Range(float min, float max) { return min + (float) random.NextDouble() * (max - min); }
 
-        public static Vector2 insideUnitCircle {
-            get {
-                double angle = random.NextDouble() * Math.PI * 2, r = Math.Sqrt(random.NextDouble());
-                return new Vector2((float) (Math.Cos(angle) * r), (float) (Math.Sin(angle) * r));
-            }
-        }
     }
 }

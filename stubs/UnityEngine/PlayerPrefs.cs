@@ -46,8 +46,6 @@ namespace UnityEngine {
             Data.strings.Remove(key);
         }
 
-        public static void DeleteAll() { store = new Store(); }
-
         public static void Save() {
             Directory.CreateDirectory(Application.persistentDataPath);
             File.WriteAllText(FilePath, JsonConvert.SerializeObject(Data, Formatting.Indented));

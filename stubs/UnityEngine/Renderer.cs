@@ -100,7 +100,6 @@ namespace UnityEngine {
 
         public bool enabled { get { return m_Enabled; } set { m_Enabled = value; } }
         public int sortingLayerID { get { return m_SortingLayerID; } set { m_SortingLayerID = value; } }
-        public string sortingLayerName { get { return SortingLayer.IDToName(m_SortingLayerID); } set { m_SortingLayerID = SortingLayer.NameToID(value); } }
         public int sortingOrder { get { return m_SortingOrder; } set { m_SortingOrder = value; } }
 
         // As in Unity, reading `material` gives this renderer its own copy of the shared material.
@@ -202,6 +201,5 @@ namespace UnityEngine {
             return -1;
         }
 
-        public static string LayerToName(int layer) { return layer >= 0 && layer < layers.Length ? layers[layer] : ""; }
     }
 }

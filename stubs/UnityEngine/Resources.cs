@@ -75,8 +75,6 @@ namespace UnityEngine {
             return result.ToArray();
         }
 
-        public static void UnloadAsset(Object assetToUnload) { }
-
         static IEnumerable<string> Files(string dir, bool recursive) {
             return Directory.GetFiles(dir, "*", recursive ? SearchOption.AllDirectories : SearchOption.TopDirectoryOnly)
                 .Where(f => !f.EndsWith(".meta") && !Path.GetFileName(f).StartsWith("."))

@@ -8,12 +8,9 @@ namespace UnityEngine {
         public static float timeScale = 1f;
         public static float time { get { return (float) time_; } }
         public static double timeAsDouble { get { return time_; } }
-        public static float unscaledTime { get { return (float) unscaledTime_; } }
-        public static float realtimeSinceStartup { get { return (float) unscaledTime_; } }
         public static double realtimeSinceStartupAsDouble { get { return unscaledTime_; } }
         public static float deltaTime { get { return deltaTime_; } }
         public static float unscaledDeltaTime { get { return unscaledDeltaTime_; } }
-        public static float fixedDeltaTime { get { return EngineLoop.frameTime; } }
         public static int frameCount { get; private set; }
 
         internal static void Advance(float dt) {

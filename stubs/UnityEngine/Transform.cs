@@ -57,8 +57,6 @@ namespace UnityEngine {
 
         static float Divide(float a, float b) { return b == 0f ? 0f : a / b; }
 
-        public void Translate(Vector3 translation) { position += translation; }
-
         public void Rotate(Vector3 eulers) { m_LocalRotation = m_LocalRotation * Quaternion.Euler(eulers); }
 
         public void Rotate(float x, float y, float z) { Rotate(new Vector3(x, y, z)); }
@@ -68,8 +66,6 @@ namespace UnityEngine {
         public Transform root { get { Transform t = this; while (t.parentValue != null) t = t.parentValue; return t; } }
 
         public int childCount { get { return children.Count; } }
-
-        public Transform GetChild(int index) { return children[index]; }
 
         public void SetParent(Transform p) { SetParent(p, true); }
 
@@ -96,22 +92,10 @@ namespace UnityEngine {
             else EngineLoop.AddRoot(gameObject);
         }
 
-        public int GetSiblingIndex() { return parentValue == null ? 0 : parentValue.children.IndexOf(this); }
-
         public void SetSiblingIndex(int index) {
             if (parentValue == null) return;
             parentValue.children.Remove(this);
             parentValue.children.Insert(Mathf.Clamp(index, 0, parentValue.children.Count), this);
-        }
-
-        public void SetAsFirstSibling() { SetSiblingIndex(0); }
-
-        public void SetAsLastSibling() { SetSiblingIndex(int.MaxValue); }
-
-        public bool IsChildOf(Transform p) {
-            for (Transform t = this; t != null; t = t.parentValue)
-                if (t == p) return true;
-            return false;
         }
 
         // A path such as "a/b" is looked up child by child.
@@ -125,10 +109,6 @@ namespace UnityEngine {
                 t = next;
             }
             return t;
-        }
-
-        public void DetachChildren() {
-            foreach (Transform c in children.ToArray()) c.SetParent(null);
         }
 
         public IEnumerator GetEnumerator() { return children.ToArray().GetEnumerator(); }

@@ -13,10 +13,6 @@ namespace Yurowm.GameCore {
             get { return Content.GetPrefabList<IBooster>(b => b is ISingleUseBooster); }
         }
 
-        public static IEnumerable<IBooster> lBooster {
-            get { return Content.GetPrefabList<IBooster>(); }
-        }
-
         // Optional: a label per booster prefab name that shows how many the player has.
         public List<Text> counters = new List<Text>();
 

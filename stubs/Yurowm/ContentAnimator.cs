@@ -18,8 +18,6 @@ namespace Yurowm.GameCore {
         string current;
         float endTime;
 
-        public string currentClip { get { return IsPlaying() ? current : null; } }
-
         public float GetLength(string clip) {
             Clip c = clips.Find(x => x.name == clip);
             return c != null ? c.length : 0f;

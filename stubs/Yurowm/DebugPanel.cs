@@ -1,5 +1,5 @@
-// Replacement for the match-3 framework's DebugPanel: the developer actions that scripts register,
-// by name. There is no debug overlay here; Run calls one.
+// Stand-in for the match-3 framework's DebugPanel, a developer overlay that is not rebuilt: it keeps
+// the actions that scripts register, by name.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -13,10 +13,5 @@ namespace Yurowm.GameCore {
         }
 
         public static void AddDelegate(string name, Action action) { delegates[name] = action; }
-
-        public static void Run(string name) {
-            if (delegates.TryGetValue(name, out Action action)) action();
-            else Debug.LogError("DebugPanel has no action " + name);
-        }
     }
 }

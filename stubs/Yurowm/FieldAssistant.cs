@@ -269,12 +269,6 @@ public class FieldAssistant : MonoBehaviourAssistant<FieldAssistant> {
 
     public float fallSpeed = 12f;
 
-    public bool IsFalling() {
-        foreach (Slot slot in Slot.all.Values)
-            if (slot && slot.chip && slot.chip.transform.localPosition != Vector3.zero) return true;
-        return false;
-    }
-
     // Carries every chip that is out of its slot's place to it, at fallSpeed.
     public IEnumerator Falling() {
         while (true) {

@@ -55,11 +55,6 @@ namespace Yurowm.GameCore {
             StartCoroutine(Move(center, size, true));
         }
 
-        public void HideField(Vector3 away) {
-            StopAllCoroutines();
-            StartCoroutine(Move(away, camera ? camera.orthographicSize : 5f, false));
-        }
-
         IEnumerator Move(Vector3 target, float size, bool show) {
             if (show) OnShowFieldRoutine(true);
             else OnHideFieldRoutine(true);

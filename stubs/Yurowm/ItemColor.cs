@@ -38,9 +38,5 @@ namespace Yurowm.GameCore {
             return a == b || IsUniversalColor(a) || IsUniversalColor(b);
         }
 
-        public static IEnumerable<ItemColor> GetPhysicalColors(int count) {
-            for (int i = 0; i < count && i < physicalColors.Length; i++)
-                yield return physicalColors[i];
-        }
     }
 }

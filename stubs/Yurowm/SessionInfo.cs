@@ -121,8 +121,6 @@ namespace Yurowm.GameCore {
 
         public int GetMovesCount() { return movesCount; }
 
-        public int GetMovesMade() { return movesMade; }
-
         public void AddMove() { AddMove(1); }
 
         public void AddMove(int count) {

@@ -5,15 +5,9 @@ using System.Collections.Generic;
 namespace Yurowm.GameCore {
     public static partial class Utils {
         public static readonly Side[] straightSides = { Side.Up, Side.Right, Side.Down, Side.Left };
-        public static readonly Side[] slantedSides = { Side.TR, Side.BR, Side.BL, Side.TL };
-        public static readonly Side[] allSides = { Side.Up, Side.TR, Side.Right, Side.BR, Side.Down, Side.BL, Side.Left, Side.TL };
 
         public static bool IsStraight(this Side side) {
             return side == Side.Up || side == Side.Right || side == Side.Down || side == Side.Left;
-        }
-
-        public static bool IsSlanted(this Side side) {
-            return side == Side.TR || side == Side.BR || side == Side.BL || side == Side.TL;
         }
 
         // Turns clockwise by steps of 45 degrees (2 steps = 90); negative steps turn back.
@@ -60,11 +54,6 @@ namespace Yurowm.GameCore {
         // Steps between two cells moving only up, down, left and right.
         public static int FourSideDistanceTo(this int2 a, int2 b) {
             return System.Math.Abs(a.x - b.x) + System.Math.Abs(a.y - b.y);
-        }
-
-        // Steps between two cells when diagonal moves count as one.
-        public static int EightSideDistanceTo(this int2 a, int2 b) {
-            return System.Math.Max(System.Math.Abs(a.x - b.x), System.Math.Abs(a.y - b.y));
         }
 
         public static bool IsPhysicalColor(this ItemColor color) {
