@@ -123,13 +123,10 @@ namespace DG.Tweening {
         class Entry {
             public float at;
             public Tween tween;
-            public TweenCallback callback;
-            public bool fired;
             public double last = -1;
         }
 
         readonly List<Entry> entries = new List<Entry>();
-        internal float lastInsert;
         int lastLoop;
 
         internal Sequence() {
@@ -141,19 +138,7 @@ namespace DG.Tweening {
             if (t == null || t.owner != null || !t.active) return;
             t.owner = this;
             entries.Add(new Entry { at = at + t.delay, tween = t });
-            lastInsert = at;
             duration = Math.Max(duration, at + t.delay + t.fullDuration);
-        }
-
-        internal void PlaceCallback(float at, TweenCallback callback) {
-            entries.Add(new Entry { at = at, callback = callback });
-            lastInsert = at;
-            duration = Math.Max(duration, at);
-        }
-
-        internal void Shift(float interval) {
-            foreach (Entry e in entries) e.at += interval;
-            duration += interval;
         }
 
         internal override void Startup() { }
@@ -163,12 +148,7 @@ namespace DG.Tweening {
             lastLoop = loop;
             double time = eased * duration;
             foreach (Entry e in entries) {
-                if (e.tween == null) {
-                    if (!e.fired && time + 1e-6 >= e.at) {
-                        e.fired = true;
-                        Call(e.callback);
-                    }
-                } else if (e.tween.active && (e.tween.started || time + 1e-6 >= e.at)) {
+                if (e.tween.active && (e.tween.started || time + 1e-6 >= e.at)) {
                     double local = Math.Max(0, Math.Min(time - e.at, e.tween.fullDuration));
                     if (local != e.last) {
                         e.last = local;
@@ -183,8 +163,7 @@ namespace DG.Tweening {
             base.Rewind();
             for (int i = entries.Count - 1; i >= 0; i--) {
                 Entry e = entries[i];
-                e.fired = false;
-                if (e.tween != null && e.tween.started) {
+                if (e.tween.started) {
                     e.tween.Rewind();
                     e.last = 0;
                 }
@@ -193,8 +172,7 @@ namespace DG.Tweening {
 
         internal override void DoKill() {
             base.DoKill();
-            foreach (Entry e in entries)
-                if (e.tween != null) e.tween.DoKill();
+            foreach (Entry e in entries) e.tween.DoKill();
         }
     }
 

@@ -40,27 +40,6 @@ namespace DG.Tweening {
             s.Place(s.duration, t);
             return s;
         }
-
-        public static Sequence Join(this Sequence s, Tween t) {
-            s.Place(s.lastInsert, t);
-            return s;
-        }
-
-        public static Sequence Insert(this Sequence s, float atPosition, Tween t) {
-            s.Place(atPosition, t);
-            return s;
-        }
-
-        public static Sequence AppendInterval(this Sequence s, float interval) {
-            s.lastInsert = s.duration;
-            s.duration += interval;
-            return s;
-        }
-
-        public static Sequence AppendCallback(this Sequence s, TweenCallback callback) {
-            s.PlaceCallback(s.duration, callback);
-            return s;
-        }
     }
 
     public static class TweenExtensions {

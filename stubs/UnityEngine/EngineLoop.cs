@@ -63,7 +63,7 @@ namespace UnityEngine {
         // Builds a scene: objects made by build go live together once it returns.
         public static void BuildScene(string name, Action build) {
             foreach (GameObject root in roots.ToArray())
-                if (!root.dontDestroyOnLoad) DestroyNow(root);
+                DestroyNow(root);
             sceneName = name;
             building = true;
             pendingRoots.Clear();

@@ -9,7 +9,6 @@ namespace UnityEngine {
         internal readonly List<Component> components = new List<Component>();
         internal bool activeSelfValue = true;
         internal bool inScene;
-        internal bool dontDestroyOnLoad;
         internal bool live;
         Transform transformValue;
 

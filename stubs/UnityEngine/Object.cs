@@ -71,11 +71,6 @@ namespace UnityEngine {
             EngineLoop.DestroyNow(obj);
         }
 
-        public static void DontDestroyOnLoad(Object target) {
-            GameObject go = target is GameObject g ? g : (target as Component)?.gameObject;
-            if (go != null) go.transform.root.gameObject.dontDestroyOnLoad = true;
-        }
-
         public static T FindObjectOfType<T>() where T : Object { return FindObjectOfType<T>(false); }
 
         public static T FindObjectOfType<T>(bool includeInactive) where T : Object {

@@ -1,6 +1,6 @@
 // Stand-in for UnityEngine.SceneManagement.SceneManager: builds the scene that the player
 // registered under a name. LoadSceneAsync reports progress over a few frames, then the old scene's
-// objects are destroyed (DontDestroyOnLoad ones stay) and the new scene goes live.
+// objects are destroyed and the new scene goes live.
 using System;
 using System.Collections.Generic;
 
