@@ -236,9 +236,24 @@ namespace Yurowm.GameCore {
             return page != null ? page.name : null;
         }
 
+        // Between moves, once the board is still: the level completes when its goals are reached and
+        // fails when the play cannot go on. True when it ended.
+        protected IEnumerator EndOfMove(Action<bool> ended) {
+            yield return StartCoroutine(WaitForEffects());
+            if (IsTargetReached()) {
+                Complete();
+                ended(true);
+                yield break;
+            }
+            bool goOn = true;
+            yield return StartCoroutine(CheckMoves(r => goOn = r));
+            if (!goOn) Fail();
+            ended(!goOn);
+        }
+
         // Out of moves (or a goal lost): the offer of extra moves, else the level fails. True when
         // the play goes on.
-        protected IEnumerator CheckMoves(Action<bool> goOn) {
+        IEnumerator CheckMoves(Action<bool> goOn) {
             if (IsFailed()) {
                 goOn(false);
                 yield break;

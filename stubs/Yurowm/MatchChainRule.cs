@@ -61,17 +61,9 @@ namespace Yurowm.GameCore {
         protected override IEnumerator Gameplay() {
             yield return StartCoroutine(Gravity());
             while (true) {
-                yield return StartCoroutine(WaitForEffects());
-                if (IsTargetReached()) {
-                    Complete();
-                    yield break;
-                }
-                bool goOn = true;
-                yield return StartCoroutine(CheckMoves(r => goOn = r));
-                if (!goOn) {
-                    Fail();
-                    yield break;
-                }
+                bool ended = false;
+                yield return StartCoroutine(EndOfMove(r => ended = r));
+                if (ended) yield break;
                 if (!HasChain()) yield return StartCoroutine(ShuffleUntil(HasChain));
 
                 WaitForMove();

@@ -28,17 +28,9 @@ namespace Yurowm.GameCore {
         protected override IEnumerator Gameplay() {
             yield return StartCoroutine(Gravity());
             while (true) {
-                yield return StartCoroutine(WaitForEffects());
-                if (IsTargetReached()) {
-                    Complete();
-                    yield break;
-                }
-                bool goOn = true;
-                yield return StartCoroutine(CheckMoves(r => goOn = r));
-                if (!goOn) {
-                    Fail();
-                    yield break;
-                }
+                bool ended = false;
+                yield return StartCoroutine(EndOfMove(r => ended = r));
+                if (ended) yield break;
                 if (!HasGroup()) yield return StartCoroutine(ShuffleUntil(HasGroup));
 
                 // A tap on a chip without a group does nothing; with a booster armed, the tap is its.

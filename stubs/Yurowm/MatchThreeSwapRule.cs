@@ -51,17 +51,9 @@ namespace Yurowm.GameCore {
             yield return StartCoroutine(Gravity());
             yield return StartCoroutine(Cascade(null));
             while (true) {
-                yield return StartCoroutine(WaitForEffects());
-                if (IsTargetReached()) {
-                    Complete();
-                    yield break;
-                }
-                bool goOn = true;
-                yield return StartCoroutine(CheckMoves(r => goOn = r));
-                if (!goOn) {
-                    Fail();
-                    yield break;
-                }
+                bool ended = false;
+                yield return StartCoroutine(EndOfMove(r => ended = r));
+                if (ended) yield break;
                 for (int i = 0; i < 5 && FindMoves().Count == 0; i++) {
                     yield return StartCoroutine(ShuffleUntil(() => FindMoves().Count > 0 && FindMatches().Count == 0));
                     yield return StartCoroutine(Cascade(null));
