@@ -1,6 +1,6 @@
 // Replaces DOTween's shortcut extensions (ShortcutExtensions for Transform and Component, the sprite
-// and UI modules' DOColor/DOFade/DOFillAmount, CanvasGroup.DOFade) and DOVirtual. Each reads its start value when the
-// tween starts and sets the eased value every frame; the tween's target is the component.
+// and UI modules' DOColor) and DOVirtual. Each reads its start value when the tween starts and sets
+// the eased value every frame; the tween's target is the component.
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -126,32 +126,9 @@ namespace DG.Tweening {
             return new Tweener(target, duration, () => start = target.color, e => target.color = Lerp(start, endValue, e));
         }
 
-        public static Tweener DOFade(this SpriteRenderer target, float endValue, float duration) {
-            float start = 0f;
-            return new Tweener(target, duration, () => start = target.color.a, e => {
-                Color c = target.color;
-                c.a = Lerp(start, endValue, e);
-                target.color = c;
-            });
-        }
-
         public static Tweener DOColor(this Graphic target, Color endValue, float duration) {
             Color start = Color.white;
             return new Tweener(target, duration, () => start = target.color, e => target.color = Lerp(start, endValue, e));
-        }
-
-        public static Tweener DOFade(this Graphic target, float endValue, float duration) {
-            float start = 0f;
-            return new Tweener(target, duration, () => start = target.color.a, e => {
-                Color c = target.color;
-                c.a = Lerp(start, endValue, e);
-                target.color = c;
-            });
-        }
-
-        public static Tweener DOFade(this CanvasGroup target, float endValue, float duration) {
-            float start = 0f;
-            return new Tweener(target, duration, () => start = target.alpha, e => target.alpha = Lerp(start, endValue, e));
         }
 
         // Kills the tweens whose target is this component; complete first moves them to their end.

@@ -11,48 +11,31 @@ namespace DG.Tweening {
     public delegate void TweenCallback();
     public delegate void TweenCallback<in T>(T value);
 
-    public enum LoopType { Restart, Yoyo, Incremental }
-
     public enum RotateMode { Fast, FastBeyond360, WorldAxisAdd, LocalAxisAdd }
 
     public abstract class Tween {
         internal object target;
         internal Ease easeType;
         internal float duration, delay;
-        internal int loops = 1;
-        internal LoopType loopType;
         internal bool isIndependentUpdate;
-        internal TweenCallback onComplete, onUpdate;
+        internal TweenCallback onComplete;
         internal Sequence owner;
         internal bool active = true, started, completed;
         internal int createdFrame;
         double delayElapsed, position;
 
-        internal float fullDuration { get { return duration <= 0f ? 0f : loops < 0 ? float.PositiveInfinity : duration * loops; } }
-
         internal abstract void Startup();
-        internal abstract void Evaluate(float eased, int loop);
+        internal abstract void Evaluate(float eased);
 
-        // Moves to pos seconds after the start (loops included, delay not) and calls the callbacks.
+        // Moves to pos seconds after the start (delay not counted) and calls OnComplete at the end.
         internal void Goto(double pos) {
             if (!started) {
                 started = true;
                 Startup();
             }
-            float full = fullDuration;
-            int loop;
-            float f;
-            if (pos + 1e-6 >= full) {
-                loop = Math.Max(loops, 1) - 1;
-                f = 1f;
-            } else {
-                loop = (int) ((pos + 1e-6) / duration);
-                f = (float) Math.Max(0, (pos - loop * (double) duration) / duration);
-            }
-            if (loopType == LoopType.Yoyo && loop % 2 == 1) f = 1f - f;
-            Evaluate(EaseManager.Evaluate(easeType, f), loop);
-            Call(onUpdate);
-            if (pos + 1e-6 >= full && !completed && active) {
+            float f = pos + 1e-6 >= duration ? 1f : (float) Math.Max(0, pos / duration);
+            Evaluate(EaseManager.Evaluate(easeType, f));
+            if (pos + 1e-6 >= duration && !completed && active) {
                 completed = true;
                 Call(onComplete);
             }
@@ -70,16 +53,15 @@ namespace DG.Tweening {
         }
 
         internal void DoComplete() {
-            if (!active || loops < 0 || owner != null) return;
+            if (!active || owner != null) return;
             delayElapsed = delay;
-            position = fullDuration;
+            position = duration;
             Goto(position);
             DoKill();
         }
 
         internal virtual void DoKill() { active = false; }
 
-        internal virtual void Rewind() { completed = false; }
 
         // Callbacks' errors are logged and the tween goes on, as DOTween's safe mode does.
         internal static void Call(TweenCallback callback) {
@@ -108,14 +90,9 @@ namespace DG.Tweening {
 
         internal override void Startup() { if (startup != null) startup(); }
 
-        internal override void Rewind() {
-            base.Rewind();
-            if (started) Evaluate(EaseManager.Evaluate(easeType, 0f), 0);
-        }
-
-        internal override void Evaluate(float eased, int loop) {
+        internal override void Evaluate(float eased) {
             if (target is UnityEngine.Object o && !o) return;
-            setter(loopType == LoopType.Incremental ? eased + loop : eased);
+            setter(eased);
         }
     }
 
@@ -127,7 +104,6 @@ namespace DG.Tweening {
         }
 
         readonly List<Entry> entries = new List<Entry>();
-        int lastLoop;
 
         internal Sequence() {
             easeType = Ease.Linear;
@@ -138,34 +114,20 @@ namespace DG.Tweening {
             if (t == null || t.owner != null || !t.active) return;
             t.owner = this;
             entries.Add(new Entry { at = at + t.delay, tween = t });
-            duration = Math.Max(duration, at + t.delay + t.fullDuration);
+            duration = Math.Max(duration, at + t.delay + t.duration);
         }
 
         internal override void Startup() { }
 
-        internal override void Evaluate(float eased, int loop) {
-            if (loop != lastLoop && loopType != LoopType.Yoyo) Rewind();
-            lastLoop = loop;
+        internal override void Evaluate(float eased) {
             double time = eased * duration;
             foreach (Entry e in entries) {
                 if (e.tween.active && (e.tween.started || time + 1e-6 >= e.at)) {
-                    double local = Math.Max(0, Math.Min(time - e.at, e.tween.fullDuration));
+                    double local = Math.Max(0, Math.Min(time - e.at, e.tween.duration));
                     if (local != e.last) {
                         e.last = local;
                         e.tween.Goto(local);
                     }
-                }
-            }
-        }
-
-        // Puts the tweens back at their start values (last first) for the next loop.
-        internal override void Rewind() {
-            base.Rewind();
-            for (int i = entries.Count - 1; i >= 0; i--) {
-                Entry e = entries[i];
-                if (e.tween.started) {
-                    e.tween.Rewind();
-                    e.last = 0;
                 }
             }
         }
@@ -201,7 +163,7 @@ namespace DG.Tweening {
             int count = 0;
             foreach (Tween t in tweens.ToArray())
                 if (t.active && t.owner == null && ReferenceEquals(t.target, target)) {
-                    if (complete && t.loops >= 0) t.DoComplete();
+                    if (complete) t.DoComplete();
                     else t.DoKill();
                     count++;
                 }

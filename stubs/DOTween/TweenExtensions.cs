@@ -12,15 +12,6 @@ namespace DG.Tweening {
             return t;
         }
 
-        // loops -1 repeats for ever.
-        public static T SetLoops<T>(this T t, int loops, LoopType loopType = LoopType.Restart) where T : Tween {
-            if (t != null && !t.started && t.owner == null) {
-                t.loops = loops == 0 ? 1 : loops;
-                t.loopType = loopType;
-            }
-            return t;
-        }
-
         public static T SetTarget<T>(this T t, object target) where T : Tween {
             if (t != null) t.target = target;
             return t;
@@ -28,11 +19,6 @@ namespace DG.Tweening {
 
         public static T OnComplete<T>(this T t, TweenCallback action) where T : Tween {
             if (t != null) t.onComplete = action;
-            return t;
-        }
-
-        public static T OnUpdate<T>(this T t, TweenCallback action) where T : Tween {
-            if (t != null) t.onUpdate = action;
             return t;
         }
 
