@@ -38,7 +38,7 @@ namespace Player {
             CPanel launch = Panel<InitalPage>(ui, pages, "InitalPage", true).GetComponent<CPanel>();
 
             CPanel levelList = MapPages.BuildLevelList(ui, pages);
-            BackButton(levelList.transform, "backBtn", true, null);
+            BackButton(levelList.transform, "backBtn", false, "LaunchMenu");
             CPanel logoutConfirm = Panel<CPanel>(ui, pages, "LogoutConfirm", false);
             Button logoutOpen = Builder.Make<Button>(levelList.transform, "logoutBtn");
             logoutOpen.onClick.AddPersistentListener(logoutConfirm.gameObject, "SetActive", true);

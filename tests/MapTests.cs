@@ -68,10 +68,12 @@ public class MapTests {
         using (Run run = new Run()) {
             run.Play("tap confirmBtn", "wait 1");
             run.SetBestScores("SwapMode", 100, 100);
-            var screens = run.Play(ToMap("screen", "tap SwapModeBtn", "wait 2", "screen"));
+            var screens = run.Play(ToMap("screen", "tap SwapModeBtn", "wait 2", "screen", "key escape", "wait 1", "screen"));
             Assert.Contains("levelNumber2: \"1\"", MapPart(screens[0]));
             Assert.Contains("levelNumber2: \"3\"", MapPart(screens[1]));
             Assert.Contains("SwapModeBtn: [button]\n        selected", screens[1]);
+            // Back on the map goes to the launch menu, not to the page that the switch passed.
+            Assert.Contains("page LaunchMenu", screens[2]);
 
             // The last episode mode comes back after a restart.
             screens = run.Play(ToMap("screen"));

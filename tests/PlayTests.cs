@@ -60,7 +60,7 @@ public class PlayTests {
             List<string> taps = new List<string>();
             Assert.Contains("page YouWin", PlayLevel(run, toLevel1, b => b.Group(), taps));
             run.Forget();
-            var screens = run.Play(toLevel1.Concat(taps).Concat(new[] { "wait 5", "screen", "tap closeBtn", "wait 3", "screen" }).ToArray());
+            var screens = run.Play(toLevel1.Concat(taps).Concat(new[] { "wait 5", "screen", "tap closeBtn", "wait 3", "screen", "tap backBtn", "wait 2", "screen" }).ToArray());
             int score = new Board(screens[0]).score;
             Assert.InRange(score, 500, 899);
             Assert.Contains("star2: [star]", screens[0]);
@@ -69,6 +69,9 @@ public class PlayTests {
             Assert.Equal(score, (int) run.Profile()["sessions"]["ClickMode"]["levels"]["1"]["bestScore"]);
             Assert.Contains("page LevelList", screens[1]);
             Assert.Contains("levelNumber2: \"2\"", screens[1]);
+            // Back from the map never reopens the finished level's pages: the win pays once.
+            Assert.Contains("page LaunchMenu", screens[2]);
+            Assert.Equal(200, (int) run.Profile()["items"]["coin"]);
         }
     }
 
@@ -136,8 +139,9 @@ public class PlayTests {
     [Fact]
     public void PauseQuitBurnsALifeAndRestartAndNextLevelOpenTheirPopups() {
         using (Run run = NewRun()) {
-            var screens = run.Play(toLevel1.Concat(new[] { "tap pauseBtn", "wait 0.5", "tap quitBtn", "wait 3", "screen" }).ToArray());
+            var screens = run.Play(toLevel1.Concat(new[] { "tap pauseBtn", "wait 0.5", "tap quitBtn", "wait 3", "screen", "tap backBtn", "wait 2", "screen" }).ToArray());
             Assert.Contains("page LevelList", screens[0]);
+            Assert.Contains("page LaunchMenu", screens[1]);
             Assert.Equal(4, (int) run.Profile()["items"]["life"]);
 
             run.Forget();
