@@ -66,6 +66,7 @@ namespace Player {
             spawnEffect.offsetAngle = new FloatRange(-30f, 30f);
             Register(content, spawnEffect);
             Register(content, Builder.Prefab<MyMatchReactor>("MyMatchReactor", "effectGos", new GameObject[0], "slotRenderer", null, "parentChip", null));
+            Pieces.Build(content, managers.GetComponentInChildren<MyGameAssistant>(true));
         }
 
         static void Register(Content content, Component prefab) { content.cItems.Add(prefab.gameObject); }

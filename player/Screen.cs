@@ -23,8 +23,9 @@ namespace Player {
         }
 
         // The board's active slots, top row first: each slot's chip by its colour's initial ("*" after it when a
-        // modifier rides on it), another piece by the start of its name, "." for an empty slot and
-        // a blank where there is no slot.
+        // modifier rides on it), another piece by the start of its name ("My" left out), "." for an
+        // empty slot and a blank where there is no slot; then each piece other than a plain chip by
+        // its place and name, with its layers where it has them.
         static void Board(StringBuilder sb) {
             sb.AppendLine("board (moves " + SessionInfo.current.GetMovesCount() + ", score " + SessionInfo.current.GetScore() + ")");
             int maxX = 0, maxY = 0;
@@ -45,6 +46,9 @@ namespace Player {
             sb.Append("    ");
             for (int x = 0; x <= maxX; x++) sb.Append(' ').Append(x.ToString().PadLeft(2));
             sb.AppendLine();
+            foreach (Slot slot in Slot.allActive.Values.OrderByDescending(s => s.position.y).ThenBy(s => s.position.x))
+                foreach (ISlotContent c in slot.Content().Where(c => !(c is SimpleChip)))
+                    sb.AppendLine("  " + slot.position.x + "," + slot.position.y + " " + c.GetType().Name + (c is ILayered l ? " layer " + l.layer : ""));
         }
 
         static string Cell(Slot slot) {
@@ -52,6 +56,7 @@ namespace Player {
             if (!content) return " .";
             if (content is SimpleChip chip) return chip.color.ToString().Substring(0, 1) + (slot.GetAllModifier.Any() ? "*" : " ");
             string name = content.GetType().Name;
+            if (name.StartsWith("My")) name = name.Substring(2);
             return name.Substring(0, 2);
         }
 

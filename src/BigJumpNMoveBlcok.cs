@@ -201,7 +201,7 @@ public class BigJumpNMoveBlcok : IBigBlock, INeedToBeSetup, ILayered, IDestroyab
 
     public IEnumerator Destroying()
     {
-        DailyQuestManager.main.AddQuestCount(DailyQuestManager.QuestTarget.MyContentWizard);
+        DailyQuestManager.main.AddQuestCount(DailyQuestManager.QuestTarget.MyContentWizard, 1);
         mbdAni.SetLayer(0);
         bool wait = true;
         // Picks one of two exit animations at random; both clear wait when they finish.

@@ -343,7 +343,7 @@ public class MyBigRainbowBomb : IBigBlock, INeedToBeSetup, ILayered, IDestroyabl
 						select x).ToDictionary((RainbowItem p) => p.color);
 		dRainbowItem.ForEach(delegate(KeyValuePair<ItemColor, RainbowItem> x)
 		{
-			x.Value.sSColor.SetColor(x.Value.color, force: false);
+			x.Value.sSColor.SetColor(x.Value.color, changeAlpha: false);
 		});
 		for (int i = 0; i < rItem.Length; i++)
 		{

@@ -22,6 +22,7 @@ public class NodeEffect : StrikeEffect {
 
     public override void Initialize() {
         trail = GetComponent<TrailRenderer>();
+        time = 1;
         _speed = UnityEngine.Random.Range(speed.min, speed.max);
         offset = Quaternion.Euler(0, 0, UnityEngine.Random.Range(offsetAngle.min, offsetAngle.max)) * Vector3.right * UnityEngine.Random.Range(offsetDistace.min, offsetDistace.max);
         base.Initialize();

@@ -229,7 +229,7 @@ public class NonMovingNormalBlock : IBlock, ILayered, IDestroyable, INeedToBeSet
 
     public IEnumerator Destroying()
     {
-        DailyQuestManager.main.AddQuestCount(DailyQuestManager.QuestTarget.Sandwich);
+        DailyQuestManager.main.AddQuestCount(DailyQuestManager.QuestTarget.Sandwich, 1);
         yield return null;
     }
 

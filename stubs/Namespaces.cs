@@ -29,3 +29,4 @@ namespace UnityEngine.Purchasing { }
 namespace UnityEngine.Rendering { }
 namespace System.Runtime.InteropServices.WindowsRuntime { }
 namespace Solsalor.GameCore { }
+namespace Yurowm.GameCore.Math { }

@@ -168,7 +168,7 @@ public class PlayTests {
                 s => s.Contains("gage: [image"));
             Assert.Contains("MatchReactorSpawner", first);
             Assert.DoesNotContain("Sound: Spawn", run.log);
-            PlayLevel(run, toLevel3, (b, s) => b.Group(), taps, () => run.SetBestScores("ClickMode", 600, 800));
+            PlayLevel(run, toLevel3, (b, s) => b.Group(), taps, () => run.SetBestScores("ClickMode", 600, 800), s => s.Contains("NoMoreMoveWindow"));
             string level = run.log.Substring(run.log.LastIndexOf("Sound: LevelPlay"));
             Assert.Contains("Sound: Spawn", level);
             Assert.Contains("Sound: Hit", level.Substring(level.IndexOf("Sound: Spawn")));

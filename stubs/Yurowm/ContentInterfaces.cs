@@ -1,6 +1,7 @@
 // Replacement for the match-3 framework's content interfaces: bombs, destroyable and layered content,
 // and content that names its sounds and animation clips.
 using System.Collections;
+using System.Collections.Generic;
 
 namespace Yurowm.GameCore {
     public interface IBomb {
@@ -26,5 +27,18 @@ namespace Yurowm.GameCore {
 
     public interface IAnimated {
         IEnumerator GetAnimationNames();
+    }
+}
+
+namespace Yurowm.GameCore {
+    // Layered content whose layers the level editor does not set.
+    public interface ILayeredEditorExclusive { }
+
+    // A block that hits pass by.
+    public interface IDontHitableBlock { }
+
+    // Content that covers more than one slot: its cells, relative to its own slot.
+    public interface IBigObject {
+        IEnumerator<int2> Shape();
     }
 }

@@ -98,7 +98,7 @@ namespace Yurowm.GameCore {
         }
 
         // Lets the board settle: chips fall and generators refill until nothing moves, waiting for
-        // the effects that hold gravity back.
+        // the effects that hold gravity back and for the hits in flight.
         public IEnumerator Gravity() {
             SetMode(PlayingMode.Gravity);
             while (true) {
@@ -109,7 +109,11 @@ namespace Yurowm.GameCore {
                 }
                 bool moved = FieldAssistant.main.GravityStep(session);
                 yield return StartCoroutine(FieldAssistant.main.Falling());
-                if (!moved) break;
+                if (moved) continue;
+                // Hits still flying or content still going may open slots yet.
+                if (!ILiveContent.Contains<StrikeEffect>() && !Slot.all.Values.Any(s => s && s.Content().Any(c => c.destroying))) break;
+                yield return StartCoroutine(WaitForEffects());
+                yield return StartCoroutine(WaitForDestroying());
             }
         }
 

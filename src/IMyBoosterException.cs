@@ -1,0 +1,6 @@
+/// <summary>
+/// Content that boosters leave alone.
+/// </summary>
+public interface IMyBoosterException
+{
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// A block that stops piercing hits from passing through it.
+/// </summary>
+public interface IMyDonPercingBlock
+{
+}

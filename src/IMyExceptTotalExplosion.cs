@@ -1,0 +1,6 @@
+/// <summary>
+/// Content that a whole-board explosion leaves alone.
+/// </summary>
+public interface IMyExceptTotalExplosion
+{
+}

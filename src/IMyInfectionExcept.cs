@@ -1,0 +1,6 @@
+/// <summary>
+/// Content that spreading pieces (ice, cloud, dirt, glass) do not spread onto.
+/// </summary>
+public interface IMyInfectionExcept
+{
+}
