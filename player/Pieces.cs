@@ -7,7 +7,7 @@ using UnityEngine;
 using Yurowm.GameCore;
 
 namespace Player {
-    public static class Pieces {
+    public static partial class Pieces {
         public static void Build(Content content, MyGameAssistant assistant) {
             assistant.destroyableBlockTypeInfo = new List<MyDestroyableBlockType> { BlockType("destroyable", 1, 4) };
             assistant.lDirectionalBlock = new List<MyDestroyableBlockType> { BlockType("directional", 2, 4) };
@@ -18,9 +18,22 @@ namespace Player {
             Piece<MyDestroyableBlock>(content, "MyDestroyableBlock", "axeEffect", axe, "destroyEffect", Burst("BlockBreak"),
                 "layerDownEffect", Burst("BlockLayerDown"));
 
+            BuildMixes(content, assistant);
+            BuildRockets(content, assistant);
+            BuildBlockers(content, assistant);
+            BuildRainbows(content, assistant);
+            BuildBigBlocks(content, assistant);
+
             foreach (ISlotContent piece in content.cItems.Select(x => x.GetComponent<ISlotContent>()).Where(x => x))
                 assistant.lchipIcon.Add(new MyChipIcon { target = piece });
         }
+
+        // Each family of pieces, in its own file.
+        static partial void BuildMixes(Content content, MyGameAssistant assistant);
+        static partial void BuildRockets(Content content, MyGameAssistant assistant);
+        static partial void BuildBlockers(Content content, MyGameAssistant assistant);
+        static partial void BuildRainbows(Content content, MyGameAssistant assistant);
+        static partial void BuildBigBlocks(Content content, MyGameAssistant assistant);
 
         // A piece: its prefab with the animator and sound that every content has.
         static T Piece<T>(Content content, string name, params object[] fields) where T : ISlotContent {
