@@ -30,6 +30,7 @@ namespace Player {
             Builder.Make<LevelAssistant>(m, "LevelAssistant", "lmDisplayer", null);
             FieldPages.BuildManagers(m, content);
             Builder.Make<SessionAssistant>(m, "SessionAssistant");
+            Builder.Make<DailyQuestManager>(m, "DailyQuestManager");
 
             GameObject canvas = new GameObject("Canvas", typeof(RectTransform));
             Transform pages = canvas.transform;

@@ -8,12 +8,15 @@ using Yurowm.GameCore;
 
 namespace Player {
     public static partial class Pieces {
+        // The axe that flies from a match to the layered blocks beside it.
+        static MyAxeEffect axe;
+
         public static void Build(Content content, MyGameAssistant assistant) {
             assistant.destroyableBlockTypeInfo = new List<MyDestroyableBlockType> { BlockType("destroyable", 1, 4) };
             assistant.lDirectionalBlock = new List<MyDestroyableBlockType> { BlockType("directional", 2, 4) };
             assistant.nonMovableBlockInfo = new List<MyLayerImageInfo> { Layers("nonMovable", 4) };
 
-            MyAxeEffect axe = Node(Builder.Prefab<MyAxeEffect>("MyAxeEffect", "hitEffectsPrefab", new[] { Burst("AxeHit") }));
+            axe = Node(Builder.Prefab<MyAxeEffect>("MyAxeEffect", "hitEffectsPrefab", new[] { Burst("AxeHit") }));
             Register(content, Painted(axe));
             Piece<MyDestroyableBlock>(content, "MyDestroyableBlock", "axeEffect", axe, "destroyEffect", Burst("BlockBreak"),
                 "layerDownEffect", Burst("BlockLayerDown"));
@@ -47,7 +50,7 @@ namespace Player {
         // The sprite that each SetSpriteColor of the prefab colours.
         static T Painted<T>(T prefab) where T : Component {
             foreach (SetSpriteColor ssc in prefab.GetComponentsInChildren<SetSpriteColor>(true))
-                if (!ssc.GetComponent<SpriteRenderer>()) ssc.gameObject.AddComponent<SpriteRenderer>();
+                if (!ssc.GetComponent<SpriteRenderer>()) ssc.gameObject.AddComponent<SpriteRenderer>().sprite = Resources.Load<Sprite>(prefab.name);
             return prefab;
         }
 

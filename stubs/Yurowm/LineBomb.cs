@@ -1,6 +1,6 @@
 // Replacement for the match-3 framework's line bombs (prefabs "HLineBomb", "VLineBomb" and, with both
 // lines, "CrossBomb"): a coloured chip that matches like any other; when it is destroyed it hits every
-// slot of its row and/or column, outward from itself a slot at a time.
+// slot of its row and/or column, outward from itself a slot at a time, each hit going the way of its line.
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
@@ -28,7 +28,6 @@ namespace Yurowm.GameCore {
             if (sound) sound.Play("Destroying");
             int2 origin = slot ? slot.position : int2.zero;
             List<Side> sides = new List<Side>(Sides());
-            HitContext context = new HitContext(slot, HitReason.BombExplosion);
             if (slot) {
                 IChip.Explode(transform.position, 3f, 2f);
                 for (int distance = 1; ; distance++) {
@@ -37,7 +36,7 @@ namespace Yurowm.GameCore {
                         int2 p = origin + side.ToInt2() * distance;
                         if (!Slot.all.TryGetValue(p, out Slot target)) continue;
                         any = true;
-                        if (target) target.HitAndScore(context);
+                        if (target) target.HitAndScore(new HitContext(target, HitReason.BombExplosion, null, side));
                     }
                     if (!any) break;
                     if (stepDelay > 0f) yield return new WaitForSeconds(stepDelay);

@@ -162,12 +162,13 @@ namespace Yurowm.GameCore {
         }
 
         // Hits the content: the block takes it when there is one (the chip under it is spared unless
-        // the block lets it play); modifiers are hit too. Returns the score.
+        // the block lets it play; a block that hits pass by takes none); modifiers are hit too.
+        // Returns the score.
         public int Hit(HitContext context) {
             if (!isTotalActiveSlot) return 0;
             int score = 0;
             if (block) {
-                score += block.Hit(context);
+                if (!(block is IDontHitableBlock)) score += block.Hit(context);
                 if (chip && block && block.CanItContainChip()) score += chip.Hit(context);
             } else if (chip) {
                 score += chip.Hit(context);

@@ -1,0 +1,44 @@
+using System.Linq;
+using Xunit;
+
+public class BlockerTests {
+    [Fact]
+    public void MatchesBesideBlockersTakeLayersAndTheLastOneMovesTheGoal() {
+        using (Run run = new Run()) {
+            run.settings["GAME_SEED"] = "7";
+            run.settings["GAME_TEST_LEVEL"] = "ClickMode 5";
+            var screens = run.Play("tap confirmBtn", "wait 3", "screen", "tap Slot_0_1", "wait 4", "screen",
+                "tap Slot_3_2", "wait 4", "screen", "tap Slot_1_1", "wait 4", "screen");
+            Assert.Contains("0,0 MyDestroyableBlock layer 1", screens[0]);
+            Assert.Contains("TargetCounter\n          label: \"2\"", screens[0]);
+            // Its last layer gone, the block leaves the board and its goal counts it.
+            Assert.DoesNotContain("0,0 MyDestroyableBlock", screens[1]);
+            Assert.Contains("TargetCounter\n          label: \"1\"", screens[1]);
+            // The bomb's column runs into the block that guards left and right: no layer lost.
+            Assert.DoesNotContain("LineBomb", screens[2]);
+            Assert.Contains("3,0 MyDirectionalBlock layer 2", screens[2]);
+            // A match beside them takes layers off; the blocks that hits pass by stay.
+            Assert.Contains("3,0 MyDirectionalBlock layer 1", screens[3]);
+            // Each layer shows its sprite of MyGameAssistant's table.
+            Assert.Contains("blockImage: [directional_shape0_layer2]", screens[2]);
+            Assert.Contains("blockImage: [directional_shape0_layer1]", screens[3]);
+            Assert.DoesNotContain("1,0 MyGratingBlock layer 2", screens[3]);
+            Assert.DoesNotContain("2,0 NonMovingNormalBlock layer 2", screens[3]);
+            Assert.Contains("4,0 MyDontDestroyableBlock", screens[3]);
+            Assert.Contains("5,0 UndeadNonPercingBlock", screens[3]);
+        }
+    }
+
+    [Fact]
+    public void AxesFlyFromTheMatchOverTheirTimeBeforeTheLayerGoes() {
+        using (Run run = new Run()) {
+            run.settings["GAME_SEED"] = "7";
+            run.settings["GAME_TEST_LEVEL"] = "ClickMode 5";
+            var screens = run.Play("tap confirmBtn", "wait 3", "tap Slot_1_1", "wait 0.2", "screen", "wait 3", "screen");
+            Assert.Contains("  MyAxeEffect\n    sColor: [MyAxeEffect]", screens[0]);
+            Assert.Contains("1,0 MyGratingBlock layer 2", screens[0]);
+            Assert.DoesNotContain("MyAxeEffect", screens[1]);
+            Assert.DoesNotContain("1,0 MyGratingBlock layer 2", screens[1]);
+        }
+    }
+}
