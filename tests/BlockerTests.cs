@@ -1,12 +1,17 @@
-using System.Linq;
 using Xunit;
 
 public class BlockerTests {
+    // Click level 5: a row of blockers under the board, a line bomb over the directional block.
+    static Run Level5() {
+        Run run = new Run();
+        run.settings["GAME_SEED"] = "7";
+        run.settings["GAME_TEST_LEVEL"] = "ClickMode 5";
+        return run;
+    }
+
     [Fact]
     public void MatchesBesideBlockersTakeLayersAndTheLastOneMovesTheGoal() {
-        using (Run run = new Run()) {
-            run.settings["GAME_SEED"] = "7";
-            run.settings["GAME_TEST_LEVEL"] = "ClickMode 5";
+        using (Run run = Level5()) {
             var screens = run.Play("tap confirmBtn", "wait 3", "screen", "tap Slot_0_1", "wait 4", "screen",
                 "tap Slot_3_2", "wait 4", "screen", "tap Slot_1_1", "wait 4", "screen");
             Assert.Contains("0,0 MyDestroyableBlock layer 1", screens[0]);
@@ -31,9 +36,7 @@ public class BlockerTests {
 
     [Fact]
     public void AxesFlyFromTheMatchOverTheirTimeBeforeTheLayerGoes() {
-        using (Run run = new Run()) {
-            run.settings["GAME_SEED"] = "7";
-            run.settings["GAME_TEST_LEVEL"] = "ClickMode 5";
+        using (Run run = Level5()) {
             var screens = run.Play("tap confirmBtn", "wait 3", "tap Slot_1_1", "wait 0.2", "screen", "wait 3", "screen");
             Assert.Contains("  MyAxeEffect\n    sColor: [MyAxeEffect]", screens[0]);
             Assert.Contains("1,0 MyGratingBlock layer 2", screens[0]);
