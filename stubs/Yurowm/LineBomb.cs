@@ -1,28 +1,36 @@
 // Replacement for the match-3 framework's line bombs (prefabs "HLineBomb", "VLineBomb" and, with both
 // lines, "CrossBomb"): a coloured chip that matches like any other; when it is destroyed it hits every
-// slot of its row and/or column, outward from itself a slot at a time.
+// slot of its row and/or column, outward from itself a slot at a time. It is the game's rotate line
+// bomb: a rotated one has its lines turned a quarter (horizontal and vertical change places).
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 
 namespace Yurowm.GameCore {
-    public class LineBomb : SimpleBomb {
+    public class LineBomb : SimpleBomb, IMyRotateLineBomb {
         public bool horizontal = true;
         public bool vertical;
         public float stepDelay = 0.03f;
+        bool rotated;
+        IEnumerator<Side> sides;
 
         public LineBomb() { reward = 60; }
 
         public IEnumerable<Side> Sides() {
-            if (horizontal) {
+            if (rotated ? vertical : horizontal) {
                 yield return Side.Left;
                 yield return Side.Right;
             }
-            if (vertical) {
+            if (rotated ? horizontal : vertical) {
                 yield return Side.Up;
                 yield return Side.Down;
             }
         }
+
+        public IEnumerator<Side> GetSides() { return sides ?? Sides().GetEnumerator(); }
+        public void SetSides(IEnumerator<Side> iSides) { sides = iSides; }
+        public bool GetIsRotated() { return rotated; }
+        public void SetRotate(bool isRotated) { rotated = isRotated; }
 
         public override IEnumerator Destroying() {
             if (sound) sound.Play("Destroying");

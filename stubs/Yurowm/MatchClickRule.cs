@@ -1,6 +1,7 @@
 // Replacement for the match-3 framework's MatchClickRule: the click (tap) mode. The player taps a
 // chip; its group (the chips of the same colour joined to it through straight neighbours) is hit
-// when it has two or more, which spends a move; the board falls and refills and the reactions run.
+// when it has two or more, which spends a move; a tapped bomb is hit alone, for a move too; the board
+// falls and refills and the reactions run.
 // The level is complete when its goals are reached (no goals: the first star's score) and failed
 // when the moves run out first. When no group is left, the chips are shuffled.
 using System;
@@ -33,7 +34,8 @@ namespace Yurowm.GameCore {
                 if (ended) yield break;
                 if (!HasGroup()) yield return StartCoroutine(ShuffleUntil(HasGroup));
 
-                // A tap on a chip without a group does nothing; with a booster armed, the tap is its.
+                // A tap on a chip without a group does nothing, on a bomb it sets it off; with a booster
+                // armed, the tap is its.
                 WaitForMove();
                 Slot tapped = null;
                 List<Slot> group = new List<Slot>();
@@ -42,9 +44,13 @@ namespace Yurowm.GameCore {
                     tapped = TakeTap();
                     group.Clear();
                     if (tapped && IsBoosterArmed()) break;
+                    if (tapped && tapped.chip is IBomb) {
+                        group.Add(tapped);
+                        break;
+                    }
                     if (tapped) MyMatcher(group, tapped);
                 }
-                if (group.Count < minGroupSize) {
+                if (group.Count == 0) {
                     yield return StartCoroutine(UseBooster(tapped));
                     yield return StartCoroutine(DeepStep());
                     continue;

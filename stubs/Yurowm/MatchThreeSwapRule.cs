@@ -2,7 +2,8 @@
 // chip and drags it onto a straight neighbour: the two swap. A swap that makes no line of three of one
 // colour swaps back and costs nothing; otherwise it spends a move, the lines clear (a line of four
 // leaves a line bomb, of five a cross bomb, crossing lines a bomb), the board falls and refills, new
-// lines clear in turn, and the reactions run. With no swap left, the chips are shuffled.
+// lines clear in turn, and the reactions run. With no swap left, the chips are shuffled. Two special
+// chips (bombs, mixable chips) swapped together play their mix instead, for a move.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -41,6 +42,8 @@ namespace Yurowm.GameCore {
         public string crossingBomb = "SimpleBomb";
         public string fiveBomb = "CrossBomb";
         public float swapTime = 0.15f;
+        // The mixes of two special chips, by the names of their prefabs in either order (the scene's).
+        public List<BombMix> mixes = new List<BombMix>();
 
         bool swapDone;
         Slot swapA, swapB;
@@ -123,8 +126,10 @@ namespace Yurowm.GameCore {
         public IEnumerator SwapByPlayerRoutine(Slot a, Slot b) {
             if (GetMode() != PlayingMode.Wait || swapDone || !CanSwap(a, b)) yield break;
             SetMode(PlayingMode.Matching);
-            yield return StartCoroutine(Swap(a, b));
-            if (!FindMatches().Any(m => m.slots.Contains(a) || m.slots.Contains(b))) {
+            bool mix = IsSpecial(a.chip) && IsSpecial(b.chip);
+            if (mix) yield return StartCoroutine(Mix(a.chip, b.chip));
+            else yield return StartCoroutine(Swap(a, b));
+            if (!mix && !FindMatches().Any(m => m.slots.Contains(a) || m.slots.Contains(b))) {
                 MyComboPower.SetComboCount(MyComboPower.Combo.Reset);
                 yield return StartCoroutine(Swap(a, b));
                 WaitForMove();
@@ -134,6 +139,30 @@ namespace Yurowm.GameCore {
             swapA = a;
             swapB = b;
             swapDone = true;
+        }
+
+        static bool IsSpecial(IChip chip) {
+            return chip is IBomb || chip is IMixable;
+        }
+
+        // The mix of the table for the pair plays where b is, and the two chips leave the board to it;
+        // a pair with no mix just explodes. Then the board falls.
+        IEnumerator Mix(IChip a, IChip b) {
+            BombMix pair = new BombMix { firstBomb = a, secondBomb = b };
+            BombMix found = mixes.FirstOrDefault(m => new BombMix.Comparer().Equals(m, pair));
+            if (found != null) {
+                IChipMix mix = Instantiate(found.mix);
+                mix.transform.position = b.transform.position;
+                mix.Prepare(a, b);
+                a.Hide();
+                b.Hide();
+                yield return StartCoroutine(mix.Destroying());
+                Destroy(mix.gameObject);
+            } else {
+                foreach (Slot slot in new[] { a.slot, b.slot })
+                    slot.HitAndScore(new HitContext(slot, HitReason.BombExplosion));
+            }
+            yield return StartCoroutine(Gravity());
         }
 
         // The chips of a and b change places, moving over swapTime.

@@ -1,0 +1,47 @@
+using System.Linq;
+using Xunit;
+
+public class MixTests {
+    static Run NewRun(string level) {
+        Run run = new Run();
+        run.settings["GAME_SEED"] = "7";
+        run.settings["GAME_TEST_LEVEL"] = level;
+        return run;
+    }
+
+    static int Empty(Board board, int x) {
+        return Enumerable.Range(0, 7).Count(y => board.cells[(x, y)] == ".");
+    }
+
+    // Swap level 4 has no generators: what a mix clears stays empty, at the top once the rest fell.
+    [Fact]
+    public void SwappingTwoBombsSetsOffTheirMixForAMove() {
+        using (Run run = NewRun("SwapMode 4")) {
+            var screens = run.Play("tap confirmBtn", "wait 3", "screen", "drag Slot_2_3 Slot_3_3", "wait 2", "screen");
+            Board before = new Board(screens[0]), cross = new Board(screens[1]);
+            Assert.Equal("Li", before.cells[(2, 3)]);
+            Assert.Equal(before.moves - 1, cross.moves);
+            // Two row bombs clear a cross: the column too, where alone they would clear the row only.
+            Assert.Equal(7, Empty(cross, 3));
+            Assert.All(Enumerable.Range(0, 7), x => Assert.Equal(".", cross.cells[(x, 6)]));
+
+            run.Forget();
+            Board big = new Board(run.Play("tap confirmBtn", "wait 3", "drag Slot_6_5 Slot_5_5", "wait 2", "screen").Last());
+            // Two bombs clear the diamond three slots round (5,5), wider than a bomb's square.
+            int[] diamond = { 0, 0, 1, 3, 4, 5, 4 };
+            Assert.All(Enumerable.Range(0, 7), x => Assert.True(Empty(big, x) >= diamond[x]));
+        }
+    }
+
+    [Fact]
+    public void TappedGrayRocketFliesToTheBestTargetAndHitsItForAMove() {
+        using (Run run = NewRun("ClickMode 4")) {
+            var screens = run.Play("tap confirmBtn", "wait 3", "screen", "tap Slot_3_1", "wait 3", "screen");
+            Assert.Contains("3,1 GrayRocketChip", screens[0]);
+            Assert.Contains("1,4 MyDestroyableBlock layer 2", screens[0]);
+            Assert.DoesNotContain("3,1 GrayRocketChip", screens[1]);
+            Assert.Contains("1,4 MyDestroyableBlock layer 1", screens[1]);
+            Assert.Equal(new Board(screens[0]).moves - 1, new Board(screens[1]).moves);
+        }
+    }
+}
