@@ -227,6 +227,14 @@ public class MyRainbowBomb : IBlock, INeedToBeSetup, ILayered, IDestroyable, IMy
             return;
         }
 
+        this.layer = layer;
+        // The last piece is removed by Destroying.
+        if (layer == 0)
+        {
+            MyDestroy();
+            return;
+        }
+
         StartCoroutine(IChangeLayer(layer));
     }
 

@@ -98,15 +98,16 @@ namespace Yurowm.GameCore {
         }
 
         // Lets the board settle: chips fall and generators refill until nothing moves, waiting for
-        // the effects that hold gravity back and for the hits in flight.
+        // the effects that hold gravity back and for the hits in flight. The gravity mode begins
+        // once nothing holds gravity back.
         public IEnumerator Gravity() {
-            SetMode(PlayingMode.Gravity);
             while (true) {
                 ISlotContent.gravityLockers.RemoveAll(x => x == null || (x is UnityEngine.Object o && !o));
                 while (ISlotContent.gravityLockers.Count > 0) {
                     yield return null;
                     ISlotContent.gravityLockers.RemoveAll(x => x == null || (x is UnityEngine.Object o && !o));
                 }
+                SetMode(PlayingMode.Gravity);
                 bool moved = FieldAssistant.main.GravityStep(session);
                 yield return StartCoroutine(FieldAssistant.main.Falling());
                 if (moved) continue;
