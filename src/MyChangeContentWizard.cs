@@ -9,7 +9,6 @@ using MyUtils;
 using Stores;
 using UnityEngine;
 using Yurowm.GameCore;
-using DailyQuestManager = Stores.DailyQuestManager;
 
 /// <summary>
 /// Board obstacle with layers that drops by one per adjacent match hit. Once its cool time is

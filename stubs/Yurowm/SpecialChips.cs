@@ -19,13 +19,13 @@ namespace Yurowm.GameCore {
         public abstract void Explode();
 
         // The slots that a rocket may fly to, each with its worth: a block or a modifier (the
-        // pieces that goals count) before a plain chip. The rocket's own slot, slots of content
-        // already going and, with skipBombs, those of other bombs are left out.
+        // pieces that goals count) before a plain chip. The rocket's own slot, content already going
+        // or that rockets leave alone and, with skipBombs, the slots of other bombs are left out.
         public static Dictionary<Slot, int> FindTargets(bool skipBombs, IChip rocket) {
             Dictionary<Slot, int> result = new Dictionary<Slot, int>();
             foreach (Slot slot in Slot.allActive.Values) {
                 if (!slot || (rocket && slot == rocket.slot)) continue;
-                List<ISlotContent> content = slot.Content().Where(c => !c.destroying && c.IsTotalHitable()).ToList();
+                List<ISlotContent> content = slot.Content().Where(c => !c.destroying && c.IsTotalHitable() && !(c is IMyRocketExclusive)).ToList();
                 if (content.Count == 0 || (skipBombs && slot.chip is IBomb)) continue;
                 int worth = 0;
                 foreach (ISlotContent c in content)
