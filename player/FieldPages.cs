@@ -13,6 +13,7 @@ namespace Player {
             Builder.Make<FieldAssistant>(managers, "FieldAssistant", "defaultChip", "SimpleChip", "sceneFolder", null);
             Builder.Make<MyWinRewardManager>(managers, "MyWinRewardManager", "collectionEffect", null);
             Builder.Make<MySpawnPool>(managers, "MySpawnPool");
+            Builder.Make<DailyQuestManager>(managers, "DailyQuestManager");
 
             GameObject camera = new GameObject("MainCamera");
             camera.tag = "MainCamera";

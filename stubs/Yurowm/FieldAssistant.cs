@@ -130,6 +130,8 @@ public class FieldAssistant : MonoBehaviourAssistant<FieldAssistant> {
         ISlotContent content = Content.Emit(prefab);
         content.transform.position = slot.transform.position;
         slot.AttachContent(content);
+        // A big block covers the slots of its shape before it sets itself up.
+        if (content is IBigBlock big) big.BigSetup(slot);
         if (content is IColored colored) {
             ItemColor c = info.HasParameter("color") ? info["color"].ItemColor : ItemColor.Unknown;
             colored.color = ItemColorUtils.IsPhysicalColor(c) ? session.MaskColor(c) : (c == ItemColor.Unknown ? session.GetRandomColor() : c);

@@ -3,6 +3,7 @@
 // own Destroying(), leaves the slot and goes back to the pool.
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using System.Xml.Linq;
 using UnityEngine;
 
@@ -45,6 +46,8 @@ namespace Yurowm.GameCore {
 
         public override void OnKill() {
             if (_slot) _slot.DetachContent(this);
+            // A big object leaves every slot that it covers.
+            if (this is IBigObject) foreach (Slot s in Slot.all.Values.ToList()) if (s) s.DetachContent(this);
             _slot = null;
             gravityLockers.Remove(this);
         }

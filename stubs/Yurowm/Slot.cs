@@ -98,16 +98,20 @@ namespace Yurowm.GameCore {
             }
         }
 
-        // Matchable: an active slot whose chip is free (no block over it, or one that lets it play).
+        // Matchable: an active slot whose chip is free (no block over it, or one that lets it play), or
+        // one that a big block covers.
         public bool IsMatchable {
             get {
                 if (!isTotalActiveSlot || !_IsMatchable) return false;
+                if (block is IBigObject) return true;
                 if (!chip || chip.destroying || !chip.isActiveContent) return false;
                 return !block || block.CanItContainChip();
             }
         }
 
+        // A big object stays in the slot it stands on; the other slots that it covers only hold it.
         void Place(ISlotContent content) {
+            if (content is IBigObject && content.slot && content.slot != this) return;
             if (content.slot && content.slot != this) content.slot.DetachContent(content);
             content.slot = this;
             content.transform.SetParent(transform, true);
