@@ -184,7 +184,7 @@ public class FieldAssistant : MonoBehaviourAssistant<FieldAssistant> {
     public ISlotContent Add(ISlotContent prefab, Slot slot, ItemColor color) {
         if (!prefab) return null;
         if (!slot) {
-            List<Slot> free = Slot.allActive.Values.Where(s => s.IsMatchable && !(s.chip is IBomb)).ToList();
+            List<Slot> free = Slot.allActive.Values.Where(s => s.IsChipMatchable && !(s.chip is IBomb)).ToList();
             if (free.Count == 0) return null;
             slot = free[Random.Range(0, free.Count)];
         }

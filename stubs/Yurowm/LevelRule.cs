@@ -332,7 +332,7 @@ namespace Yurowm.GameCore {
 
         // Deals the free coloured chips out again over their slots until hasMove (at most 20 times).
         protected IEnumerator ShuffleUntil(Func<bool> hasMove) {
-            List<Slot> slots = Slot.allActive.Values.Where(s => s.IsMatchable && s.chip is IColored).ToList();
+            List<Slot> slots = Slot.allActive.Values.Where(s => s.IsChipMatchable && s.chip is IColored).ToList();
             if (slots.Count < 2) yield break;
             SetMode(PlayingMode.Gravity);
             List<IChip> chips = slots.Select(s => s.chip).ToList();
@@ -391,7 +391,7 @@ namespace Yurowm.GameCore {
             while (session.GetMovesCount() > 0) {
                 session.BurnMoves(1);
                 session.AddScorePoint(bonusMoveScore);
-                Slot slot = Slot.allActive.Values.Where(s => s.IsMatchable).GetRandom();
+                Slot slot = Slot.allActive.Values.Where(s => s.IsChipMatchable).GetRandom();
                 if (slot) slot.HitAndScore(new HitContext(slot, HitReason.Reaction));
                 yield return new WaitForSeconds(bonusMoveDelay);
             }

@@ -92,7 +92,7 @@ namespace Yurowm.GameCore {
             if (Input.GetMouseButtonDown(0)) {
                 ClearChain();
                 Slot slot = MatchClickRule.SlotAt(Input.mousePosition);
-                if (slot && slot.IsMatchable && ItemColorUtils.IsPhysicalColor(slot.color)) {
+                if (slot && slot.IsChipMatchable && ItemColorUtils.IsPhysicalColor(slot.color)) {
                     stackColor = slot.color;
                     Push(slot);
                 } else if (slot && IsBoosterArmed()) {
@@ -124,7 +124,7 @@ namespace Yurowm.GameCore {
                 return;
             }
             if (chain.Contains(slot) || !last.nearSlot.ContainsValue(slot)) return;
-            if (!slot.IsMatchable || slot.color != stackColor || !ItemColorUtils.IsPhysicalColor(stackColor)) return;
+            if (!slot.IsChipMatchable || slot.color != stackColor || !ItemColorUtils.IsPhysicalColor(stackColor)) return;
             Push(slot);
         }
 
@@ -164,13 +164,13 @@ namespace Yurowm.GameCore {
         public bool HasChain() {
             List<Slot> seen = new List<Slot>();
             foreach (Slot slot in Slot.allActive.Values) {
-                if (seen.Contains(slot) || !slot.IsMatchable || !ItemColorUtils.IsPhysicalColor(slot.color)) continue;
+                if (seen.Contains(slot) || !slot.IsChipMatchable || !ItemColorUtils.IsPhysicalColor(slot.color)) continue;
                 List<Slot> group = new List<Slot> { slot };
                 Queue<Slot> queue = new Queue<Slot>();
                 queue.Enqueue(slot);
                 while (queue.Count > 0)
                     foreach (Slot near in queue.Dequeue().nearSlot.Values) {
-                        if (!near || group.Contains(near) || !near.IsMatchable || near.color != slot.color) continue;
+                        if (!near || group.Contains(near) || !near.IsChipMatchable || near.color != slot.color) continue;
                         group.Add(near);
                         queue.Enqueue(near);
                     }

@@ -98,7 +98,7 @@ namespace Yurowm.GameCore {
         // The group of start: the matchable slots of the same colour joined to it through straight
         // neighbours, start first.
         public void MyMatcher(List<Slot> result, Slot start) {
-            if (!start || !start.IsMatchable || !ItemColorUtils.IsColored(start.color)) return;
+            if (!start || !start.IsChipMatchable || !ItemColorUtils.IsColored(start.color)) return;
             ItemColor color = start.color;
             Queue<Slot> queue = new Queue<Slot>();
             if (!result.Contains(start)) result.Add(start);
@@ -106,7 +106,7 @@ namespace Yurowm.GameCore {
             while (queue.Count > 0) {
                 Slot slot = queue.Dequeue();
                 foreach (Slot near in slot.nearStraightSlot.Values) {
-                    if (!near || result.Contains(near) || !near.IsMatchable) continue;
+                    if (!near || result.Contains(near) || !near.IsChipMatchable) continue;
                     if (!ItemColorUtils.IsMatchWith(color, near.color)) continue;
                     result.Add(near);
                     queue.Enqueue(near);
@@ -143,7 +143,7 @@ namespace Yurowm.GameCore {
         public bool HasGroup() {
             List<Slot> seen = new List<Slot>();
             foreach (Slot slot in Slot.allActive.Values) {
-                if (seen.Contains(slot) || !slot.IsMatchable) continue;
+                if (seen.Contains(slot) || !slot.IsChipMatchable) continue;
                 List<Slot> group = new List<Slot>();
                 MyMatcher(group, slot);
                 if (group.Count >= minGroupSize) return true;

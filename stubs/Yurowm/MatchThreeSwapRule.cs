@@ -117,7 +117,7 @@ namespace Yurowm.GameCore {
 
         static bool CanSwap(Slot a, Slot b) {
             if (!a || !b || a == b || !a.nearStraightSlot.ContainsValue(b)) return false;
-            return a.IsMatchable && b.IsMatchable && !a.block && !b.block;
+            return a.IsChipMatchable && b.IsChipMatchable && !a.block && !b.block;
         }
 
         // The player's swap of a and b (the AI's too): played only while the rule waits for a move.
@@ -236,7 +236,7 @@ namespace Yurowm.GameCore {
         }
 
         static bool Same(Slot slot, ItemColor color, Func<Slot, ItemColor> colorOf) {
-            return slot && slot.IsMatchable && ItemColorUtils.IsPhysicalColor(color) && colorOf(slot) == color;
+            return slot && slot.IsChipMatchable && ItemColorUtils.IsPhysicalColor(color) && colorOf(slot) == color;
         }
 
         // The line of start's colour through start along the side and its mirror.

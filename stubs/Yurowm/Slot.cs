@@ -98,13 +98,15 @@ namespace Yurowm.GameCore {
             }
         }
 
-        // Matchable: an active slot whose chip is free (no block over it, or one that lets it play), or
-        // one that a big block covers.
+        // Matchable: an active slot that no piece (a cloud, a closed gate) keeps out of the play.
         public bool IsMatchable {
+            get { return isTotalActiveSlot && _IsMatchable; }
+        }
+
+        // A matchable slot whose chip is free to match (no block over it, or one that lets it play).
+        public bool IsChipMatchable {
             get {
-                if (!isTotalActiveSlot || !_IsMatchable) return false;
-                // A cell that a big object covers plays as part of it.
-                if (block is IBigObject) return true;
+                if (!IsMatchable) return false;
                 if (!chip || chip.destroying || !chip.isActiveContent) return false;
                 return !block || block.CanItContainChip();
             }
