@@ -363,7 +363,7 @@ public class MyUFOBlock : IBlock, ILayered, IDestroyable, INeedToBeSetup, IMyMov
 
         // Picks a random target among the neighbours that are still free. Removing it from the
         // shared list stops two UFOs from choosing the same chip.
-        Slot targetSlot = totalNearSlot.Where(x => slot.nearStraightSlot.Values.Contains(x.slot)).GetRandom();
+        Slot targetSlot = totalNearSlot.Where(x => slot.nearStraightSlot.Values.Contains(x)).GetRandom();
 
         if (!targetSlot)
         {

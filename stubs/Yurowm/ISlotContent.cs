@@ -45,6 +45,9 @@ namespace Yurowm.GameCore {
         }
 
         public override void OnKill() {
+            // A piece that rides on this one (parented to it) and is still on the board stays in its slot.
+            foreach (ISlotContent rider in GetComponentsInChildren<ISlotContent>(true))
+                if (rider != this && rider.isAlive && rider.slot) rider.transform.SetParent(rider.slot.transform, true);
             if (_slot) _slot.DetachContent(this);
             // A big object leaves every slot that it covers.
             if (this is IBigObject) foreach (Slot s in Slot.all.Values.ToList()) if (s) s.DetachContent(this);
