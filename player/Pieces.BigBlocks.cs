@@ -27,7 +27,12 @@ namespace Player {
             BigJumpNMoveBlcok jump = Piece<BigJumpNMoveBlcok>(content, "BigJumpNMoveBlcok", "mbdAni", null, "axeEffect", axe, "carrierEffect", carrier,
                 "hitterSlots", new List<Slot>(), "icon", Resources.Load<Sprite>("bigJumpBlock"), "mgage", null);
             Body(jump, "mbdAni");
-            MyGageOnOff gage = Builder.Make<MyGageOnOff>(jump.transform, "mgage");
+            Gage(jump);
+        }
+
+        // The cool-time gauge of a block: a pip with its light for each count.
+        static void Gage(Component block) {
+            MyGageOnOff gage = Builder.Make<MyGageOnOff>(block.transform, "mgage");
             List<GameObject> pips = new List<GameObject>(), lights = new List<GameObject>();
             for (int i = 0; i < IBlock.CoolTimeMaxCount; i++) {
                 GameObject pip = new GameObject("pip" + i);
@@ -39,7 +44,7 @@ namespace Player {
             }
             Builder.Set(gage, "gageBGItem", pips);
             Builder.Set(gage, "gageOnItem", lights);
-            Builder.Set(jump, "mgage", gage);
+            Builder.Set(block, "mgage", gage);
         }
 
         // The body of a big block: its hearts under heartRoot, and a random idle among two.

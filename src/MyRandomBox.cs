@@ -191,9 +191,8 @@ public class MyRandomBox : IBlock, ILayered, IDestroyable, INeedToBeSetup,IMyMov
             effects.Add(effect);
             yield return wfs;
         }
-        // Waits while any emitted effect object is still alive; Unity objects test false once they
-        // are destroyed.
-        while (effects.Contains(x=>x))
+        // Waits while any emitted effect is still alive (a finished one goes back to the pool).
+        while (effects.Contains(x=>x.isAlive))
         {
             yield return wfs;
         }
@@ -390,7 +389,7 @@ public class MyRandomBox : IBlock, ILayered, IDestroyable, INeedToBeSetup,IMyMov
     /// </summary>
     public IEnumerator Destroying()
     {
-        DailyQuestManager.main.AddQuestCount(DailyQuestManager.QuestTarget.Sandwich);
+        DailyQuestManager.main.AddQuestCount(DailyQuestManager.QuestTarget.Sandwich, 1);
         yield return StartCoroutine(randomAni.ICheckDestroyAniFinish());
         
         SpawnRandomItem();

@@ -4,7 +4,7 @@ using System.Collections;
 using System.Collections.Generic;
 
 namespace Yurowm.GameCore {
-    public interface IBomb {
+    public interface IBomb : JustDestroyOnExplosion {
         void Explode();
     }
 

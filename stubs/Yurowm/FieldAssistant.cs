@@ -135,6 +135,11 @@ public class FieldAssistant : MonoBehaviourAssistant<FieldAssistant> {
         if (content is IColored colored) {
             ItemColor c = info.HasParameter("color") ? info["color"].ItemColor : ItemColor.Unknown;
             colored.color = ItemColorUtils.IsPhysicalColor(c) ? session.MaskColor(c) : (c == ItemColor.Unknown ? session.GetRandomColor() : c);
+            // Its setup reads the colour that it took, as the pieces that drop content hand it on.
+            if (info.HasParameter("color")) {
+                info = info.Clone();
+                info["color"].ItemColor = colored.color;
+            }
         }
         content.Deserialize(xContent ?? info.Serialize("content"), info);
         if (content is INeedToBeSetup setup) setup.OnSetupByContentInfo(slot, info);

@@ -139,7 +139,7 @@ namespace Yurowm.GameCore {
 
         // After a move has been played and the board has settled: the match reactions, again while
         // one asks to repeat, then the move reactions once; a move reaction that changed the board
-        // lets the match reactions run again.
+        // lets the match reactions run again; after move reactions that said nothing, the board settles.
         protected IEnumerator Reactions() {
             bool moveReactionsDone = false;
             int passes = 0;
@@ -156,7 +156,11 @@ namespace Yurowm.GameCore {
                 moveReactionsDone = true;
                 bool changed = false;
                 yield return StartCoroutine(RunReactions(ReactionType.Move, r => changed |= r != ReactionResult.Complete));
-                if (!changed) break;
+                if (!changed) {
+                    // They may have left a hole (a piece that one dropped went at once).
+                    yield return StartCoroutine(Gravity());
+                    break;
+                }
             }
         }
 

@@ -4,7 +4,7 @@ using System.Collections;
 using UnityEngine;
 
 namespace Yurowm.GameCore {
-    public class SimpleBomb : IChip, IColored, IDestroyable, IBomb, IMyGetIcon {
+    public class SimpleBomb : IChip, IColored, IDestroyable, IBomb, IMyGetIcon, INeedToBeSetup {
         public int radius = 1;
         public SpriteRenderer body;
         public SpriteRenderer helper;
@@ -36,6 +36,13 @@ namespace Yurowm.GameCore {
             helper.color = RealColors.Get(color);
             helper.gameObject.SetActive(helperIcon);
         }
+
+        // A bomb that a piece drops takes the colour that the piece's data names.
+        public void OnSetupByContentInfo(Slot slot, SlotContent info) {
+            if (info.HasParameter("color")) color = info["color"].ItemColor;
+        }
+
+        public void OnSetup(Slot slot, ItemColor c) { }
 
         public void Explode() {
             if (destroying) return;

@@ -1,12 +1,13 @@
 // Replacement for the match-3 framework's SimpleChip: the plain coloured chip that fills the board.
 // Its body sprite takes the chip's colour (a sprite of that colour from the list, else the body
-// tinted with it); destroying plays its "Destroying" clip and scores destroyReward.
+// tinted with it); destroying plays its "Destroying" clip and scores destroyReward. Set up from
+// level data (a piece that drops one), it takes the colour that the data names.
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 
 namespace Yurowm.GameCore {
-    public class SimpleChip : IChip, IColored, IDestroyable, IDefaultSlotContent {
+    public class SimpleChip : IChip, IColored, IDestroyable, IDefaultSlotContent, INeedToBeSetup {
         [System.Serializable]
         public class ColorSprite {
             public ItemColor color;
@@ -64,6 +65,13 @@ namespace Yurowm.GameCore {
             if (sprite) return sprite;
             return body ? body.sprite : base.GetContentIcon(color);
         }
+
+        // A chip that a piece drops takes the colour that the piece's data names.
+        public void OnSetupByContentInfo(Slot slot, SlotContent info) {
+            if (info.HasParameter("color")) color = info["color"].ItemColor;
+        }
+
+        public void OnSetup(Slot slot, ItemColor c) { }
 
         public IEnumerator Destroying() {
             if (sound) sound.Play("Destroying");

@@ -1,0 +1,91 @@
+// Pieces that act on their neighbours. ClickMode 10: a near-reaction block at 1,3 with 3 layers that
+// throws red chips (in the colour that the session gives red), a big one, and an egg at 5,4 that
+// hatches after 2 adjacent matches. ClickMode 11: a wizard at 1,3 that turns 2 chips into bombs every
+// second move, a big one that drops coins, and a random box at 4,4 that drops a line bomb.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Xunit;
+
+public class NearTests {
+    static (int x, int y)[] Sides((int x, int y) p) {
+        return new[] { (p.x + 1, p.y), (p.x - 1, p.y), (p.x, p.y + 1), (p.x, p.y - 1) };
+    }
+
+    // The screen after the level's start and the taps, each given time to play out.
+    static string Play(Run run, IEnumerable<string> taps) {
+        run.Forget();
+        return run.Play(new[] { "tap confirmBtn", "wait 3" }.Concat(taps.SelectMany(t => new[] { t, "wait 5" })).Append("screen").ToArray()).Last();
+    }
+
+    // The lines of the list under the board that name a piece of this type.
+    static List<string> Lines(string screen, string type) {
+        return screen.Split('\n').Where(l => l.Trim().Split(' ').Skip(1).FirstOrDefault() == type).ToList();
+    }
+
+    static (int x, int y) At(string screen, string type) {
+        int[] p = Lines(screen, type)[0].Trim().Split(' ')[0].Split(',').Select(int.Parse).ToArray();
+        return (p[0], p[1]);
+    }
+
+    static HashSet<(int x, int y)> Group(Board b, (int x, int y) p, HashSet<(int x, int y)> group = null) {
+        group = group ?? new HashSet<(int x, int y)>();
+        if (group.Add(p))
+            foreach (var n in Sides(p).Where(n => b.cells.TryGetValue(n, out string c) && c == b.cells[p])) Group(b, n, group);
+        return group;
+    }
+
+    // A tap on a group of chips with one next to `next`, all of whose chips `allowed` lets go.
+    static string Tap(Board b, (int x, int y) next, Func<(int x, int y), bool> allowed) {
+        var group = b.cells.Keys.Where(k => char.IsUpper(b.cells[k][0]) && b.cells[k].Length == 1).Select(k => Group(b, k))
+            .First(g => g.Count > 1 && g.Any(c => Sides(c).Contains(next)) && g.All(allowed));
+        return "tap Slot_" + group.First().x + "_" + group.First().y;
+    }
+
+    [Fact]
+    public void ANearBlockThrowsAtEachNeighbourOfItsShownColourAndTheEggHatchesInTheColourOfItsSecondAdjacentMatch() {
+        using (Run run = new Run { settings = { ["GAME_SEED"] = "7", ["GAME_TEST_LEVEL"] = "ClickMode 10" } }) {
+            List<string> taps = new List<string>();
+            string screen = Play(run, taps);
+            var near = At(screen, "MyNearReactionBlock");
+            var egg = At(screen, "MyEggNearReactionBlock");
+            string line = Lines(screen, "MyNearReactionBlock")[0];
+            Assert.Contains("layer 3 shows SimpleChip ", line);
+            string shown = line.Substring(line.LastIndexOf(' ') + 1, 1);
+            Board b = new Board(screen);
+            // A neighbour of the shown colour, which a match next to the egg leaves in its place.
+            var target = Sides(near).First(n => b.cells.TryGetValue(n, out string c) && c == shown);
+            taps.Add(Tap(b, egg, c => c.x != target.x || c.y > target.y));
+            screen = Play(run, taps);
+            b = new Board(screen);
+            Assert.DoesNotContain("layer 3", Lines(screen, "MyNearReactionBlock")[0]);
+            Assert.DoesNotContain(Sides(near), n => b.cells.TryGetValue(n, out string c) && c == shown);
+            Assert.DoesNotContain("[eggReactor", screen);
+
+            taps.Add(Tap(b, egg, c => true));
+            string colour = new[] { "Red", "Green", "Blue", "Yellow", "Purple", "Orange" }.First(c => c[0] == b.Colour(taps.Last())[0]);
+            screen = Play(run, taps);
+            Assert.Contains("eggReactor: [eggReactor" + colour + "]", screen);
+            Assert.DoesNotContain("Exception", run.log);
+        }
+    }
+
+    [Fact]
+    public void TheBrokenRandomBoxDropsALineBombAndTheWizardTurnsTwoChipsIntoItsBombOnTheSecondMove() {
+        using (Run run = new Run { settings = { ["GAME_SEED"] = "7", ["GAME_TEST_LEVEL"] = "ClickMode 11" } }) {
+            List<string> taps = new List<string>();
+            string screen = Play(run, taps);
+            Assert.Contains("targetIcon: [simpleBomb]", screen);
+            taps.Add(Tap(new Board(screen), At(screen, "MyRandomBox"), c => true));
+            screen = Play(run, taps);
+            Assert.Empty(Lines(screen, "MyRandomBox"));
+            Assert.Single(Lines(screen, "LineBomb"));
+            Assert.Empty(Lines(screen, "SimpleBomb"));
+
+            taps.Add(new Board(screen).Group());
+            screen = Play(run, taps);
+            Assert.Equal(2, Lines(screen, "SimpleBomb").Count);
+            Assert.DoesNotContain("Exception", run.log);
+        }
+    }
+}
