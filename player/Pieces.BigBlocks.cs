@@ -27,25 +27,36 @@ namespace Player {
             BigJumpNMoveBlcok jump = Piece<BigJumpNMoveBlcok>(content, "BigJumpNMoveBlcok", "mbdAni", null, "axeEffect", axe, "carrierEffect", carrier,
                 "hitterSlots", new List<Slot>(), "icon", Resources.Load<Sprite>("bigJumpBlock"), "mgage", null);
             Body(jump, "mbdAni");
-            MyGageOnOff gage = Builder.Make<MyGageOnOff>(jump.transform, "mgage");
+            Builder.Set(jump, "mgage", Gage(jump));
+        }
+
+        // The cooldown gauge of a block: a pip for each move of the longest cooldown, each with its light.
+        static MyGageOnOff Gage(Component block) {
+            MyGageOnOff gage = Builder.Make<MyGageOnOff>(block.transform, "mgage");
             List<GameObject> pips = new List<GameObject>(), lights = new List<GameObject>();
             for (int i = 0; i < IBlock.CoolTimeMaxCount; i++) {
                 GameObject pip = new GameObject("pip" + i);
                 pip.transform.SetParent(((Component) Builder.Get(gage, "mGrid")).transform, false);
                 GameObject light = new GameObject("on");
                 light.transform.SetParent(pip.transform, false);
+                light.AddComponent<SpriteRenderer>().sprite = Resources.Load<Sprite>("gageOn");
                 pips.Add(pip);
                 lights.Add(light);
             }
             Builder.Set(gage, "gageBGItem", pips);
             Builder.Set(gage, "gageOnItem", lights);
-            Builder.Set(jump, "mgage", gage);
+            return gage;
+        }
+
+        // A random idle among two.
+        static MyBlockRandomAni Idle(Component block, string name) {
+            return Builder.Make<MyBlockRandomAni>(block.transform, name, "idleInfos",
+                new[] { new IdleStateInfo { stateValue = 0 }, new IdleStateInfo { stateValue = 1 } });
         }
 
         // The body of a big block: its hearts under heartRoot, and a random idle among two.
         static void Body(Component block, string field) {
-            MyBlockRandomAni idle = Builder.Make<MyBlockRandomAni>(block.transform, "idle", "idleInfos",
-                new[] { new IdleStateInfo { stateValue = 0 }, new IdleStateInfo { stateValue = 1 } });
+            MyBlockRandomAni idle = Idle(block, "idle");
             MyBlockBody body = Builder.Make<MyBlockBody>(block.transform, field, "mrAni", idle, "sma", null, "mTrans", null);
             body.mTrans = body.transform;
             ((Component) Builder.Get(body, "lifeLabel")).transform.SetParent(((GameObject) Builder.Get(body, "heartRoot")).transform, false);

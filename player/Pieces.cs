@@ -26,6 +26,7 @@ namespace Player {
             BuildBlockers(content, assistant);
             BuildRainbows(content, assistant);
             BuildBigBlocks(content, assistant);
+            BuildSpreaders(content, assistant);
 
             foreach (ISlotContent piece in content.cItems.Select(x => x.GetComponent<ISlotContent>()).Where(x => x))
                 assistant.lchipIcon.Add(new MyChipIcon { target = piece });
@@ -37,6 +38,7 @@ namespace Player {
         static partial void BuildBlockers(Content content, MyGameAssistant assistant);
         static partial void BuildRainbows(Content content, MyGameAssistant assistant);
         static partial void BuildBigBlocks(Content content, MyGameAssistant assistant);
+        static partial void BuildSpreaders(Content content, MyGameAssistant assistant);
 
         // A piece: its prefab with the animator and sound that every content has.
         static T Piece<T>(Content content, string name, params object[] fields) where T : ISlotContent {

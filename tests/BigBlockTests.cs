@@ -5,20 +5,6 @@ using System.Linq;
 using Xunit;
 
 public class BigBlockTests {
-    static readonly (int x, int y)[] sides = { (1, 0), (-1, 0), (0, 1), (0, -1) };
-
-    static Run NewRun(string level) {
-        Run run = new Run();
-        run.settings["GAME_SEED"] = "7";
-        run.settings["GAME_TEST_LEVEL"] = level;
-        return run;
-    }
-
-    static string Play(Run run, List<string> taps) {
-        run.Forget();
-        return run.Play(new[] { "tap confirmBtn", "wait 3" }.Concat(taps).Append("screen").ToArray()).Last();
-    }
-
     // The cells that the big block covers, bottom row first.
     static List<(int x, int y)> Covered(string screen) {
         Board b = new Board(screen);
@@ -29,36 +15,21 @@ public class BigBlockTests {
         return screen.Split('\n').Where(l => l.Contains(" " + type + " layer ")).Select(l => l.Substring(l.LastIndexOf(' ') + 1)).Distinct().ToList();
     }
 
-    static bool Near(List<(int x, int y)> cells, (int x, int y) p) {
-        return sides.Any(s => cells.Contains((p.x + s.x, p.y + s.y)));
-    }
-
-    // The chips of p's colour joined to it through straight neighbours.
-    static List<(int x, int y)> GroupAt(Board b, (int x, int y) p) {
-        List<(int x, int y)> group = new List<(int x, int y)> { p };
-        for (int i = 0; i < group.Count; i++)
-            foreach (var s in sides) {
-                var n = (group[i].x + s.x, group[i].y + s.y);
-                if (!group.Contains(n) && b.cells.TryGetValue(n, out string c) && c == b.cells[p]) group.Add(n);
-            }
-        return group;
-    }
-
     // A tap on a group of chips next to the block (or, with near false, with none next to it).
     static string Tap(string screen, bool near, out int nearCount) {
         Board b = new Board(screen);
         List<(int x, int y)> cells = Covered(screen);
-        var p = b.cells.Keys.Where(k => b.cells[k].Length == 1 && GroupAt(b, k).Count > 1 && GroupAt(b, k).Any(g => Near(cells, g)) == near)
+        var p = b.cells.Keys.Where(k => b.cells[k].Length == 1 && b.GroupAt(k).Count > 1 && b.GroupAt(k).Any(g => Board.Near(cells, g)) == near)
             .OrderBy(k => k.y).ThenBy(k => k.x).First();
-        nearCount = GroupAt(b, p).Count(g => Near(cells, g));
+        nearCount = b.GroupAt(p).Count(g => Board.Near(cells, g));
         return "tap Slot_" + p.x + "_" + p.y;
     }
 
     [Fact]
     public void ABigBlockCoversItsCellsLosesAHeartPerAdjacentMatchedChipAndGoesWithoutHearts() {
         List<string> taps = new List<string>();
-        using (Run run = NewRun("ClickMode 7")) {
-            string screen = Play(run, taps);
+        using (Run run = Run.Level("ClickMode 7")) {
+            string screen = run.Replay(taps);
             var cells = new[] { 2, 3, 4 }.SelectMany(y => new[] { (2, y), (3, y) }).ToList();
             Assert.Equal(cells, Covered(screen));
             Assert.Equal(6, screen.Split('\n').Count(l => l.EndsWith("MyBigBlock layer 3")));
@@ -66,7 +37,7 @@ public class BigBlockTests {
             while (hearts > 0) {
                 taps.Add(Tap(screen, true, out int nearCount));
                 taps.Add("wait 4");
-                screen = Play(run, taps);
+                screen = run.Replay(taps);
                 hearts = System.Math.Max(0, hearts - nearCount);
                 if (hearts == 0) break;
                 Assert.Equal(cells, Covered(screen));
@@ -83,15 +54,15 @@ public class BigBlockTests {
     [Fact]
     public void TheJumpingBlockJumpsToOtherCellsEveryTwoMoves() {
         List<string> taps = new List<string>();
-        using (Run run = NewRun("ClickMode 9")) {
-            string screen = Play(run, taps);
+        using (Run run = Run.Level("ClickMode 9")) {
+            string screen = run.Replay(taps);
             var cells = Covered(screen);
             Assert.Equal(new[] { (2, 2), (3, 2), (2, 3), (3, 3) }, cells);
             taps.AddRange(new[] { Tap(screen, false, out _), "wait 4" });
-            screen = Play(run, taps);
+            screen = run.Replay(taps);
             Assert.Equal(cells, Covered(screen));
             taps.AddRange(new[] { Tap(screen, false, out _), "wait 4" });
-            screen = Play(run, taps);
+            screen = run.Replay(taps);
             var moved = Covered(screen);
             Assert.Equal(4, moved.Count);
             Assert.NotEqual(cells, moved);

@@ -26,6 +26,22 @@ public class Board {
 
     static readonly (int, int)[] sides = { (1, 0), (-1, 0), (0, 1), (0, -1) };
 
+    // Is a straight neighbour of p among cells?
+    public static bool Near(IEnumerable<(int x, int y)> cells, (int x, int y) p) {
+        return sides.Any(s => cells.Contains((p.x + s.Item1, p.y + s.Item2)));
+    }
+
+    // The chips of p's colour joined to it through straight neighbours.
+    public List<(int x, int y)> GroupAt((int x, int y) p) {
+        List<(int x, int y)> group = new List<(int x, int y)> { p };
+        for (int i = 0; i < group.Count; i++)
+            foreach (var s in sides) {
+                var n = (group[i].x + s.Item1, group[i].y + s.Item2);
+                if (!group.Contains(n) && cells.TryGetValue(n, out string c) && c == cells[p]) group.Add(n);
+            }
+        return group;
+    }
+
     bool IsChip(string c) { return c.Length == 1 && char.IsUpper(c[0]); }
 
     bool HasTwin((int x, int y) p) {

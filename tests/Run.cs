@@ -64,6 +64,20 @@ public class Run : IDisposable {
         });
     }
 
+    // A run of the level, started straight after consent, on boards that repeat.
+    public static Run Level(string level) {
+        Run run = new Run();
+        run.settings["GAME_SEED"] = "7";
+        run.settings["GAME_TEST_LEVEL"] = level;
+        return run;
+    }
+
+    // The board after the taps, played from the level's start on a fresh data folder.
+    public string Replay(IEnumerable<string> taps) {
+        Forget();
+        return Play(new[] { "tap confirmBtn", "wait 3" }.Concat(taps).Append("screen").ToArray()).Last();
+    }
+
     // Forgets all that the runs saved: the next run starts as a first launch.
     public void Forget() {
         if (Directory.Exists(data)) Directory.Delete(data, true);

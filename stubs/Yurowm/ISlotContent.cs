@@ -82,6 +82,10 @@ namespace Yurowm.GameCore {
             if (destroying || !this) return;
             destroying = true;
             Project.onSlotContentPrepareToDestroy.Invoke(this);
+            // A coloured chip that a match takes hits the pieces beside it that such matches break.
+            if (this is IColored && context != null && context.reason == HitReason.Matching && _slot)
+                foreach (Slot near in _slot.nearStraightSlot.Values)
+                    if (near && near.Content().Any(c => c is INearMatchHit)) near.HitAndScore(context);
             if (gameObject.activeInHierarchy) StartCoroutine(DestroyingRoutine());
             else Kill();
         }

@@ -109,10 +109,12 @@ namespace Yurowm.GameCore {
                 }
                 SetMode(PlayingMode.Gravity);
                 bool moved = FieldAssistant.main.GravityStep(session);
+                // Hits still flying or content still going (seen before the fall, in which it may go)
+                // may open slots yet.
+                bool pending = ILiveContent.Contains<StrikeEffect>() || Slot.all.Values.Any(s => s && s.Content().Any(c => c.destroying));
                 yield return StartCoroutine(FieldAssistant.main.Falling());
                 if (moved) continue;
-                // Hits still flying or content still going may open slots yet.
-                if (!ILiveContent.Contains<StrikeEffect>() && !Slot.all.Values.Any(s => s && s.Content().Any(c => c.destroying))) break;
+                if (!pending) break;
                 yield return StartCoroutine(WaitForEffects());
                 yield return StartCoroutine(WaitForDestroying());
             }
@@ -356,8 +358,9 @@ namespace Yurowm.GameCore {
             return session.GetScore() >= Mathf.Max(1, session.design.firstStarScore);
         }
 
+        // A goal lost, or a dynamite gone off.
         public virtual bool IsFailed() {
-            return session.GetGoals().Any(g => g.IsFailed());
+            return session.GetGoals().Any(g => g.IsFailed()) || ILiveContent.Contains<Dynamite>(d => d.layer <= 0);
         }
 
         // Waits for the effects still flying to the goal counters (at most a few seconds).
