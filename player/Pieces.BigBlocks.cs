@@ -30,7 +30,8 @@ namespace Player {
             Gage(jump);
         }
 
-        // The cool-time gauge of a block: a pip with its light for each count.
+        // The cooldown gauge of a block (its mgage): a pip for each move of the longest cooldown, each
+        // with its light.
         static void Gage(Component block) {
             MyGageOnOff gage = Builder.Make<MyGageOnOff>(block.transform, "mgage");
             List<GameObject> pips = new List<GameObject>(), lights = new List<GameObject>();
@@ -39,6 +40,7 @@ namespace Player {
                 pip.transform.SetParent(((Component) Builder.Get(gage, "mGrid")).transform, false);
                 GameObject light = new GameObject("on");
                 light.transform.SetParent(pip.transform, false);
+                light.AddComponent<SpriteRenderer>().sprite = Resources.Load<Sprite>("gageOn");
                 pips.Add(pip);
                 lights.Add(light);
             }
@@ -47,10 +49,15 @@ namespace Player {
             Builder.Set(block, "mgage", gage);
         }
 
+        // A random idle among two.
+        static MyBlockRandomAni Idle(Component block, string name) {
+            return Builder.Make<MyBlockRandomAni>(block.transform, name, "idleInfos",
+                new[] { new IdleStateInfo { stateValue = 0 }, new IdleStateInfo { stateValue = 1 } });
+        }
+
         // The body of a big block: its hearts under heartRoot, and a random idle among two.
         static void Body(Component block, string field) {
-            MyBlockRandomAni idle = Builder.Make<MyBlockRandomAni>(block.transform, "idle", "idleInfos",
-                new[] { new IdleStateInfo { stateValue = 0 }, new IdleStateInfo { stateValue = 1 } });
+            MyBlockRandomAni idle = Idle(block, "idle");
             MyBlockBody body = Builder.Make<MyBlockBody>(block.transform, field, "mrAni", idle, "sma", null, "mTrans", null);
             body.mTrans = body.transform;
             ((Component) Builder.Get(body, "lifeLabel")).transform.SetParent(((GameObject) Builder.Get(body, "heartRoot")).transform, false);
