@@ -13,7 +13,8 @@ using UnityEngine.UI;
 namespace Player {
     public static class Game {
         // Settings (environment variables): the data folder, the system language, the internet state,
-        // the version file's URL, the game server's replies file, the test level and the random seed.
+        // the version file's URL, the game server's replies file, the test level, the random seed and the
+        // clock's shift.
         public static void ApplySettings() {
             Application.persistentDataPath = Environment.GetEnvironmentVariable("GAME_DATA") ?? Path.Combine(Environment.CurrentDirectory, "data");
             string language = Environment.GetEnvironmentVariable("GAME_LANGUAGE");
@@ -32,6 +33,8 @@ namespace Player {
             }
             string seed = Environment.GetEnvironmentVariable("GAME_SEED");
             if (!string.IsNullOrEmpty(seed)) UnityEngine.Random.InitState(int.Parse(seed));
+            string shift = Environment.GetEnvironmentVariable("GAME_TIME_SHIFT");
+            Yurowm.GameCore.TrueTime.shift = TimeSpan.FromHours(string.IsNullOrEmpty(shift) ? 0 : double.Parse(shift, CultureInfo.InvariantCulture));
         }
 
         public static void Start() {

@@ -67,6 +67,7 @@ namespace Player {
             Page(ui, "SelectSavedDataWindow", select.GetComponent<CPanel>());
             MapPages.BuildPopups(ui, pages, levelList);
             FieldPages.BuildPages(ui, pages);
+            Quests.Build(ui, m, content, pages, levelList);
 
             Builder.Make<Question>(canvas.transform, "Question", "windowPrefab", QuestionWindowPrefab());
         }

@@ -149,7 +149,7 @@ public class DailyQuestTask : ScheduledTask
 	{
 		var value = json.Get("time");
 		if (value != null)
-			nextQuestStartTime = new DateTime((long)(double)value);
+			nextQuestStartTime = new DateTime((long)value);
 		else
 			nextQuestStartTime = null;
 

@@ -177,7 +177,6 @@ public class SessionAssistant : MonoBehaviourAssistant<SessionAssistant> {
         }
 
         Online.main.Save();
-        // Cleared after the save, so DailyMission's check below sees isPlaying already false.
         SessionInfo.current.isPlaying = false;
         
 
@@ -249,9 +248,7 @@ public class SessionAssistant : MonoBehaviourAssistant<SessionAssistant> {
                 switch (nStep) {
                     case NextStep.JustQuit: 
                     case NextStep.RestartFromPause:
-                        // isPlaying was set to false above, so this score call does not run on
-                        // this path.
-                        if (SessionInfo.current.isPlaying) DailyMissionManager.main.SetScore();
+                        DailyMissionManager.main.SetScore();
                         break;
                 }
                 UIAssistant.main.ShowPage("DailyMissionMenu");

@@ -8,6 +8,7 @@ using Yurowm.GameCore;
 
 // Tests that run the game inside the test process, where the test itself does what nothing in the
 // game does: open a page that the game never opens, or give the ad stand-in an ad to show.
+[Collection("InProcess")]
 public class InProcessTests {
     readonly string data = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
     readonly StringWriter log = new StringWriter();

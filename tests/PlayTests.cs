@@ -57,6 +57,8 @@ public class PlayTests {
     [Fact]
     public void ReachingTheGoalWinsPaysCoinsAndSavesTheBestScore() {
         using (Run run = NewRun()) {
+            // A board on which the first groups win with two stars (the daily quests' draw comes before it).
+            run.settings["GAME_SEED"] = "1";
             List<string> taps = new List<string>();
             Assert.Contains("page YouWin", PlayLevel(run, toLevel1, b => b.Group(), taps));
             run.Forget();

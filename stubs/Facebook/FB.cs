@@ -1,6 +1,7 @@
 // Stand-in for the Facebook SDK for Unity (Facebook.Unity), which can't be reached here: Init works,
 // log-in comes back cancelled (the player stays a guest), Graph API calls and app requests answer with
-// an error. Callbacks run at once, inside the call.
+// an error. Callbacks run at once, inside the call. Only a test's own call may sign the player in
+// (signedIn): then the player is logged in from the start.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -31,7 +32,9 @@ namespace Facebook.Unity {
         const string unreachable = "Facebook can't be reached";
 
         public static bool IsInitialized { get; private set; }
-        public static bool IsLoggedIn { get { return false; } }
+        public static bool signedIn;
+
+        public static bool IsLoggedIn { get { return signedIn; } }
 
         public static void Init(InitDelegate onInitComplete = null, HideUnityDelegate onHideUnity = null, string authResponse = null) {
             IsInitialized = true;

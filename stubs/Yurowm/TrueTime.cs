@@ -1,7 +1,8 @@
 // Replacement for the match-3 framework's TrueTime: the trusted clock and the scheduler of
 // ScheduledTasks. With no time server here, the clock is the machine's UTC time when the program
-// started plus the frame loop's unscaled time; it counts as known (checked with a server) only while
-// the internet is reachable. Tasks start and are updated once a frame.
+// started plus the frame loop's unscaled time, moved on by shift (a setting of the player); it counts
+// as known (checked with a server) only while the internet is reachable. Tasks start and are updated
+// once a frame.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -12,6 +13,8 @@ namespace Yurowm.GameCore {
         static readonly List<ScheduledTask> tasks = new List<ScheduledTask>();
         static readonly List<ScheduledTask> starting = new List<ScheduledTask>();
 
+        public static TimeSpan shift;
+
         static TrueTime() {
             EngineLoop.onTweens += Update;
             EngineLoop.onReset += () => {
@@ -21,7 +24,7 @@ namespace Yurowm.GameCore {
             };
         }
 
-        public static DateTime Now { get { return start + TimeSpan.FromSeconds(Time.realtimeSinceStartupAsDouble); } }
+        public static DateTime Now { get { return start + shift + TimeSpan.FromSeconds(Time.realtimeSinceStartupAsDouble); } }
 
         public static TimeSpan Zone { get { return TimeZoneInfo.Local.GetUtcOffset(DateTime.UtcNow); } }
 
