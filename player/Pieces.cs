@@ -27,6 +27,7 @@ namespace Player {
             BuildRainbows(content, assistant);
             BuildBigBlocks(content, assistant);
             BuildMisc(content, assistant);
+            BuildGoals(content, assistant);
 
             foreach (ISlotContent piece in content.cItems.Select(x => x.GetComponent<ISlotContent>()).Where(x => x))
                 assistant.lchipIcon.Add(new MyChipIcon { target = piece });
@@ -39,6 +40,7 @@ namespace Player {
         static partial void BuildRainbows(Content content, MyGameAssistant assistant);
         static partial void BuildBigBlocks(Content content, MyGameAssistant assistant);
         static partial void BuildMisc(Content content, MyGameAssistant assistant);
+        static partial void BuildGoals(Content content, MyGameAssistant assistant);
 
         // A piece: its prefab with the animator and sound that every content has.
         static T Piece<T>(Content content, string name, params object[] fields) where T : ISlotContent {

@@ -25,7 +25,7 @@ namespace Player {
         // The board's active slots, top row first: each slot's chip by its colour's initial ("*" after it when a
         // modifier rides on it), another piece by the start of its name ("My" left out), "." for an
         // empty slot and a blank where there is no slot; then each piece other than a plain chip by
-        // its place and name, with its layers where it has them.
+        // its place and name, with its layers where it has them and its colour where it has one.
         static void Board(StringBuilder sb) {
             sb.AppendLine("board (moves " + SessionInfo.current.GetMovesCount() + ", score " + SessionInfo.current.GetScore() + ")");
             int maxX = 0, maxY = 0;
@@ -48,7 +48,7 @@ namespace Player {
             sb.AppendLine();
             foreach (Slot slot in Slot.allActive.Values.OrderByDescending(s => s.position.y).ThenBy(s => s.position.x))
                 foreach (ISlotContent c in slot.Content().Where(c => !(c is SimpleChip)))
-                    sb.AppendLine("  " + slot.position.x + "," + slot.position.y + " " + c.GetType().Name + (c is ILayered l ? " layer " + l.layer : ""));
+                    sb.AppendLine("  " + slot.position.x + "," + slot.position.y + " " + c.GetType().Name + (c is ILayered l ? " layer " + l.layer : "") + (c is IColored k ? " " + k.color : ""));
         }
 
         static string Cell(Slot slot) {

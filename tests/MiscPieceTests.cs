@@ -6,7 +6,7 @@ using System.Linq;
 using Xunit;
 
 public class MiscPieceTests {
-    static List<string> Play(string level, params string[] taps) {
+    internal static List<string> Play(string level, params string[] taps) {
         using (Run run = new Run { settings = { ["GAME_SEED"] = "7", ["GAME_TEST_LEVEL"] = level } }) {
             List<string> screens = run.Play(new[] { "tap confirmBtn", "wait 3", "screen" }
                 .Concat(taps.SelectMany(t => new[] { "tap " + t, "wait 4", "screen" })).ToArray());

@@ -127,6 +127,10 @@ public class FieldAssistant : MonoBehaviourAssistant<FieldAssistant> {
             Debug.LogWarning("FieldAssistant: '" + info.name + "' does not play in " + session.rule.name);
             return;
         }
+        if (prefab is IGoalExclusive goalExclusive && !session.design.goals.Any(g => Content.GetPrefab<ILevelGoal>(g.name) is ILevelGoal goal && goalExclusive.IsCompatibleWithGoal(goal))) {
+            Debug.LogWarning("FieldAssistant: '" + info.name + "' plays with none of the goals of level " + session.design.number);
+            return;
+        }
         ISlotContent content = Content.Emit(prefab);
         content.transform.position = slot.transform.position;
         slot.AttachContent(content);

@@ -61,6 +61,7 @@ namespace Yurowm.GameCore {
         public override List<TargetCounter> GetCurrentCounters(SessionInfo session) {
             if (_counter) Destroy(_counter.gameObject);
             _counter = counter ? Instantiate(counter) : null;
+            if (_counter) _counter.name = counter.name;
             return _counter ? new List<TargetCounter> { _counter } : new List<TargetCounter>();
         }
 

@@ -169,8 +169,9 @@ namespace Yurowm.GameCore {
         }
 
         // Hits the content: the block takes it when there is one (the chip under it is spared unless
-        // the block lets it play; a block that hits pass by takes none); modifiers are hit too.
-        // Returns the score.
+        // the block lets it play; a block that hits pass by takes none); modifiers are hit too, those
+        // that hits can break (destroyable, layered or the game's destroyable modifiers; marks such
+        // as exits stay). Returns the score.
         public int Hit(HitContext context) {
             if (!isTotalActiveSlot) return 0;
             int score = 0;
@@ -180,7 +181,7 @@ namespace Yurowm.GameCore {
             } else if (chip) {
                 score += chip.Hit(context);
             }
-            foreach (ISlotContent m in modifiers.Where(x => x).ToList())
+            foreach (ISlotContent m in modifiers.Where(x => x && (x is IDestroyable || x is ILayered || x is IMyDestroyableModifier)).ToList())
                 score += m.Hit(context);
             return score;
         }

@@ -1,0 +1,34 @@
+// The goals of J39 and their pieces: the collection goals of the game (blocks, and coloured blocks by
+// colour) whose pieces fly to their counter as a CollectionEffect; the ingredient with the two kinds
+// of exit (the framework's holder and the game's); the flood level's goal with its life buoy.
+using System.Collections.Generic;
+using UnityEngine;
+using Yurowm.GameCore;
+
+namespace Player {
+    public static partial class Pieces {
+        static partial void BuildGoals(Content content, MyGameAssistant assistant) {
+            TargetCounter counter = Registered<TargetCounter>(content, "TargetCounter");
+            CollectionEffect effect = Node(Builder.Prefab<CollectionEffect>("CollectionEffect", "bodyTrans", null));
+            Register(content, effect);
+
+            ISlotContent block = Registered<ISlotContent>(content, "MyDestroyableBlock");
+            Register(content, Builder.Prefab<MyCollectionGoal>("MyCollectionGoal", "counter", counter, "collectionEffect", effect,
+                "target", block, "targets", new List<ISlotContent> { block }));
+            Register(content, Builder.Prefab<MyBlockColorCollectionGoal>("MyBlockColorCollectionGoal", "counter", counter,
+                "collectionEffect", effect, "target", Registered<ISlotContent>(content, "MyColorChangeBucket")));
+
+            Piece<IngredientChip>(content, "IngredientChip");
+            Piece<IngredientHolder>(content, "IngredientHolder");
+            Piece<MyIngredientDestroyHolder>(content, "MyIngredientDestroyHolder");
+            Register(content, Builder.Prefab<IngredientsGoal>("IngredientsGoal", "counter", counter));
+
+            Piece<LifeBuoyChip>(content, "LifeBuoyChip");
+            Register(content, Builder.Prefab<FloodGoal>("FloodGoal", "counter", counter));
+        }
+
+        static T Registered<T>(Content content, string name) where T : Component {
+            return content.cItems.Find(x => x.name == name).GetComponent<T>();
+        }
+    }
+}

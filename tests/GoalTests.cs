@@ -1,0 +1,58 @@
+// The goals of J39. Click level 21: two blocks (layer 1) at 2,0 and 4,0, buckets at 0,0 and 6,0 and
+// a line bomb at 3,0 between them, a pair beside the first block; level 22: ingredients at 1,1 and
+// 5,1 over an exit row (the framework's holders at 0-3, the game's at 4-6) with a pair under each;
+// level 23: flooded under row 3, three life buoys to save.
+using System.Collections.Generic;
+using System.Linq;
+using System.Text.RegularExpressions;
+using Xunit;
+
+public class GoalTests {
+    // What the goal counters show (a reached goal shows its mark, not a number).
+    static string Counters(string screen) {
+        string goals = screen.Substring(screen.IndexOf("goals\n"), screen.IndexOf("score:") - screen.IndexOf("goals\n"));
+        return string.Join(" ", Regex.Matches(goals, "label: \"(\\d+)\"").Select(m => m.Groups[1].Value));
+    }
+
+    static List<string> Pieces(string screen, string type) {
+        return screen.Split('\n').Where(l => l.Contains(" " + type)).Select(l => l.Trim()).ToList();
+    }
+
+    [Fact]
+    public void CollectionGoalsCountTheirPiecesAsTheyGoAndTheLevelIsWonWithTheLast() {
+        // The pair beside the first block, then the bomb under the second block and both buckets.
+        var screens = MiscPieceTests.Play("ClickMode 21", "Slot_1_1", "Slot_3_0");
+        Assert.Equal("2 1 1", Counters(screens[0]));
+        Assert.Equal("1 1 1", Counters(screens[1]));
+        Assert.Contains("page YouWin", screens[2]);
+    }
+
+    [Fact]
+    public void AnIngredientThatReachesTheExitRowIsCollectedAndTheLastWinsTheLevel() {
+        var screens = MiscPieceTests.Play("ClickMode 22", "Slot_1_0", "Slot_5_0");
+        Assert.Equal("2", Counters(screens[0]));
+        // Through a framework holder; the exits stay under the match.
+        Assert.Equal(new[] { "5,1 IngredientChip" }, Pieces(screens[1], "IngredientChip"));
+        Assert.Equal("1", Counters(screens[1]));
+        Assert.Equal(7, Pieces(screens[1], "IngredientHolder").Count + Pieces(screens[1], "MyIngredientDestroyHolder").Count);
+        // Through one of the game's.
+        Assert.Contains("page YouWin", screens[2]);
+    }
+
+    [Fact]
+    public void AFloodLevelDropsBuoysAboveTheWaterWhenNoneIsLeftAndIsWonWhenTheyAreSaved() {
+        // A move, the two buoys, a move that brings the third one down to a pair, the third one.
+        var screens = MiscPieceTests.Play("ClickMode 23", "Slot_4_0", "Slot_4_3", "Slot_6_3", "Slot_1_3", "Slot_1_2");
+        Assert.Empty(Pieces(screens[0], "LifeBuoyChip"));
+        List<string> buoys = Pieces(screens[1], "LifeBuoyChip");
+        Assert.Equal(2, buoys.Count);
+        Assert.All(buoys, b => Assert.True(int.Parse(b.Split(',', ' ')[1]) >= 3));
+        // One saved, one still on the board: none added.
+        Assert.Equal("2", Counters(screens[2]));
+        Assert.Equal(new[] { buoys[1] }, Pieces(screens[2], "LifeBuoyChip"));
+        // Both saved: one more, as one is left to save.
+        Assert.Equal("1", Counters(screens[3]));
+        Assert.Single(Pieces(screens[3], "LifeBuoyChip"));
+        Assert.Contains("page YouWin", screens[5]);
+    }
+}
