@@ -107,6 +107,10 @@ namespace Player {
             hammer.onClick.AddPersistentListener(boosters, "Select", "HammerBooster");
             boosters.counters.Add(Builder.Make<Text>(hammer.transform, "HammerBooster"));
             Builder.Make<MyAdRewardBoostItem>(field.transform, "adBooster");
+            // The sign of an anti-gravity level.
+            GameObject antiGravity = (GameObject) Builder.Get(Builder.Make<AntiGravitationChecker>(field.transform, "antiGravity"), "checker");
+            antiGravity.AddComponent<Image>().sprite = Resources.Load<Sprite>("antiGravity");
+            antiGravity.SetActive(false);
             SetDeepModeMask deepMask = Builder.Prefab<SetDeepModeMask>("DeepMask");
             Builder.Make<MyFieldBgManager>(field.transform, "fieldBackground", "sMask", deepMask, "_maskBg", Builder.Prefab<DeepModeMasBg>("DeepModeMasBg"));
 

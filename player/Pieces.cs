@@ -29,6 +29,7 @@ namespace Player {
             BuildMisc(content, assistant);
             BuildNear(content, assistant);
             BuildSpreaders(content, assistant);
+            BuildBoard(content, assistant);
 
             foreach (ISlotContent piece in content.cItems.Select(x => x.GetComponent<ISlotContent>()).Where(x => x))
                 assistant.lchipIcon.Add(new MyChipIcon { target = piece });
@@ -43,6 +44,7 @@ namespace Player {
         static partial void BuildMisc(Content content, MyGameAssistant assistant);
         static partial void BuildNear(Content content, MyGameAssistant assistant);
         static partial void BuildSpreaders(Content content, MyGameAssistant assistant);
+        static partial void BuildBoard(Content content, MyGameAssistant assistant);
 
         // A piece: its prefab with the animator and sound that every content has.
         static T Piece<T>(Content content, string name, params object[] fields) where T : ISlotContent {

@@ -26,7 +26,7 @@ namespace Player {
         // modifier rides on it), another piece by the start of its name ("My" left out), "." for an
         // empty slot and a blank where there is no slot; then each piece other than a plain chip by
         // its place and name, with its layers where it has them (and a near-reaction block's piece
-        // that it throws).
+        // that it throws); then the slots' walls, gates, belts and fall directions.
         static void Board(StringBuilder sb) {
             sb.AppendLine("board (moves " + SessionInfo.current.GetMovesCount() + ", score " + SessionInfo.current.GetScore() + ")");
             int maxX = 0, maxY = 0;
@@ -51,6 +51,14 @@ namespace Player {
                 foreach (ISlotContent c in slot.Content().Where(c => !(c is SimpleChip)))
                     sb.AppendLine("  " + slot.position.x + "," + slot.position.y + " " + c.GetType().Name + (c is ILayered l ? " layer " + l.layer : "")
                         + (c is MyNearReactionBlock n && n.targetContent != null ? " shows " + n.targetContent.name + " " + n.nextColor : ""));
+            // Then each slot's walls (on its sides), closed gate, belt direction and fall direction other than down.
+            foreach (Slot slot in Slot.all.Values.OrderByDescending(s => s.position.y).ThenBy(s => s.position.x)) {
+                string facts = (slot.lDWallSide.Count > 0 ? " wall " + string.Join(" ", slot.lDWallSide) : "")
+                    + (slot.Content().Any(c => c is MySlotActiveModifier gate && gate.curState) ? " gate closed" : "")
+                    + (slot.isMovingSlot ? " belt " + slot.movingDirection : "")
+                    + (slot.antigravitationFallingDirection != Side.Down ? " falls " + slot.antigravitationFallingDirection : "");
+                if (facts != "") sb.AppendLine("  " + slot.position.x + "," + slot.position.y + facts);
+            }
         }
 
         static string Cell(Slot slot) {

@@ -37,8 +37,8 @@ public class MyDestroyableWallReaction : Reaction
         }
         for (int i = 0; i < MyDestroyableWall.lRequireCulculate.Count; i++)
         {
-            // Each queued element's slot is recalculated before empty walls are detached.
-            MyDestroyableWall.lRequireCulculate[i].slot.CulculateFallingSlot();
+            // Each queued slot is recalculated before empty walls are detached.
+            MyDestroyableWall.lRequireCulculate[i].CulculateFallingSlot();
         }
         for (int i = 0; i < MyDestroyableWall.all.Count; i++)
         {

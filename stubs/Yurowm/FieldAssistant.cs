@@ -53,6 +53,9 @@ public class FieldAssistant : MonoBehaviourAssistant<FieldAssistant> {
             for (int i = 0; i < settings.content.Count; i++)
                 CreateContent(session, slot, settings.content[i], i < settings.xContent.Count ? settings.xContent[i] : null);
         }
+        // The walls cut the links between the slots that they stand between, once every wall has
+        // noted its neighbours.
+        MyDestroyableWall.InitalAll();
 
         foreach (Slot slot in Slot.all.Values.OrderBy(s => s.position.y).ThenBy(s => s.position.x))
             if (NeedsChip(slot)) Fill(session, slot);

@@ -169,8 +169,9 @@ namespace Yurowm.GameCore {
         }
 
         // Hits the content: the block takes it when there is one (the chip under it is spared unless
-        // the block lets it play; a block that hits pass by takes none); modifiers are hit too.
-        // Returns the score.
+        // the block lets it play; a block that hits pass by takes none); modifiers are hit too, those
+        // that hits can break (destroyable, layered or the game's destroyable modifiers; marks such
+        // as exits stay). Returns the score.
         public int Hit(HitContext context) {
             if (!isTotalActiveSlot) return 0;
             int score = 0;
@@ -180,7 +181,7 @@ namespace Yurowm.GameCore {
             } else if (chip) {
                 score += chip.Hit(context);
             }
-            foreach (ISlotContent m in modifiers.Where(x => x).ToList())
+            foreach (ISlotContent m in modifiers.Where(x => x && (x is IDestroyable || x is ILayered || x is IMyDestroyableModifier)).ToList())
                 score += m.Hit(context);
             return score;
         }
@@ -283,21 +284,29 @@ namespace Yurowm.GameCore {
             Vector3 from = transform.position;
             Vector3 to = nextMovingSlot.transform.position;
             bool wrap = isEndMovingSlot;
+            // What slides off the end of an open belt comes into its start as a stand-in copy meanwhile.
+            List<IMyMovingSlotItem> leaving = wrap ? Content().OfType<IMyMovingSlotItem>().ToList() : new List<IMyMovingSlotItem>();
+            List<Transform> standIns = leaving.Select(x => x.EndSlotMovingStart()).Where(x => x).ToList();
+            Vector3 entry = to - Direction(nextMovingSlot.movingDirection) * FieldAssistant.SlotOffset;
             float t = 0f;
             while (t < 1f) {
                 t = movingTime > 0f ? Mathf.Min(1f, t + Time.deltaTime / movingTime) : 1f;
-                Vector3 p = wrap ? from + Direction() * (t * FieldAssistant.SlotOffset) : Vector3.Lerp(from, to, t);
+                Vector3 p = wrap ? from + Direction(movingDirection) * (t * FieldAssistant.SlotOffset) : Vector3.Lerp(from, to, t);
                 foreach (Transform item in items)
                     if (item) item.position = p;
+                foreach (Transform standIn in standIns)
+                    if (standIn) standIn.position = Vector3.Lerp(entry, to, t);
                 if (t < 1f) yield return null;
             }
+            foreach (IMyMovingSlotItem item in leaving)
+                item.EndSlotMovingFinish();
             foreach (MovingSlotDirectionGuide g in movingGuides)
                 if (g) g.SetEffect(false);
             IsProcessMovingSlot = false;
         }
 
-        Vector3 Direction() {
-            int2 d = movingDirection.ToInt2();
+        static Vector3 Direction(Side side) {
+            int2 d = side.ToInt2();
             return new Vector3(d.x, d.y, 0);
         }
 
