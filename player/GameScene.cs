@@ -70,6 +70,7 @@ namespace Player {
             Quests.Build(ui, m, content, pages, levelList);
 
             Builder.Make<Question>(canvas.transform, "Question", "windowPrefab", QuestionWindowPrefab());
+            Events.Build(ui, m, content, pages, levelList);
         }
 
         // A panel with its component T; only the start page is active when the scene opens.

@@ -1,6 +1,6 @@
 // Game class missing from the scripts: the base of the windows that show a message of the
 // GameSparks server (a league's start or result) with the items that it brings; the action button
-// closes the message.
+// pays those items and closes the message.
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
@@ -45,6 +45,13 @@ public abstract class GameSparkMessageWindow : MonoBehaviour, IGameSparkMessageW
 
     protected virtual void OnActionBtnClicked(bool isSuccess)
     {
+        if (isSuccess && lSpawnedItem.Count > 0)
+        {
+            foreach (var spawned in lSpawnedItem)
+                CurrentUser.main[spawned.item] += spawned.count;
+            MonoBehaviourAssistant<Online>.main.Save();
+            ItemCounter.RefreshAll();
+        }
         ClearItems();
         SetActive(false);
     }

@@ -75,6 +75,7 @@ public class LeagueDivisionManager : MyLeagueBase {
 
     protected override void Start() {
         base.Start();
+        StartCoroutine(IRequestLeagueInfo());
 
         // 리그별 보상
         dLeagueReward.Add("bronze", bronzeReward);

@@ -79,6 +79,7 @@ public class SquadManager : MyLeagueBase
 	protected override	void Start()
 	{
 		base.Start();
+		StartCoroutine(IRequestLeagueInfo());
 		MonoBehaviourAssistant<SessionAssistant>.main.MyStartSession += MyStartSession;	
 	}
 		

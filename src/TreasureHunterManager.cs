@@ -81,6 +81,7 @@ public class TreasureHunterManager : MyLeagueBase
     protected override void Start()
     {
         base.Start();
+        StartCoroutine(IRequestLeagueInfo());
     }
 
     protected override string GetServerSaveData()

@@ -14,7 +14,6 @@ namespace Yurowm.EasyCasual { }
 namespace Stores { }
 namespace Firebase.Analytics { }
 namespace Facebook.MiniJSON { }
-namespace GameSparks.Api.Messages { }
 namespace Sirenix.Serialization { }
 namespace MEC { }
 namespace Soomla.Store { }

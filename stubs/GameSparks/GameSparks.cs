@@ -3,6 +3,9 @@
 // { "<eventKey or leaderboard short code>": <reply> }, where the reply of a LogEventRequest is its
 // scriptData object and the reply of a LeaderboardDataRequest is its data array of entries. A kind
 // missing from the file is answered as the server answers an unknown one. Callbacks run inside Send.
+// Each request is written to the log with its attributes. The server's messages to the player are
+// the file's "ScriptMessage" list, each { "extCode": "<short code>", "data": {...} }: they reach
+// ScriptMessage.Listener once a run, after the first request that the server answers.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -33,6 +36,22 @@ namespace GameSparks.Core {
             else
                 body.BaseData[bodyField] = GSData.ToObject(reply);
             return body;
+        }
+
+        static bool messagesSent;
+
+        static GS() {
+            UnityEngine.EngineLoop.onReset += () => messagesSent = false;
+        }
+
+        // Hands the server's messages to ScriptMessage.Listener, once a run and only when the server
+        // answers (the replies file is there).
+        internal static void SendMessages() {
+            JObject replies = ReadReplies();
+            if (messagesSent || replies == null) return;
+            messagesSent = true;
+            foreach (JToken message in replies["ScriptMessage"] ?? new JArray())
+                GameSparks.Api.Messages.ScriptMessage.Listener?.Invoke(new GameSparks.Api.Messages.ScriptMessage((GSData) GSData.ToObject(message)));
         }
 
         static GSData Error(string key, string value) {
@@ -196,6 +215,18 @@ namespace GameSparks.Api.Responses {
     }
 }
 
+namespace GameSparks.Api.Messages {
+    // A message that the server sends to the player: its short code and data.
+    public class ScriptMessage : GSTypedResponse {
+        public static Action<ScriptMessage> Listener;
+
+        public ScriptMessage(GSData message) : base(message) { }
+
+        public string ExtCode => response.GetString("extCode");
+        public GSData Data => response.GetGSData("data");
+    }
+}
+
 namespace GameSparks.Api.Requests {
     public class LogEventRequest {
         string eventKey;
@@ -205,14 +236,19 @@ namespace GameSparks.Api.Requests {
             return this;
         }
 
-        // The replies are kept per event key, so an attribute does not change the answer.
+        readonly List<string> attributes = new List<string>();
+
+        // The replies are kept per event key, so an attribute does not change the answer; it is logged.
         public LogEventRequest SetEventAttribute(string key, string value) {
+            attributes.Add(key + "=" + value);
             return this;
         }
 
         public void Send(Action<LogEventResponse> callback) {
+            UnityEngine.Debug.Log("GameSparks LogEventRequest " + eventKey + " " + string.Join(" ", attributes));
             var response = new LogEventResponse(GS.Answer(".LogEventResponse", "eventKey", eventKey, "scriptData"));
             callback?.Invoke(response);
+            GS.SendMessages();
         }
     }
 
@@ -232,11 +268,13 @@ namespace GameSparks.Api.Requests {
 
         // The first entryCount entries of the board.
         public void Send(Action<LeaderboardDataResponse> callback) {
+            UnityEngine.Debug.Log("GameSparks LeaderboardDataRequest " + leaderboardShortCode);
             GSData body = GS.Answer(".LeaderboardDataResponse", "leaderboardShortCode", leaderboardShortCode, "data");
             var entries = body.BaseData.ContainsKey("data") ? body.BaseData["data"] as List<object> : null;
             if (entries != null && entryCount > 0 && entries.Count > entryCount)
                 body.BaseData["data"] = entries.Take((int) entryCount).ToList();
             callback?.Invoke(new LeaderboardDataResponse(body));
+            GS.SendMessages();
         }
     }
 }

@@ -85,6 +85,8 @@ namespace Yurowm.GameCore {
             if (destroying || !this) return;
             destroying = true;
             Project.onSlotContentPrepareToDestroy.Invoke(this);
+            // A piece that a match takes counts for the squad's team when it has the team's colour.
+            if (this is IColored matched && context != null && context.reason == HitReason.Matching) SquadManager.main.AddScore(matched);
             // A coloured chip that a match takes hits the pieces beside it that such matches break.
             if (this is IColored && context != null && context.reason == HitReason.Matching && _slot)
                 foreach (Slot near in _slot.nearStraightSlot.Values)

@@ -1,8 +1,9 @@
 // Replacement for the match-3 framework's LevelRule: the prefab of a way to play (click, swap,
 // chain). A session instantiates it; Run builds the field, its goals and reactions, and plays it;
 // after each move the reactions of the session run with gravity between until the board is still.
-// Complete (leftover-move bonus, statistics, reward, complete page) and Fail (failed-target
-// effects, fail page) end it. Its score bonuses are Feedback.cs's ScoreBonus.
+// Complete (leftover-move bonus, statistics, reward, the event modes' score, complete page) and
+// Fail (failed-target effects, fail page) end it; a league division level ends on its manager's
+// page. Its score bonuses are Feedback.cs's ScoreBonus.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -389,7 +390,14 @@ namespace Yurowm.GameCore {
             Project.onLevelComplete.Invoke();
             BerryAnalytics.Event("Level Complete", session.SessionEventKeys());
             yield return new WaitForSeconds(endDelay);
-            if (!string.IsNullOrEmpty(completePage)) UIAssistant.main.ShowPage(completePage);
+            EndPage(true);
+        }
+
+        // The end page: a league division level's is its manager's (FinishGame), any other the rule's.
+        void EndPage(bool win) {
+            string page = win ? completePage : failPage;
+            if (LevelAssistant.curMode == LevelAssistant.MyLevelMode.LeagueDivision) LeagueDivisionManager.main.FinishGame(win);
+            else if (!string.IsNullOrEmpty(page)) UIAssistant.main.ShowPage(page);
         }
 
         // Each move left hits a random chip and scores bonusMoveScore; then the board settles and
@@ -421,12 +429,32 @@ namespace Yurowm.GameCore {
                 int newStars = StarsOf(score);
                 SessionAssistant.winSessionCounter++;
                 if (MyWinRewardManager.main) MyWinRewardManager.main.SetReward(Mathf.Max(0, newStars - oldStars));
+                SaveEventScore();
             }
             CurrentUser.main.UpdateLevelStatistic(LevelAssistant.curMode, session.level, s => {
                 s.totalCount++;
                 if (win) s.bestScore = Mathf.Max(s.bestScore, score);
             });
             CurrentUser.main.Save();
+        }
+
+        // A won level's score in the event modes: the league's and the treasure hunt's level, or the
+        // squad's current episode level (its matched team-colour pieces).
+        static void SaveEventScore() {
+            switch (LevelAssistant.curMode) {
+                case LevelAssistant.MyLevelMode.LeagueDivision:
+                    LeagueDivisionManager.main.SaveScore();
+                    break;
+                case LevelAssistant.MyLevelMode.TreasureHunter:
+                    TreasureHunterManager.main.SaveScore();
+                    break;
+                default:
+                    if (SquadManager.main.IsItCurrentLevel && SquadManager.main.isActiveSquad) {
+                        SquadManager.main.WinGame();
+                        SquadManager.main.SaveScore();
+                    }
+                    break;
+            }
         }
 
         int StarsOf(int score) {
@@ -470,7 +498,7 @@ namespace Yurowm.GameCore {
             Project.onLevelFailed.Invoke();
             BerryAnalytics.Event("Level Failed", session.SessionEventKeys());
             yield return new WaitForSeconds(endDelay);
-            if (!string.IsNullOrEmpty(failPage)) UIAssistant.main.ShowPage(failPage);
+            EndPage(false);
         }
     }
 }

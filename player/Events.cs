@@ -1,0 +1,112 @@
+// The game scene's event modes on the game server, as the scene file would hold them: the league
+// division, treasure hunter and squad managers with their rewards and level folders, their mode
+// buttons on the map (greyed until their league is known), the server's message windows, and their
+// pages: the league's menu of levels with its cursor, level popup, win and lose pages and global
+// board; the treasure hunt's menu, level popup, reward window and board; the squad's team choice,
+// standings and team icon. The store opens on its coins tab.
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+using Yurowm.GameCore;
+
+namespace Player {
+    public static class Events {
+        public static void Build(UIAssistant ui, Transform managers, Content content, Transform pages, CPanel levelList) {
+            LevelAssistant levels = managers.GetComponentInChildren<LevelAssistant>(true);
+            levels.lFolderNames.Add(new LevelDesignInfo { FolderName = LevelAssistant.MyLevelMode.LeagueDivision });
+            levels.lFolderNames.Add(new LevelDesignInfo { FolderName = LevelAssistant.MyLevelMode.TreasureHunter });
+            levels.lFolderNames.Add(new LevelDesignInfo { FolderName = LevelAssistant.MyLevelMode.Squad });
+            List<RankingRewardItemList> ranks = new List<RankingRewardItemList> { Rewards(ItemID.coin, 300, ItemID.glove, 2),
+                Rewards(ItemID.coin, 200), Rewards(ItemID.coin, 100) };
+            Builder.Make<LeagueDivisionManager>(managers, "LeagueDivisionManager", "bronzeReward", ranks, "silverReward", ranks, "goldReward", ranks,
+                "platinumReward", ranks, "diamondReward", ranks, "ultimateReward", ranks);
+            Builder.Make<TreasureHunterManager>(managers, "TreasureHunterManager", "levelClearReward",
+                new List<RankingRewardItemList> { Rewards(ItemID.coin, 60), Rewards(ItemID.glove, 1) }, "LastLevelNumber", 2);
+            List<SpriteInfo> teams = new List<SpriteInfo>();
+            foreach (ItemColor color in new[] { ItemColor.Red, ItemColor.Blue, ItemColor.Yellow, ItemColor.Orange, ItemColor.Purple, ItemColor.Green })
+                teams.Add(new SpriteInfo { color = color, sprite = Resources.Load<Sprite>(color + "Team") });
+            Builder.Make<SquadManager>(managers, "SquadManager", "lspriteInfo", teams, "teamReward", ranks);
+
+            MyItemCounter counter = content.cItems.Find(x => x.name == "MyItemCounter").GetComponent<MyItemCounter>();
+            MessageWindow<LeagueDivisionStartMessageWindow>(levelList, "LeagueDivisionStart", counter);
+
+            LeagueDivision(ui, content, pages, levelList);
+        }
+
+        static RankingRewardItemList Rewards(params object[] itemsAndCounts) {
+            RankingRewardItemList list = new RankingRewardItemList();
+            for (int i = 0; i + 1 < itemsAndCounts.Length; i += 2)
+                list.lRewardItems.Add(new RewardItem { item = (ItemID) itemsAndCounts[i], itemCount = (int) itemsAndCounts[i + 1] });
+            return list;
+        }
+
+        // The mode's button on the map; its mask turns its click off until the league is known.
+        static void ModeButton(CPanel levelList, LevelAssistant.MyLevelMode mode) {
+            LevelModeChangeBtn modeBtn = Builder.Make<LevelModeChangeBtn>(levelList.transform, mode + "Btn", "button", null, "mode", mode);
+            Button button = modeBtn.gameObject.AddComponent<Button>();
+            Builder.Make<LeagueInitalizedMask>(modeBtn.transform, "mask", "targetLeague", mode, "targetGos", new[] { button.gameObject },
+                "canvasGroup", modeBtn.gameObject.AddComponent<CanvasGroup>(), "isButton", true);
+        }
+
+        // A window of the server's messages with that short code, hidden until one comes.
+        static T MessageWindow<T>(CPanel parent, string shortCode, MyItemCounter counter) where T : GameSparkMessageWindow {
+            T window = Builder.Make<T>(parent.transform, shortCode + "Message", "shortCode", shortCode, "item", counter);
+            window.gameObject.SetActive(false);
+            return window;
+        }
+
+        // A menu's way back to the map.
+        static void BackToMap(CPanel menu) {
+            LevelModeChangeBtn back = Builder.Make<LevelModeChangeBtn>(menu.transform, "backBtn", "button", null, "goToCurEpisodeMode", true);
+            back.gameObject.AddComponent<Button>();
+            back.gameObject.AddComponent<AndroidBackButton>();
+        }
+
+        static void LeagueDivision(UIAssistant ui, Content content, Transform pages, CPanel levelList) {
+            ModeButton(levelList, LevelAssistant.MyLevelMode.LeagueDivision);
+
+            CPanel menu = GameScene.Panel<CPanel>(ui, pages, "LeagueDivisionMenu", false);
+            List<LeagueDivisionLevelButton> nodes = new List<LeagueDivisionLevelButton>();
+            for (int n = 1; n <= 3; n++) {
+                LeagueDivisionLevelButton node = Builder.Make<LeagueDivisionLevelButton>(menu.transform, "level" + n, "levelNumber", n,
+                    "mTrans", null, "ani", null, "sound", null);
+                node.gameObject.AddComponent<Button>();
+                node.mTrans = node.transform;
+                ((RectTransform) node.transform).anchoredPosition = new Vector2(0f, n * 200f);
+                foreach (string mark in new[] { "lockIcon", "curLevelImage", "hardMark" })
+                    ((GameObject) Builder.Get(node, mark)).AddComponent<Image>().sprite = Resources.Load<Sprite>(mark);
+                LeagueDivisionScoreStar stars = node.stars;
+                Builder.Set(stars, "starTrans", new[] { "star1", "star2", "star3" }.Select(s => ((Image) Builder.Get(stars, s)).transform).ToArray());
+                Builder.Set(stars, "onStarSprite", Resources.Load<Sprite>("star"));
+                Builder.Set(stars, "offStarSprite", Resources.Load<Sprite>("nostar"));
+                nodes.Add(node);
+            }
+            LeagueDivisionLevelCursor cursor = Builder.Make<LeagueDivisionLevelCursor>(menu.transform, "cursor", "lBtns", nodes, "tweenTime", 0.5f);
+            ((GameObject) Builder.Get(cursor, "marker")).AddComponent<Image>().sprite = Resources.Load<Sprite>("cursor");
+            Button boardBtn = Builder.Make<Button>(menu.transform, "leaderboardBtn");
+            boardBtn.onClick.AddPersistentListener(ui, "ShowPage", "LD GlobalLeaderboard");
+            BackToMap(menu);
+            GameScene.Page(ui, "LeagueDivisionMenu", menu);
+
+            CPanel popup = GameScene.Panel<CPanel>(ui, pages, "LeagueLevelSelectedPopup", false);
+            Builder.Make<MyCompetitionStartBtn>(popup.transform, "playBtn", "mode", MyCompetitionStartBtn.Mode.Division, "button", null);
+            GameScene.BackButton(popup.transform, "closeBtn", true, null);
+            GameScene.Page(ui, "LeagueLevelSelectedPopup", menu, popup);
+
+            CPanel win = GameScene.Panel<CPanel>(ui, pages, "LeagueDivisionWin", false);
+            Builder.Make<Text>(win.transform, "score").gameObject.AddComponent<ScoreCounter>();
+            Builder.Make<MySessionPlayNextLevelBtn>(win.transform, "nextBtn");
+            Builder.Make<MySessionActionBtn>(win.transform, "closeBtn", "Mode", SessionAssistant.NextStep.JustQuit);
+            GameScene.Page(ui, "LeagueDivisionWin", win);
+            CPanel lose = GameScene.Panel<CPanel>(ui, pages, "LeagueDivisionLose", false);
+            Builder.Make<MySessionRestartLevelBtn>(lose.transform, "retryBtn");
+            Builder.Make<MySessionActionBtn>(lose.transform, "closeBtn", "Mode", SessionAssistant.NextStep.JustQuit);
+            GameScene.Page(ui, "LeagueDivisionLose", lose);
+
+            CPanel board = GameScene.Panel<CPanel>(ui, pages, "LD GlobalLeaderboard", false);
+            GameScene.BackButton(board.transform, "closeBtn", true, null);
+            GameScene.Page(ui, "LD GlobalLeaderboard", menu, board);
+        }
+    }
+}

@@ -1,0 +1,86 @@
+// The event modes on the game server stand-in: each run writes the replies that its server gives.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Newtonsoft.Json.Linq;
+using Xunit;
+
+public class EventModeTests {
+    // The leagues as "GetLeagueInfo" gives them, begun an hour ago for a week: the league division
+    // on its three built-in levels in division 2 of the gold league, the treasure hunt on its two,
+    // and the squad with no team yet; a start message, and the saves that the server takes.
+    static string Leagues(string more = "{}") {
+        string period = "\"mapVersion\": 1, \"periodDay\": 7, \"isActiveState\": true, \"startTime\": "
+            + DateTimeOffset.UtcNow.AddHours(-1).ToUnixTimeMilliseconds();
+        JObject replies = JObject.Parse(@"{ ""GetLeagueInfo"": {
+  ""LeagueDivision"": { " + period + @", ""orderLevelNumber"": [1, 2, 3], ""levelScores"": ""[]"", ""division"": 2, ""league"": ""gold"",
+    ""rewardIndex"": 0, ""levelReachRewardStatus"": ""[]"" },
+  ""TreasureHunter"": { " + period + @", ""orderLevelNumber"": [1, 2], ""levelScores"": ""[]"", ""lCompleteLevel"": ""[]"" },
+  ""Squad"": { " + period + @", ""orderLevelNumber"": [], ""levelScores"": ""[]"", ""MyTeam"": ""Non"", ""score"": 0, ""division"": 1 } },
+  ""Ev_Check_Leaderboard_Exist"": {}, ""LeagueEndGame"": {}, ""SaveLeagueData"": {},
+  ""ScriptMessage"": [ { ""extCode"": ""LeagueDivisionStart"", ""data"": { ""identifiy"": ""gold"", ""mssage"": ""The gold league has begun"", ""lcontent"": [] } } ] }");
+        replies.Merge(JObject.Parse(more));
+        return replies.ToString();
+    }
+
+    // A player logged in with Facebook.
+    static Run Online() {
+        Run run = new Run();
+        run.settings["GAME_SEED"] = "7";
+        run.settings["GAME_FACEBOOK"] = "signed-in";
+        return run;
+    }
+
+    // A first launch on which the server gives those replies.
+    static List<string> Fresh(Run run, string replies, params string[] commands) {
+        run.Forget();
+        Directory.CreateDirectory(run.data);
+        File.WriteAllText(run.settings["GAME_SPARKS_REPLIES"] = Path.Combine(run.data, "replies.json"), replies);
+        return run.Play(commands);
+    }
+
+    static string[] Then(string[] start, params string[] more) { return start.Concat(more).ToArray(); }
+
+    static readonly string[] toMap = { "tap confirmBtn", "wait 1", "tap justPlayBtn", "wait 1" };
+    static readonly string[] toLeagueLevel = Then(toMap, "tap LeagueDivisionBtn", "wait 3", "tap closeBtn", "wait 1", "tap level1", "wait 2",
+        "tap playBtn", "wait 2");
+
+    [Fact]
+    public void LeagueOpensFromItsStartMessageOnceKnownAndAsksOfflinePlayersToLogIn() {
+        using (Run run = Online()) {
+            // A newer map than the built-in one: the league's levels come from the server, one here.
+            string newMap = @"{ ""GetLeagueInfo"": { ""LeagueDivision"": { ""mapVersion"": 2 } }, ""GetLevelData"": { ""LevelList"": [ { ""level"": {
+                ""@number"": 1, ""@rule"": ""MatchClick"", ""@moves"": 3, ""@colors"": 3, ""@star1"": 20, ""slots"": { ""slot"": [ { ""@x"": 0, ""@y"": 0 } ] } } } ] } }";
+            var screens = Fresh(run, Leagues(newMap), Then(toMap, "screen", "tap actionBtn", "wait 3", "screen"));
+            Assert.Contains("messageLbl: \"The gold league has begun\"\n        actionBtn: [button]\n      LeagueDivisionBtn: [button]", screens[0]);
+            Assert.Contains("GetLevelData LeagueName=LeagueDivision", run.log);
+            Assert.Contains("page LD GlobalLeaderboard", screens[1]);
+            Assert.Contains("levelNumberLbl: \"1\"\n        btnIcon: [image]\n        curLevelImage", screens[1]);
+            Assert.DoesNotContain("levelNumberLbl: \"2\"", screens[1]);
+        }
+        using (Run run = new Run()) {
+            var screens = run.Play(Then(toMap, "tap LeagueDivisionBtn", "wait 1", "screen", "tap answer0", "wait 3", "screen"));
+            Assert.Contains("title: \"Play online\"", screens[0]);
+            Assert.Contains("page LevelList", screens[1]);
+            Assert.DoesNotContain("LeagueDivisionMenu", screens[1]);
+        }
+    }
+
+    [Fact]
+    public void WonLeagueLevelSendsItsScoreTheCursorMovesOnAndQuittingReturnsToTheMenu() {
+        using (Run run = Online()) {
+            string group = new Board(Fresh(run, Leagues(), Then(toLeagueLevel, "screen"))[0]).Group();
+            var screens = Fresh(run, Leagues(), Then(toLeagueLevel, group, "wait 5", "screen", "tap nextBtn", "wait 4", "screen",
+                "tap playBtn", "wait 2", "tap pauseBtn", "wait 1", "tap quitBtn", "wait 3", "screen"));
+            int score = new Board(screens[0]).score;
+            Assert.Contains("page LeagueDivisionWin", screens[0]);
+            Assert.Contains("LeagueEndGame LeagueName=LeagueDivision Data={\"level\":1,\"score\":" + score + "}", run.log);
+            Assert.Contains("page LeagueLevelSelectedPopup", screens[1]);
+            Assert.Contains("LeagueDivision SelectDesign  levelNumber  2", run.log);
+            Assert.Contains("star1: [star]", screens[1]);
+            Assert.Contains("levelNumberLbl: \"2\"\n        btnIcon: [image]\n        curLevelImage", screens[1]);
+            Assert.Contains("page LeagueDivisionMenu", screens[2]);
+        }
+    }
+}
