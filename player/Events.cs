@@ -30,6 +30,7 @@ namespace Player {
 
             MyItemCounter counter = content.cItems.Find(x => x.name == "MyItemCounter").GetComponent<MyItemCounter>();
             MessageWindow<LeagueDivisionStartMessageWindow>(levelList, "LeagueDivisionStart", counter);
+            MessageWindow<LeagueDivisionRewardMessageWindow>(levelList, "LeagueDivisionReward", counter);
 
             LeagueDivision(ui, content, pages, levelList);
         }
@@ -84,6 +85,9 @@ namespace Player {
             }
             LeagueDivisionLevelCursor cursor = Builder.Make<LeagueDivisionLevelCursor>(menu.transform, "cursor", "lBtns", nodes, "tweenTime", 0.5f);
             ((GameObject) Builder.Get(cursor, "marker")).AddComponent<Image>().sprite = Resources.Load<Sprite>("cursor");
+            LeagueDivisionLevelReachRewardBtn reach = Builder.Make<LeagueDivisionLevelReachRewardBtn>(menu.transform, "reachRewardBtn",
+                "canRewardLevelNumber", 2, "lItems", Rewards(ItemID.coin, 50).lRewardItems, "btn", null);
+            Builder.Set(reach, "btn", reach.gameObject.AddComponent<Button>());
             Button boardBtn = Builder.Make<Button>(menu.transform, "leaderboardBtn");
             boardBtn.onClick.AddPersistentListener(ui, "ShowPage", "LD GlobalLeaderboard");
             BackToMap(menu);
@@ -106,7 +110,26 @@ namespace Player {
 
             CPanel board = GameScene.Panel<CPanel>(ui, pages, "LD GlobalLeaderboard", false);
             GameScene.BackButton(board.transform, "closeBtn", true, null);
+            Builder.Make<LeagueDivisionGlobalLeaderboard>(board.transform, "board", "leaderboardItem", LeagueRowPrefab(content));
             GameScene.Page(ui, "LD GlobalLeaderboard", menu, board);
+
+            // The rewards of a board's place or of a level reached; "ItemViewWindow" shows over any page.
+            MyItemViewWindow items = GameScene.Panel<MyItemViewWindow>(ui, pages, "ItemViewWindow", false);
+            Builder.Make<Button>(items.transform, "closeBtn").onClick.AddPersistentListener(items.gameObject, "SetActive", false);
+        }
+
+        // A row of the league's board: the first three places wear a crown.
+        static LeagueDivisionGloableLeaderboardItem LeagueRowPrefab(Content content) {
+            LeagueDivisionGloableLeaderboardItem row = Builder.Prefab<LeagueDivisionGloableLeaderboardItem>("LeagueBoardRow");
+            row.crowns = new List<GameObject>();
+            for (int i = 1; i <= 3; i++) {
+                Image crown = Builder.Make<Image>(row.transform, "crown" + i);
+                crown.sprite = Resources.Load<Sprite>("crown");
+                row.crowns.Add(crown.gameObject);
+            }
+            row.itemViewBtn.AddComponent<Button>().onClick.AddPersistentListener(row, "ShowBtn");
+            content.cItems.Add(row.gameObject);
+            return row;
         }
     }
 }

@@ -17,8 +17,8 @@ public class LeagueDivisionRewardMessageWindow : GameSparkMessageWindow {
         }
 
         // msg.lcontent[0].itemCount carries a one-based rank used as index rank - 1: rank 1 reads
-        // entry 0, and a rank equal to or above the list size is rejected.
-        if (lRInfo.Count <= msg.lcontent[0].itemCount) {
+        // entry 0, and a rank above the list size is rejected.
+        if (lRInfo.Count < msg.lcontent[0].itemCount) {
             Debug.LogError("lRInfo.Count <= msg.lcontent[0].itemCount  준비된 보상아이탬의 index를 벗어나는 등수  " + lRInfo.Count + " " + msg.lcontent[0].itemCount);
             return;
         }

@@ -20,7 +20,7 @@ public class EventModeTests {
   ""Squad"": { " + period + @", ""orderLevelNumber"": [], ""levelScores"": ""[]"", ""MyTeam"": ""Non"", ""score"": 0, ""division"": 1 } },
   ""Ev_Check_Leaderboard_Exist"": {}, ""LeagueEndGame"": {}, ""SaveLeagueData"": {},
   ""ScriptMessage"": [ { ""extCode"": ""LeagueDivisionStart"", ""data"": { ""identifiy"": ""gold"", ""mssage"": ""The gold league has begun"", ""lcontent"": [] } } ] }");
-        replies.Merge(JObject.Parse(more));
+        replies.Merge(JObject.Parse(more), new JsonMergeSettings { MergeArrayHandling = MergeArrayHandling.Replace });
         return replies.ToString();
     }
 
@@ -32,10 +32,10 @@ public class EventModeTests {
         return run;
     }
 
-    // A first launch on which the server gives those replies.
+    // A first launch of the player "u2" on the server, which gives those replies.
     static List<string> Fresh(Run run, string replies, params string[] commands) {
         run.Forget();
-        Directory.CreateDirectory(run.data);
+        run.EditProfile(user => user["userID"] = "u2");
         File.WriteAllText(run.settings["GAME_SPARKS_REPLIES"] = Path.Combine(run.data, "replies.json"), replies);
         return run.Play(commands);
     }
@@ -81,6 +81,26 @@ public class EventModeTests {
             Assert.Contains("star1: [star]", screens[1]);
             Assert.Contains("levelNumberLbl: \"2\"\n        btnIcon: [image]\n        curLevelImage", screens[1]);
             Assert.Contains("page LeagueDivisionMenu", screens[2]);
+        }
+    }
+
+    [Fact]
+    public void LeagueBoardListsItsRanksWithThePlayersRowMarkedAndARewardMessagePaysTheRanksItems() {
+        string more = @"{ ""LB_LeagueDivision.division.2.league.gold"": [
+  { ""rank"": 1, ""userName"": ""Ana"", ""userId"": ""u1"", ""externalIds"": {}, ""score"": 900 },
+  { ""rank"": 2, ""userName"": ""Bo"", ""userId"": ""u2"", ""externalIds"": {}, ""score"": 500 },
+  { ""rank"": 3, ""userName"": ""Cy"", ""userId"": ""u3"", ""externalIds"": {}, ""score"": 300 },
+  { ""rank"": 4, ""userName"": ""Di"", ""userId"": ""u4"", ""externalIds"": {}, ""score"": 100 } ],
+  ""ScriptMessage"": [ { ""extCode"": ""LeagueDivisionReward"", ""data"": { ""identifiy"": ""gold"", ""mssage"": ""You came third"",
+    ""lcontent"": [ { ""itemName"": ""rank"", ""itemCount"": 3 } ] } } ] }";
+        using (Run run = Online()) {
+            var screens = Fresh(run, Leagues(more), Then(toMap, "screen", "tap actionBtn", "wait 1", "tap LeagueDivisionBtn", "wait 3", "screen"));
+            Assert.Contains("icon: [coin]\n            countLbl: \"100\"\n        messageLbl: \"You came third\"", screens[0]);
+            Assert.Equal(100, (int) run.Profile()["items"]["coin"]);
+            string board = screens[1].Substring(screens[1].IndexOf("board"));
+            Assert.Equal(new[] { "Ana", "Bo", "Cy", "Di" }, board.Split("nameLabel: \"").Skip(1).Select(n => n.Substring(0, n.IndexOf('"'))));
+            Assert.Contains("nameLabel: \"Bo\"\n          itemViewBtn: [button]\n          bgImage: [image tinted]\n          crown2", board);
+            Assert.Contains("placeLabel: \"4\"", board);
         }
     }
 }
