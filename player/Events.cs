@@ -22,7 +22,7 @@ namespace Player {
             Builder.Make<LeagueDivisionManager>(managers, "LeagueDivisionManager", "bronzeReward", ranks, "silverReward", ranks, "goldReward", ranks,
                 "platinumReward", ranks, "diamondReward", ranks, "ultimateReward", ranks);
             Builder.Make<TreasureHunterManager>(managers, "TreasureHunterManager", "levelClearReward",
-                new List<RankingRewardItemList> { Rewards(ItemID.coin, 60), Rewards(ItemID.glove, 1) }, "LastLevelNumber", 2);
+                new List<RankingRewardItemList> { Rewards(ItemID.glove, 1), Rewards(ItemID.firework, 1) }, "LastLevelNumber", 2);
             List<SpriteInfo> teams = new List<SpriteInfo>();
             foreach (ItemColor color in new[] { ItemColor.Red, ItemColor.Blue, ItemColor.Yellow, ItemColor.Orange, ItemColor.Purple, ItemColor.Green })
                 teams.Add(new SpriteInfo { color = color, sprite = Resources.Load<Sprite>(color + "Team") });
@@ -33,6 +33,7 @@ namespace Player {
             MessageWindow<LeagueDivisionRewardMessageWindow>(levelList, "LeagueDivisionReward", counter);
 
             LeagueDivision(ui, content, pages, levelList);
+            TreasureHunter(ui, managers, content, pages, levelList, counter);
         }
 
         static RankingRewardItemList Rewards(params object[] itemsAndCounts) {
@@ -130,6 +131,38 @@ namespace Player {
             row.itemViewBtn.AddComponent<Button>().onClick.AddPersistentListener(row, "ShowBtn");
             content.cItems.Add(row.gameObject);
             return row;
+        }
+    
+        static void TreasureHunter(UIAssistant ui, Transform managers, Content content, Transform pages, CPanel levelList, MyItemCounter counter) {
+            ModeButton(levelList, LevelAssistant.MyLevelMode.TreasureHunter);
+            // The store opens on its coins tab when a play's 50 coins are short.
+            CPanel store = ui.panels.Find(x => x.name == "Store");
+            Builder.Make<MyStoreOpen>(managers, "MyStoreOpen", "lStoreItem", new List<MyStoreOpen.StoreItem> {
+                new MyStoreOpen.StoreItem { storeType = MyStoreOpen.StoreType.Currency, toogle = Builder.Make<Toggle>(store.transform, "coinsTab") } });
+
+            CPanel menu = GameScene.Panel<CPanel>(ui, pages, "TreasureHunterMenu", false);
+            Builder.Make<Text>(menu.transform, "coins").gameObject.AddComponent<ItemCounter>().itemID = ItemID.coin;
+            for (int n = 1; n <= 2; n++)
+                Builder.Make<TreasureHunterLevelBtn>(menu.transform, "treasure" + n, "levelNmber", n);
+            Builder.Make<THAllCompleteRewardBtn>(menu.transform, "allClearBtn", "completRewardItem", Rewards(ItemID.coin, 500)).gameObject.AddComponent<Button>();
+            Builder.Make<TreasureHunterGlobalLeaderboard>(menu.transform, "board", "lbItem",
+                content.cItems.Find(x => x.name == "LeaderboardItem").GetComponent<LeaderboardItem>());
+            BackToMap(menu);
+            GameScene.Page(ui, "TreasureHunterMenu", menu);
+
+            CPanel popup = GameScene.Panel<CPanel>(ui, pages, "TreasureHunterSelectedPopup", false);
+            Builder.Make<MyCompetitionStartBtn>(popup.transform, "playBtn", "mode", MyCompetitionStartBtn.Mode.TreasureHunter, "button", null);
+            GameScene.BackButton(popup.transform, "closeBtn", true, null);
+            GameScene.Page(ui, "TreasureHunterSelectedPopup", menu, popup);
+
+            CPanel reward = GameScene.Panel<CPanel>(ui, pages, "TreasureHunterRewardWindow", false);
+            Builder.Make<TreasureHunterRewardWindow>(reward.transform, "window", "item", counter);
+            GameScene.Page(ui, "TreasureHunterRewardWindow", menu, reward);
+
+            CPanel info = GameScene.Panel<CPanel>(ui, pages, "TreasureHunterInfoPopup", false);
+            Builder.Make<Text>(info.transform, "message").text = "Clear every treasure level for the big reward.";
+            GameScene.BackButton(info.transform, "closeBtn", true, null);
+            GameScene.Page(ui, "TreasureHunterInfoPopup", menu, info);
         }
     }
 }

@@ -32,10 +32,13 @@ public class EventModeTests {
         return run;
     }
 
-    // A first launch of the player "u2" on the server, which gives those replies.
-    static List<string> Fresh(Run run, string replies, params string[] commands) {
+    // A first launch of the player "u2" on the server, which gives those replies, with those coins.
+    static List<string> Fresh(Run run, string replies, string[] commands, int coins = 0) {
         run.Forget();
-        run.EditProfile(user => user["userID"] = "u2");
+        run.EditProfile(user => {
+            user["userID"] = "u2";
+            user["items"]["coin"] = coins;
+        });
         File.WriteAllText(run.settings["GAME_SPARKS_REPLIES"] = Path.Combine(run.data, "replies.json"), replies);
         return run.Play(commands);
     }
@@ -101,6 +104,25 @@ public class EventModeTests {
             Assert.Equal(new[] { "Ana", "Bo", "Cy", "Di" }, board.Split("nameLabel: \"").Skip(1).Select(n => n.Substring(0, n.IndexOf('"'))));
             Assert.Contains("nameLabel: \"Bo\"\n          itemViewBtn: [button]\n          bgImage: [image tinted]\n          crown2", board);
             Assert.Contains("placeLabel: \"4\"", board);
+        }
+    }
+
+    [Fact]
+    public void TreasureLevelCostsFiftyCoinsOrOpensTheStoreAndItsRewardIsPaidOnce() {
+        string[] toTreasure = Then(toMap, "tap TreasureHunterBtn", "wait 3", "tap treasure1", "wait 1");
+        using (Run run = Online()) {
+            Assert.Contains("page Store", Fresh(run, Leagues(), Then(toTreasure, "screen"), 40)[0]);
+            string[] played = Then(toTreasure, "tap playBtn", "wait 2", "tap pauseBtn", "wait 1", "tap quitBtn", "wait 3", "screen",
+                "tap treasure1", "wait 1", "tap playBtn", "wait 2");
+            string group = new Board(Fresh(run, Leagues(), Then(played, "screen"), 110)[1]).Group();
+            var screens = Fresh(run, Leagues(), Then(played, group, "wait 5", "tap closeBtn", "wait 4", "screen", "tap getBtn", "wait 3",
+                "tap treasure1", "wait 1", "screen"), 110);
+            Assert.Contains("coins: \"60\"", screens[0]);
+            Assert.Contains("page TreasureHunterRewardWindow", screens[1]);
+            Assert.Contains("icon: [glove]\n            countLbl: \"1\"", screens[1]);
+            Assert.Contains("page TreasureHunterMenu", screens[2]);
+            Assert.Equal(1, (int) run.Profile()["items"]["glove"]);
+            Assert.Contains("SaveLeagueData LeagueName=TreasureHunter Data={\"lCompleteLevel\":[1]}", run.log);
         }
     }
 }
