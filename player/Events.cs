@@ -34,6 +34,7 @@ namespace Player {
 
             LeagueDivision(ui, content, pages, levelList);
             TreasureHunter(ui, managers, content, pages, levelList, counter);
+            Squad(ui, pages, levelList, counter, teams);
         }
 
         static RankingRewardItemList Rewards(params object[] itemsAndCounts) {
@@ -44,11 +45,12 @@ namespace Player {
         }
 
         // The mode's button on the map; its mask turns its click off until the league is known.
-        static void ModeButton(CPanel levelList, LevelAssistant.MyLevelMode mode) {
+        static LevelModeChangeBtn ModeButton(CPanel levelList, LevelAssistant.MyLevelMode mode) {
             LevelModeChangeBtn modeBtn = Builder.Make<LevelModeChangeBtn>(levelList.transform, mode + "Btn", "button", null, "mode", mode);
             Button button = modeBtn.gameObject.AddComponent<Button>();
             Builder.Make<LeagueInitalizedMask>(modeBtn.transform, "mask", "targetLeague", mode, "targetGos", new[] { button.gameObject },
                 "canvasGroup", modeBtn.gameObject.AddComponent<CanvasGroup>(), "isButton", true);
+            return modeBtn;
         }
 
         // A window of the server's messages with that short code, hidden until one comes.
@@ -163,6 +165,32 @@ namespace Player {
             Builder.Make<Text>(info.transform, "message").text = "Clear every treasure level for the big reward.";
             GameScene.BackButton(info.transform, "closeBtn", true, null);
             GameScene.Page(ui, "TreasureHunterInfoPopup", menu, info);
+        }
+    
+        static void Squad(UIAssistant ui, Transform pages, CPanel levelList, MyItemCounter counter, List<SpriteInfo> teams) {
+            Builder.Make<SquadMyTeamIcon>(ModeButton(levelList, LevelAssistant.MyLevelMode.Squad).transform, "teamIcon");
+            MessageWindow<SquadRewardMessageWindow>(levelList, "SquadReward", counter);
+
+            SelectSquadTeamWindow select = GameScene.Panel<SelectSquadTeamWindow>(ui, pages, "SelectSquadTeam", false);
+            List<ToggleInfo> toggles = new List<ToggleInfo>();
+            foreach (SpriteInfo team in teams) {
+                Toggle toggle = Builder.Make<Toggle>(select.transform, team.color + "Team");
+                toggle.gameObject.AddComponent<Image>().sprite = team.sprite;
+                toggles.Add(new ToggleInfo { toggle = toggle, teamColor = team.color + "Team" });
+            }
+            Builder.Set(select, "ltoogleInfo", toggles);
+            GameScene.Page(ui, "SelectSquadTeam", levelList, select.GetComponent<CPanel>());
+
+            // The team's standings and the way to its current level.
+            CPanel popup = GameScene.Panel<CPanel>(ui, pages, "SquadSelectPopup", false);
+            Builder.Make<SquadMyTeamIcon>(popup.transform, "teamIcon");
+            SquadLeaderboard standings = Builder.Make<SquadLeaderboard>(popup.transform, "standings", "glayout", null);
+            Builder.Set(standings, "glayout", standings.gameObject.AddComponent<GridLayoutGroup>());
+            Builder.Set(standings, "lLBItems", teams.Select(team => Builder.Make<SquadLeaderboardItem>(standings.transform, team.color + "Team",
+                "teamColor", team.color)).ToList());
+            Builder.Make<MyCompetitionStartBtn>(popup.transform, "startBtn", "mode", MyCompetitionStartBtn.Mode.Squard, "button", null);
+            GameScene.BackButton(popup.transform, "closeBtn", true, null);
+            GameScene.Page(ui, "SquadSelectPopup", levelList, popup);
         }
     }
 }

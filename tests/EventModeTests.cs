@@ -125,4 +125,29 @@ public class EventModeTests {
             Assert.Contains("SaveLeagueData LeagueName=TreasureHunter Data={\"lCompleteLevel\":[1]}", run.log);
         }
     }
+
+    [Fact]
+    public void ChosenTeamIsJoinedAndShownAndAWonSquadLevelSendsItsMatchedTeamColourPieces() {
+        string more = @"{ ""JoinSquadTeam"": { ""division"": 1 }, ""LB_Squad.LAST-division.1"": [ { ""rank"": 1, ""teamName"": ""RedTeam"", ""SUM-score"": 40 } ] }";
+        string[] start = Then(toMap, "tap SquadBtn", "wait 1", "tap RedTeam", "tap submitBtn", "wait 2", "screen", "tap SquadBtn", "wait 2",
+            "tap startBtn", "wait 1", "tap playBtn", "wait 2");
+        using (Run run = Online()) {
+            // The level is played from the start again with each next tap, a red group where there is one.
+            List<string> taps = new List<string>();
+            int red = 0;
+            List<string> screens;
+            while ((screens = Fresh(run, Leagues(more), Then(Then(start, taps.ToArray()), "screen")))[1].Contains("page Field")) {
+                Board board = new Board(screens[1]);
+                string tap = board.Group("R") ?? board.Group();
+                string[] p = tap.Substring(9).Split('_');
+                if (board.cells[(int.Parse(p[0]), int.Parse(p[1]))] == "R") red += board.GroupAt((int.Parse(p[0]), int.Parse(p[1]))).Count;
+                taps.AddRange(new[] { tap, "wait 2" });
+            }
+            Assert.Contains("JoinSquadTeam MyTeam=RedTeam", run.log);
+            Assert.Contains("teamIcon\n          myTeamIcon: [RedTeam]", screens[0]);
+            Assert.Contains("page YouWin", screens[1]);
+            Assert.True(red > 0);
+            Assert.Contains("LeagueEndGame LeagueName=Squad Data={\"score\":" + red + "}", run.log);
+        }
+    }
 }
