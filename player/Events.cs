@@ -134,7 +134,7 @@ namespace Player {
             content.cItems.Add(row.gameObject);
             return row;
         }
-    
+
         static void TreasureHunter(UIAssistant ui, Transform managers, Content content, Transform pages, CPanel levelList, MyItemCounter counter) {
             ModeButton(levelList, LevelAssistant.MyLevelMode.TreasureHunter);
             // The store opens on its coins tab when a play's 50 coins are short.
@@ -166,7 +166,7 @@ namespace Player {
             GameScene.BackButton(info.transform, "closeBtn", true, null);
             GameScene.Page(ui, "TreasureHunterInfoPopup", menu, info);
         }
-    
+
         static void Squad(UIAssistant ui, Transform pages, CPanel levelList, MyItemCounter counter, List<SpriteInfo> teams) {
             Builder.Make<SquadMyTeamIcon>(ModeButton(levelList, LevelAssistant.MyLevelMode.Squad).transform, "teamIcon");
             MessageWindow<SquadRewardMessageWindow>(levelList, "SquadReward", counter);

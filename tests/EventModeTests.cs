@@ -68,6 +68,9 @@ public class EventModeTests {
             Assert.Contains("page LevelList", screens[1]);
             Assert.DoesNotContain("LeagueDivisionMenu", screens[1]);
         }
+        // Online with no server, the league stays unknown and its button takes no click.
+        using (Run run = Online())
+            Assert.DoesNotContain("LeagueDivisionBtn: [button]", run.Play(Then(toMap, "screen"))[0]);
     }
 
     [Fact]
