@@ -18,7 +18,7 @@ namespace Player {
             camera.tag = "MainCamera";
             camera.AddComponent<Camera>().orthographic = true;
             camera.AddComponent<GameCamera>();
-            foreach (string tag in new[] { "RuleHelpers", "BottomDeep", "MovesCounter", "EffectPool", "TestCoinStart", "TestCoinTarget2" })
+            foreach (string tag in new[] { "RuleHelpers", "BottomDeep", "MovesCounter", "EffectPool" })
                 Builder.Make<ObjectTag>(managers, tag, "tagName", tag);
 
             Register(content, Builder.Prefab<MatchClickRule>("MatchClick", "completePage", "YouWin", "failPage", "YouLose"));

@@ -253,16 +253,40 @@ public class MyLevelMapDisplayer : MonoBehaviour, IEnhancedScrollerDelegate
             button.level = level;
             button.Initialize(0.1f * level);
         }
+        SpawnGiftBoxes();
     }
 
-    readonly List<int> consumedGiftBoxes = new List<int>();
+    [SerializeField] LongTimeNoSeeGiftIBoxOnMap giftBoxPrefab;
+    [SerializeField] int[] giftBoxLevels = new int[0];
+    readonly string ConsumedGiftBoxSaveKey = "consumedGiftBoxes";
+    List<int> consumedGiftBoxes = new List<int>();
 
     /// <summary>
-    /// Records the gift box of that order as taken, so the map offers it no more.
+    /// A gift box beside the node of each of its levels, but for the boxes taken before; each box
+    /// gets its order, by which it is reported taken.
+    /// </summary>
+    void SpawnGiftBoxes()
+    {
+        if (!giftBoxPrefab) return;
+        if (!CurrentUser.main.TryGetValue(ConsumedGiftBoxSaveKey, out consumedGiftBoxes))
+            consumedGiftBoxes = new List<int>();
+        for (int i = 0; i < giftBoxLevels.Length; i++)
+        {
+            if (consumedGiftBoxes.Contains(i)) continue;
+            LongTimeNoSeeGiftIBoxOnMap box = Instantiate(giftBoxPrefab, episodeNodesRoot);
+            box.name = "GiftBox" + i;
+            box.transform.localPosition = new Vector3(episodeNodeSpacing, giftBoxLevels[i] * episodeNodeSpacing, 0f);
+            box.SetIndex(this, i);
+        }
+    }
+
+    /// <summary>
+    /// Records the gift box of that order as taken, and saves it, so the map offers it no more.
     /// </summary>
     public void ConsumeGiftBox(LongTimeNoSeeGiftIBoxOnMap box)
     {
         consumedGiftBoxes.Add(box.order);
+        CurrentUser.main.SaveValue(true, ConsumedGiftBoxSaveKey, consumedGiftBoxes);
     }
 
     public int GetForcusedFloorLevel()

@@ -110,7 +110,7 @@ public class MyNotificationManager : MonoBehaviourAssistant<MyNotificationManage
             return;
         }
      
-        UIAssistant.main.ShowPage(string.Empty);
+        UIAssistant.main.ShowPage(notificationWindowPageName);
         mWindow.newItemMark.SetActive(false);
     }
 

@@ -6,6 +6,9 @@ public class PigInAPokeRewarder : MonoBehaviour
 {
 	public static event System.Action<Reward> RewardStack;
 
+	// The localisation key of an item's name, from its short code.
+	public static readonly string LocalizationItemFormat = "item_{0}_name";
+
 	[Button("Create Random Rewards", ButtonSizes.Medium)]
 	[ContextMenu("Create Random Rewards")]
 	private void CreateRewards()
@@ -79,6 +82,14 @@ public class PigInAPokeRewarder : MonoBehaviour
 		public int quantityToGive;
 
 		public string shortCode;
+
+		// What the display reads: the item is the short code, the count the quantity, the icon the
+		// sprite of the short code's name.
+		public string item { get { return shortCode; } }
+
+		public int count { get { return quantityToGive; } }
+
+		public Sprite icon { get { return MyGameAssistant.main.GetSprite(shortCode); } }
 
 		public enum RewardType
 		{

@@ -17,6 +17,8 @@ public class ModeTests {
     [Fact]
     public void SwapThatMakesALineClearsItOneThatDoesNotSwapsBackAndFourMakeABomb() {
         using (Run run = NewRun()) {
+            // A board that starts still after the map's draws (the inbox's first gift, the gift boxes).
+            run.settings["GAME_SEED"] = "1";
             Board board = new Board(run.Play(ToLevel("SwapMode", 1, "screen")).Last());
             run.Forget();
             Board good = new Board(run.Play(ToLevel("SwapMode", 1, board.Swap(), "wait 0.5", "screen")).Last());

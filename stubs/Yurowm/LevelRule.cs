@@ -220,7 +220,8 @@ namespace Yurowm.GameCore {
                 NoMoreMove.ResultMode answer = offer.GetResult();
                 if (answer == NoMoreMove.ResultMode.BuyBtn) {
                     if (CurrentUser.main[ItemID.coin] < extraMovesPrice) {
-                        UIAssistant.main.ShowPage("Store");
+                        while (CPanel.uiAnimation > 0) yield return null;
+                        MyStoreOpen.main.OpenStore(MyStoreOpen.StoreType.Currency);
                         while (CurrentPage() == "Store") yield return null;
                         if (CurrentPage() != "Field") UIAssistant.main.ShowPage("Field");
                         continue;
