@@ -3,7 +3,7 @@
 // buttons on the map (greyed until their league is known), the server's message windows, and their
 // pages: the league's menu of levels with its cursor, level popup, win and lose pages and global
 // board; the treasure hunt's menu, level popup, reward window and board; the squad's team choice,
-// standings and team icon. The store opens on its coins tab.
+// standings and team icon.
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
@@ -137,10 +137,6 @@ namespace Player {
 
         static void TreasureHunter(UIAssistant ui, Transform managers, Content content, Transform pages, CPanel levelList, MyItemCounter counter) {
             ModeButton(levelList, LevelAssistant.MyLevelMode.TreasureHunter);
-            // The store opens on its coins tab when a play's 50 coins are short.
-            CPanel store = ui.panels.Find(x => x.name == "Store");
-            Builder.Make<MyStoreOpen>(managers, "MyStoreOpen", "lStoreItem", new List<MyStoreOpen.StoreItem> {
-                new MyStoreOpen.StoreItem { storeType = MyStoreOpen.StoreType.Currency, toogle = Builder.Make<Toggle>(store.transform, "coinsTab") } });
 
             CPanel menu = GameScene.Panel<CPanel>(ui, pages, "TreasureHunterMenu", false);
             Builder.Make<Text>(menu.transform, "coins").gameObject.AddComponent<ItemCounter>().itemID = ItemID.coin;

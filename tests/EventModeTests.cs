@@ -135,6 +135,8 @@ public class EventModeTests {
         string[] start = Then(toMap, "tap SquadBtn", "wait 1", "tap RedTeam", "tap submitBtn", "wait 2", "screen", "tap SquadBtn", "wait 2",
             "tap startBtn", "wait 1", "tap playBtn", "wait 2");
         using (Run run = Online()) {
+            // A seed whose squad level has red chips.
+            run.settings["GAME_SEED"] = "5";
             // The level is played from the start again with each next tap, a red group where there is one.
             List<string> taps = new List<string>();
             int red = 0;
