@@ -14,7 +14,7 @@ namespace Player {
     public static class Game {
         // Settings (environment variables): the data folder, the system language, the internet state,
         // the version file's URL, the game server's replies file, the test level, the random seed, the
-        // clock's shift and the Facebook sign-in.
+        // clock's shift and the Facebook and Google Play sign-ins.
         public static void ApplySettings() {
             Application.persistentDataPath = Environment.GetEnvironmentVariable("GAME_DATA") ?? Path.Combine(Environment.CurrentDirectory, "data");
             string language = Environment.GetEnvironmentVariable("GAME_LANGUAGE");
@@ -36,6 +36,7 @@ namespace Player {
             string shift = Environment.GetEnvironmentVariable("GAME_TIME_SHIFT");
             Yurowm.GameCore.TrueTime.shift = TimeSpan.FromHours(string.IsNullOrEmpty(shift) ? 0 : double.Parse(shift, CultureInfo.InvariantCulture));
             Facebook.Unity.FB.signedIn = Environment.GetEnvironmentVariable("GAME_FACEBOOK") == "signed-in";
+            SA.Android.GMS.Games.AN_Games.signedIn = Environment.GetEnvironmentVariable("GAME_GOOGLE_PLAY") == "signed-in";
         }
 
         public static void Start() {

@@ -68,6 +68,7 @@ namespace Player {
             MapPages.BuildPopups(ui, pages, levelList);
             FieldPages.BuildPages(ui, pages);
             Quests.Build(ui, m, content, pages, levelList);
+            Settings.Build(ui, m, content, pages, levelList);
 
             Builder.Make<Question>(canvas.transform, "Question", "windowPrefab", QuestionWindowPrefab());
         }

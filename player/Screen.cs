@@ -82,6 +82,7 @@ namespace Player {
                 else if (c is TMP_Text tmp) parts.Add("\"" + tmp.text + "\"");
                 else if (c is Slider slider) parts.Add("slider " + slider.value.ToString("0.##", CultureInfo.InvariantCulture));
                 else if (c is Button button) parts.Add(button.interactable ? "[button]" : "[button, off]");
+                else if (c is Toggle toggle) parts.Add(toggle.isOn ? "[toggle, on]" : "[toggle, off]");
                 else if (c is Image image) parts.Add("[" + (image.sprite ? image.sprite.name : "image")
                     + (image.fillAmount < 1f ? " " + Mathf.RoundToInt(image.fillAmount * 100f) + "%" : "")
                     + (image.color != Color.white ? " tinted" : "") + "]");

@@ -48,7 +48,7 @@ public class EpisodeInfoScrollview : MonoBehaviour, IEnhancedScrollerDelegate
         {
             return;
         }
-        itemNumber = LevelMapAssistant.main.lepisodeInfo.Count;
+        itemNumber = LevelMapAssistant.main.lepisodeInfos[LevelAssistant.curEpisodeMode].Count;
         LevelMapAssistant.main.UpdateEpisodeGroupState();
         DelayCall();
     }
@@ -63,7 +63,7 @@ public class EpisodeInfoScrollview : MonoBehaviour, IEnhancedScrollerDelegate
         // The focused episode maps to its reversed row. With 10 episodes and focus 2, the row is
         // 7.
         curEpisodeScrollViewIndex =
-            (LevelMapAssistant.main.lepisodeInfo.Count - 1) - LevelMapAssistant.main.focusedEpisodeIndex;
+            (LevelMapAssistant.main.lepisodeInfos[LevelAssistant.curEpisodeMode].Count - 1) - LevelMapAssistant.main.focusedEpisodeIndex;
         enhancedScroller.ReloadData(0);
         enhancedScroller.JumpToDataIndex(curEpisodeScrollViewIndex);
     }
@@ -83,7 +83,7 @@ public class EpisodeInfoScrollview : MonoBehaviour, IEnhancedScrollerDelegate
         nIndex = Mathf.Max(nIndex, 0);
         nIndex = Mathf.Min(nIndex, itemNumber-1);
 
-        cellView.SetInfo(LevelMapAssistant.main.lepisodeInfo[nIndex], nIndex);
+        cellView.SetInfo(LevelMapAssistant.main.lepisodeInfos[LevelAssistant.curEpisodeMode][nIndex], nIndex);
         return cellView;
 
     }

@@ -19,36 +19,34 @@ public class LevelMapAssistant : MonoBehaviourAssistant<LevelMapAssistant> {
     public float mapSize = 1080f;
     public int focusedEpisodeIndex;
 
+    /// <summary>
+    /// The episodes of each level mode.
+    /// </summary>
     public Dictionary<LevelAssistant.MyLevelMode, List<EpisodeInfo>> lepisodeInfos = new Dictionary<LevelAssistant.MyLevelMode, List<EpisodeInfo>>();
 
-    /// <summary>
-    /// The episodes of the current episode mode.
-    /// </summary>
-    public List<EpisodeInfo> lepisodeInfo {
-        get { return GetEpisodes(LevelAssistant.curEpisodeMode); }
+    void Awake() {
+        foreach (LevelAssistant.MyLevelMode mode in System.Enum.GetValues(typeof(LevelAssistant.MyLevelMode)))
+            lepisodeInfos[mode] = GetEpisodes(mode);
     }
 
     List<EpisodeInfo> GetEpisodes(LevelAssistant.MyLevelMode mode) {
-        if (!lepisodeInfos.ContainsKey(mode)) {
-            int maxLevel = 0;
-            foreach (TextAsset asset in Resources.LoadAll<TextAsset>(mode.ToString())) {
-                string name = asset.name;
-                int number = int.Parse(name.Substring(name.IndexOf(LevelAssistant.LevelNumberFilePrefix) + LevelAssistant.LevelNumberFilePrefix.Length));
-                maxLevel = Mathf.Max(maxLevel, number);
-            }
-            List<EpisodeInfo> episodes = new List<EpisodeInfo>();
-            for (int first = 1; first <= maxLevel; first += levelsPerEpisode) {
-                EpisodeInfo episode = new EpisodeInfo();
-                episode.order = episodes.Count;
-                episode.startLevelNumber = first;
-                episode.endLevelNumber = Mathf.Min(first + levelsPerEpisode - 1, maxLevel);
-                episode.levelCount = episode.endLevelNumber - first + 1;
-                if (episodeIcons.Count > 0) episode.iconPrefab = episodeIcons[episode.order % episodeIcons.Count];
-                episodes.Add(episode);
-            }
-            lepisodeInfos[mode] = episodes;
+        int maxLevel = 0;
+        foreach (TextAsset asset in Resources.LoadAll<TextAsset>(mode.ToString())) {
+            string name = asset.name;
+            int number = int.Parse(name.Substring(name.IndexOf(LevelAssistant.LevelNumberFilePrefix) + LevelAssistant.LevelNumberFilePrefix.Length));
+            maxLevel = Mathf.Max(maxLevel, number);
         }
-        return lepisodeInfos[mode];
+        List<EpisodeInfo> episodes = new List<EpisodeInfo>();
+        for (int first = 1; first <= maxLevel; first += levelsPerEpisode) {
+            EpisodeInfo episode = new EpisodeInfo();
+            episode.order = episodes.Count;
+            episode.startLevelNumber = first;
+            episode.endLevelNumber = Mathf.Min(first + levelsPerEpisode - 1, maxLevel);
+            episode.levelCount = episode.endLevelNumber - first + 1;
+            if (episodeIcons.Count > 0) episode.iconPrefab = episodeIcons[episode.order % episodeIcons.Count];
+            episodes.Add(episode);
+        }
+        return episodes;
     }
 
     /// <summary>
@@ -56,7 +54,7 @@ public class LevelMapAssistant : MonoBehaviourAssistant<LevelMapAssistant> {
     /// unscored level, locked otherwise.
     /// </summary>
     public void UpdateEpisodeGroupState() {
-        foreach (EpisodeInfo episode in lepisodeInfo) {
+        foreach (EpisodeInfo episode in lepisodeInfos[LevelAssistant.curEpisodeMode]) {
             episode.collectStars = 0;
             for (int level = episode.startLevelNumber; level <= episode.endLevelNumber; level++)
                 episode.collectStars += MyScoreStarFromMemory.HowManyStars(level);
@@ -74,18 +72,18 @@ public class LevelMapAssistant : MonoBehaviourAssistant<LevelMapAssistant> {
     /// The order of the episode that holds the level; levels past the last episode belong to it.
     /// </summary>
     public int GetLocationOrder(int level) {
-        List<EpisodeInfo> episodes = lepisodeInfo;
+        List<EpisodeInfo> episodes = lepisodeInfos[LevelAssistant.curEpisodeMode];
         int order = episodes.FindIndex(e => level >= e.startLevelNumber && level <= e.endLevelNumber);
         return order >= 0 ? order : Mathf.Max(0, episodes.Count - 1);
     }
 
     public LocationInfo GetLocationInfo(int order) {
-        EpisodeInfo episode = lepisodeInfo[order];
+        EpisodeInfo episode = lepisodeInfos[LevelAssistant.curEpisodeMode][order];
         return new LocationInfo { firstLevel = episode.startLevelNumber, lastLevel = episode.endLevelNumber };
     }
 
     public int GetMaxLocationOrder() {
-        return lepisodeInfo.Count - 1;
+        return lepisodeInfos[LevelAssistant.curEpisodeMode].Count - 1;
     }
 
     /// <summary>

@@ -282,7 +282,8 @@ public class MySocialManager : MonoBehaviour
 
     IEnumerator CreateInviteSlot(string paging)
     {
-	    yield return 0;
+	    inviteWindowRoot.SetActive(true);
+	    yield return StartCoroutine(MyFBFuction.main.ICheckInviatbleFriend(paging));
     }
 
     IEnumerator ISendMessage(string data, List<string> fids, List<string> fURL = null)

@@ -172,7 +172,9 @@ namespace UnityEngine {
             }
             bool systemType = type.Namespace != null && type.Namespace.StartsWith("System");
             if (type.IsDefined(typeof(SerializableAttribute), false) && !systemType) {
-                object copy = Activator.CreateInstance(type, true);
+                // Unity makes a serialized class that has no parameterless constructor without one.
+                object copy = type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null
+                    ? Activator.CreateInstance(type, true) : System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(type);
                 CopyFields(value, copy, map, depth + 1);
                 result = copy;
                 return true;

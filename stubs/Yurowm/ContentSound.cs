@@ -1,5 +1,6 @@
 // Replacement for the match-3 framework's ContentSound: maps a content's sound events to audio clips
-// and shoots them through AudioAssistant. A sound plays for its length, or ends at once where it has none.
+// and shoots them through AudioAssistant, with the vibration of that name where the content has a
+// ContentVibration. A sound plays for its length, or ends at once where it has none.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -24,6 +25,8 @@ namespace Yurowm.GameCore {
             current = clip;
             endTime = Time.time + (s != null ? s.length : 0f);
             AudioAssistant.Shot(clip);
+            ContentVibration vibration = GetComponent<ContentVibration>();
+            if (vibration) vibration.Shot(name);
         }
 
         public bool IsPlaying() {

@@ -69,6 +69,7 @@ namespace Yurowm.GameCore {
             yield return null;
             Project.onMySessionStart.Invoke();
             Project.onLevelStart.Invoke();
+            BerryAnalytics.Event("Level Started", session.SessionEventKeys());
             yield return StartCoroutine(Gameplay());
         }
 
@@ -386,6 +387,9 @@ namespace Yurowm.GameCore {
             yield return StartCoroutine(WaitForEffects());
             SetMode(PlayingMode.Complete);
             SaveResult(true);
+            LevelMapAssistant.main.UpdateEpisodeGroupState();
+            AchievementsAssistant.main.CheckStarCount();
+            AchievementsAssistant.main.CheckClearLevel();
             Project.onLevelComplete.Invoke();
             BerryAnalytics.Event("Level Complete", session.SessionEventKeys());
             yield return new WaitForSeconds(endDelay);

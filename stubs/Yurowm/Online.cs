@@ -1,10 +1,12 @@
 // Replacement for the match-3 framework's Online: the internet state (from
 // Application.internetReachability), the Facebook log-in through the Facebook SDK stand-in (which
-// comes back cancelled, so the player stays a guest), the friends and their avatars it would bring,
-// and saving the profile. Every change of mode after Awake raises ItemCounter.refresh.
+// comes back cancelled, so the player stays a guest), the friends and their avatars it would bring
+// (the players are the player and those friends), and saving the profile. Every change of mode after
+// Awake raises ItemCounter.refresh.
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using Facebook.Unity;
 using UnityEngine;
 
@@ -21,8 +23,7 @@ namespace Yurowm.GameCore {
         public FacebookMode mode { get; private set; } = FacebookMode.Off;
 
         public List<User> FriendList = new List<User>();
-        readonly List<User> friendProfiles = new List<User>();
-        public IEnumerable<User> players { get { return friendProfiles; } }
+        public IEnumerable<User> players { get { return new User[] { CurrentUser.main }.Concat(FriendList); } }
 
         public event Action<string, Sprite> onAvatarDownloaded = delegate { };
 
@@ -85,7 +86,6 @@ namespace Yurowm.GameCore {
         public void Logout() {
             FB.LogOut();
             FriendList.Clear();
-            friendProfiles.Clear();
             CurrentUser.main[AutoLoginSaveKey] = "";
             CurrentUser.main.Save();
             SetMode(FacebookMode.Off);

@@ -174,12 +174,12 @@ namespace Yurowm.GameCore {
 
         public string[] SessionEventKeys() {
             return new[] {
-                "Level", level.ToString(),
-                "Rule", design.levelRulType,
-                "Score", score.ToString(),
-                "Stars", GetStarCount().ToString(),
-                "MovesLeft", movesCount.ToString(),
-                "MovesMade", movesMade.ToString()
+                "Level:" + level,
+                "Rule:" + design.levelRulType,
+                "Score:" + score,
+                "Stars:" + GetStarCount(),
+                "MovesLeft:" + movesCount,
+                "MovesMade:" + movesMade
             };
         }
 

@@ -1,6 +1,6 @@
 // Replacement for the match-3 framework's UIAssistant: pages are named sets of panels. Showing a
-// page shows its panels and hides the others (frozen ones stay as they are); the shown pages are
-// remembered for ShowPreviousPage.
+// page shows its panels and hides the others (frozen ones stay as they are), then tells the page's
+// panels with an OnShowPage(name) message; the shown pages are remembered for ShowPreviousPage.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -51,6 +51,7 @@ namespace Yurowm.GameCore {
             foreach (CPanel panel in panels)
                 if (!page.panels.Contains(panel)) panel.SetVisible(false, false);
             foreach (CPanel panel in page.panels) panel.SetVisible(true, false);
+            foreach (CPanel panel in page.panels) panel.SendMessage("OnShowPage", page.name);
         }
 
         public void SetPanelVisible(string name, bool visible = true, bool immediate = false) {
