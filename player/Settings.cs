@@ -23,6 +23,7 @@ namespace Player {
             Builder.Make<MyUIHelper>(managers, "MyUIHelper").lHelperInfos.Add(new MyUIHelper.HelperInfo {
                 targetUI = MyUIHelper.HighlightTargetUI.RuleHelper, parent = levelList.transform, helper = Builder.Prefab<Image>("Highlight").transform });
             MyGameAssistant game = managers.GetComponentInChildren<MyGameAssistant>(true);
+            Builder.Set(game, "levelAvata", Builder.Prefab<LevelMapAvatars>("LevelAvatars", "avatars", new Transform[0]).transform);
             Builder.Set(game, "lLanguageAsset", new List<LangaugAsset> {
                 new LangaugAsset { lang = SystemLanguage.English, font = Resources.Load<Font>("LatinFont") },
                 new LangaugAsset { lang = SystemLanguage.German, font = Resources.Load<Font>("LatinFont") } });
