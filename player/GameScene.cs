@@ -69,6 +69,7 @@ namespace Player {
             FieldPages.BuildPages(ui, pages);
             Quests.Build(ui, m, content, pages, levelList);
             Meta.Build(ui, m, pages, launch, levelList);
+            Settings.Build(ui, m, content, pages, levelList);
 
             Builder.Make<Question>(canvas.transform, "Question", "windowPrefab", QuestionWindowPrefab());
             Events.Build(ui, m, content, pages, levelList);
