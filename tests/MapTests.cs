@@ -22,6 +22,11 @@ public class MapTests {
             Assert.DoesNotContain("\"3\"", map);
             Assert.Contains("page LevelSelectedPopup", screens[1]);
             Assert.Contains("page LevelList", screens[2]);
+
+            // Every level is shipped: with levels 1 to 11 won, level 12 opens its popup.
+            run.SetBestScores("ClickMode", Enumerable.Repeat(600, 11).ToArray());
+            screens = run.Play(ToMap("tap 12", "wait 1", "screen"));
+            Assert.Contains("page LevelSelectedPopup", screens[0]);
         }
     }
 
