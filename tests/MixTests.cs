@@ -13,20 +13,21 @@ public class MixTests {
         return Enumerable.Range(0, 7).Count(y => board.cells[(x, y)] == ".");
     }
 
-    // Swap level 4 has no generators: what a mix clears stays empty, at the top once the rest fell.
+    // What a mix clears shows for a moment, before the generators of swap level 4 refill the board.
     [Fact]
     public void SwappingTwoBombsSetsOffTheirMixForAMove() {
         using (Run run = NewRun("SwapMode 4")) {
-            var screens = run.Play("tap confirmBtn", "wait 3", "screen", "drag Slot_2_3 Slot_3_3", "wait 2", "screen");
-            Board before = new Board(screens[0]), cross = new Board(screens[1]);
+            var screens = run.Play("tap confirmBtn", "wait 3", "screen", "drag Slot_2_3 Slot_3_3", "wait 0.1", "screen", "wait 2", "screen");
+            Board before = new Board(screens[0]), cross = new Board(screens[1]), after = new Board(screens[2]);
             Assert.Equal("Li", before.cells[(2, 3)]);
-            Assert.Equal(before.moves - 1, cross.moves);
+            Assert.Equal(before.moves - 1, after.moves);
             // Two row bombs clear a cross: the column too, where alone they would clear the row only.
             Assert.Equal(7, Empty(cross, 3));
-            Assert.All(Enumerable.Range(0, 7), x => Assert.Equal(".", cross.cells[(x, 6)]));
+            Assert.All(Enumerable.Range(0, 7), x => Assert.Equal(".", cross.cells[(x, 3)]));
+            Assert.DoesNotContain(".", after.cells.Values);
 
             run.Forget();
-            Board big = new Board(run.Play("tap confirmBtn", "wait 3", "drag Slot_6_5 Slot_5_5", "wait 2", "screen").Last());
+            Board big = new Board(run.Play("tap confirmBtn", "wait 3", "drag Slot_6_5 Slot_5_5", "wait 0.05", "screen").Last());
             // Two bombs clear the diamond three slots round (5,5), wider than a bomb's square.
             int[] diamond = { 0, 0, 1, 3, 4, 5, 4 };
             Assert.All(Enumerable.Range(0, 7), x => Assert.True(Empty(big, x) >= diamond[x]));
