@@ -235,7 +235,7 @@ public class FieldAssistant : MonoBehaviourAssistant<FieldAssistant> {
     // Can the slot's chip fall out of it?
     static bool CanDropChip(Slot slot) {
         IChip chip = slot.chip;
-        return chip && !chip.destroying && chip.isActiveContent && !slot.block && !ISlotContent.gravityLockers.Contains(chip);
+        return chip && !chip.destroying && chip.isActiveContent && (!slot.block || slot.block is IMyGravitableItem) && !ISlotContent.gravityLockers.Contains(chip);
     }
 
     // One settling of the board: chips fall along each slot's falling sides into empty slots, and
@@ -259,7 +259,7 @@ public class FieldAssistant : MonoBehaviourAssistant<FieldAssistant> {
                     target.AttachContent(chip);
                     chip.transform.position = position;
                     // What rides on the chip goes with it.
-                    foreach (ISlotContent item in slot.GetAllModifier.Where(x => x is IMyGravitableItem).ToList())
+                    foreach (ISlotContent item in slot.Content().Where(x => x is IMyGravitableItem).ToList())
                         ((IMyGravitableItem) item).ChangeRootChip(target);
                     moved = again = true;
                     break;
