@@ -16,6 +16,7 @@ public class MyCoinChip : IChip, IDestroyable
 
     public IEnumerator Destroying()
     {
+        SessionInfo.current.AddScorePoint(reward);
         yield return null;
     }
 }

@@ -82,9 +82,13 @@ public class NearTests {
             Assert.Single(Lines(screen, "LineBomb"));
             Assert.Empty(Lines(screen, "SimpleBomb"));
 
-            taps.Add(new Board(screen).Group());
+            Board before = new Board(screen);
+            taps.Add(before.Group());
             screen = Play(run, taps);
             Assert.Equal(2, Lines(screen, "SimpleBomb").Count);
+            // The big wizard's coin goes as it lands, scoring its 30 over the group's 20 a chip.
+            string[] tapped = taps.Last().Split('_');
+            Assert.Equal(before.score + 20 * before.GroupAt((int.Parse(tapped[1]), int.Parse(tapped[2]))).Count + 30, new Board(screen).score);
             Assert.DoesNotContain("Exception", run.log);
         }
     }
