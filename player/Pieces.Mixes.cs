@@ -28,6 +28,7 @@ namespace Player {
 
         static partial void BuildRockets(Content content, MyGameAssistant assistant) {
             GameObject body = ((Component) Builder.Prefab<MyPoolItem>("GrayRocketBody", "gameObject", null, "transform", null)).gameObject;
+            body.AddComponent<SpriteRenderer>().sprite = Resources.Load<Sprite>("grayRocket");
             Piece<GrayRocketChip>(content, "GrayRocketChip", "bodyPrefab", body, "mixingNodeEffect", Named<NodeEffect>(content, "NodeEffect"),
                 "renderers", new Renderer[0], "icon", Resources.Load<Sprite>("grayRocket"));
         }

@@ -33,15 +33,22 @@ public class MixTests {
         }
     }
 
+    // The rocket at 3,1 flies alone; the two side by side at 5,5 and 6,5 mix and hit four targets (the block
+    // and three chips of the goal). After a restart each rocket has one pooled body: the killed ones gave theirs back.
     [Fact]
-    public void TappedGrayRocketFliesToTheBestTargetAndHitsItForAMove() {
+    public void TappedGrayRocketFliesToTheBestTargetAndHitsItForAMoveAndTwoSideBySideMix() {
         using (Run run = NewRun("ClickMode 4")) {
-            var screens = run.Play("tap confirmBtn", "wait 3", "screen", "tap Slot_3_1", "wait 3", "screen");
+            var screens = run.Play("tap confirmBtn", "wait 3", "screen", "tap Slot_3_1", "wait 3", "screen", "tap Slot_5_5", "wait 3", "screen",
+                "tap pauseBtn", "wait 1", "tap restartBtn", "wait 3", "tap playBtn", "wait 4", "screen");
             Assert.Contains("3,1 GrayRocketChip", screens[0]);
             Assert.Contains("1,4 MyDestroyableBlock layer 2", screens[0]);
             Assert.DoesNotContain("3,1 GrayRocketChip", screens[1]);
             Assert.Contains("1,4 MyDestroyableBlock layer 1", screens[1]);
             Assert.Equal(new Board(screens[0]).moves - 1, new Board(screens[1]).moves);
+            Assert.DoesNotContain("GrayRocketChip", screens[2]);
+            Assert.DoesNotContain("MyDestroyableBlock", screens[2]);
+            Assert.Contains("label: \"27\"", screens[2]);
+            Assert.Equal(3, screens[3].Split("GrayRocketBody").Length - 1);
         }
     }
 }

@@ -2,7 +2,6 @@
 // throws red chips (in the colour that the session gives red), a big one, and an egg at 5,4 that
 // hatches after 2 adjacent matches. ClickMode 11: a wizard at 1,3 that turns 2 chips into bombs every
 // second move, a big one that drops coins, and a random box at 4,4 that drops a line bomb.
-using System;
 using System.Collections.Generic;
 using System.Linq;
 using Xunit;
@@ -35,13 +34,14 @@ public class NearTests {
         return group;
     }
 
-    // A tap on a group of chips with one next to `next`, all of whose chips `allowed` lets go.
-    static string Tap(Board b, (int x, int y) next, Func<(int x, int y), bool> allowed) {
+    // A tap on a group of chips with one next to `next`.
+    static string Tap(Board b, (int x, int y) next) {
         var group = b.cells.Keys.Where(k => char.IsUpper(b.cells[k][0]) && b.cells[k].Length == 1).Select(k => Group(b, k))
-            .First(g => g.Count > 1 && g.Any(c => Sides(c).Contains(next)) && g.All(allowed));
+            .First(g => g.Count > 1 && g.Any(c => Sides(c).Contains(next)));
         return "tap Slot_" + group.First().x + "_" + group.First().y;
     }
 
+    // The purple chip beside the block (at 2,3) takes its throw as the level starts, before the first move.
     [Fact]
     public void ANearBlockThrowsAtEachNeighbourOfItsShownColourAndTheEggHatchesInTheColourOfItsSecondAdjacentMatch() {
         using (Run run = new Run { settings = { ["GAME_SEED"] = "7", ["GAME_TEST_LEVEL"] = "ClickMode 10" } }) {
@@ -50,19 +50,18 @@ public class NearTests {
             var near = At(screen, "MyNearReactionBlock");
             var egg = At(screen, "MyEggNearReactionBlock");
             string line = Lines(screen, "MyNearReactionBlock")[0];
-            Assert.Contains("layer 3 shows SimpleChip ", line);
+            Assert.Contains("layer 2 shows SimpleChip ", line);
             string shown = line.Substring(line.LastIndexOf(' ') + 1, 1);
             Board b = new Board(screen);
-            // A neighbour of the shown colour, which a match next to the egg leaves in its place.
-            var target = Sides(near).First(n => b.cells.TryGetValue(n, out string c) && c == shown);
-            taps.Add(Tap(b, egg, c => c.x != target.x || c.y > target.y));
+            Assert.Equal(30, b.moves);
+            Assert.DoesNotContain(Sides(near), n => b.cells.TryGetValue(n, out string c) && c == shown);
+
+            taps.Add(Tap(b, egg));
             screen = Play(run, taps);
             b = new Board(screen);
-            Assert.DoesNotContain("layer 3", Lines(screen, "MyNearReactionBlock")[0]);
-            Assert.DoesNotContain(Sides(near), n => b.cells.TryGetValue(n, out string c) && c == shown);
             Assert.DoesNotContain("[eggReactor", screen);
 
-            taps.Add(Tap(b, egg, c => true));
+            taps.Add(Tap(b, egg));
             string colour = new[] { "Red", "Green", "Blue", "Yellow", "Purple", "Orange" }.First(c => c[0] == b.Colour(taps.Last())[0]);
             screen = Play(run, taps);
             Assert.Contains("eggReactor: [eggReactor" + colour + "]", screen);
@@ -76,7 +75,7 @@ public class NearTests {
             List<string> taps = new List<string>();
             string screen = Play(run, taps);
             Assert.Contains("targetIcon: [simpleBomb]", screen);
-            taps.Add(Tap(new Board(screen), At(screen, "MyRandomBox"), c => true));
+            taps.Add(Tap(new Board(screen), At(screen, "MyRandomBox")));
             screen = Play(run, taps);
             Assert.Empty(Lines(screen, "MyRandomBox"));
             Assert.Single(Lines(screen, "LineBomb"));

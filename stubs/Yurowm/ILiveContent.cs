@@ -71,6 +71,7 @@ namespace Yurowm.GameCore {
             if (!isAlive) return;
             isAlive = false;
             all.Remove(this);
+            if (this is IDespawnItem item) item.Despawn();
             OnKill();
             if (this) Content.TakeBack(this);
         }

@@ -88,9 +88,17 @@ namespace Yurowm.GameCore {
         // The play itself, until Complete or Fail; the rule decides what a move is.
         protected abstract IEnumerator Gameplay();
 
-        // The player's move is over: the match reactions run once more before the next move.
+        // The player's move is over: the match reactions run once more before the next move. Asked
+        // while the rule waits for the player, they run then, and the rule waits again.
         public virtual void JustMatchReaction() {
             requireAddMatchReaction = true;
+            if (mode == PlayingMode.Wait) StartCoroutine(ReactionsBeforeMove());
+        }
+
+        IEnumerator ReactionsBeforeMove() {
+            SetMode(PlayingMode.Matching);
+            yield return StartCoroutine(Reactions(true));
+            WaitForMove();
         }
 
         // Waiting for the player's move.
@@ -142,10 +150,10 @@ namespace Yurowm.GameCore {
         }
 
         // After a move has been played and the board has settled: the match reactions, again while
-        // one asks to repeat, then the move reactions once; a move reaction that changed the board
-        // lets the match reactions run again; after move reactions that said nothing, the board settles.
-        protected IEnumerator Reactions() {
-            bool moveReactionsDone = false;
+        // one asks to repeat, then the move reactions once (not when moveReactionsDone is given); a
+        // move reaction that changed the board lets the match reactions run again; after move
+        // reactions that said nothing, the board settles.
+        protected IEnumerator Reactions(bool moveReactionsDone = false) {
             int passes = 0;
             while (true) {
                 bool repeat = false;
@@ -308,6 +316,29 @@ namespace Yurowm.GameCore {
             yield return StartCoroutine(WaitForDestroying());
             yield return StartCoroutine(Gravity());
             yield return StartCoroutine(Reactions());
+        }
+
+        // The mix of the table (the swap rule's) for the pair plays where b is, and the two chips leave
+        // the board to it; a pair with no mix there plays IMixableChipMix when one of them is IMixable
+        // (its chips leave once it has begun, for it reads their slots), else it just explodes. Then
+        // the board falls.
+        protected IEnumerator Mix(IChip a, IChip b, List<BombMix> mixes) {
+            BombMix pair = new BombMix { firstBomb = a, secondBomb = b };
+            BombMix found = mixes.FirstOrDefault(m => new BombMix.Comparer().Equals(m, pair));
+            if (found != null || a is IMixable || b is IMixable) {
+                IChipMix mix = found != null ? Instantiate(found.mix) : new GameObject("IMixableChipMix").AddComponent<IMixableChipMix>();
+                mix.transform.position = b.transform.position;
+                mix.Prepare(a, b);
+                Coroutine mixing = found != null ? null : StartCoroutine(mix.Destroying());
+                a.Hide();
+                b.Hide();
+                yield return mixing ?? StartCoroutine(mix.Destroying());
+                Destroy(mix.gameObject);
+            } else {
+                foreach (Slot slot in new[] { a.slot, b.slot })
+                    slot.HitAndScore(new HitContext(slot, HitReason.BombExplosion));
+            }
+            yield return StartCoroutine(Gravity());
         }
 
         // Waits while content on the board plays its destruction (at most a few seconds).

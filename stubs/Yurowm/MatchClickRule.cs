@@ -1,7 +1,8 @@
 // Replacement for the match-3 framework's MatchClickRule: the click (tap) mode. The player taps a
 // chip; its group (the chips of the same colour joined to it through straight neighbours) is hit
-// when it has two or more, which spends a move; a tapped bomb is hit alone, for a move too; the board
-// falls and refills and the reactions run.
+// when it has two or more, which spends a move; a tapped bomb is hit alone, for a move too (with a
+// bomb beside it, the two mix as a swapped pair does in the swap mode); the board falls and refills
+// and the reactions run.
 // The level is complete when its goals are reached (no goals: the first star's score) and failed
 // when the moves run out first. When no group is left, the chips are shuffled.
 using System;
@@ -60,8 +61,10 @@ namespace Yurowm.GameCore {
                 session.SpendMove();
                 MyMatchingCount = group.Count;
                 bool matched = false;
-                MyMatch(tapped, group, () => matched = true);
-                while (!matched) yield return null;
+                Slot partner = tapped.chip is IBomb ? tapped.nearStraightSlot.Values.FirstOrDefault(s => s && s.chip is IBomb) : null;
+                if (partner) yield return StartCoroutine(Mix(partner.chip, tapped.chip, Content.GetPrefab<MatchThreeSwapRule>().mixes));
+                else MyMatch(tapped, group, () => matched = true);
+                while (!matched && !partner) yield return null;
                 yield return StartCoroutine(Gravity());
                 yield return StartCoroutine(Reactions());
                 yield return StartCoroutine(DeepStep());

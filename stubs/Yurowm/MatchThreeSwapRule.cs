@@ -127,7 +127,7 @@ namespace Yurowm.GameCore {
             if (GetMode() != PlayingMode.Wait || swapDone || !CanSwap(a, b)) yield break;
             SetMode(PlayingMode.Matching);
             bool mix = IsSpecial(a.chip) && IsSpecial(b.chip);
-            if (mix) yield return StartCoroutine(Mix(a.chip, b.chip));
+            if (mix) yield return StartCoroutine(Mix(a.chip, b.chip, mixes));
             else yield return StartCoroutine(Swap(a, b));
             if (!mix && !FindMatches().Any(m => m.slots.Contains(a) || m.slots.Contains(b))) {
                 MyComboPower.SetComboCount(MyComboPower.Combo.Reset);
@@ -143,26 +143,6 @@ namespace Yurowm.GameCore {
 
         static bool IsSpecial(IChip chip) {
             return chip is IBomb || chip is IMixable;
-        }
-
-        // The mix of the table for the pair plays where b is, and the two chips leave the board to it;
-        // a pair with no mix just explodes. Then the board falls.
-        IEnumerator Mix(IChip a, IChip b) {
-            BombMix pair = new BombMix { firstBomb = a, secondBomb = b };
-            BombMix found = mixes.FirstOrDefault(m => new BombMix.Comparer().Equals(m, pair));
-            if (found != null) {
-                IChipMix mix = Instantiate(found.mix);
-                mix.transform.position = b.transform.position;
-                mix.Prepare(a, b);
-                a.Hide();
-                b.Hide();
-                yield return StartCoroutine(mix.Destroying());
-                Destroy(mix.gameObject);
-            } else {
-                foreach (Slot slot in new[] { a.slot, b.slot })
-                    slot.HitAndScore(new HitContext(slot, HitReason.BombExplosion));
-            }
-            yield return StartCoroutine(Gravity());
         }
 
         // The chips of a and b change places, moving over swapTime.
