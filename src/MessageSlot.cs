@@ -11,6 +11,8 @@ public class MessageSlot : MonoBehaviour
     [SerializeField] GameObject checkbox;
     [HideInInspector] public string fromId;
     [HideInInspector] public string itemData;
+    // The Facebook app request that brought the message.
+    [HideInInspector] public string requestId;
 
     static readonly TimeSpan sendLimit = TimeSpan.FromDays(1);
     const string SendTimeKey = "SocialSendTime_";

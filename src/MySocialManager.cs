@@ -87,8 +87,8 @@ public class MySocialManager : MonoBehaviour
 	public Dictionary<string, Sprite>               invitableUserAvatars = new Dictionary<string, Sprite>();
 	
 	/// <summary>
-	/// Shared guard: while true, buttons and slot clicks are ignored; CheckLogIN sets it and
-	/// RemoveItem or leaving for LevelListUI clears it.
+	/// Shared guard: while true, buttons and slot clicks are ignored; CheckLogIN sets it, and the
+	/// request's end, RemoveItem or leaving for LevelListUI clears it.
 	/// </summary>
 	public static bool IsProcessing;
 
@@ -265,19 +265,53 @@ public class MySocialManager : MonoBehaviour
 	    }
     }
 
+    /// <summary>
+    /// A row for each message received: the Facebook app requests, with their sender and data.
+    /// </summary>
     IEnumerator CreateMessageSlots()
 	{
-		yield return 0;
+		messageWindowRoot.SetActive(true);
+		yield return StartCoroutine(CheckLogIN("request_login"));
+		if (!FB.IsLoggedIn) yield break;
+		yield return StartCoroutine(IGraphAPI("/me/apprequests?fields=id,from,data", HttpMethod.GET, answer =>
+		{
+			var array = answer["data"].AsArray;
+			for (int i = 0; i < array.Count; i++)
+			{
+				var slot = Instantiate(messageSlotPref, messageItemParent).GetComponent<MessageSlot>();
+				slot.requestId = array[i]["id"];
+				slot.fromId    = array[i]["from"]?["id"];
+				slot.itemData  = array[i]["data"];
+				lMessageSlot.Add(slot);
+			}
+		}));
+		IsProcessing = false;
 	}
 
     IEnumerator CreateSendGiftSlot(string paging)
     {
-	    yield return 0;
+	    sendWindowRoot.SetActive(true);
+	    yield return StartCoroutine(GetFriendList(paging, FriendListType.Friends, flist =>
+	    {
+		    foreach (var f in flist)
+		    {
+			    lSendslot.Add(Instantiate(sendSlotPref, sendItemParent).GetComponent<SendSlot>());
+			    lSendslot.Last().targetFID = f.Key;
+		    }
+	    }));
     }
 
     IEnumerator CreateRequestSlot(string paging)
     {
-	    yield return 0;
+	    requestWindowRoot.SetActive(true);
+	    yield return StartCoroutine(GetFriendList(paging, FriendListType.Friends, flist =>
+	    {
+		    foreach (var f in flist)
+		    {
+			    lRequestLifeSlot.Add(Instantiate(requestSlotPref).GetComponent<RequestSlot>());
+			    lRequestLifeSlot.Last().SetSlot(requestItemParent, f.Key, f.Value[0]);
+		    }
+	    }));
     }
 
     IEnumerator CreateInviteSlot(string paging)
@@ -286,9 +320,29 @@ public class MySocialManager : MonoBehaviour
 	    yield return StartCoroutine(MyFBFuction.main.ICheckInviatbleFriend(paging));
     }
 
+    /// <summary>
+    /// Sends the app request with data to the friends; its text is named after the kind, the part
+    /// of data before '~'.
+    /// </summary>
     IEnumerator ISendMessage(string data, List<string> fids, List<string> fURL = null)
     {
 	    yield return StartCoroutine(CheckLogIN("request_login"));
+	    if (!FB.IsLoggedIn) yield break;
+	    bool wait = true;
+	    FB.AppRequest(MonoBehaviourAssistant<LocalizationAssistant>.main["social_" + data.Split('~')[0].ToLower()], fids, data: data,
+	                  callback: result =>
+	                  {
+		                  wait = false;
+		                  if (!string.IsNullOrEmpty(result.Error) || result.Cancelled)
+		                  {
+			                  Debug.LogError("ISendMessage : " + (result.Cancelled ? "cancelled" : result.Error));
+		                  }
+	                  });
+	    while (wait)
+	    {
+		    yield return 0;
+	    }
+	    IsProcessing = false;
     }
 
 	enum FriendListType
@@ -298,19 +352,102 @@ public class MySocialManager : MonoBehaviour
 	}
 
 	
+    /// <summary>
+    /// Hands one page of friends to resultFList as id to {first name}; paging is a page link of
+    /// the last answer, and null asks for the first page. An error ends it with nothing.
+    /// </summary>
     IEnumerator GetFriendList(string paging, FriendListType ftype, Action<Dictionary<string, string[]>> resultFList)
     {
 	    yield return StartCoroutine(CheckLogIN("request_login"));
+	    if (!FB.IsLoggedIn) yield break;
+	    string query = paging ?? "/me/" + ftype.ToString().ToLower() + "?fields=id,first_name&limit=" + maxDisplayNum;
+	    yield return StartCoroutine(IGraphAPI(query, HttpMethod.GET, answer =>
+	    {
+		    previousPage = answer["paging"]?["previous"];
+		    nextPage     = answer["paging"]?["next"];
+		    var array = answer["data"].AsArray;
+		    var flist = new Dictionary<string, string[]>();
+		    for (int i = 0; i < array.Count; i++)
+		    {
+			    flist[array[i]["id"]] = new string[] { array[i]["first_name"] };
+		    }
+		    resultFList(flist);
+		    SetPagingBtn(false);
+	    }));
+	    IsProcessing = false;
     }
+
+    /// <summary>
+    /// A player who isn't logged in is asked with askTitle and logs in on yes; IsProcessing is set
+    /// only for a logged-in player, whose request then runs.
+    /// </summary>
     IEnumerator CheckLogIN(string askTitle)
     {
 	    yield return 0;
-	    IsProcessing = true;
+	    if (!FB.IsLoggedIn)
+	    {
+		    Question.main.Ask(MonoBehaviourAssistant<LocalizationAssistant>.main[askTitle], ""
+		                      , MonoBehaviourAssistant<LocalizationAssistant>.main["online/offline/login"]
+		                      , MonoBehaviourAssistant<LocalizationAssistant>.main["online/offline/later"]);
+		    while (Question.main.Wait())
+		    {
+			    yield return 0;
+		    }
+		    if (Question.main.GetResult() == 0)
+		    {
+			    MonoBehaviourAssistant<Online>.main.Login(true);
+			    while (MonoBehaviourAssistant<Online>.main.mode == FacebookMode.Processing)
+			    {
+				    yield return 0;
+			    }
+		    }
+	    }
+	    IsProcessing = FB.IsLoggedIn;
     }
 
+    /// <summary>
+    /// Takes each gift row: its request is deleted on Facebook, then a life gift adds a life and
+    /// the row goes.
+    /// </summary>
     public IEnumerator IGetGift()
     {
 	    yield return StartCoroutine(CheckLogIN("request_login"));
+	    if (!FB.IsLoggedIn) yield break;
+	    foreach (var gift in lMessageSlot.Where(x => x.isGift).ToList())
+	    {
+		    yield return StartCoroutine(IGraphAPI(gift.requestId, HttpMethod.DELETE, answer =>
+		    {
+			    if (gift.itemData.Split('~')[0] == Send_Life)
+			    {
+				    CurrentUser.main[ItemID.life] += 1;
+			    }
+			    ConsumeGiftItem(gift);
+			    gift.DestroySelf();
+		    }));
+	    }
+	    IsProcessing = false;
+    }
+
+    /// <summary>
+    /// One Graph API call; result gets the answer, and an error ends it with nothing but the log.
+    /// </summary>
+    IEnumerator IGraphAPI(string query, HttpMethod method, Action<SimpleJSON.JSONNode> result)
+    {
+	    bool wait = true;
+	    FB.API(query, method, r =>
+	    {
+		    wait = false;
+		    if (!string.IsNullOrEmpty(r.Error))
+		    {
+			    Debug.LogError("Facebook " + query + " : " + r.Error);
+			    return;
+		    }
+		    result(SimpleJSON.JSON.Parse(r.RawResult));
+	    });
+	    while (wait)
+	    {
+		    yield return 0;
+	    }
     }
 
     /// <summary>

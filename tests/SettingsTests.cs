@@ -54,11 +54,14 @@ public class SettingsTests {
     }
 
     [Fact]
-    public void InviteEndsInFacebooksErrorShownByTheWindow() {
+    public void InviteAndRequestEndInFacebooksError() {
         using (Run run = new Run()) {
-            var screens = run.Play(toMap.Concat(new[] { "tap inviteBtn", "wait 1", "screen" }).ToArray());
+            run.settings["GAME_FACEBOOK"] = "signed-in";
+            var screens = run.Play(toMap.Concat(new[] { "tap inviteBtn", "wait 1", "screen", "tap requestTab", "wait 1" }).ToArray());
             Assert.Contains("page SocialWindow", screens[0]);
             Assert.Contains("GetFriendList  ~~~~~~~~~~~~~~  Error    Facebook can't be reached", run.log);
+            // The request mode asks for the friends.
+            Assert.Contains("Facebook /me/friends?fields=id,first_name&limit=30 : Facebook can't be reached", run.log);
         }
     }
 
