@@ -137,12 +137,12 @@ namespace Player {
             window.star2 = StarImage(win, 2);
             window.star3 = StarImage(win, 3);
             Builder.Make<MySessionPlayNextLevelBtn>(win.transform, "nextBtn");
-            ActionButton(win, "closeBtn", SessionAssistant.NextStep.JustQuit, false);
+            ActionButton(win, "closeBtn", SessionAssistant.NextStep.JustQuit, false, true);
             GameScene.Page(ui, "YouWin", win);
 
             CPanel lose = GameScene.Panel<CPanel>(ui, pages, "YouLose", false);
             Builder.Make<MySessionRestartLevelBtn>(lose.transform, "retryBtn");
-            ActionButton(lose, "closeBtn", SessionAssistant.NextStep.JustQuit, false);
+            ActionButton(lose, "closeBtn", SessionAssistant.NextStep.JustQuit, false, true);
             GameScene.Page(ui, "YouLose", lose);
         }
 
@@ -158,8 +158,8 @@ namespace Player {
             return image.gameObject;
         }
 
-        static void ActionButton(CPanel page, string name, SessionAssistant.NextStep step, bool burnLife) {
-            MySessionActionBtn action = Builder.Make<MySessionActionBtn>(page.transform, name, "isBurnLife", burnLife, "Mode", step);
+        static void ActionButton(CPanel page, string name, SessionAssistant.NextStep step, bool burnLife, bool escape = false) {
+            MySessionActionBtn action = Builder.Make<MySessionActionBtn>(page.transform, name, "isBurnLife", burnLife, "Mode", step, "isIncludeEscape", escape);
         }
     }
 }

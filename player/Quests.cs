@@ -12,11 +12,15 @@ namespace Player {
     public static class Quests {
         public static void Build(UIAssistant ui, Transform managers, Content content, Transform pages, CPanel levelList) {
             managers.GetComponentInChildren<DailyQuestManager>(true).totalQuestList = new List<DailyQuestManager.Quest> {
-                Quest(DailyQuestManager.QuestTarget.GrayJamBomb, 1, ItemID.coin, 40),
-                Quest(DailyQuestManager.QuestTarget.Sandwich, 3, ItemID.coin, 60),
                 Quest(DailyQuestManager.QuestTarget.MyBigBlock, 1, ItemID.glove, 1),
+                Quest(DailyQuestManager.QuestTarget.Sandwich, 3, ItemID.coin, 60),
+                Quest(DailyQuestManager.QuestTarget.GrayJamBomb, 1, ItemID.coin, 40),
                 Quest(DailyQuestManager.QuestTarget.MyRainbowBlock, 1, ItemID.firework, 1),
-                Quest(DailyQuestManager.QuestTarget.MyContentWizard, 2, ItemID.tornado, 1) };
+                Quest(DailyQuestManager.QuestTarget.MyContentWizard, 2, ItemID.tornado, 1),
+                Quest(DailyQuestManager.QuestTarget.MyNearReactionBlock, 2, ItemID.coin, 50),
+                Quest(DailyQuestManager.QuestTarget.MyRainbowBomb, 1, ItemID.firework, 1),
+                Quest(DailyQuestManager.QuestTarget.MyUFOBlock, 1, ItemID.glove, 1),
+                Quest(DailyQuestManager.QuestTarget.DirtCreator, 2, ItemID.coin, 60) };
             List<MySpriteInfo> icons = new List<MySpriteInfo>();
             foreach (ItemID item in new[] { ItemID.coin, ItemID.glove, ItemID.firework, ItemID.tornado })
                 icons.Add(new MySpriteInfo { key = item.ToString(), sprite = Resources.Load<Sprite>(item.ToString()) });
@@ -57,8 +61,8 @@ namespace Player {
 
         static void BuildMission(UIAssistant ui, Transform managers, Content content, Transform pages, CPanel levelList) {
             Builder.Make<DailyMissionManager>(managers, "DailyMissionManager",
-                "dailyRewardItem", new List<RewardItemInfo> { Reward(50, ItemID.coin, 20), Reward(1000, ItemID.glove, 1) },
-                "weeklyRewardItem", new List<RewardItemInfo> { Reward(500, ItemID.coin, 50), Reward(3000, ItemID.firework, 1) });
+                "dailyRewardItem", new List<RewardItemInfo> { Reward(5, ItemID.coin, 20), Reward(100, ItemID.glove, 1) },
+                "weeklyRewardItem", new List<RewardItemInfo> { Reward(50, ItemID.coin, 50), Reward(300, ItemID.firework, 1) });
             managers.GetComponentInChildren<LevelAssistant>(true).lFolderNames.Add(new LevelDesignInfo { FolderName = LevelAssistant.MyLevelMode.DailyMission });
             TargetCounter goalCounter = content.cItems.Find(x => x.name == "TargetCounter").GetComponent<TargetCounter>();
             content.cItems.Add(Builder.Prefab<DailyMissionGoal>("DailyMissionGoal", "counter", goalCounter).gameObject);

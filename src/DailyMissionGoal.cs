@@ -1,7 +1,7 @@
 // Game's own DailyMissionGoal (missing from the scripts): the goal of a daily-mission level. It
 // counts the mission pieces collected in the session (<goal name="DailyMissionGoal" [target="..."]/>,
-// any chip when no target is named); the count is the mission's result, so the goal is never
-// "reached" and the level plays until its moves run out. Mission marks fly to its counter.
+// any chip when no target is named); the count is the mission's result, so the goal is reached
+// once the level's moves run out. Mission marks fly to its counter.
 using System.Collections.Generic;
 using UnityEngine;
 using Yurowm.GameCore;
@@ -56,7 +56,7 @@ public class DailyMissionGoal : ILevelGoal {
     }
 
     public override bool IsComplete() {
-        return false;
+        return session.GetMovesCount() <= 0;
     }
 
     public override List<TargetCounter> GetCurrentCounters(SessionInfo session) {

@@ -73,10 +73,10 @@ public class DailyMissionManager : MyLeagueBase {
     }
 
     /// <summary>
-    /// Adds the session's score to the day's and the week's totals and sends it to the server.
+    /// Adds the mission's count to the day's and the week's totals and sends it to the server.
     /// </summary>
     public void SetScore() {
-        int score = SessionInfo.current.GetScore();
+        int score = DailyMissionGoal.count;
         dailyScore += score;
         weeklyScore += score;
         Dictionary<string, int> d = new Dictionary<string, int>();

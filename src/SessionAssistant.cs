@@ -245,12 +245,7 @@ public class SessionAssistant : MonoBehaviourAssistant<SessionAssistant> {
             // DailyMission never burns a life, even when burnLife is true.
             case LevelAssistant.MyLevelMode.DailyMission:
                 while (CPanel.uiAnimation > 0) yield return null;
-                switch (nStep) {
-                    case NextStep.JustQuit: 
-                    case NextStep.RestartFromPause:
-                        DailyMissionManager.main.SetScore();
-                        break;
-                }
+                DailyMissionManager.main.SetScore();
                 UIAssistant.main.ShowPage("DailyMissionMenu");
                 while (CPanel.uiAnimation > 0) yield return null;
                 UIAssistant.ProtectPreviousPage = false;

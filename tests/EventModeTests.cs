@@ -136,7 +136,7 @@ public class EventModeTests {
             "tap startBtn", "wait 1", "tap playBtn", "wait 2");
         using (Run run = Online()) {
             // A seed whose squad level has red chips.
-            run.settings["GAME_SEED"] = "5";
+            run.settings["GAME_SEED"] = "1";
             // The level is played from the start again with each next tap, a red group where there is one.
             List<string> taps = new List<string>();
             int red = 0;

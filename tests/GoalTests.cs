@@ -42,14 +42,14 @@ public class GoalTests {
     [Fact]
     public void AFloodLevelDropsBuoysAboveTheWaterWhenNoneIsLeftAndIsWonWhenTheyAreSaved() {
         // A move, the two buoys, the third one.
-        var screens = MiscPieceTests.Play("ClickMode 23", "Slot_4_0", "Slot_0_4", "Slot_4_4", "Slot_3_4");
+        var screens = MiscPieceTests.Play("ClickMode 23", "Slot_5_2", "Slot_6_5", "Slot_5_5", "Slot_4_4");
         Assert.Empty(Pieces(screens[0], "LifeBuoyChip"));
         List<string> buoys = Pieces(screens[1], "LifeBuoyChip");
         Assert.Equal(2, buoys.Count);
         Assert.All(buoys, b => Assert.True(int.Parse(b.Split(',', ' ')[1]) >= 3));
         // One saved, one still on the board: none added.
         Assert.Equal("2", Counters(screens[2]));
-        Assert.Equal(new[] { buoys[1] }, Pieces(screens[2], "LifeBuoyChip"));
+        Assert.Equal(new[] { buoys[0] }, Pieces(screens[2], "LifeBuoyChip"));
         // Both saved: one more, as one is left to save.
         Assert.Equal("1", Counters(screens[3]));
         Assert.Single(Pieces(screens[3], "LifeBuoyChip"));

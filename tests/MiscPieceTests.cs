@@ -40,11 +40,11 @@ public class MiscPieceTests {
     [Fact]
     public void TheUfoHopsToANeighbouringChipEachMoveAndGoesWhenAdjacentMatchesTakeItsLives() {
         // A match beside it, one away from it, one beside it again.
-        var screens = Play("ClickMode 18", "Slot_3_2", "Slot_6_6", "Slot_3_4");
+        var screens = Play("ClickMode 18", "Slot_3_2", "Slot_6_6", "Slot_4_5");
         var ufo = screens.Take(3).Select(s => Piece(s, "MyUFOBlock").Value).ToList();
         for (int i = 1; i < ufo.Count; i++)
             Assert.Equal(1, System.Math.Abs(ufo[i].x - ufo[i - 1].x) + System.Math.Abs(ufo[i].y - ufo[i - 1].y));
-        Assert.Equal(new[] { 4, 1, 1 }, ufo.Select(u => u.layer));
+        Assert.Equal(new[] { 4, 2, 2 }, ufo.Select(u => u.layer));
         Assert.Null(Piece(screens[3], "MyUFOBlock"));
         Assert.DoesNotContain("UF", new Board(screens[3]).cells.Values);
     }

@@ -62,7 +62,7 @@ public class PlayTests {
             List<string> taps = new List<string>();
             Assert.Contains("page YouWin", PlayLevel(run, toLevel1, b => b.Group(), taps));
             run.Forget();
-            var screens = run.Play(toLevel1.Concat(taps).Concat(new[] { "wait 5", "screen", "tap closeBtn", "wait 3", "screen", "tap backBtn", "wait 2", "screen" }).ToArray());
+            var screens = run.Play(toLevel1.Concat(taps).Concat(new[] { "wait 5", "screen", "key escape", "wait 3", "screen", "tap backBtn", "wait 2", "screen" }).ToArray());
             int score = new Board(screens[0]).score;
             Assert.InRange(score, 500, 899);
             Assert.Contains("star2: [star]", screens[0]);
@@ -106,10 +106,13 @@ public class PlayTests {
             List<string> taps = RunOutOfMoves(run);
             run.Forget();
             run.SetBestScores("ClickMode", 600);
-            string end = run.Play(toLevel2.Concat(taps).Concat(new[] { "tap cancelBtn", "wait 3", "screen" }).ToArray()).Last();
-            Assert.Contains("page YouLose", end);
-            Assert.Equal(0, new Board(end).moves);
-            Assert.Contains("retryBtn: [button]", end);
+            var screens = run.Play(toLevel2.Concat(taps).Concat(new[] { "tap cancelBtn", "wait 3", "screen", "key escape", "wait 3", "screen" }).ToArray());
+            Assert.Contains("page YouLose", screens[0]);
+            Assert.Equal(0, new Board(screens[0]).moves);
+            Assert.Contains("retryBtn: [button]", screens[0]);
+            // The failed level burns a life, once: the back key leaves it to the map as close does.
+            Assert.Contains("page LevelList", screens[1]);
+            Assert.Contains("lifeCount: \"4\"", screens[1]);
         }
     }
 

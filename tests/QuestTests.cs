@@ -47,12 +47,17 @@ public class QuestTests {
         using (Run run = RocketRun()) {
             run.Play(rocket);
             run.settings.Remove("GAME_TEST_LEVEL");
-            Assert.Contains("questIcon: [GrayJamBomb]\n          curCountLbl: \"1/1\"", run.Play(toQuests)[0]);
+            string day = run.Play(toQuests)[0];
+            Assert.Contains("questIcon: [GrayJamBomb]\n          curCountLbl: \"1/1\"", day);
 
+            // A start on a later day draws other random numbers (seed 2): a new five, counts from 0.
             run.settings["GAME_TIME_SHIFT"] = "24";
+            run.settings["GAME_SEED"] = "2";
             string reset = run.Play(toQuests)[0];
             Assert.Contains("questIcon: [GrayJamBomb]\n          curCountLbl: \"0/1\"", reset);
             Assert.Equal(5, Regex.Matches(reset, "questIcon").Count);
+            Func<string, string> quests = s => string.Join(" ", Regex.Matches(s, "questIcon: \\S+").Select(m => m.Value).OrderBy(q => q));
+            Assert.NotEqual(quests(day), quests(reset));
             // The reminder moves on to the next day's start.
             var days = Regex.Matches(run.log, "Notification DailyBonus at (\\S+)").Select(m => DateTime.Parse(m.Groups[1].Value)).Distinct().ToList();
             Assert.Equal(new[] { days[0], days[0].AddDays(1) }, days);
@@ -66,7 +71,7 @@ public class QuestTests {
 public class MissionTests {
     const string replies = @"{
   ""GetLeagueInfo"": { ""DailyMission"": { ""mapVersion"": 1, ""startTime"": 1797206400000, ""periodDay"": 1, ""isActiveState"": true,
-    ""orderLevelNumber"": [1], ""dailyScore"": 0, ""weeklyScore"": 450, ""dailyRewardIndex"": 0, ""weeklyRewardIndex"": 0 } },
+    ""orderLevelNumber"": [1], ""dailyScore"": 0, ""weeklyScore"": 40, ""dailyRewardIndex"": 0, ""weeklyRewardIndex"": 0 } },
   ""Ev_Check_Leaderboard_Exist"": {},
   ""LB_DailyMission"": [ { ""rank"": 1, ""userName"": ""Ana"", ""userId"": ""u1"", ""externalIds"": { ""FB"": ""11"" }, ""score"": 900 } ],
   ""LB_WeeklyMission"": [],
@@ -103,8 +108,9 @@ public class MissionTests {
             string menu = Start(Path.Combine(data, "replies.json"), "tap confirmBtn", "wait 1", "tap justPlayBtn", "wait 1", "tap DailyMissionBtn", "wait 2");
             string field = Do("tap startBtn", "wait 2");
             for (int i = 0; i < 3; i++) Do(new Board(Player.Screen.Describe()).Group(), "wait 2");
-            int score = SessionInfo.current.GetScore();
-            string back = Do("wait 1", "tap cancelBtn", "wait 3", "tap closeBtn", "wait 4");
+            string won = Do("wait 5");
+            int score = DailyMissionGoal.count;
+            string back = Do("tap nextBtn", "wait 4");
             int daily = DailyMissionManager.main.dailyScore, weekly = DailyMissionManager.main.weeklyScore;
             Do("tap getBtn", "wait 2", "tap getBtn", "wait 2");
             int coins = CurrentUser.main[ItemID.coin];
@@ -112,13 +118,19 @@ public class MissionTests {
 
             Assert.Contains("page DailyMissionMenu", menu);
             Assert.Contains("nameLabel: \"Ana\"", menu);
-            Assert.Contains("conditionLbl: \"50\"\n            itemIcon: [coin tinted]\n            getBtn: [button, off]", menu);
+            Assert.Contains("conditionLbl: \"5\"\n            itemIcon: [coin tinted]\n            getBtn: [button, off]", menu);
             Assert.Contains("page Field", field);
             Assert.Contains("page DailyMissionMenu", back);
-            Assert.InRange(score, 50, 999);
+            // The moves spent end the mission on the win page, its stars from the count (5, 10, 20).
+            int stars = new[] { 5, 10, 20 }.Count(s => score >= s);
+            Assert.Contains("page YouWin", won);
+            Assert.DoesNotContain("NoMoreMoveWindow", won);
+            Assert.Equal(stars, Regex.Matches(won, "star\\d: \\[star\\]").Count);
+            Assert.InRange(stars, 1, 3);
             Assert.Equal(score, daily);
-            Assert.Equal(450 + score, weekly);
-            Assert.Equal(20, coins);
+            Assert.Equal(40 + score, weekly);
+            // Each star of the win pays 100, the reached reward 20 once.
+            Assert.Equal(stars * 100 + 20, coins);
             Assert.Contains("page ExpiredPopup", notReady);
         } finally {
             Facebook.Unity.FB.signedIn = false;

@@ -426,9 +426,10 @@ namespace Yurowm.GameCore {
             }
         }
 
-        // The level's statistics (best score, plays) and, on a win, the stars' coin reward.
+        // The level's statistics (best score, plays) and, on a win, the stars' coin reward; a daily
+        // mission's score is its goal's count.
         void SaveResult(bool win) {
-            int score = session.GetScore();
+            int score = LevelAssistant.curMode == LevelAssistant.MyLevelMode.DailyMission ? DailyMissionGoal.count : session.GetScore();
             if (win) {
                 int oldStars = StarsOf(CurrentUser.main.GetSession(LevelAssistant.curMode).GetScore(session.level));
                 int newStars = StarsOf(score);
@@ -500,6 +501,7 @@ namespace Yurowm.GameCore {
             }
             while (isFailedAnimation) yield return null;
             SaveResult(false);
+            CurrentUser.main.lifeSystem.BurnLife();
             Project.onLevelFailed.Invoke();
             BerryAnalytics.Event("Level Failed", session.SessionEventKeys());
             yield return new WaitForSeconds(endDelay);
