@@ -136,6 +136,7 @@ namespace Player {
             string line;
             while (!Application.quitRequested && (line = Console.ReadLine()) != null)
                 if (!Run(line, Console.Out)) break;
+            EngineLoop.Quit();
             PlayerPrefs.Save();
         }
     }

@@ -30,7 +30,7 @@ namespace Player {
             invite.mGo = invite.gameObject;
             invite.mTrans = invite.transform;
             Text help = Builder.Prefab<Text>("Help");
-            help.text = "Tap here";
+            help.gameObject.AddComponent<LocalizedText>().key = "map/taphere";
             Builder.Make<MyGameAssistant>(managers, "MyGameAssistant",
                 "levelBtn_Locked", NodePrefab("LevelButtonLocked", true, help.transform), "levelBtn_Current", NodePrefab("LevelButtonCurrent", false, help.transform),
                 "levelBtn", NodePrefab("LevelButton", false, help.transform), "levelBtn_WIP", null, "levelAvata", null,
@@ -90,7 +90,7 @@ namespace Player {
         // One floor of the map: three level buttons.
         static MyLevelButtonGroup FloorPrefab() {
             MyLevelButtonGroup group = Builder.Prefab<MyLevelButtonGroup>("Floor", "lBtns", new MyLevelButton[0], "bgs", new GameObject[0]);
-            Builder.Make<Text>(group.commingSoonObject().transform, "label").text = "Coming soon";
+            Settings.Label(group.commingSoonObject().transform, "label", "map/comingsoon");
             MyLevelMapAvatars avatars = Builder.Prefab<MyLevelMapAvatars>("Avatars", "avatars", new GameObject[0]);
             MyLevelButton[] buttons = new MyLevelButton[gatesPerFloor];
             for (int i = 0; i < buttons.Length; i++) {

@@ -28,7 +28,7 @@ namespace Player {
                 icons.Add(new MySpriteInfo { key = item, sprite = Resources.Load<Sprite>(item) });
             BuildInbox(ui, managers, pages, levelList);
             foreach (CPanel page in new[] { launch, levelList })
-                Builder.Make<Text>(Builder.Make<LoginRewardInfoBox>(page.transform, "loginRewardHint").transform, "label").text = "Log in with Facebook for a reward";
+                Settings.Label(Builder.Make<LoginRewardInfoBox>(page.transform, "loginRewardHint").transform, "label", "map/loginreward");
             MyLevelMapDisplayer map = levelList.GetComponentInChildren<MyLevelMapDisplayer>(true);
             Builder.Set(map, "giftBoxPrefab", GiftBoxPrefab());
             Builder.Set(map, "giftBoxLevels", new[] { 2, 5 });
@@ -71,9 +71,11 @@ namespace Player {
             if (tag != null) label.AddComponent<ObjectTag>().tagName = tag;
         }
 
-        // The store's tabs: each toggle shows its goods. Billing is not rebuilt: the goods only show.
+        // The store's tabs, in one toggle group: each toggle shows its goods. Billing is not rebuilt: the
+        // goods only show.
         static void BuildStore(UIAssistant ui, Transform managers) {
             CPanel store = ui.panels.Find(p => p.name == "Store");
+            ToggleGroup group = store.gameObject.AddComponent<ToggleGroup>();
             List<MyStoreOpen.StoreItem> tabs = new List<MyStoreOpen.StoreItem>();
             foreach ((MyStoreOpen.StoreType type, string title, string goods) tab in new[] {
                 (MyStoreOpen.StoreType.Currency, "Coins", "500 coins, 1,200 coins, 2,500 coins"),
@@ -81,6 +83,7 @@ namespace Player {
                 (MyStoreOpen.StoreType.SingleUseItem, "Boosters", "3 gloves, 3 fireworks"),
                 (MyStoreOpen.StoreType.MultiUseItem, "Packs", "3 tornadoes") }) {
                 Toggle toggle = Builder.Make<Toggle>(store.transform, tab.type + "Tab");
+                toggle.group = group;
                 Builder.Make<Text>(toggle.transform, "label").text = tab.title;
                 Text goods = Builder.Make<Text>(store.transform, tab.type + "Goods");
                 goods.text = tab.goods;
@@ -171,7 +174,7 @@ namespace Player {
             GameScene.BackButton(page.transform, "closeBtn", true, null);
             GameScene.Page(ui, "PigInAPoke", page);
             Button button = Builder.Make<Button>(levelList.transform, "pigInAPokeBtn");
-            Builder.Make<Text>(button.transform, "label").text = "Pig in a poke";
+            Settings.Label(button.transform, "label", "map/piginapoke");
             button.onClick.AddPersistentListener(ui, "ShowPage", "PigInAPoke");
             button.onClick.AddListener(show);
             // Nothing in the game takes the rewards that a round announces: the log tells of them.

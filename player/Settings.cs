@@ -44,6 +44,7 @@ namespace Player {
             Builder.Set(privacy.gameObject.AddComponent<MelvaviaPrivacyPage>(), "btn", privacy);
             SettingsButton(settings.transform, "rateBtn", "settings/rate").gameObject.AddComponent<MyOpenAppStoreBtn>();
             Builder.Set(SettingsButton(settings.transform, "helpBtn", "settings/help").gameObject.AddComponent<HelpWindowOpenBtn>(), "aciveWindow", "rules");
+            Builder.Set(SettingsButton(settings.transform, "boostersHelpBtn", "settings/boosters").gameObject.AddComponent<HelpWindowOpenBtn>(), "aciveWindow", "boosters");
             Button achievements = SettingsButton(settings.transform, "achievementsBtn", "settings/achievements");
             Builder.Set(achievements.gameObject.AddComponent<AchievementOpenButton>(), "btn", achievements);
             GameScene.BackButton(settings.transform, "closeBtn", true, null).gameObject.AddComponent<ButtonSound>();
@@ -76,7 +77,7 @@ namespace Player {
         }
 
         // A label that shows its text in the language chosen, in that language's font.
-        static Text Label(Transform parent, string name, string key) {
+        public static Text Label(Transform parent, string name, string key) {
             Text label = Builder.Make<Text>(parent, name);
             label.gameObject.AddComponent<LocalizedText>().key = key;
             label.gameObject.AddComponent<MyFontAssetChanger>();

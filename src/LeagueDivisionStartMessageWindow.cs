@@ -44,6 +44,7 @@ public class LeagueDivisionStartMessageWindow : GameSparkMessageWindow {
 					yield break;
 			}
 			LeagueDivisionManager.main.OpenMenu();
+			SetActive(false);
 
 			Debug.Log(name+" OnlineProcess  2  LeagueDivision ");
 		}

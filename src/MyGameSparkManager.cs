@@ -1,6 +1,6 @@
 // Game class missing from the scripts: the register of running GameSparks requests, which blocks
 // back keys and menu buttons while any of them runs; and the listener of the server's messages, each
-// shown by the message window of its short code.
+// put in the inbox or shown by the message window of its short code.
 using System.Collections.Generic;
 using System.Linq;
 using GameSparks.Api.Messages;
@@ -29,10 +29,13 @@ public static class MyGameSparkManager
             processes.Remove(key);
     }
 
-    // The message's data is a MyGameSparkMessage; a short code with no window is dropped.
+    // The message's data is a MyGameSparkMessage; the inbox's short code goes to the inbox, another
+    // to the message window of its short code, and one with neither is dropped.
     static void OnScriptMessage(ScriptMessage message)
     {
         Debug.Log("MyGameSparkManager  message " + message.ExtCode + " " + message.JSONString);
+        if (message.ExtCode == MyNotificationManager.MessageShortCode)
+            MyNotificationManager.main.AddMessageItem(JsonConvert.DeserializeObject<MyGameSparkMessage>(message.Data.JSON));
         GameSparkMessageWindow window = Object.FindObjectsOfType<GameSparkMessageWindow>(true).FirstOrDefault(x => x.GetShortCode() == message.ExtCode);
         if (window)
             window.Show(JsonConvert.DeserializeObject<MyGameSparkMessage>(message.Data.JSON));

@@ -27,6 +27,7 @@ public class MyNotificationManager : MonoBehaviourAssistant<MyNotificationManage
     private Transform messageScrollRoot;
     int notificationCount;
     int messageCount;
+    bool isMessageItemLoaded;
 
     [SerializeField]
     string[] fakeUserGiftMessage;
@@ -43,10 +44,7 @@ public class MyNotificationManager : MonoBehaviourAssistant<MyNotificationManage
         {
             lExpiredItemKey = b;
         }
-        if (CurrentUser.main.TryGetValue<List<MessageItemData>>(MessageItemSaveKey, out var c))
-        {
-            lMessage = c;
-        }
+        LoadMessageItem();
         if (CurrentUser.main[ItemID.FirstGiftFromFakeUser]==0)
         {
             // The flag is set before adding, and the list is saved right after, so the first gifts
@@ -66,6 +64,21 @@ public class MyNotificationManager : MonoBehaviourAssistant<MyNotificationManage
         CheckNotificationItemValidate();
         CheckNewMessageCount();
         CheckNewNotificationCount();
+    }
+
+    // A server message can come before Start: the saved messages are loaded before it is added, so
+    // it joins them instead of being saved over them.
+    void LoadMessageItem()
+    {
+        if (isMessageItemLoaded)
+        {
+            return;
+        }
+        isMessageItemLoaded = true;
+        if (CurrentUser.main.TryGetValue<List<MessageItemData>>(MessageItemSaveKey, out var c))
+        {
+            lMessage = c;
+        }
     }
 
     void CheckNotificationItemValidate()
@@ -116,6 +129,7 @@ public class MyNotificationManager : MonoBehaviourAssistant<MyNotificationManage
 
     public void AddMessageItem(MessageItemData mData)
     {
+        LoadMessageItem();
         lMessage.Add(mData);
         SaveMessageItem();
         CheckNewMessageCount();

@@ -55,12 +55,14 @@ public class EventModeTests {
             // A newer map than the built-in one: the league's levels come from the server, one here.
             string newMap = @"{ ""GetLeagueInfo"": { ""LeagueDivision"": { ""mapVersion"": 2 } }, ""GetLevelData"": { ""LevelList"": [ { ""level"": {
                 ""@number"": 1, ""@rule"": ""MatchClick"", ""@moves"": 3, ""@colors"": 3, ""@star1"": 20, ""slots"": { ""slot"": [ { ""@x"": 0, ""@y"": 0 } ] } } } ] } }";
-            var screens = Fresh(run, Leagues(newMap), Then(toMap, "screen", "tap actionBtn", "wait 3", "screen"));
+            var screens = Fresh(run, Leagues(newMap), Then(toMap, "screen", "tap actionBtn", "wait 3", "screen", "tap backBtn", "wait 3", "screen"));
             Assert.Contains("messageLbl: \"The gold league has begun\"\n        actionBtn: [button]\n      LeagueDivisionBtn: [button]", screens[0]);
             Assert.Contains("GetLevelData LeagueName=LeagueDivision", run.log);
             Assert.Contains("page LD GlobalLeaderboard", screens[1]);
             Assert.Contains("levelNumberLbl: \"1\"\n        btnIcon: [image]\n        curLevelImage", screens[1]);
             Assert.DoesNotContain("levelNumberLbl: \"2\"", screens[1]);
+            Assert.Contains("page LevelList", screens[2]);
+            Assert.DoesNotContain("The gold league has begun", screens[2]);
         }
         using (Run run = new Run()) {
             var screens = run.Play(Then(toMap, "tap LeagueDivisionBtn", "wait 1", "screen", "tap answer0", "wait 3", "screen"));

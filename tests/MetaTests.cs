@@ -1,9 +1,19 @@
+using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
 using Xunit;
 
 public class MetaTests {
     static string[] ToMap(params string[] more) { return new[] { "tap confirmBtn", "wait 1", "tap justPlayBtn", "wait 1" }.Concat(more).ToArray(); }
+
+    // A screen after each of that many waits.
+    static string[] Watch(int times, string wait) { return Enumerable.Repeat(new[] { "wait " + wait, "screen" }, times).SelectMany(c => c).ToArray(); }
+
+    // The numbers that the label showed, each once, in order.
+    static List<int> Shown(IEnumerable<string> screens, string label) {
+        return screens.Select(s => Regex.Match(s, label + ": \"(\\d+)\"")).Where(m => m.Success).Select(m => int.Parse(m.Groups[1].Value)).Distinct().ToList();
+    }
 
     [Fact]
     public void InboxGiftsPayOnceAndStayGoneAfterARestart() {
@@ -16,20 +26,23 @@ public class MetaTests {
             Assert.Contains("coinCount: \"100\"", screens[2]);
             Assert.DoesNotContain("MessageItem", screens[2]);
 
+            // The server's inbox message comes before the inbox loads, and joins the saved ones.
+            File.WriteAllText(run.settings["GAME_SPARKS_REPLIES"] = Path.Combine(run.data, "replies.json"), @"{ ""ScriptMessage"": [ { ""extCode"": ""Mg_MessageBox"",
+                ""data"": { ""identifiy"": ""f1"", ""mssage"": ""From the team"", ""lcontent"": [ { ""itemName"": ""coin"", ""itemCount"": 5 } ] } } ] }");
             screens = run.Play(ToMap("tap inboxBtn", "wait 1", "screen", "tap messageTab", "wait 1", "screen"));
             Assert.DoesNotContain("3 gloves", screens[0]);
             Assert.Contains("message: \"Welcome!\"", screens[0]);
-            Assert.DoesNotContain("MessageItem", screens[1]);
+            Assert.DoesNotContain("Here is a gift", screens[1]);
+            Assert.Contains("messageLbl: \"From the team\"\n            nameLbl: \"friend\"\n            itemCountLbl: \"5\"\n            getBtn: [button]", screens[1]);
             Assert.Equal(100, (int) run.Profile()["items"]["coin"]);
+            Assert.Equal(2, Regex.Matches(run.Play(ToMap("tap inboxBtn", "wait 1", "tap messageTab", "wait 1", "screen"))[0], "From the team").Count);
         }
     }
 
     [Fact]
     public void WinCoinsFlyToTheCounterWhichCountsUpToThePaidTotal() {
         using (Run run = Run.Level("SwapMode 1 ai")) {
-            string[] watch = Enumerable.Repeat(new[] { "wait 0.2", "screen" }, 60).SelectMany(c => c).ToArray();
-            var shown = run.Play(new[] { "tap confirmBtn", "wait 2", "tap answer0", "wait 3" }.Concat(watch).ToArray())
-                .Select(s => Regex.Match(s, "coinLbl: \"(\\d+)\"")).Where(m => m.Success).Select(m => int.Parse(m.Groups[1].Value)).Distinct().ToList();
+            var shown = Shown(run.Play(new[] { "tap confirmBtn", "wait 2", "tap answer0", "wait 3" }.Concat(Watch(60, "0.2")).ToArray()), "coinLbl");
             Assert.True(shown.Count > 2, string.Join(",", shown));
             Assert.Equal(shown.OrderBy(c => c), shown);
             Assert.Equal(300, shown.Last());
@@ -61,12 +74,15 @@ public class MetaTests {
     [Fact]
     public void GiftBoxOnTheMapPaysItsCoinsOnceAndStaysGone() {
         using (Run run = new Run()) {
-            var screens = run.Play(ToMap("screen", "tap GiftBox0", "wait 3", "screen"));
+            var screens = run.Play(ToMap(new[] { "screen", "tap GiftBox0" }.Concat(Watch(30, "0.1")).ToArray()));
             Assert.Contains("GiftBox0: [giftBox]", screens[0]);
-            Assert.DoesNotContain("GiftBox0", screens[1]);
+            Assert.DoesNotContain("GiftBox0", screens.Last());
             int coins = (int) run.Profile()["items"]["coin"];
             Assert.InRange(coins, 20, 49);
-            Assert.Contains("coinCount: \"" + coins + "\"", screens[1]);
+            // The map's counter counts up from the old total to the new one.
+            var shown = Shown(screens, "coinCount");
+            Assert.Equal(shown.OrderBy(c => c), shown);
+            Assert.Equal(coins, shown.Last());
 
             string again = run.Play(ToMap("screen"))[0];
             Assert.DoesNotContain("GiftBox0", again);
@@ -96,10 +112,13 @@ public class MetaTests {
     public void EachStoreButtonOpensTheStoreOnItsOwnTab() {
         using (Run run = new Run()) {
             string[] tabs = { "Currency", "Life", "SingleUseItem", "MultiUseItem" };
-            var screens = run.Play(ToMap(tabs.SelectMany(t => new[] { "tap " + t + "StoreBtn", "wait 1", "screen", "tap closeBtn", "wait 1" }).ToArray()));
-            for (int i = 0; i < tabs.Length; i++) {
+            var screens = run.Play(ToMap(tabs.SelectMany(t => new[] { "tap " + t + "StoreBtn", "wait 1", "screen", "tap closeBtn", "wait 1" })
+                .Concat(new[] { "tap CurrencyStoreBtn", "wait 1", "tap LifeTab", "screen" }).ToArray()));
+            // Last, a tapped tab replaces the shown one.
+            string[] shown = tabs.Append("Life").ToArray();
+            for (int i = 0; i < shown.Length; i++) {
                 Assert.Contains("page Store", screens[i]);
-                Assert.Equal(new[] { tabs[i] + "Goods" }, Regex.Matches(screens[i], "(\\w+Goods):").Select(m => m.Groups[1].Value));
+                Assert.Equal(new[] { shown[i] + "Goods" }, Regex.Matches(screens[i], "(\\w+Goods):").Select(m => m.Groups[1].Value));
             }
         }
     }

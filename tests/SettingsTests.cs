@@ -14,11 +14,13 @@ public class SettingsTests {
     public void SettingsPageChangesVolumeLanguageAndOpensItsPages() {
         using (Run run = new Run("German")) {
             run.SetBestScores("ClickMode", 600);
-            var screens = run.Play(toMap.Concat(new[] { "screen", "tap 1", "wait 2", "screen", "tap closeBtn", "wait 1",
+            var screens = run.Play(toMap.Concat(new[] { "drag minimap minimapTop", "wait 1", "screen", "tap 1", "wait 2", "screen", "tap closeBtn", "wait 1",
                 "tap settingsBtn", "wait 1", "tap musicVolume", "tap next", "tap privacyBtn", "tap rateBtn", "tap achievementsBtn",
-                "tap helpBtn", "wait 1", "screen" }).ToArray());
+                "tap helpBtn", "wait 1", "screen", "tap closeBtn", "wait 1", "tap boostersHelpBtn", "wait 1", "screen" }).ToArray());
             // The language's texts, then the next language's.
             Assert.Contains("settingsBtn: [button]\n        label: \"Einstellungen\"", screens[0]);
+            foreach (string text in new[] { "\"Hier tippen\"", "\"Mit Facebook anmelden und eine Belohnung erhalten\"", "\"Die Katze im Sack\"", "\"Demnächst\"" })
+                Assert.Contains(text, screens[0]);
             Assert.Contains("settingsBtn: [button]\n        label: \"Settings\"", screens[2]);
             // A guest's board on the level popup holds the player's own row.
             Assert.Contains("scoreLabel: \"600\"", screens[1].Substring(screens[1].IndexOf("friendsBoard")));
@@ -29,6 +31,8 @@ public class SettingsTests {
             Assert.Contains("page HelpWindow", screens[2]);
             Assert.Contains("rulesSection: \"Tap a group", screens[2]);
             Assert.DoesNotContain("boostersSection", screens[2]);
+            Assert.Contains("boostersSection: \"Boosters help", screens[3]);
+            Assert.DoesNotContain("rulesSection", screens[3]);
 
             // The volume and the language are remembered.
             screens = run.Play(toMap.Concat(new[] { "tap settingsBtn", "wait 1", "screen" }).ToArray());
@@ -40,9 +44,9 @@ public class SettingsTests {
     [Fact]
     public void VibrationToggleStopsTheBombsVibrationAndLevelsReachAnalytics() {
         using (Run run = Run.Level("ClickMode 5")) {
+            // The setting is kept when the game quits at once.
             run.Play("tap confirmBtn", "wait 3", "tap Slot_3_3", "wait 3", "tap pauseBtn", "wait 1", "tap quitBtn", "wait 3",
-                "tap settingsBtn", "wait 1", "tap vibrationToggle", "tap closeBtn", "wait 1", "tap 1", "wait 1", "tap playBtn", "wait 2",
-                "tap pauseBtn", "wait 1", "tap quitBtn", "wait 3");
+                "tap settingsBtn", "wait 1", "tap vibrationToggle");
             Assert.Contains("Android: vibrator.vibrate(100)", run.log);
             Assert.Contains("MyUnityAnalytics Level Started", run.log);
             Assert.Contains("MyUnityAnalytics Level Session Escaped", run.log);

@@ -1,7 +1,7 @@
 // Stand-in for Unity's player loop (not a Unity type): the running scene, the messages in Unity's
 // order (Awake and OnEnable when an object goes live, Start before its first Update, Update,
 // coroutines, tweens, LateUpdate, end-of-frame coroutines, then destruction), one frame at a fixed
-// 1/60 s. The player and the tests step it.
+// 1/60 s, and OnApplicationQuit at the end. The player and the tests step it.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -198,6 +198,11 @@ namespace UnityEngine {
                     DestroyNow(d.Key);
                 }
             Input.EndFrame();
+        }
+
+        // The program ends: each live behaviour hears OnApplicationQuit.
+        public static void Quit() {
+            foreach (Behaviour b in live.ToArray()) Send(b, "OnApplicationQuit", null);
         }
 
         public static void Run(float seconds) {

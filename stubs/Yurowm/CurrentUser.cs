@@ -1,6 +1,7 @@
 // Replacement for the match-3 framework's CurrentUser: the player's own profile (items, string values,
 // saved objects, level statistics, session count, the life system and the other scheduled tasks),
-// kept as JSON in PlayerPrefs. Changes stay in memory until Save. Item changes raise ItemCounter.refresh.
+// kept as JSON in PlayerPrefs. Changes stay in memory until Save; the counters show them at
+// ItemCounter.RefreshAll.
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -49,7 +50,6 @@ namespace Yurowm.GameCore {
                 int old = this[item];
                 items[item] = value;
                 if (item == ItemID.life && lifeSystem != null) lifeSystem.OnLifeCountChanged(old, value);
-                if (old != value) ItemCounter.RefreshAll();
             }
         }
 

@@ -230,6 +230,7 @@ namespace Yurowm.GameCore {
                     }
                     CurrentUser.main[ItemID.coin] -= extraMovesPrice;
                     CurrentUser.main.Save();
+                    ItemCounter.RefreshAll();
                     isBuyExtraResource = true;
                 } else if (answer == NoMoreMove.ResultMode.ShowAdBtn) {
                     isShowAdsExtraResource = true;
@@ -299,6 +300,7 @@ namespace Yurowm.GameCore {
             if (!free) {
                 CurrentUser.main[prefab.itemID] = Mathf.Max(0, CurrentUser.main[prefab.itemID] - 1);
                 CurrentUser.main.Save();
+                ItemCounter.RefreshAll();
             }
             IBooster booster = Instantiate(prefab, transform);
             booster.name = prefab.name;

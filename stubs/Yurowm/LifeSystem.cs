@@ -52,6 +52,7 @@ namespace Yurowm.GameCore {
             if (user[ItemID.life] <= 0) return;
             user[ItemID.life] = lives - 1;
             user.Save();
+            ItemCounter.RefreshAll();
         }
 
         public void AddUnlimitedMinutes(int minutes) {

@@ -1,5 +1,6 @@
 // Replacement for the match-3 framework's ProfileAssistant: the scene's profile settings (first-start
-// items, lives and their refill time) and the grant of unlimited lives.
+// items, lives and their refill time), the grant of unlimited lives, and the profile saved when the
+// program quits.
 using System.Collections.Generic;
 
 namespace Yurowm.GameCore {
@@ -10,6 +11,10 @@ namespace Yurowm.GameCore {
 
         public void SetUnlimitedLivesMinute(int minutes) {
             CurrentUser.main.lifeSystem.AddUnlimitedMinutes(minutes);
+        }
+
+        void OnApplicationQuit() {
+            CurrentUser.main.Save();
         }
     }
 }
