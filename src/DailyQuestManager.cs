@@ -168,6 +168,7 @@ public class DailyQuestManager : MonoBehaviour
 		CurrentUser.main[DailyQuestCountSaveKey + aq.quest.target.ToString()] = 0.ToString();
 
 		Online.main.Save();
+		ItemCounter.RefreshAll();
 
 		CheckCompleteQuestCount();
 		return true;

@@ -33,6 +33,7 @@ public class QuestTests {
             Assert.Contains("page DailyQuestWindow", screens[3]);
             Assert.DoesNotContain("GrayJamBomb", screens[3]);
             Assert.Contains("dailyQuestBtn: [button]\n      DailyMissionBtn", screens[3]);
+            Assert.Contains("coinCount: \"40\"", screens[3]);
             Assert.Equal(40, (int) run.Profile()["items"]["coin"]);
 
             // The claimed quest stays claimed after a restart.
