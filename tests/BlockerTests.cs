@@ -1,7 +1,8 @@
 using Xunit;
 
 public class BlockerTests {
-    // Click level 5: a row of blockers under the board, a line bomb over the directional block.
+    // Click level 5: a row of blockers under the board, a line bomb over the directional block, a row
+    // bomb at the right end.
     static Run Level5() {
         Run run = new Run();
         run.settings["GAME_SEED"] = "7";
@@ -13,16 +14,16 @@ public class BlockerTests {
     public void MatchesBesideBlockersTakeLayersAndTheLastOneMovesTheGoal() {
         using (Run run = Level5()) {
             var screens = run.Play("tap confirmBtn", "wait 3", "screen", "tap Slot_0_1", "wait 4", "screen",
-                "tap Slot_3_2", "wait 4", "screen", "tap Slot_1_1", "wait 4", "screen");
+                "tap Slot_3_2", "wait 4", "screen", "tap Slot_1_1", "wait 4", "tap Slot_3_1", "wait 4", "screen");
             Assert.Contains("0,0 MyDestroyableBlock layer 1", screens[0]);
             Assert.Contains("TargetCounter\n          label: \"2\"", screens[0]);
             // Its last layer gone, the block leaves the board and its goal counts it.
             Assert.DoesNotContain("0,0 MyDestroyableBlock", screens[1]);
             Assert.Contains("TargetCounter\n          label: \"1\"", screens[1]);
             // The bomb's column runs into the block that guards left and right: no layer lost.
-            Assert.DoesNotContain("LineBomb", screens[2]);
+            Assert.DoesNotContain("3,3 LineBomb", screens[2]);
             Assert.Contains("3,0 MyDirectionalBlock layer 2", screens[2]);
-            // A match beside them takes layers off; the blocks that hits pass by stay.
+            // Matches beside them take layers off; the blocks that hits pass by stay.
             Assert.Contains("3,0 MyDirectionalBlock layer 1", screens[3]);
             // Each layer shows its sprite of MyGameAssistant's table.
             Assert.Contains("blockImage: [directional_shape0_layer2]", screens[2]);
@@ -31,6 +32,8 @@ public class BlockerTests {
             Assert.DoesNotContain("2,0 NonMovingNormalBlock layer 2", screens[3]);
             Assert.Contains("4,0 MyDontDestroyableBlock", screens[3]);
             Assert.Contains("5,0 UndeadNonPercingBlock", screens[3]);
+            // The row bomb's line stops at the block that stops piercing hits: those beyond keep their layers.
+            Assert.Contains("0,0 MyDestroyableBlock layer 1", run.Replay(new[] { "tap Slot_6_0", "wait 4" }));
         }
     }
 

@@ -62,6 +62,9 @@ public class InProcessTests {
         bool armed = SessionInfo.current.boosterSelected;
         IBooster booster = SessionInfo.current.mBooster;
         int owned = CurrentUser.main[ItemID.glove];
+        // Back in the level, the hammer's count on its button follows its use.
+        Do("tap pauseBtn", "wait 0.5", "tap quitBtn", "wait 3", "tap 1", "wait 1", "tap playBtn", "wait 2", "tap hammerBtn", "tap Slot_0_0", "wait 3");
+        string used = Player.Screen.Describe();
         Directory.Delete(data, true);
 
         Assert.DoesNotContain("showAdBtn", noAd);
@@ -70,6 +73,7 @@ public class InProcessTests {
         Assert.IsType<HammerBooster>(booster);
         Assert.Equal(1, owned);
         Assert.Equal(0, Advertising.readyAds);
+        Assert.Contains("HammerBooster: \"0\"", used);
     }
 
     [Fact]

@@ -66,6 +66,15 @@ public class NearTests {
             screen = Play(run, taps);
             Assert.Contains("eggReactor: [eggReactor" + colour + "]", screen);
             Assert.DoesNotContain("Exception", run.log);
+
+            // Boosters leave the block alone: a hammer on it takes no glove and stays armed for a chip.
+            run.Forget();
+            run.EditProfile(user => user["items"]["glove"] = 3);
+            var screens = run.Play("tap confirmBtn", "wait 3", "tap hammerBtn", "wait 1", "tap Slot_" + near.x + "_" + near.y, "wait 3", "screen",
+                "tap Slot_0_0", "wait 3", "screen");
+            Assert.Contains("gloveCount: \"3\"", screens[0]);
+            Assert.Contains("layer 2", Lines(screens[0], "MyNearReactionBlock")[0]);
+            Assert.Contains("gloveCount: \"2\"", screens[1]);
         }
     }
 

@@ -44,11 +44,11 @@ public class RainbowTests {
         Board before = new Board(screens[0]);
         Assert.Equal(before.cells[(1, 1)], Gems(screens[0], "MyRainbowBomb"));
         Assert.DoesNotContain("MyRainbowBomb", screens[1]);
-        // The match took the pair and its like neighbours; the strikes took every chip and a gem
-        // off the far colour lock.
+        // The match took the pair and its like neighbours; the strikes took every chip and left
+        // the far colour lock alone.
         int chips = before.cells.Values.Count(c => c.Length == 1);
         Assert.True(Goal(screens[0]) - Goal(screens[1]) > chips);
-        Assert.Contains("5,0 MyRainbowBlock layer 1", screens[1]);
+        Assert.Contains("5,0 MyRainbowBlock layer 2", screens[1]);
     }
 
     [Fact]

@@ -13,11 +13,16 @@ namespace Yurowm.GameCore {
             get { return Content.GetPrefabList<IBooster>(b => b is ISingleUseBooster); }
         }
 
-        // Optional: a label per booster prefab name that shows how many the player has.
+        // Optional: a label per booster prefab name that shows how many the player has, kept up with ItemCounter.refresh.
         public List<Text> counters = new List<Text>();
 
         void OnEnable() {
+            ItemCounter.refresh += Refresh;
             Refresh();
+        }
+
+        void OnDisable() {
+            ItemCounter.refresh -= Refresh;
         }
 
         public void Select(string boosterName) {

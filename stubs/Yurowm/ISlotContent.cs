@@ -140,7 +140,7 @@ namespace Yurowm.GameCore {
         }
 
         public virtual bool IsTotalHitable() {
-            return isActiveContent && !destroying;
+            return isActiveContent && !destroying && !(this is IMyExceptTotalExplosion);
         }
 
         public virtual IEnumerator GetAnimationNames() {

@@ -296,8 +296,10 @@ namespace Yurowm.GameCore {
         }
 
         // The armed booster plays on the tapped slot instead of a move (an owned one is used up);
-        // then the board settles and the reactions run.
+        // then the board settles and the reactions run. Content that boosters leave alone
+        // (IMyBoosterException) refuses it: nothing is taken and the booster stays armed.
         protected IEnumerator UseBooster(Slot target) {
+            if (target && target.Content().Any(c => c is IMyBoosterException)) yield break;
             IBooster prefab = session.mBooster;
             bool free = session.freeBooster;
             session.boosterSelected = false;

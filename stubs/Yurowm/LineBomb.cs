@@ -1,6 +1,7 @@
 // Replacement for the match-3 framework's line bombs (prefabs "HLineBomb", "VLineBomb" and, with both
 // lines, "CrossBomb"): a coloured chip that matches like any other; when it is destroyed it hits every
-// slot of its row and/or column, outward from itself a slot at a time, each hit going the way of its line.
+// slot of its row and/or column, outward from itself a slot at a time, each hit going the way of its line;
+// a side's walk stops at a block that stops piercing hits (IMyDonPercingBlock), once it has hit it.
 // It is the game's rotate line bomb: a rotated one has its lines turned a quarter (horizontal and
 // vertical change places).
 using System.Collections;
@@ -41,11 +42,12 @@ namespace Yurowm.GameCore {
                 IChip.Explode(transform.position, 3f, 2f);
                 for (int distance = 1; ; distance++) {
                     bool any = false;
-                    foreach (Side side in sides) {
+                    foreach (Side side in sides.ToArray()) {
                         int2 p = origin + side.ToInt2() * distance;
                         if (!Slot.all.TryGetValue(p, out Slot target)) continue;
                         any = true;
                         if (target) target.HitAndScore(new HitContext(target, HitReason.BombExplosion, null, side));
+                        if (target && target.block is IMyDonPercingBlock) sides.Remove(side);
                     }
                     if (!any) break;
                     if (stepDelay > 0f) yield return new WaitForSeconds(stepDelay);
