@@ -21,7 +21,8 @@ namespace Player {
             foreach (string tag in new[] { "RuleHelpers", "BottomDeep", "MovesCounter", "EffectPool" })
                 Builder.Make<ObjectTag>(managers, tag, "tagName", tag);
 
-            Register(content, Builder.Prefab<MatchClickRule>("MatchClick", "completePage", "YouWin", "failPage", "YouLose"));
+            Register(content, Builder.Prefab<MatchClickRule>("MatchClick", "completePage", "YouWin", "failPage", "YouLose",
+                "scoreBonus", new List<ScoreBonus> { new ScoreBonus { name = "BigGroup", score = 100, text = "Great!", clip = "Great" } }));
             Register(content, Builder.Prefab<MatchThreeSwapRule>("MatchThreeSwap", "completePage", "YouWin", "failPage", "YouLose"));
             Register(content, Builder.Prefab<MatchChainRule>("MatchChain", "completePage", "YouWin", "failPage", "YouLose"));
             LineBomb hLine = Builder.Prefab<LineBomb>("HLineBomb", "horizontal", true, "vertical", false, "icon", Resources.Load<Sprite>("hLineBomb"));
@@ -34,6 +35,10 @@ namespace Player {
                 Register(content, bomb);
             }
             Register(content, Builder.Prefab<HammerBooster>("HammerBooster", "itemID", ItemID.glove));
+            // A failed level's creature: it jumps to a piece of each goal not reached and eats it.
+            FaildedTargetEffect eater = Builder.Prefab<FaildedTargetEffect>("FaildedTargetEffect", "reachTime", new FloatRange(0.5f, 0.8f));
+            eater.animator.clips.Add(new ContentAnimator.Clip { name = "Eat", length = 0.5f });
+            Register(content, eater);
 
             // Swap mode's combo meter and chain mode's next-bomb sign.
             NodeEffect node = Builder.Prefab<NodeEffect>("NodeEffect");
@@ -53,7 +58,9 @@ namespace Player {
             chip.gameObject.AddComponent<ContentAnimator>();
             chip.gameObject.AddComponent<ContentSound>();
             Register(content, chip);
-            TargetCounter counter = Builder.Prefab<TargetCounter>("TargetCounter");
+            // A goal of a colour tints its counter's icon.
+            TargetCounterColor counter = Builder.Prefab<TargetCounterColor>("TargetCounter");
+            Builder.Set(counter, "sColors", new[] { counter.icon.gameObject.AddComponent<TargetCounterSetColor>() });
             Register(content, counter);
             Register(content, Builder.Prefab<CollectionGoal>("CollectionGoal", "counter", counter, "collectionEffect", null));
             Register(content, Builder.Prefab<ColorCollectionGoal>("ColorCollectionGoal", "counter", counter, "collectionEffect", null));
@@ -107,6 +114,11 @@ namespace Player {
             hammer.onClick.AddPersistentListener(boosters, "Select", "HammerBooster");
             boosters.counters.Add(Builder.Make<Text>(hammer.transform, "HammerBooster"));
             Builder.Make<MyAdRewardBoostItem>(field.transform, "adBooster");
+            // A score bonus's caption, shown while its clip plays.
+            Feedback feedback = Builder.Make<Feedback>(field.transform, "feedback", "mGo", null, "text", null);
+            feedback.ani.clip = new AnimationClip { name = "caption", length = 1.5f };
+            Builder.Set(feedback, "text", Builder.Make<TextMeshProUGUI>(feedback.ani.transform, "caption"));
+            feedback.ani.gameObject.SetActive(false);
             // The sign of an anti-gravity level.
             GameObject antiGravity = (GameObject) Builder.Get(Builder.Make<AntiGravitationChecker>(field.transform, "antiGravity"), "checker");
             antiGravity.AddComponent<Image>().sprite = Resources.Load<Sprite>("antiGravity");

@@ -83,6 +83,7 @@ namespace Player {
             return any;
         }
 
+        // An image tinted in a piece colour names the colour.
         static string Shows(GameObject go) {
             List<string> parts = new List<string>();
             foreach (Component c in go.GetComponents<Component>()) {
@@ -94,7 +95,8 @@ namespace Player {
                 else if (c is Toggle toggle) parts.Add(toggle.isOn ? "[toggle, on]" : "[toggle, off]");
                 else if (c is Image image) parts.Add("[" + (image.sprite ? image.sprite.name : "image")
                     + (image.fillAmount < 1f ? " " + Mathf.RoundToInt(image.fillAmount * 100f) + "%" : "")
-                    + (image.color != Color.white ? " tinted" : "") + "]");
+                    + (image.color != Color.white ? " tinted" : "")
+                    + string.Concat(ItemColorUtils.physicalColors.Where(k => RealColors.Get(k) == image.color).Select(k => " " + k)) + "]");
                 else if (c is SpriteRenderer sprite && sprite.sprite) parts.Add("[" + sprite.sprite.name + "]");
                 else if (c is IPointerClickHandler) parts.Add("[tap]");
             }

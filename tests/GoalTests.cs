@@ -23,6 +23,8 @@ public class GoalTests {
         // The pair beside the first block, then the bomb under the second block and both buckets.
         var screens = MiscPieceTests.Play("ClickMode 21", "Slot_1_1", "Slot_3_0");
         Assert.Equal("2 1 1", Counters(screens[0]));
+        // The coloured blocks' counters in their colours in play (the level's Red and Blue).
+        Assert.Contains("icon: [image tinted Purple]\n        TargetCounter\n          label: \"1\"\n          icon: [image tinted Orange]", screens[0]);
         Assert.Equal("1 1 1", Counters(screens[1]));
         Assert.Contains("page YouWin", screens[2]);
     }

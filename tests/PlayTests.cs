@@ -51,6 +51,14 @@ public class PlayTests {
             run.Forget();
             string lone = run.Play(toLevel1.Concat(new[] { group, "wait 2", after.Lone(), "wait 2", "screen" }).ToArray()).Last();
             Assert.Equal(after.moves, new Board(lone).moves);
+
+            // A group of five earns the click rule's score bonus: its caption and its 100 points (a chip
+            // scores as one of the first pair).
+            var five = after.cells.Keys.First(k => after.GroupAt(k).Count == 5);
+            run.Forget();
+            string big = run.Play(toLevel1.Concat(new[] { group, "wait 2", "tap Slot_" + five.x + "_" + five.y, "wait 2", "screen" }).ToArray()).Last();
+            Assert.Contains("caption: \"Great!\n<size=60%>+100</size>\"", big);
+            Assert.Equal(after.score + 5 * after.score / 2 + 100, new Board(big).score);
         }
     }
 
@@ -110,6 +118,8 @@ public class PlayTests {
             Assert.Contains("page YouLose", screens[0]);
             Assert.Equal(0, new Board(screens[0]).moves);
             Assert.Contains("retryBtn: [button]", screens[0]);
+            // Before it, the creature jumps to a piece of the goal and eats it.
+            Assert.Matches("(?s)Sound: Jump\n.*Sound: Eat\n.*Level Failed", run.log);
             // The failed level burns a life, once: the back key leaves it to the map as close does.
             Assert.Contains("page LevelList", screens[1]);
             Assert.Contains("lifeCount: \"4\"", screens[1]);

@@ -60,6 +60,8 @@ namespace Yurowm.GameCore {
                 SetMode(PlayingMode.Matching);
                 session.SpendMove();
                 MyMatchingCount = group.Count;
+                // A group of five or more chips earns the rule's "BigGroup" score bonus.
+                if (group.Count >= 5) Feedback.Play("BigGroup");
                 bool matched = false;
                 Slot partner = tapped.chip is IBomb ? tapped.nearStraightSlot.Values.FirstOrDefault(s => s && s.chip is IBomb) : null;
                 if (partner) yield return StartCoroutine(Mix(partner.chip, tapped.chip, Content.GetPrefab<MatchThreeSwapRule>().mixes));
