@@ -97,6 +97,7 @@ namespace Player {
                 image.gameObject.AddComponent<StarImageActivator>().starType = star;
             }
             Button pause = Builder.Make<Button>(field.transform, "pauseBtn");
+            pause.gameObject.AddComponent<AndroidBackButton>();
             Builder.Make<TopPanelBGDisplayer>(field.transform, "topBar", "swapModeBG", TopBarPrefab("swapTopBar"),
                 "clickModeBG", TopBarPrefab("clickTopBar"), "chainModeBG", TopBarPrefab("chainTopBar"));
             GameScene.Page(ui, "Field", field);

@@ -119,7 +119,7 @@ namespace Player {
             List<T> all = new List<T>();
             foreach (GameObject root in EngineLoop.SceneRoots())
                 foreach (T h in root.GetComponentsInChildren<T>())
-                    if (!(h is Behaviour b) || b.isActiveAndEnabled) all.Add(h);
+                    if ((!(h is Behaviour b) || b.isActiveAndEnabled) && !(h is Selectable s && !s.IsInteractable())) all.Add(h);
             return all.Find(h => ((Component) (object) h).name == name) ?? all.Find(h => Labels((Component) (object) h).Contains(name));
         }
 

@@ -70,9 +70,10 @@ public class InitalPage : MonoBehaviour {
         processBar.value = 0f;
   
 
-            // With auto login saved and a connection, login runs without the buttons. Refresh then
-            // reacts to the new mode through ItemCounter.refresh.
+            // With auto login saved and a connection, login runs without the buttons once the levels
+            // are loaded. Refresh then reacts to the new mode through ItemCounter.refresh.
             if(CurrentUser.main[Online.AutoLoginSaveKey] == "1" && Online.main.internetConnection == Online.InternetConnection.Connected){
+                 while (!LevelAssistant.isInital) yield return null;
                  Online.main.Login(false);
                yield break;
             }

@@ -52,8 +52,14 @@ public class MinimapManager : MonoBehaviour, IPointerUpHandler
         }
 
 
+        private void Awake()
+        {
+            sbar.onValueChanged.AddListener(OnValueChange);
+        }
+
         private void OnEnable()
         {
+            StartCoroutine(CheckOpenTween());
         }
 
         private void OnDisable()

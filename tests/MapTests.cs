@@ -60,11 +60,14 @@ public class MapTests {
     [Fact]
     public void MinimapJumpsTheMapToTheLevelUnderIt() {
         using (Run run = new Run()) {
-            var screens = run.Play(ToMap("drag minimap minimapTop", "wait 1", "screen", "drag minimap minimapBottom", "wait 1", "screen"));
-            Assert.Contains("minimap: slider 1", screens[0]);
+            var screens = run.Play(ToMap("drag minimap minimapTop", "wait 1", "screen", "drag minimap minimapBottom", "wait 1", "screen",
+                "key escape", "wait 1", "tap justPlayBtn", "wait 1", "drag minimap minimapTop", "wait 1", "screen"));
+            Assert.Contains("minimap: slider 1\n        forcueseFloor: \"30\"", screens[0]);
             Assert.Contains("Coming soon", screens[0]);
             Assert.DoesNotContain("levelNumber2: \"1\"", screens[0]);
             Assert.Contains("levelNumber2: \"1\"", screens[1]);
+            // Once the map has been left and opened again, the slider still works.
+            Assert.Contains("Coming soon", screens[2]);
         }
     }
 

@@ -150,7 +150,8 @@ public class PlayTests {
             Assert.Equal(4, (int) run.Profile()["items"]["life"]);
 
             run.Forget();
-            screens = run.Play(toLevel1.Concat(new[] { "tap pauseBtn", "wait 0.5", "tap restartBtn", "wait 3", "screen" }).ToArray());
+            // The back key pauses the level as the pause button does.
+            screens = run.Play(toLevel1.Concat(new[] { "key escape", "wait 0.5", "tap restartBtn", "wait 3", "screen" }).ToArray());
             Assert.Contains("page LevelSelectedPopup", screens[0]);
 
             List<string> taps = new List<string>();

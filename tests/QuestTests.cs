@@ -72,7 +72,7 @@ public class QuestTests {
 public class MissionTests {
     const string replies = @"{
   ""GetLeagueInfo"": { ""DailyMission"": { ""mapVersion"": 1, ""startTime"": 1797206400000, ""periodDay"": 1, ""isActiveState"": true,
-    ""orderLevelNumber"": [1], ""dailyScore"": 0, ""weeklyScore"": 40, ""dailyRewardIndex"": 0, ""weeklyRewardIndex"": 0 } },
+    ""orderLevelNumber"": [1], ""dailyScore"": 0, ""weeklyScore"": 45, ""dailyRewardIndex"": 0, ""weeklyRewardIndex"": 0 } },
   ""Ev_Check_Leaderboard_Exist"": {},
   ""LB_DailyMission"": [ { ""rank"": 1, ""userName"": ""Ana"", ""userId"": ""u1"", ""externalIds"": { ""FB"": ""11"" }, ""score"": 900 } ],
   ""LB_WeeklyMission"": [],
@@ -113,7 +113,7 @@ public class MissionTests {
             int score = DailyMissionGoal.count;
             string back = Do("tap nextBtn", "wait 4");
             int daily = DailyMissionManager.main.dailyScore, weekly = DailyMissionManager.main.weeklyScore;
-            Do("tap getBtn", "wait 2", "tap getBtn", "wait 2");
+            Do("tap getBtn", "wait 2", "tap getBtn", "wait 2", "tap getBtn", "wait 2");
             int coins = CurrentUser.main[ItemID.coin];
             string notReady = Start(null, "wait 1", "tap justPlayBtn", "wait 1", "tap DailyMissionBtn", "wait 2", "tap startBtn", "wait 2");
 
@@ -129,9 +129,9 @@ public class MissionTests {
             Assert.Equal(stars, Regex.Matches(won, "star\\d: \\[star\\]").Count);
             Assert.InRange(stars, 1, 3);
             Assert.Equal(score, daily);
-            Assert.Equal(40 + score, weekly);
-            // Each star of the win pays 100, the reached reward 20 once.
-            Assert.Equal(stars * 100 + 20, coins);
+            Assert.Equal(45 + score, weekly);
+            // Each star of the win pays 100, each reached reward once: the daily 20, then the weekly 50.
+            Assert.Equal(stars * 100 + 20 + 50, coins);
             Assert.Contains("page ExpiredPopup", notReady);
         } finally {
             Facebook.Unity.FB.signedIn = false;

@@ -93,8 +93,14 @@ public class StartPageTests {
             // A saved auto-login flag logs in at the start, without the buttons.
             run.EditProfile(user => user["values"]["AutoLogin"] = "1");
             run.log = "";
-            screens = run.Play("wait 1", "screen");
+            screens = run.Play("wait 2", "screen");
             Assert.Contains("Facebook log-in failed: cancelled", run.log);
+            Assert.Contains("justPlayBtn: [button]", screens[0]);
+
+            // Already signed in, the log-in button goes on to the map.
+            run.settings["GAME_FACEBOOK"] = "signed-in";
+            screens = run.Play("wait 2", "tap facebookLoginBtn", "wait 1", "screen");
+            Assert.Contains("page LevelList", screens[0]);
         }
     }
 

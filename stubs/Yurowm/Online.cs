@@ -2,7 +2,7 @@
 // Application.internetReachability), the Facebook log-in through the Facebook SDK stand-in (which
 // comes back cancelled, so the player stays a guest), the friends and their avatars it would bring
 // (the players are the player and those friends), and saving the profile. Every change of mode after
-// Awake raises ItemCounter.refresh.
+// Awake, and a log-in asked for while online, raises ItemCounter.refresh.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -58,6 +58,7 @@ namespace Yurowm.GameCore {
 
         // byPlayer: the player asked for it (not the log-in at start).
         public void Login(bool byPlayer) {
+            if (mode == FacebookMode.Online) SetMode(mode);
             if (mode == FacebookMode.Processing || mode == FacebookMode.Online) return;
             CheckInternet();
             if (internetConnection != InternetConnection.Connected) {
