@@ -184,10 +184,15 @@ public class PlayTests {
                 s => s.Contains("gage: [image"));
             Assert.Contains("MatchReactorSpawner", first);
             Assert.DoesNotContain("Sound: Spawn", run.log);
-            PlayLevel(run, toLevel3, (b, s) => b.Group(), taps, () => run.SetBestScores("ClickMode", 600, 800), s => s.Contains("NoMoreMoveWindow"));
+            string last = PlayLevel(run, toLevel3, (b, s) => b.Group(), taps, () => run.SetBestScores("ClickMode", 600, 800), s => s.Contains("NoMoreMoveWindow"));
             string level = run.log.Substring(run.log.LastIndexOf("Sound: LevelPlay"));
             Assert.Contains("Sound: Spawn", level);
             Assert.Contains("Sound: Hit", level.Substring(level.IndexOf("Sound: Spawn")));
+            // Won with a reactor still on the board, the level is left for the map.
+            Assert.Contains("MyMatchReactor", last);
+            run.Forget();
+            run.SetBestScores("ClickMode", 600, 800);
+            Assert.Contains("page LevelList", run.Play(toLevel3.Concat(taps).Concat(new[] { "wait 3", "tap closeBtn", "wait 3", "screen" }).ToArray()).Last());
         }
     }
 }

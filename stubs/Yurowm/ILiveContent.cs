@@ -46,8 +46,9 @@ namespace Yurowm.GameCore {
             return Live(isSuit, reference).Count();
         }
 
+        // Newest first, so content that rides on another (made after it) goes before its carrier.
         public static void KillEverything() {
-            foreach (ILiveContent c in all.ToArray())
+            foreach (ILiveContent c in Enumerable.Reverse(all.ToArray()))
                 if (c && c.isAlive) c.Kill();
             all.RemoveAll(x => !x || !x.isAlive);
         }
