@@ -137,7 +137,8 @@ namespace Player {
             GameScene.Page(ui, "Store", store);
 
             CPanel pausePage = GameScene.Panel<CPanel>(ui, pages, "Pause", false);
-            pause.onClick.AddPersistentListener(ui, "ShowPage", "Pause");
+            // The pause page opens only while the rule waits for the player (not during the leftover-moves bonus).
+            pause.onClick.AddListener(() => { if (SessionInfo.current.rule.GetMode() == PlayingMode.Wait) ui.ShowPage("Pause"); });
             GameScene.BackButton(pausePage.transform, "continueBtn", true, null);
             ActionButton(pausePage, "quitBtn", SessionAssistant.NextStep.JustQuit, true);
             ActionButton(pausePage, "restartBtn", SessionAssistant.NextStep.RestartFromPause, true);

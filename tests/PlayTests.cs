@@ -167,7 +167,9 @@ public class PlayTests {
             List<string> taps = new List<string>();
             PlayLevel(run, toLevel1, b => b.Group(), taps);
             run.Forget();
-            screens = run.Play(toLevel1.Concat(taps).Concat(new[] { "wait 5", "tap nextBtn", "wait 4", "screen" }).ToArray());
+            // Pause and quit taps just after the winning tap are ignored: the win is kept and no life burns.
+            screens = run.Play(toLevel1.Concat(taps.Take(taps.Count - 1)).Concat(new[] { "wait 0.5", "tap pauseBtn", "wait 0.5", "tap quitBtn",
+                "wait 5", "tap nextBtn", "wait 4", "screen" }).ToArray());
             // Level 2's popup: no best stars yet, where level 1's shows the two just won.
             Assert.Contains("page LevelSelectedPopup", screens[0]);
             Assert.DoesNotContain("bestStars", screens[0]);
