@@ -167,7 +167,9 @@ public class PlayTests {
             List<string> taps = new List<string>();
             PlayLevel(run, toLevel1, b => b.Group(), taps);
             run.Forget();
-            screens = run.Play(toLevel1.Concat(taps).Concat(new[] { "wait 5", "tap nextBtn", "wait 4", "screen" }).ToArray());
+            // Pause and quit taps just after the winning tap are ignored: the win is kept and no life burns.
+            screens = run.Play(toLevel1.Concat(taps.Take(taps.Count - 1)).Concat(new[] { "wait 0.5", "tap pauseBtn", "wait 0.5", "tap quitBtn",
+                "wait 5", "tap nextBtn", "wait 4", "screen" }).ToArray());
             // Level 2's popup: no best stars yet, where level 1's shows the two just won.
             Assert.Contains("page LevelSelectedPopup", screens[0]);
             Assert.DoesNotContain("bestStars", screens[0]);
@@ -184,10 +186,15 @@ public class PlayTests {
                 s => s.Contains("gage: [image"));
             Assert.Contains("MatchReactorSpawner", first);
             Assert.DoesNotContain("Sound: Spawn", run.log);
-            PlayLevel(run, toLevel3, (b, s) => b.Group(), taps, () => run.SetBestScores("ClickMode", 600, 800), s => s.Contains("NoMoreMoveWindow"));
+            string last = PlayLevel(run, toLevel3, (b, s) => b.Group(), taps, () => run.SetBestScores("ClickMode", 600, 800), s => s.Contains("NoMoreMoveWindow"));
             string level = run.log.Substring(run.log.LastIndexOf("Sound: LevelPlay"));
             Assert.Contains("Sound: Spawn", level);
             Assert.Contains("Sound: Hit", level.Substring(level.IndexOf("Sound: Spawn")));
+            // Won with a reactor still on the board, the level is left for the map.
+            Assert.Contains("MyMatchReactor", last);
+            run.Forget();
+            run.SetBestScores("ClickMode", 600, 800);
+            Assert.Contains("page LevelList", run.Play(toLevel3.Concat(taps).Concat(new[] { "wait 3", "tap closeBtn", "wait 3", "screen" }).ToArray()).Last());
         }
     }
 }
