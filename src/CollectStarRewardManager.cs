@@ -38,11 +38,20 @@ public class CollectStarRewardManager : MonoBehaviour {
         return CollectedStars() - CurrentUser.main[ItemID.rcollectstar] >= starsForReward;
     }
 
-    public void GetReward() {
+    /// <summary>
+    /// The reward's coins fly from the gauge to the map's coin counter, which MakeCoin pays and
+    /// refreshes; once they land, the level popup opens that the cursor left out (none with popup false).
+    /// </summary>
+    public void GetReward(bool popup) {
         CurrentUser.main[ItemID.rcollectstar] += starsForReward;
+        int coins = 0;
         foreach (RewardItem reward in rewardItems)
-            CurrentUser.main[reward.item] += reward.itemCount;
+            if (reward.item == ItemID.coin) coins += reward.itemCount;
+            else CurrentUser.main[reward.item] += reward.itemCount;
         CurrentUser.main.Save();
         if (gauge) gauge.value = Mathf.Clamp01((float) (CollectedStars() - CurrentUser.main[ItemID.rcollectstar]) / starsForReward);
+        MyGameAssistant.main.GetCoinRewardMaker().MakeCoin(gauge.transform.position, ObjectTag.GetFirst("MapCoinCounter").transform.position, coins, () => {
+            if (popup) LevelAssistant.SelectDesign(EpisodeCurLevelCursor.main.level);
+        });
     }
 }

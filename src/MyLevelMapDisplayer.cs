@@ -129,9 +129,9 @@ public class MyLevelMapDisplayer : MonoBehaviour, IEnhancedScrollerDelegate
         masterScroller.JumpToDataIndex(focuseFloorIndex, 0, 0f, false, EnhancedScroller.TweenType.immediate);
 
 
-        // Loads the mode's levels on the map; the buttons refresh again once they are in.
+        // Loads the mode's levels on the map; the buttons and the star gauge refresh again once they are in.
         int lastFloor = MaxColumCount - 1;
-        MonoBehaviourAssistant<LevelAssistant>.main.LoadEpisodeLevel(1, MyLevelMapManager.main.lFloorInfo[lastFloor].startlevelNumber + MyLevelMapManager.main.lFloorInfo[lastFloor].activeGateIndex.Length - 1, () => { OnRefresh(); SpawnEpisodeNodes(); });
+        MonoBehaviourAssistant<LevelAssistant>.main.LoadEpisodeLevel(1, MyLevelMapManager.main.lFloorInfo[lastFloor].startlevelNumber + MyLevelMapManager.main.lFloorInfo[lastFloor].activeGateIndex.Length - 1, () => { OnRefresh(); SpawnEpisodeNodes(); CollectStarRewardManager.main.CheckCollectStar(() => { }); });
 
         inviteCharacterFloor.Clear();
         // The floor is kept in 2..MaxColumCount-2, so the invite floors either side (col-1, col+1)
@@ -281,10 +281,12 @@ public class MyLevelMapDisplayer : MonoBehaviour, IEnhancedScrollerDelegate
     }
 
     /// <summary>
-    /// Records the gift box of that order as taken, and saves it, so the map offers it no more.
+    /// Records the gift box of that order as taken, and saves it, so the map offers it no more;
+    /// the box is disabled so that it takes no more taps while it opens (its coroutine runs on).
     /// </summary>
     public void ConsumeGiftBox(LongTimeNoSeeGiftIBoxOnMap box)
     {
+        box.enabled = false;
         consumedGiftBoxes.Add(box.order);
         CurrentUser.main.SaveValue(true, ConsumedGiftBoxSaveKey, consumedGiftBoxes);
     }

@@ -221,9 +221,9 @@ public class SessionAssistant : MonoBehaviourAssistant<SessionAssistant> {
                 // 보상이 있다면.... 
                 bool didReward = CollectStarRewardManager.main.CanReward();
                 // With a reward to show, the cursor moves without its own popup (second argument
-                // false) so the two popups do not overlap.
+                // false); the reward opens it once it has been shown, but for a plain quit.
                 if (didReward)
-                    CollectStarRewardManager.main.GetReward();
+                    CollectStarRewardManager.main.GetReward(nStep != NextStep.JustQuit);
 
 
                 // JustQuit has no case, so the cursor stays where SetCursor put it above.

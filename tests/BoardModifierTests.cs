@@ -99,6 +99,9 @@ public class BoardModifierTests {
                 var left = Enumerable.Range(0, 7).Where(y => !group.Contains((x, y))).Select(y => before.cells[(x, y)]).ToList();
                 Assert.Equal(left, Enumerable.Range(7 - left.Count, left.Count).Select(y => b.cells[(x, y)]).ToList());
             }
+            // Its goal is in reach: eight of the biggest groups win it.
+            string[] biggest = { "4_6", "4_2", "4_4", "3_5", "2_3", "3_6", "4_6", "2_1" };
+            Assert.Contains("page YouWin", run.Replay(biggest.SelectMany(slot => new[] { "tap Slot_" + slot, "wait 2" })));
             Assert.DoesNotContain("Exception", run.log);
         }
     }

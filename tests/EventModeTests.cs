@@ -32,12 +32,14 @@ public class EventModeTests {
         return run;
     }
 
-    // A first launch of the player "u2" on the server, which gives those replies, with those coins.
+    // A first launch of the player "u2" on the server, which gives those replies, with those coins
+    // (the log-in reward paid before).
     static List<string> Fresh(Run run, string replies, string[] commands, int coins = 0) {
         run.Forget();
         run.EditProfile(user => {
             user["userID"] = "u2";
             user["items"]["coin"] = coins;
+            user["items"]["rewardFBlogin"] = 1;
         });
         File.WriteAllText(run.settings["GAME_SPARKS_REPLIES"] = Path.Combine(run.data, "replies.json"), replies);
         return run.Play(commands);

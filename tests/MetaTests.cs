@@ -68,17 +68,26 @@ public class MetaTests {
                 s => Assert.Contains("loginRewardHint\n        label: \"Log in with Facebook for a reward\"", s));
             run.EditProfile(user => user["items"]["rewardFBlogin"] = 1);
             Assert.All(run.Play("tap confirmBtn", "wait 1", "screen", "tap justPlayBtn", "wait 1", "screen"), s => Assert.DoesNotContain("loginRewardHint", s));
+
+            // A Facebook log-in sets the flag and pays its coins.
+            run.Forget();
+            run.settings["GAME_FACEBOOK"] = "signed-in";
+            string map = run.Play(ToMap("screen"))[0];
+            Assert.DoesNotContain("loginRewardHint", map);
+            Assert.Contains("coinCount: \"100\"", map);
         }
     }
 
     [Fact]
     public void GiftBoxOnTheMapPaysItsCoinsOnceAndStaysGone() {
         using (Run run = new Run()) {
-            var screens = run.Play(ToMap(new[] { "screen", "tap GiftBox0" }.Concat(Watch(30, "0.1")).ToArray()));
+            // A second tap while the box opens takes nothing more.
+            var screens = run.Play(ToMap(new[] { "screen", "tap GiftBox0", "tap GiftBox0" }.Concat(Watch(30, "0.1")).ToArray()));
             Assert.Contains("GiftBox0: [giftBox]", screens[0]);
             Assert.DoesNotContain("GiftBox0", screens.Last());
             int coins = (int) run.Profile()["items"]["coin"];
             Assert.InRange(coins, 20, 49);
+            Assert.Equal("[0]", (string) run.Profile()["objects"]["consumedGiftBoxes"]);
             // The map's counter counts up from the old total to the new one.
             var shown = Shown(screens, "coinCount");
             Assert.Equal(shown.OrderBy(c => c), shown);

@@ -172,6 +172,17 @@ public class PlayTests {
             Assert.Contains("page LevelSelectedPopup", screens[0]);
             Assert.DoesNotContain("bestStars", screens[0]);
             Assert.Equal(5, (int) run.Profile()["items"]["life"]);
+
+            // 21 stars, one more than the star reward needs: the gauge is full on the map; the restart
+            // pays the reward's coins to the counter, then opens the popup that the cursor leaves out.
+            run.Forget();
+            run.SetBestScores("ClickMode", Enumerable.Repeat(99999, 7).ToArray());
+            screens = run.Play("tap confirmBtn", "wait 1", "tap justPlayBtn", "wait 1", "screen", "tap 8", "wait 1", "tap playBtn", "wait 2",
+                "tap pauseBtn", "wait 1", "tap restartBtn", "wait 4", "screen");
+            Assert.Contains("gauge: slider 1\n", screens[0]);
+            Assert.Contains("page LevelSelectedPopup", screens[1]);
+            Assert.Contains("gauge: slider 0.05\n", screens[1]);
+            Assert.Contains("coinCount: \"100\"", screens[1]);
         }
     }
 

@@ -130,8 +130,8 @@ public class MissionTests {
             Assert.InRange(stars, 1, 3);
             Assert.Equal(score, daily);
             Assert.Equal(45 + score, weekly);
-            // Each star of the win pays 100, each reached reward once: the daily 20, then the weekly 50.
-            Assert.Equal(stars * 100 + 20 + 50, coins);
+            // The log-in pays 100; each star of the win 100, each reached reward once: the daily 20, then the weekly 50.
+            Assert.Equal(100 + stars * 100 + 20 + 50, coins);
             Assert.Contains("page ExpiredPopup", notReady);
         } finally {
             Facebook.Unity.FB.signedIn = false;

@@ -1,8 +1,9 @@
 // Replacement for the match-3 framework's Online: the internet state (from
 // Application.internetReachability), the Facebook log-in through the Facebook SDK stand-in (which
 // comes back cancelled, so the player stays a guest), the friends and their avatars it would bring
-// (the players are the player and those friends), and saving the profile. Every change of mode after
-// Awake, and a log-in asked for while online, raises ItemCounter.refresh.
+// (the players are the player and those friends), and saving the profile. Every change of mode, and a
+// log-in asked for while online, raises ItemCounter.refresh; the first time the mode is Online pays the
+// log-in reward.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -18,6 +19,8 @@ namespace Yurowm.GameCore {
         public static string AutoLoginSaveKey = "AutoLogin";
 
         public float internetCheckInterval = 5f;
+        // The Facebook log-in's reward, which the framework does not name: a plain one of this many coins.
+        public int loginRewardCoins = 100;
 
         public InternetConnection internetConnection = InternetConnection.Checing;
         public FacebookMode mode { get; private set; } = FacebookMode.Off;
@@ -29,7 +32,7 @@ namespace Yurowm.GameCore {
 
         void Awake() {
             mode = FacebookMode.Disabled;
-            FB.Init(() => mode = FB.IsLoggedIn ? FacebookMode.Online : FacebookMode.Off);
+            FB.Init(() => SetMode(FB.IsLoggedIn ? FacebookMode.Online : FacebookMode.Off));
         }
 
         IEnumerator Start() {
@@ -48,6 +51,12 @@ namespace Yurowm.GameCore {
 
         void SetMode(FacebookMode m) {
             mode = m;
+            // Paid once: ItemID.rewardFBlogin set hides the log-in hint (LoginRewardInfoBox).
+            if (mode == FacebookMode.Online && CurrentUser.main[ItemID.rewardFBlogin] == 0) {
+                CurrentUser.main[ItemID.rewardFBlogin] = 1;
+                CurrentUser.main[ItemID.coin] += loginRewardCoins;
+                CurrentUser.main.Save();
+            }
             ItemCounter.RefreshAll();
         }
 
