@@ -37,18 +37,20 @@ public class LeagueDivisionStartMessageWindow : GameSparkMessageWindow {
 				yield return wfs;
 				timeOut -=0.1f;
 
-				// An expired league stops the wait, and the menu stays closed.
+				// An expired league stops the wait, and the menu stays closed; the message closes.
+				if (LeagueDivisionManager.main.isExpired || timeOut <= 0)
+					SetActive(false);
 				if (LeagueDivisionManager.main.isExpired)	
 					yield break;
 				if (timeOut <= 0 )	
 					yield break;
 			}
 			LeagueDivisionManager.main.OpenMenu();
-			SetActive(false);
 
 			Debug.Log(name+" OnlineProcess  2  LeagueDivision ");
 		}
 
 		Debug.Log(name+" OnlineProcess  3  ");
+		SetActive(false);
 	}
 }

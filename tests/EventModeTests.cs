@@ -65,6 +65,11 @@ public class EventModeTests {
             Assert.DoesNotContain("levelNumberLbl: \"2\"", screens[1]);
             Assert.Contains("page LevelList", screens[2]);
             Assert.DoesNotContain("The gold league has begun", screens[2]);
+            // A league whose period has ended: the message closes and the menu stays shut.
+            string ended = @"{ ""GetLeagueInfo"": { ""LeagueDivision"": { ""startTime"": " + DateTimeOffset.UtcNow.AddDays(-30).ToUnixTimeMilliseconds() + " } } }";
+            screens = Fresh(run, Leagues(ended), Then(toMap, "tap actionBtn", "wait 3", "screen"));
+            Assert.Contains("page LevelList", screens[0]);
+            Assert.DoesNotContain("The gold league has begun", screens[0]);
         }
         using (Run run = new Run()) {
             var screens = run.Play(Then(toMap, "tap LeagueDivisionBtn", "wait 1", "screen", "tap answer0", "wait 3", "screen"));
@@ -130,6 +135,14 @@ public class EventModeTests {
             Assert.Contains("page TreasureHunterMenu", screens[2]);
             Assert.Equal(1, (int) run.Profile()["items"]["glove"]);
             Assert.Contains("SaveLeagueData LeagueName=TreasureHunter Data={\"lCompleteLevel\":[1]}", run.log);
+
+            // A lost treasure level costs its coins only, no life.
+            string slots = string.Join(", ", Enumerable.Range(0, 25).Select(i => "{ \"@x\": " + i % 5 + ", \"@y\": " + i / 5 + " }"));
+            string hard = @"{ ""GetLeagueInfo"": { ""TreasureHunter"": { ""mapVersion"": 2, ""orderLevelNumber"": [1] } }, ""GetLevelData"": { ""LevelList"": [ { ""level"": {
+                ""@number"": 1, ""@rule"": ""MatchClick"", ""@moves"": 1, ""@colors"": 3, ""@star1"": 5000, ""slots"": { ""slot"": [ " + slots + " ] } } } ] } }";
+            Fresh(run, Leagues(hard), Then(toTreasure, "tap playBtn", "wait 2", "tap Slot_0_0", "wait 5", "tap cancelBtn", "wait 6", "tap closeBtn", "wait 3"), 110);
+            Assert.Contains("Level Failed", run.log);
+            Assert.Equal(5, (int) run.Profile()["items"]["life"]);
         }
     }
 

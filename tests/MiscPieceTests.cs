@@ -48,6 +48,8 @@ public class MiscPieceTests {
         Assert.Equal(new[] { 4, 2, 2 }, ufo.Select(u => u.layer));
         Assert.Null(Piece(screens[3], "MyUFOBlock"));
         Assert.DoesNotContain("UF", new Board(screens[3]).cells.Values);
+        // Leaving the level with the UFO on the board reaches the map.
+        Assert.Contains("page LevelList", Play("ClickMode 18", "pauseBtn", "quitBtn").Last());
     }
 
     [Fact]

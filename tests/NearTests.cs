@@ -67,6 +67,10 @@ public class NearTests {
             Assert.Contains("eggReactor: [eggReactor" + colour + "]", screen);
             Assert.DoesNotContain("Exception", run.log);
 
+            // A tap while the block throws is not taken: it throws once.
+            run.Forget();
+            Assert.Contains(near.x + "," + near.y + " MyNearReactionBlock layer 2", run.Play("tap confirmBtn", "wait 0.45", "tap Slot_0_0", "wait 4", "screen")[0]);
+
             // Boosters leave the block alone: a hammer on it takes no glove and stays armed for a chip.
             run.Forget();
             run.EditProfile(user => user["items"]["glove"] = 3);

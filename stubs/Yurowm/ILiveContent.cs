@@ -46,9 +46,9 @@ namespace Yurowm.GameCore {
             return Live(isSuit, reference).Count();
         }
 
-        // Newest first, so content that rides on another (made after it) goes before its carrier.
+        // What is not a chip goes first, so content that rides on a chip goes while the chip's slot holds it.
         public static void KillEverything() {
-            foreach (ILiveContent c in Enumerable.Reverse(all.ToArray()))
+            foreach (ILiveContent c in all.OrderBy(x => x is IChip).ToArray())
                 if (c && c.isAlive) c.Kill();
             all.RemoveAll(x => !x || !x.isAlive);
         }

@@ -536,7 +536,9 @@ namespace Yurowm.GameCore {
             }
             while (isFailedAnimation) yield return null;
             SaveResult(false);
-            CurrentUser.main.lifeSystem.BurnLife();
+            // The modes paid in coins, or that can't fail, take no life.
+            if (LevelAssistant.curMode != LevelAssistant.MyLevelMode.TreasureHunter && LevelAssistant.curMode != LevelAssistant.MyLevelMode.DailyMission)
+                CurrentUser.main.lifeSystem.BurnLife();
             Project.onLevelFailed.Invoke();
             BerryAnalytics.Event("Level Failed", session.SessionEventKeys());
             yield return new WaitForSeconds(endDelay);

@@ -42,6 +42,7 @@ namespace Yurowm.GameCore {
                 List<Slot> group = new List<Slot>();
                 while (group.Count < minGroupSize) {
                     yield return null;
+                    if (GetMode() != PlayingMode.Wait) continue;
                     tapped = TakeTap();
                     group.Clear();
                     if (tapped && IsBoosterArmed()) break;
