@@ -56,6 +56,14 @@ public class MyWinRewardWindow : MonoBehaviour {
         star1.SetActive(false);
         star2.SetActive(false);
         star3.SetActive(false);        
+        // Coins that have not flown yet when the window is left are paid at once (not in the call from
+        // Awake, before the window has shown).
+        if (coinLblTrans && MyWinRewardManager.main.rewardcoin > 0)
+        {
+            CurrentUser.main[ItemID.coin] += MyWinRewardManager.main.rewardcoin;
+            MyWinRewardManager.main.rewardcoin = 0;
+            Online.main.Save();
+        }
     }
 
     /// <summary>
@@ -139,6 +147,7 @@ public class MyWinRewardWindow : MonoBehaviour {
         {
             isWait = false;
         });
+        MyWinRewardManager.main.rewardcoin = 0;
 
         // Holds until the coin maker's completion callback clears isWait; if it never fires, the
         // sound never plays.

@@ -82,6 +82,11 @@ public class PlayTests {
             // Back from the map never reopens the finished level's pages: the win pays once.
             Assert.Contains("page LaunchMenu", screens[2]);
             Assert.Equal(200, (int) run.Profile()["items"]["coin"]);
+
+            // Left before its coins fly, the win still pays them, once.
+            run.Forget();
+            Assert.Contains("page YouWin", run.Play(toLevel1.Concat(taps).Concat(new[] { "wait 1", "screen", "key escape", "wait 5" }).ToArray())[0]);
+            Assert.Equal(200, (int) run.Profile()["items"]["coin"]);
         }
     }
 
