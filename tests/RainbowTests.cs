@@ -36,6 +36,9 @@ public class RainbowTests {
         Assert.Contains(colour, before);
         Assert.Equal(before.Replace(colour, ""), Gems(screens[1], "MyRainbowBlock"));
         Assert.Contains("5,0 MyRainbowBlock layer 1", screens[1]);
+        // A restarted level's lock is a new one: it shows both its gems again.
+        screens = Play("6", "tap Slot_5_1", "wait 3", "tap pauseBtn", "wait 1", "tap restartBtn", "wait 3", "tap playBtn", "wait 3");
+        Assert.Equal(2, Gems(screens[1], "MyRainbowBlock").Length);
     }
 
     [Fact]

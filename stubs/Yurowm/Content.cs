@@ -134,6 +134,16 @@ namespace Yurowm.GameCore {
             return item;
         }
 
+        // Empties the pool: what is in it is destroyed, chips first (what rode on them then finds them
+        // gone), so that later content is made anew.
+        internal static void ClearPool() {
+            Content c = main;
+            if (!c) return;
+            foreach (ILiveContent item in c.pool.Values.SelectMany(list => list).OrderBy(x => !(x is IChip)))
+                if (item) Destroy(item.gameObject);
+            c.pool.Clear();
+        }
+
         // Where a killed content goes: hidden in the pool, or destroyed when there is no pool.
         internal static void TakeBack(ILiveContent item) {
             Content c = main;

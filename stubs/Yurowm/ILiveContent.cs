@@ -47,10 +47,12 @@ namespace Yurowm.GameCore {
         }
 
         // What is not a chip goes first, so content that rides on a chip goes while the chip's slot holds it.
+        // The pool goes too: a level's pieces, which keep what happened to them, are not reused by the next.
         public static void KillEverything() {
             foreach (ILiveContent c in all.OrderBy(x => x is IChip).ToArray())
                 if (c && c.isAlive) c.Kill();
             all.RemoveAll(x => !x || !x.isAlive);
+            Content.ClearPool();
         }
 
         public static T Emit<T>(T prefab) where T : ILiveContent {
