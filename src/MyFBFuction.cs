@@ -272,7 +272,7 @@ public class MyFBFuction : MonoBehaviour
    /// Sends an app request of the kind named by the text before '~' in data. Life requests carry
    /// the full data text as the request payload. Nothing is sent unless the online mode is Online.
    /// </summary>
-   IEnumerator ISendMessage(string data, List<string> fids, List<string> identifyID = null)
+   public IEnumerator ISendMessage(string data, List<string> fids, List<string> identifyID = null)
     {
         if (MonoBehaviourAssistant<Online>.main.mode != FacebookMode.Online) yield break;
         IsProcessing = true;

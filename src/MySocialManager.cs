@@ -321,27 +321,13 @@ public class MySocialManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Sends the app request with data to the friends; its text is named after the kind, the part
-    /// of data before '~'.
+    /// Sends the app request with data to the friends, through MyFBFuction, once logged in.
     /// </summary>
     IEnumerator ISendMessage(string data, List<string> fids, List<string> fURL = null)
     {
 	    yield return StartCoroutine(CheckLogIN("request_login"));
 	    if (!FB.IsLoggedIn) yield break;
-	    bool wait = true;
-	    FB.AppRequest(MonoBehaviourAssistant<LocalizationAssistant>.main["social_" + data.Split('~')[0].ToLower()], fids, data: data,
-	                  callback: result =>
-	                  {
-		                  wait = false;
-		                  if (!string.IsNullOrEmpty(result.Error) || result.Cancelled)
-		                  {
-			                  Debug.LogError("ISendMessage : " + (result.Cancelled ? "cancelled" : result.Error));
-		                  }
-	                  });
-	    while (wait)
-	    {
-		    yield return 0;
-	    }
+	    yield return StartCoroutine(MyFBFuction.main.ISendMessage(data, fids));
 	    IsProcessing = false;
     }
 
