@@ -45,6 +45,13 @@ public class InitalPage : MonoBehaviour {
 		ObjectTag.Initialize ();
 	}
 
+	// Shown again (back from the map): the launch menu offers what Refresh gives for the mode then.
+	void OnEnable () {
+		ItemCounter.refresh -= Refresh;
+		ItemCounter.refresh += Refresh;
+		Refresh ();
+	}
+
 	void OnDestroy () {
 		main = null;
 		ItemCounter.refresh -= Refresh;

@@ -97,10 +97,17 @@ public class StartPageTests {
             Assert.Contains("Facebook log-in failed: cancelled", run.log);
             Assert.Contains("justPlayBtn: [button]", screens[0]);
 
-            // Already signed in, the log-in button goes on to the map.
+            // Already signed in, the log-in button goes on to the map, and so does back from it. After a
+            // log-out Facebook asks again, and back offers the buttons.
             run.settings["GAME_FACEBOOK"] = "signed-in";
-            screens = run.Play("wait 2", "tap facebookLoginBtn", "wait 1", "screen");
+            run.log = "";
+            screens = run.Play("wait 2", "tap facebookLoginBtn", "wait 1", "tap backBtn", "wait 1", "screen",
+                "tap logoutBtn", "tap confirmLogoutBtn", "wait 0.5", "tap inviteBtn", "wait 0.5", "tap requestTab", "wait 0.5", "screen",
+                "tap answer1", "tap closeBtn", "wait 0.5", "tap backBtn", "wait 1", "screen");
             Assert.Contains("page LevelList", screens[0]);
+            Assert.Contains("Log in with Facebook to reach your friends?", screens[1]);
+            Assert.DoesNotContain("/me/friends", run.log);
+            Assert.Contains("facebookLoginBtn: [button]", screens[2]);
         }
     }
 

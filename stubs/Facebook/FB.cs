@@ -1,7 +1,7 @@
 // Stand-in for the Facebook SDK for Unity (Facebook.Unity), which can't be reached here: Init works,
 // log-in comes back cancelled (the player stays a guest), Graph API calls and app requests answer with
 // an error. Callbacks run at once, inside the call. The player's setting (GAME_FACEBOOK) or a test may
-// sign the player in (signedIn): then the player is logged in from the start.
+// sign the player in (signedIn): then the player is logged in from the start, until LogOut.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -46,7 +46,7 @@ namespace Facebook.Unity {
             if (callback != null) callback(new Result { Cancelled = true, RawResult = "{\"cancelled\":true}" });
         }
 
-        public static void LogOut() { }
+        public static void LogOut() { signedIn = false; }
 
         public static void API(string query, HttpMethod method, FacebookDelegate<IGraphResult> callback = null, IDictionary<string, string> formData = null) {
             Debug.Log("Facebook API " + method + " " + query + ": " + unreachable);
