@@ -13,8 +13,8 @@ using UnityEngine.UI;
 namespace Player {
     public static class Game {
         // Settings (environment variables): the data folder, the system language, the internet state,
-        // the version file's URL, the game server's replies file, the test level, the random seed, the
-        // clock's shift and the Facebook and Google Play sign-ins.
+        // the version file's URL, the game server's and Facebook's replies files, the test level, the random
+        // seed, the clock's shift and the Facebook and Google Play sign-ins.
         public static void ApplySettings() {
             Application.persistentDataPath = Environment.GetEnvironmentVariable("GAME_DATA") ?? Path.Combine(Environment.CurrentDirectory, "data");
             string language = Environment.GetEnvironmentVariable("GAME_LANGUAGE");
@@ -23,6 +23,7 @@ namespace Player {
                 ? NetworkReachability.NotReachable : NetworkReachability.ReachableViaLocalAreaNetwork;
             GameScene.gameVersionUrl = Environment.GetEnvironmentVariable("GAME_VERSION_URL") ?? "";
             GameSparks.Core.GS.RepliesFile = Environment.GetEnvironmentVariable("GAME_SPARKS_REPLIES");
+            Facebook.Unity.FB.RepliesFile = Environment.GetEnvironmentVariable("GAME_FACEBOOK_REPLIES");
             // "SwapMode 1 ai": start that level of that folder at once, and let the bot play it.
             string test = Environment.GetEnvironmentVariable("GAME_TEST_LEVEL");
             if (!string.IsNullOrEmpty(test)) {

@@ -107,9 +107,8 @@ namespace Player {
         // asks Facebook for the invitable friends (MyFBFuction).
         static void BuildSocial(UIAssistant ui, Content content, Transform pages, CPanel levelList) {
             // The window hears OnShowPage, so the manager is the panel's own component.
-            MySocialManager social = Builder.Make<MySocialManager>(pages, "SocialWindow", "messageSlotPref", Builder.Prefab<MessageSlot>("MessageSlot").gameObject,
-                "requestSlotPref", Builder.Prefab<RequestSlot>("RequestSlot").gameObject, "sendSlotPref", Builder.Prefab<SendSlot>("SendSlot").gameObject,
-                "inviteSlotPref", Builder.Prefab<InviteFriendSlot>("InviteFriendSlot").gameObject);
+            MySocialManager social = Builder.Make<MySocialManager>(pages, "SocialWindow", "messageSlotPref", Row<MessageSlot>("MessageSlot"),
+                "requestSlotPref", Row<RequestSlot>("RequestSlot"), "sendSlotPref", Row<SendSlot>("SendSlot"), "inviteSlotPref", Row<InviteFriendSlot>("InviteFriendSlot"));
             CPanel window = social.gameObject.AddComponent<CPanel>();
             ui.panels.Add(window);
             social.gameObject.SetActive(false);
@@ -121,6 +120,12 @@ namespace Player {
             foreach (string[] tab in new[] { new[] { "inviteTab", "ActiveInviteMode" }, new[] { "requestTab", "ActiveRequestMode" },
                 new[] { "sendTab", "ActiveSendMode" }, new[] { "messageTab", "ActiveMessageMode" }, new[] { "sendRequestBtn", "SendRequestBtn" } })
                 Builder.Make<Button>(window.transform, tab[0]).onClick.AddPersistentListener(social, tab[1]);
+            // Each mode's own buttons: its sends, taking the gifts, and ticking all its rows.
+            foreach (string[] btn in new[] { new[] { "messageWindowRoot", "sendMessageRequestBtn", "SendMessageRequestBtn" },
+                new[] { "messageWindowRoot", "getGiftBtn", "GetGiftBtn" }, new[] { "messageWindowRoot", "allCheckMessageBtn", "AllCheckMessageSlot" },
+                new[] { "sendWindowRoot", "sendGiftBtn", "SendGiftBtn" }, new[] { "sendWindowRoot", "allCheckSendBtn", "AllCheckSendSlot" },
+                new[] { "requestWindowRoot", "allCheckRequestBtn", "AllCheckRequestLife" }, new[] { "inviteWindowRoot", "allCheckInviteBtn", "AllCheckRequestInvite" } })
+                Builder.Make<Button>(((GameObject) Builder.Get(social, btn[0])).transform, btn[1]).onClick.AddPersistentListener(social, btn[2]);
 
             Transform inviteRoot = ((GameObject) Builder.Get(social, "inviteWindowRoot")).transform;
             MyFBFuction invite = Builder.Make<MyFBFuction>(inviteRoot, "invite");
@@ -128,6 +133,13 @@ namespace Player {
             GameScene.BackButton(window.transform, "closeBtn", true, null).onClick.AddPersistentListener(social, "OnDisableWindow");
             GameScene.Page(ui, "SocialWindow", levelList, window);
             SettingsButton(levelList.transform, "inviteBtn", "map/invite").onClick.AddPersistentListener(social, "OpenInviteMode");
+        }
+
+        // A row of the social window: a tap ticks it (CheckClick).
+        static GameObject Row<T>(string name) where T : Component {
+            T row = Builder.Prefab<T>(name);
+            row.gameObject.AddComponent<Button>().onClick.AddPersistentListener(row, "CheckClick");
+            return row.gameObject;
         }
     }
 }

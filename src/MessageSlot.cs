@@ -4,11 +4,15 @@
 using System;
 using System.Linq;
 using UnityEngine;
+using UnityEngine.UI;
 using Yurowm.GameCore;
 
 public class MessageSlot : MonoBehaviour
 {
     [SerializeField] GameObject checkbox;
+    public Text avataName;
+    // What the friend sent or asked for.
+    public Text message;
     [HideInInspector] public string fromId;
     [HideInInspector] public string itemData;
     // The Facebook app request that brought the message.

@@ -273,7 +273,7 @@ public class MySocialManager : MonoBehaviour
 		messageWindowRoot.SetActive(true);
 		yield return StartCoroutine(CheckLogIN("request_login"));
 		if (!FB.IsLoggedIn) yield break;
-		yield return StartCoroutine(IGraphAPI("/me/apprequests?fields=id,from,data", HttpMethod.GET, answer =>
+		yield return StartCoroutine(IGraphAPI("/me/apprequests?fields=id,from{id,first_name},data", HttpMethod.GET, answer =>
 		{
 			var array = answer["data"].AsArray;
 			for (int i = 0; i < array.Count; i++)
@@ -282,6 +282,8 @@ public class MySocialManager : MonoBehaviour
 				slot.requestId = array[i]["id"];
 				slot.fromId    = array[i]["from"]?["id"];
 				slot.itemData  = array[i]["data"];
+				slot.avataName.text = array[i]["from"]?["first_name"];
+				slot.message.text   = MonoBehaviourAssistant<LocalizationAssistant>.main["social_" + slot.itemData?.Split('~')[0].ToLower()];
 				lMessageSlot.Add(slot);
 			}
 		}));
@@ -297,6 +299,7 @@ public class MySocialManager : MonoBehaviour
 		    {
 			    lSendslot.Add(Instantiate(sendSlotPref, sendItemParent).GetComponent<SendSlot>());
 			    lSendslot.Last().targetFID = f.Key;
+			    lSendslot.Last().avataName.text = f.Value[0];
 		    }
 	    }));
     }
@@ -318,6 +321,12 @@ public class MySocialManager : MonoBehaviour
     {
 	    inviteWindowRoot.SetActive(true);
 	    yield return StartCoroutine(MyFBFuction.main.ICheckInviatbleFriend(paging));
+	    foreach (var f in MyFBFuction.main.invitableFriendList.Values)
+	    {
+		    lRequestInviteSlot.Add(Instantiate(inviteSlotPref, inviteSlotParent).GetComponent<InviteFriendSlot>());
+		    lRequestInviteSlot.Last().targetFID  = f.fid;
+		    lRequestInviteSlot.Last().identifyID = f.identifyID;
+	    }
     }
 
     /// <summary>
@@ -406,6 +415,7 @@ public class MySocialManager : MonoBehaviour
 			    if (gift.itemData.Split('~')[0] == Send_Life)
 			    {
 				    CurrentUser.main[ItemID.life] += 1;
+			    ItemCounter.RefreshAll();
 			    }
 			    ConsumeGiftItem(gift);
 			    gift.DestroySelf();
@@ -605,6 +615,13 @@ public class MySocialManager : MonoBehaviour
 
     public void SendGiftBtn()
     {
+	    if (IsProcessing) return;
+	    var lastSlots = lSendslot.Where(x => x.IsChecked).ToList();
+	    if (lastSlots.Count <= 0) return;
+
+	    StartCoroutine(ISendMessage(Send_Life, lastSlots.Select(x => x.targetFID).ToList()));
+	    lastSlots.ForEach(x => x.IsChecked = false);
+	    UpdateSendSlotCheckCount();
     }
 
     public void SendMessageRequestBtn()
@@ -644,7 +661,8 @@ public class MySocialManager : MonoBehaviour
 	    }
 	    // One send per item type, so each ISendMessage carries one data string and all friends who
 	    // asked for it.
-	    var lGroups = lastSlots.GroupBy(x => x.itemData, (k, group) => new
+	    // A request is answered with the gift it asks for: Request_Life with Send_Life.
+	    var lGroups = lastSlots.GroupBy(x => x.itemData.Replace("Request_", "Send_"), (k, group) => new
 	    {
 		    Key   = k,
 		    fromIDs = group.Select(f => f.fromId)
@@ -688,6 +706,12 @@ public class MySocialManager : MonoBehaviour
     {
 	    if (IsProcessing)   return;
 	    StartCoroutine(ISendMessage(item, new List<string>{fID}));
+    }
+
+    public void GetGiftBtn()
+    {
+	    if (IsProcessing) return;
+	    StartCoroutine(IGetGift());
     }
 
 	//------------------------------------------------------------------------------------------------- 버튼 인터페이스들.    

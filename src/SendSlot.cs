@@ -2,11 +2,13 @@
 // sent to the friend once their daily limit has passed.
 using System.Linq;
 using UnityEngine;
+using UnityEngine.UI;
 using Yurowm.GameCore;
 
 public class SendSlot : MonoBehaviour
 {
     [SerializeField] GameObject checkbox;
+    public Text avataName;
     [HideInInspector] public string targetFID;
 
     public bool isReady => MessageSlot.IsSendReady(targetFID);

@@ -1,8 +1,13 @@
 // Stand-in for the Facebook SDK for Unity (Facebook.Unity), which can't be reached here: Init works,
 // log-in comes back cancelled (the player stays a guest), Graph API calls and app requests answer with
-// an error. Callbacks run at once, inside the call. The player's setting (GAME_FACEBOOK) or a test may
+// an error, unless FB.RepliesFile names a replies file: plain JSON { "<query's path>": <reply> }, where
+// the path is the query without its "?..." part (/me/friends, or a request's id for its DELETE). A path
+// missing from the file answers with the error; with the file, an app request of a signed-in player is
+// sent. Callbacks run at once, inside the call. The player's setting (GAME_FACEBOOK) or a test may
 // sign the player in (signedIn): then the player is logged in from the start.
 using System.Collections.Generic;
+using System.IO;
+using Newtonsoft.Json.Linq;
 using UnityEngine;
 
 namespace Facebook.Unity {
@@ -33,6 +38,8 @@ namespace Facebook.Unity {
 
         public static bool IsInitialized { get; private set; }
         public static bool signedIn;
+        // Path of the replies file: the player sets it from its settings (GAME_FACEBOOK_REPLIES).
+        public static string RepliesFile;
 
         public static bool IsLoggedIn { get { return signedIn; } }
 
@@ -49,15 +56,32 @@ namespace Facebook.Unity {
         public static void LogOut() { }
 
         public static void API(string query, HttpMethod method, FacebookDelegate<IGraphResult> callback = null, IDictionary<string, string> formData = null) {
-            Debug.Log("Facebook API " + method + " " + query + ": " + unreachable);
-            if (callback != null) callback(new Result { Error = unreachable, RawResult = "" });
+            JObject replies = ReadReplies();
+            JToken reply = null;
+            if (replies == null || !replies.TryGetValue(query.Split('?')[0], out reply)) {
+                Debug.Log("Facebook API " + method + " " + query + ": " + unreachable);
+                if (callback != null) callback(new Result { Error = unreachable, RawResult = "" });
+                return;
+            }
+            Debug.Log("Facebook API " + method + " " + query);
+            if (callback != null) callback(new Result { RawResult = reply.ToString() });
         }
 
         public static void AppRequest(string message, IEnumerable<string> to = null, IEnumerable<object> filters = null,
             IEnumerable<string> excludeIds = null, int? maxRecipients = null, string data = "", string title = "",
             FacebookDelegate<IAppRequestResult> callback = null) {
-            Debug.Log("Facebook app request \"" + title + "\": " + unreachable);
-            if (callback != null) callback(new Result { Error = unreachable, RawResult = "" });
+            if (!signedIn || ReadReplies() == null) {
+                Debug.Log("Facebook app request \"" + title + "\": " + unreachable);
+                if (callback != null) callback(new Result { Error = unreachable, RawResult = "" });
+                return;
+            }
+            Debug.Log("Facebook app request \"" + title + "\" data=" + data + " to=" + string.Join(",", to ?? new string[0]));
+            if (callback != null) callback(new Result { RawResult = new JObject { ["to"] = new JArray(to ?? new string[0]) }.ToString() });
+        }
+
+        // The file is read at each call, so a new reply takes effect at once.
+        static JObject ReadReplies() {
+            return string.IsNullOrEmpty(RepliesFile) || !File.Exists(RepliesFile) ? null : JObject.Parse(File.ReadAllText(RepliesFile));
         }
     }
 }
