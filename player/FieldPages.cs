@@ -98,11 +98,6 @@ namespace Player {
             Text score = Builder.Make<Text>(field.transform, "score");
             score.gameObject.AddComponent<ScoreCounter>();
             Builder.Make<Image>(field.transform, "scoreBar").gameObject.AddComponent<ScoreBar>();
-            foreach (StarType star in new[] { StarType.First, StarType.Second, StarType.Third }) {
-                Image image = Builder.Make<Image>(field.transform, "star" + (int) star);
-                image.sprite = Resources.Load<Sprite>("star");
-                image.gameObject.AddComponent<StarImageActivator>().starType = star;
-            }
             Button pause = Builder.Make<Button>(field.transform, "pauseBtn");
             pause.gameObject.AddComponent<AndroidBackButton>();
             Builder.Make<TopPanelBGDisplayer>(field.transform, "topBar", "swapModeBG", TopBarPrefab("swapTopBar"),
@@ -137,6 +132,12 @@ namespace Player {
             GameScene.Page(ui, "Store", store);
 
             CPanel pausePage = GameScene.Panel<CPanel>(ui, pages, "Pause", false);
+            // The stars that the session has reached: an activator reads the score as its page opens.
+            foreach (StarType star in new[] { StarType.First, StarType.Second, StarType.Third }) {
+                Image image = Builder.Make<Image>(pausePage.transform, "star" + (int) star);
+                image.sprite = Resources.Load<Sprite>("star");
+                image.gameObject.AddComponent<StarImageActivator>().starType = star;
+            }
             // The pause page opens only while the rule waits for the player (not during the leftover-moves bonus).
             pause.onClick.AddListener(() => { if (SessionInfo.current.rule.GetMode() == PlayingMode.Wait) ui.ShowPage("Pause"); });
             GameScene.BackButton(pausePage.transform, "continueBtn", true, null);

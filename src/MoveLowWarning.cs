@@ -36,6 +36,7 @@ public class MoveLowWarning : MonoBehaviour
         StopAllCoroutines();
         isWarning = false;
         moveBg.DOKill();
+        moveBg.color = Color.white;
     }
 
     IEnumerator IChangeColor()

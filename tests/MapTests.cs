@@ -33,11 +33,12 @@ public class MapTests {
     [Fact]
     public void EpisodeNodeMovesTheCursorAndOpensThePopupAndTheBackgroundFollows() {
         using (Run run = new Run()) {
-            var screens = run.Play(ToMap("tap Node2", "wait 1", "screen", "tap Node1", "wait 1", "screen"));
-            Assert.Contains("page LevelList", screens[0]);
-            Assert.Contains("page LevelSelectedPopup", screens[1]);
-            Assert.Contains("rule: \"Tap groups of two or more\"", screens[1]);
-            Assert.Contains("background: [meadow]", screens[1]);
+            // The map opens with the background of the level under the cursor.
+            var screens = run.Play(ToMap("screen", "tap Node2", "wait 1", "screen", "tap Node1", "wait 1", "screen"));
+            Assert.Contains("background: [meadow]", screens[0]);
+            Assert.Contains("page LevelList", screens[1]);
+            Assert.Contains("page LevelSelectedPopup", screens[2]);
+            Assert.Contains("rule: \"Tap groups of two or more\"", screens[2]);
 
             run.SetBestScores("ClickMode", 100, 100);
             screens = run.Play(ToMap("tap Node3", "wait 1", "screen"));
@@ -80,6 +81,7 @@ public class MapTests {
             Assert.Contains("levelNumber2: \"1\"", MapPart(screens[0]));
             Assert.Contains("levelNumber2: \"3\"", MapPart(screens[1]));
             Assert.Contains("SwapModeBtn: [button]\n        selected", screens[1]);
+            Assert.Contains("background: [meadow]", screens[1]);
             // Back on the map goes to the launch menu, not to the page that the switch passed.
             Assert.Contains("page LaunchMenu", screens[2]);
 

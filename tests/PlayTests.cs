@@ -56,9 +56,13 @@ public class PlayTests {
             // scores as one of the first pair).
             var five = after.cells.Keys.First(k => after.GroupAt(k).Count == 5);
             run.Forget();
-            string big = run.Play(toLevel1.Concat(new[] { group, "wait 2", "tap Slot_" + five.x + "_" + five.y, "wait 2", "screen" }).ToArray()).Last();
+            var bigs = run.Play(toLevel1.Concat(new[] { group, "wait 2", "tap Slot_" + five.x + "_" + five.y, "wait 2", "screen",
+                "tap pauseBtn", "wait 1", "screen" }).ToArray());
+            string big = bigs[0];
             Assert.Contains("caption: \"Great!\n<size=60%>+100</size>\"", big);
             Assert.Equal(after.score + 5 * after.score / 2 + 100, new Board(big).score);
+            // Past the first star's 200 points, the pause page shows the first star.
+            Assert.Contains("Pause\n      star1: [star]\n      continueBtn", bigs[1]);
         }
     }
 
@@ -119,7 +123,8 @@ public class PlayTests {
             List<string> taps = RunOutOfMoves(run);
             run.Forget();
             run.SetBestScores("ClickMode", 600);
-            var screens = run.Play(toLevel2.Concat(taps).Concat(new[] { "tap cancelBtn", "wait 3", "screen", "key escape", "wait 3", "screen" }).ToArray());
+            var screens = run.Play(toLevel2.Concat(taps).Concat(new[] { "tap cancelBtn", "wait 3", "screen", "key escape", "wait 3", "screen",
+                "tap 2", "wait 1", "tap playBtn", "wait 2", "screen" }).ToArray());
             Assert.Contains("page YouLose", screens[0]);
             Assert.Equal(0, new Board(screens[0]).moves);
             Assert.Contains("retryBtn: [button]", screens[0]);
@@ -128,6 +133,8 @@ public class PlayTests {
             // The failed level burns a life, once: the back key leaves it to the map as close does.
             Assert.Contains("page LevelList", screens[1]);
             Assert.Contains("lifeCount: \"4\"", screens[1]);
+            // The next level's move counter starts plain, though the flash was left mid-colour.
+            Assert.Contains("moveBg: [image]", screens[2]);
         }
     }
 
