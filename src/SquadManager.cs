@@ -81,6 +81,7 @@ public class SquadManager : MyLeagueBase
 		base.Start();
 		StartCoroutine(IRequestLeagueInfo());
 		MonoBehaviourAssistant<SessionAssistant>.main.MyStartSession += MyStartSession;	
+		UIAssistant.onShowPage += OnPage;
 	}
 		
 	void MyStartSession()
@@ -233,7 +234,7 @@ public class SquadManager : MyLeagueBase
 	{
 		// The join prompt shows only on the first level-list page after loading, because the flag
 		// is cleared on any page.
-		if (p.name == "levelList" && isRequireJoinTeam)
+		if (p.name == "LevelList" && isRequireJoinTeam)
 			UIAssistant.main.ShowPage("SelectSquadTeam");
 
 		isRequireJoinTeam = false;

@@ -9,7 +9,8 @@ using Xunit;
 public class EventModeTests {
     // The leagues as "GetLeagueInfo" gives them, begun an hour ago for a week: the league division
     // on its three built-in levels in division 2 of the gold league, the treasure hunt on its two,
-    // and the squad with no team yet; a start message, and the saves that the server takes.
+    // and the squad with the player in the red team; a start message, and the saves that the server
+    // takes.
     static string Leagues(string more = "{}") {
         string period = "\"mapVersion\": 1, \"periodDay\": 7, \"isActiveState\": true, \"startTime\": "
             + DateTimeOffset.UtcNow.AddHours(-1).ToUnixTimeMilliseconds();
@@ -17,7 +18,7 @@ public class EventModeTests {
   ""LeagueDivision"": { " + period + @", ""orderLevelNumber"": [1, 2, 3], ""levelScores"": ""[]"", ""division"": 2, ""league"": ""gold"",
     ""rewardIndex"": 0, ""levelReachRewardStatus"": ""[]"" },
   ""TreasureHunter"": { " + period + @", ""orderLevelNumber"": [1, 2], ""levelScores"": ""[]"", ""lCompleteLevel"": ""[]"" },
-  ""Squad"": { " + period + @", ""orderLevelNumber"": [], ""levelScores"": ""[]"", ""MyTeam"": ""Non"", ""score"": 0, ""division"": 1 } },
+  ""Squad"": { " + period + @", ""orderLevelNumber"": [], ""levelScores"": ""[]"", ""MyTeam"": ""RedTeam"", ""score"": 0, ""division"": 1 } },
   ""Ev_Check_Leaderboard_Exist"": {}, ""LeagueEndGame"": {}, ""SaveLeagueData"": {},
   ""ScriptMessage"": [ { ""extCode"": ""LeagueDivisionStart"", ""data"": { ""identifiy"": ""gold"", ""mssage"": ""The gold league has begun"", ""lcontent"": [] } } ] }");
         replies.Merge(JObject.Parse(more), new JsonMergeSettings { MergeArrayHandling = MergeArrayHandling.Replace });
@@ -148,8 +149,9 @@ public class EventModeTests {
 
     [Fact]
     public void ChosenTeamIsJoinedAndShownAndAWonSquadLevelSendsItsMatchedTeamColourPieces() {
-        string more = @"{ ""JoinSquadTeam"": { ""division"": 1 }, ""LB_Squad.LAST-division.1"": [ { ""rank"": 1, ""teamName"": ""RedTeam"", ""SUM-score"": 40 } ] }";
-        string[] start = Then(toMap, "tap SquadBtn", "wait 1", "tap RedTeam", "tap submitBtn", "wait 2", "screen", "tap SquadBtn", "wait 2",
+        string more = @"{ ""GetLeagueInfo"": { ""Squad"": { ""MyTeam"": ""Non"" } }, ""JoinSquadTeam"": { ""division"": 1 }, ""LB_Squad.LAST-division.1"": [ { ""rank"": 1, ""teamName"": ""RedTeam"", ""SUM-score"": 40 } ] }";
+        // A player with no team is asked to pick one on the first map.
+        string[] start = Then(toMap, "screen", "tap RedTeam", "tap submitBtn", "wait 2", "screen", "tap SquadBtn", "wait 2",
             "tap startBtn", "wait 1", "tap playBtn", "wait 2");
         using (Run run = Online()) {
             // A seed whose squad level has red chips.
@@ -158,16 +160,17 @@ public class EventModeTests {
             List<string> taps = new List<string>();
             int red = 0;
             List<string> screens;
-            while ((screens = Fresh(run, Leagues(more), Then(Then(start, taps.ToArray()), "screen")))[1].Contains("page Field")) {
-                Board board = new Board(screens[1]);
+            while ((screens = Fresh(run, Leagues(more), Then(Then(start, taps.ToArray()), "screen")))[2].Contains("page Field")) {
+                Board board = new Board(screens[2]);
                 string tap = board.Group("R") ?? board.Group();
                 string[] p = tap.Substring(9).Split('_');
                 if (board.cells[(int.Parse(p[0]), int.Parse(p[1]))] == "R") red += board.GroupAt((int.Parse(p[0]), int.Parse(p[1]))).Count;
                 taps.AddRange(new[] { tap, "wait 2" });
             }
             Assert.Contains("JoinSquadTeam MyTeam=RedTeam", run.log);
-            Assert.Contains("teamIcon\n          myTeamIcon: [RedTeam]", screens[0]);
-            Assert.Contains("page YouWin", screens[1]);
+            Assert.Contains("page SelectSquadTeam", screens[0]);
+            Assert.Contains("teamIcon\n          myTeamIcon: [RedTeam]", screens[1]);
+            Assert.Contains("page YouWin", screens[2]);
             Assert.True(red > 0);
             Assert.Contains("LeagueEndGame LeagueName=Squad Data={\"score\":" + red + "}", run.log);
         }

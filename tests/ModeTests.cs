@@ -82,10 +82,15 @@ public class ModeTests {
     public void TestLevelSettingStartsTheLevelAndTheBotPlaysIt() {
         using (Run run = NewRun()) {
             run.settings["GAME_TEST_LEVEL"] = "SwapMode 1 ai";
-            var screens = run.Play("tap confirmBtn", "wait 2", "screen", "tap answer0", "wait 15", "screen");
+            var screens = run.Play("tap confirmBtn", "wait 2", "screen", "tap answer0", "wait 15", "screen",
+                "tap nextBtn", "wait 4", "tap playBtn", "wait 2", "screen", "tap answer0", "wait 3", "screen");
             Assert.Contains("QuestionWindow", screens[0]);
             Assert.Contains("page YouWin", screens[1]);
             Assert.DoesNotContain("MovesMade, 0", run.log);
+            // The bot plays the next level too.
+            Assert.Contains("Level Started Level=2", run.log);
+            Assert.Contains("QuestionWindow", screens[2]);
+            Assert.InRange(new Board(screens[3]).moves, 0, 11);
         }
     }
 }

@@ -108,9 +108,12 @@ public class MissionTests {
         try {
             string menu = Start(Path.Combine(data, "replies.json"), "tap confirmBtn", "wait 1", "tap justPlayBtn", "wait 1", "tap DailyMissionBtn", "wait 2");
             string field = Do("tap startBtn", "wait 2");
-            for (int i = 0; i < 3; i++) Do(new Board(Player.Screen.Describe()).Group(), "wait 2");
+            string played = Do(new Board(Player.Screen.Describe()).Group(), "wait 2");
+            int first = DailyMissionGoal.count;
+            for (int i = 1; i < 3; i++) Do(new Board(Player.Screen.Describe()).Group(), "wait 2");
             string won = Do("wait 5");
             int score = DailyMissionGoal.count;
+            string log = Debug.output.ToString();
             string back = Do("tap nextBtn", "wait 4");
             int daily = DailyMissionManager.main.dailyScore, weekly = DailyMissionManager.main.weeklyScore;
             Do("tap getBtn", "wait 2", "tap getBtn", "wait 2", "tap getBtn", "wait 2");
@@ -125,6 +128,9 @@ public class MissionTests {
             // The moves spent end the mission on the win page, its stars from the count (5, 10, 20).
             int stars = new[] { 5, 10, 20 }.Count(s => score >= s);
             Assert.Contains("page YouWin", won);
+            // The score bar and the logged stars follow the count too, not the points.
+            Assert.Contains("scoreBar: [image" + (first < 20 ? " " + first * 5 + "%" : "") + "]", played);
+            Assert.Matches("Level Complete Level=1, .* Stars=" + stars + ",", log);
             Assert.DoesNotContain("NoMoreMoveWindow", won);
             Assert.Equal(stars, Regex.Matches(won, "star\\d: \\[star\\]").Count);
             Assert.InRange(stars, 1, 3);

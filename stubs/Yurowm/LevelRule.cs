@@ -60,13 +60,17 @@ namespace Yurowm.GameCore {
         IEnumerator Logic() {
             session.isPlaying = true;
             SetMode(PlayingMode.PreLevel);
+            // The session sets up on the next frame, once whoever started it has set up
+            // (LevelAssistant's test level hands the level to the bot after StartSession); the
+            // listeners added till then stay after the session.
+            yield return null;
+            Project.KeepListeners();
             FieldAssistant.main.CreateField(session);
             session.CreateGoals();
             EmitHelpers();
             InitializeReactions();
             UIAssistant.main.ShowPage("Field");
-            // The level starts on the next frame, once whoever started the session has set up
-            // (LevelAssistant's test level hands the level to the bot after StartSession).
+            // The level starts on the next frame.
             yield return null;
             Project.onMySessionStart.Invoke();
             Project.onLevelStart.Invoke();

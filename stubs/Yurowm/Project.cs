@@ -1,5 +1,9 @@
 // Replacement for the match-3 framework's Project: the scene's settings (version, version URL,
 // daily quest hour, slot offset) and the static events that the scripts listen to and raise.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.Events;
 
@@ -30,16 +34,30 @@ namespace Yurowm.GameCore {
         public static Event<PlayingMode> onPlayingModeChanged = new Event<PlayingMode>();
         public static Event<HitContext> onHitSolution = new Event<HitContext>();
 
-        // Drops every listener of a session, after telling those that want to know first.
+        // The listeners there when the last session began to set up: added outside it, they stay
+        // after it.
+        static readonly List<Delegate> kept = new List<Delegate>();
+
+        static IList[] Listeners() {
+            return new IList[] { onMySessionStart.calls, onLevelStart.calls, onLevelEnd.calls, onLevelClose.calls, onMySessionQuit.calls,
+                onStartWaitingNextMove.calls, OnMyShuffle.calls, onMoveCountChange.calls, onScoreChanged.calls, onLevelComplete.calls,
+                onLevelFailed.calls, onStackCountChanged.calls, onMyPreClearDelegates.calls, onSlotContentPrepareToDestroy.calls,
+                onPlayingModeChanged.calls, onHitSolution.calls };
+        }
+
+        // A session begins to set up: the listeners there now stay after it (LevelAssistant's bot).
+        public static void KeepListeners() {
+            kept.Clear();
+            foreach (IList calls in Listeners()) kept.AddRange(calls.Cast<Delegate>());
+        }
+
+        // Drops the listeners that a session added (its pieces'), after telling those that want to
+        // know first.
         public static void ClearDelegates() {
             onMyPreClearDelegates.Invoke();
-            foreach (var e in new UnityEventBase<UnityAction>[] { onMySessionStart, onLevelStart, onLevelEnd, onLevelClose, onMySessionQuit,
-                onStartWaitingNextMove, OnMyShuffle, onMoveCountChange, onScoreChanged, onLevelComplete, onLevelFailed, onStackCountChanged,
-                onMyPreClearDelegates })
-                e.RemoveAllListeners();
-            onSlotContentPrepareToDestroy.RemoveAllListeners();
-            onPlayingModeChanged.RemoveAllListeners();
-            onHitSolution.RemoveAllListeners();
+            foreach (IList calls in Listeners())
+                for (int i = calls.Count - 1; i >= 0; i--)
+                    if (!kept.Contains((Delegate) calls[i])) calls.RemoveAt(i);
         }
     }
 }

@@ -101,8 +101,10 @@ namespace Yurowm.GameCore {
             Project.onScoreChanged.Invoke();
         }
 
+        // A daily mission's stars count its goal's pieces, not the points.
         public int GetStarCount() {
             if (design == null) return 0;
+            int score = LevelAssistant.curMode == LevelAssistant.MyLevelMode.DailyMission ? DailyMissionGoal.count : this.score;
             if (score >= design.thirdStarScore && design.thirdStarScore > 0) return 3;
             if (score >= design.secondStarScore && design.secondStarScore > 0) return 2;
             if (score >= design.firstStarScore && design.firstStarScore > 0) return 1;

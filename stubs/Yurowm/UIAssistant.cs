@@ -1,6 +1,7 @@
 // Replacement for the match-3 framework's UIAssistant: pages are named sets of panels. Showing a
 // page shows its panels and hides the others (frozen ones stay as they are), then tells the page's
-// panels with an OnShowPage(name) message; the shown pages are remembered for ShowPreviousPage.
+// panels with an OnShowPage(name) message, and onShowPage's listeners; the shown pages are
+// remembered for ShowPreviousPage.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -15,6 +16,7 @@ namespace Yurowm.GameCore {
 
         public static bool ProtectPreviousPage { get; set; }
         public static Action onScreenResize = delegate { };
+        public static Action<Page> onShowPage = delegate { };
 
         public List<Page> pages = new List<Page>();
         public List<CPanel> panels = new List<CPanel>();
@@ -52,6 +54,7 @@ namespace Yurowm.GameCore {
                 if (!page.panels.Contains(panel)) panel.SetVisible(false, false);
             foreach (CPanel panel in page.panels) panel.SetVisible(true, false);
             foreach (CPanel panel in page.panels) panel.SendMessage("OnShowPage", page.name);
+            onShowPage(page);
         }
 
         public void SetPanelVisible(string name, bool visible = true, bool immediate = false) {

@@ -22,7 +22,8 @@ namespace UnityEngine.Events {
 
     [Serializable]
     public abstract class UnityEventBase<TAction> where TAction : Delegate {
-        [NonSerialized] readonly List<TAction> calls = new List<TAction>();
+        // The run-time listeners (the framework replacement's Project keeps some past a session).
+        [NonSerialized] internal readonly List<TAction> calls = new List<TAction>();
         [SerializeField] List<PersistentCall> m_PersistentCalls = new List<PersistentCall>();
 
         public void AddListener(TAction call) { calls.Add(call); }
