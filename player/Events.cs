@@ -98,6 +98,7 @@ namespace Player {
 
             CPanel popup = GameScene.Panel<CPanel>(ui, pages, "LeagueLevelSelectedPopup", false);
             Builder.Make<MyCompetitionStartBtn>(popup.transform, "playBtn", "mode", MyCompetitionStartBtn.Mode.Division, "button", null);
+            LevelBoard(popup, content, LevelAssistant.MyLevelMode.LeagueDivision);
             GameScene.BackButton(popup.transform, "closeBtn", true, null);
             GameScene.Page(ui, "LeagueLevelSelectedPopup", menu, popup);
 
@@ -119,6 +120,11 @@ namespace Player {
             // The rewards of a board's place or of a level reached; "ItemViewWindow" shows over any page.
             MyItemViewWindow items = GameScene.Panel<MyItemViewWindow>(ui, pages, "ItemViewWindow", false);
             Builder.Make<Button>(items.transform, "closeBtn").onClick.AddPersistentListener(items.gameObject, "SetActive", false);
+        }
+
+        // The scores of the selected level of a league or treasure hunt.
+        static void LevelBoard(CPanel popup, Content content, LevelAssistant.MyLevelMode mode) {
+            Builder.Make<Leaderboard>(popup.transform, "levelBoard", "lbItem", content.cItems.Find(x => x.name == "LeaderboardItem").GetComponent<LeaderboardItem>(), "levelMode", mode);
         }
 
         // A row of the league's board: the first three places wear a crown.
@@ -150,11 +156,14 @@ namespace Player {
 
             CPanel popup = GameScene.Panel<CPanel>(ui, pages, "TreasureHunterSelectedPopup", false);
             Builder.Make<MyCompetitionStartBtn>(popup.transform, "playBtn", "mode", MyCompetitionStartBtn.Mode.TreasureHunter, "button", null);
+            LevelBoard(popup, content, LevelAssistant.MyLevelMode.TreasureHunter);
             GameScene.BackButton(popup.transform, "closeBtn", true, null);
             GameScene.Page(ui, "TreasureHunterSelectedPopup", menu, popup);
 
             CPanel reward = GameScene.Panel<CPanel>(ui, pages, "TreasureHunterRewardWindow", false);
-            Builder.Make<TreasureHunterRewardWindow>(reward.transform, "window", "item", counter);
+            TreasureHunterRewardWindow window = Builder.Make<TreasureHunterRewardWindow>(reward.transform, "window", "item", counter);
+            // The back key takes the reward.
+            ((Component) Builder.Get(window, "getBtn")).gameObject.AddComponent<AndroidBackButton>();
             GameScene.Page(ui, "TreasureHunterRewardWindow", menu, reward);
 
             CPanel info = GameScene.Panel<CPanel>(ui, pages, "TreasureHunterInfoPopup", false);
@@ -169,11 +178,14 @@ namespace Player {
 
             SelectSquadTeamWindow select = GameScene.Panel<SelectSquadTeamWindow>(ui, pages, "SelectSquadTeam", false);
             List<ToggleInfo> toggles = new List<ToggleInfo>();
+            ToggleGroup group = select.gameObject.AddComponent<ToggleGroup>();
             foreach (SpriteInfo team in teams) {
                 Toggle toggle = Builder.Make<Toggle>(select.transform, team.color + "Team");
+                toggle.group = group;
                 toggle.gameObject.AddComponent<Image>().sprite = team.sprite;
                 toggles.Add(new ToggleInfo { toggle = toggle, teamColor = team.color + "Team" });
             }
+            toggles[0].toggle.isOn = true;
             Builder.Set(select, "ltoogleInfo", toggles);
             GameScene.Page(ui, "SelectSquadTeam", levelList, select.GetComponent<CPanel>());
 

@@ -22,7 +22,30 @@ public class InviteFriendSlot : MonoBehaviour
         {
             _isChecked = value;
             checkbox.SetActive(_isChecked);
+            // MyFBFuction's invite goes to the friends whose rows are ticked.
+            if (MyFBFuction.main)
+                MyFBFuction.main.CheckInviteSlot(this);
         }
+    }
+
+    void Start()
+    {
+        if (MyFBFuction.main)
+            MyFBFuction.main.OnChangeAllCheckBox += OnAllCheck;
+    }
+
+    void OnDestroy()
+    {
+        if (MyFBFuction.main)
+            MyFBFuction.main.OnChangeAllCheckBox -= OnAllCheck;
+    }
+
+    // MyFBFuction's check-all toggle ticks every row.
+    void OnAllCheck(bool b)
+    {
+        IsChecked = b;
+        if (MySocialManager.main)
+            MySocialManager.main.UpdateRequestInviteCount();
     }
 
     public void CheckClick()
@@ -31,8 +54,6 @@ public class InviteFriendSlot : MonoBehaviour
         IsChecked = !IsChecked && CanCheck();
         if (MySocialManager.main)
             MySocialManager.main.UpdateRequestInviteCount();
-        if (MyFBFuction.main)
-            MyFBFuction.main.CheckInviteSlot(this);
     }
 
     bool CanCheck()

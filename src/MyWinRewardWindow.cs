@@ -63,6 +63,7 @@ public class MyWinRewardWindow : MonoBehaviour {
             CurrentUser.main[ItemID.coin] += MyWinRewardManager.main.rewardcoin;
             MyWinRewardManager.main.rewardcoin = 0;
             Online.main.Save();
+            ItemCounter.RefreshAll();
         }
     }
 

@@ -108,15 +108,20 @@ public class EventModeTests {
   { ""rank"": 3, ""userName"": ""Cy"", ""userId"": ""u3"", ""externalIds"": {}, ""score"": 300 },
   { ""rank"": 4, ""userName"": ""Di"", ""userId"": ""u4"", ""externalIds"": {}, ""score"": 100 } ],
   ""ScriptMessage"": [ { ""extCode"": ""LeagueDivisionReward"", ""data"": { ""identifiy"": ""gold"", ""mssage"": ""You came third"",
-    ""lcontent"": [ { ""itemName"": ""rank"", ""itemCount"": 3 } ] } } ] }";
+    ""lcontent"": [ { ""itemName"": ""rank"", ""itemCount"": 3 } ] } } ],
+  ""GetLeagueInfo"": { ""LeagueDivision"": { ""levelScores"": ""{\""1\"": 280}"" } },
+  ""LB_LeagueLevel.division.2.league.gold.level.1"": [ { ""rank"": 1, ""userName"": ""Eve"", ""userId"": ""u5"", ""externalIds"": {}, ""score"": 320 } ] }";
         using (Run run = Online()) {
-            var screens = Fresh(run, Leagues(more), Then(toMap, "screen", "tap actionBtn", "wait 1", "tap LeagueDivisionBtn", "wait 3", "screen"));
+            var screens = Fresh(run, Leagues(more), Then(toMap, "screen", "tap actionBtn", "wait 1", "tap LeagueDivisionBtn", "wait 3", "screen",
+                "tap closeBtn", "wait 1", "tap level1", "wait 2", "screen"));
             Assert.Contains("icon: [coin]\n            countLbl: \"100\"\n        messageLbl: \"You came third\"", screens[0]);
             Assert.Equal(100, (int) run.Profile()["items"]["coin"]);
             string board = screens[1].Substring(screens[1].IndexOf("board"));
             Assert.Equal(new[] { "Ana", "Bo", "Cy", "Di" }, board.Split("nameLabel: \"").Skip(1).Select(n => n.Substring(0, n.IndexOf('"'))));
             Assert.Contains("nameLabel: \"Bo\"\n          itemViewBtn: [button]\n          bgImage: [image tinted]\n          crown2", board);
             Assert.Contains("placeLabel: \"4\"", board);
+            // A level's popup lists that level's scores.
+            Assert.Contains("levelBoard\n        LeaderboardItem\n          placeLabel: \"1\"\n          avatar\n            image: [image]\n          nameLabel: \"Eve\"", screens[2]);
         }
     }
 
@@ -128,7 +133,7 @@ public class EventModeTests {
             string[] played = Then(toTreasure, "tap playBtn", "wait 2", "tap pauseBtn", "wait 1", "tap quitBtn", "wait 3", "screen",
                 "tap treasure1", "wait 1", "tap playBtn", "wait 2");
             string group = new Board(Fresh(run, Leagues(), Then(played, "screen"), 110)[1]).Group();
-            var screens = Fresh(run, Leagues(), Then(played, group, "wait 5", "tap closeBtn", "wait 4", "screen", "tap getBtn", "wait 3",
+            var screens = Fresh(run, Leagues(), Then(played, group, "wait 5", "tap closeBtn", "wait 4", "screen", "key escape", "wait 3",
                 "tap treasure1", "wait 1", "screen"), 110);
             Assert.Contains("coins: \"60\"", screens[0]);
             Assert.Contains("page TreasureHunterRewardWindow", screens[1]);
@@ -151,7 +156,7 @@ public class EventModeTests {
     public void ChosenTeamIsJoinedAndShownAndAWonSquadLevelSendsItsMatchedTeamColourPieces() {
         string more = @"{ ""GetLeagueInfo"": { ""Squad"": { ""MyTeam"": ""Non"" } }, ""JoinSquadTeam"": { ""division"": 1 }, ""LB_Squad.LAST-division.1"": [ { ""rank"": 1, ""teamName"": ""RedTeam"", ""SUM-score"": 40 } ] }";
         // A player with no team is asked to pick one on the first map.
-        string[] start = Then(toMap, "screen", "tap RedTeam", "tap submitBtn", "wait 2", "screen", "tap SquadBtn", "wait 2",
+        string[] start = Then(toMap, "screen", "tap BlueTeam", "tap RedTeam", "screen", "tap submitBtn", "wait 2", "screen", "tap SquadBtn", "wait 2",
             "tap startBtn", "wait 1", "tap playBtn", "wait 2");
         using (Run run = Online()) {
             // A seed whose squad level has red chips.
@@ -160,8 +165,8 @@ public class EventModeTests {
             List<string> taps = new List<string>();
             int red = 0;
             List<string> screens;
-            while ((screens = Fresh(run, Leagues(more), Then(Then(start, taps.ToArray()), "screen")))[2].Contains("page Field")) {
-                Board board = new Board(screens[2]);
+            while ((screens = Fresh(run, Leagues(more), Then(Then(start, taps.ToArray()), "screen")))[3].Contains("page Field")) {
+                Board board = new Board(screens[3]);
                 string tap = board.Group("R") ?? board.Group();
                 string[] p = tap.Substring(9).Split('_');
                 if (board.cells[(int.Parse(p[0]), int.Parse(p[1]))] == "R") red += board.GroupAt((int.Parse(p[0]), int.Parse(p[1]))).Count;
@@ -169,8 +174,11 @@ public class EventModeTests {
             }
             Assert.Contains("JoinSquadTeam MyTeam=RedTeam", run.log);
             Assert.Contains("page SelectSquadTeam", screens[0]);
-            Assert.Contains("teamIcon\n          myTeamIcon: [RedTeam]", screens[1]);
-            Assert.Contains("page YouWin", screens[2]);
+            // The first team shows picked; the team picked last is the only one on.
+            Assert.Contains("RedTeam: [toggle, on]", screens[0]);
+            Assert.Contains("BlueTeam: [toggle, off]", screens[1]);
+            Assert.Contains("teamIcon\n          myTeamIcon: [RedTeam]", screens[2]);
+            Assert.Contains("page YouWin", screens[3]);
             Assert.True(red > 0);
             Assert.Contains("LeagueEndGame LeagueName=Squad Data={\"score\":" + red + "}", run.log);
         }

@@ -89,8 +89,10 @@ public class PlayTests {
 
             // Left before its coins fly, the win still pays them, once.
             run.Forget();
-            Assert.Contains("page YouWin", run.Play(toLevel1.Concat(taps).Concat(new[] { "wait 1", "screen", "key escape", "wait 5" }).ToArray())[0]);
+            screens = run.Play(toLevel1.Concat(taps).Concat(new[] { "wait 1", "screen", "key escape", "wait 5", "screen" }).ToArray());
+            Assert.Contains("page YouWin", screens[0]);
             Assert.Equal(200, (int) run.Profile()["items"]["coin"]);
+            Assert.Contains("coinCount: \"200\"", screens[1]);
         }
     }
 

@@ -61,17 +61,18 @@ public class SettingsTests {
     public void FacebooksFriendsAreAskedAnsweredAndTheirGiftTaken() {
         using (Run run = new Run()) {
             run.settings["GAME_FACEBOOK"] = "signed-in";
-            // The replies lack the invitable friends: that query ends in Facebook's error.
             Directory.CreateDirectory(run.data);
             File.WriteAllText(run.settings["GAME_FACEBOOK_REPLIES"] = Path.Combine(run.data, "facebook.json"), @"{
                 ""/me/friends"": { ""data"": [ { ""id"": ""11"", ""first_name"": ""Anna"" } ] },
+                ""/me/invitable_friends"": { ""data"": [ { ""id"": ""21"", ""first_name"": ""Cleo"", ""picture"": { ""data"": { ""url"": ""http://localhost:9/c.jpg?oh=0123456789"" } } } ] },
                 ""/me/apprequests"": { ""data"": [ { ""id"": ""31"", ""from"": { ""id"": ""11"", ""first_name"": ""Anna"" }, ""data"": ""Request_Life"" },
                     { ""id"": ""32"", ""from"": { ""id"": ""12"", ""first_name"": ""Ben"" }, ""data"": ""Send_Life"" } ] },
                 ""32"": { ""success"": true } }");
-            var screens = run.Play(toMap.Concat(new[] { "tap inviteBtn", "wait 1", "screen", "tap requestTab", "wait 1", "tap Anna", "tap sendRequestBtn", "wait 1",
+            var screens = run.Play(toMap.Concat(new[] { "tap inviteBtn", "wait 1", "screen", "tap allCheckInviteBtn", "tap sendInviteBtn", "wait 1", "tap requestTab", "wait 1", "tap Anna", "tap sendRequestBtn", "wait 1",
                 "tap messageTab", "wait 1", "screen", "tap Anna", "tap sendMessageRequestBtn", "wait 1", "tap getGiftBtn", "wait 1", "screen" }).ToArray());
             Assert.Contains("page SocialWindow", screens[0]);
-            Assert.Contains("GetFriendList  ~~~~~~~~~~~~~~  Error    Facebook can't be reached", run.log);
+            // The invite goes to the rows that the window's tick-all ticked.
+            Assert.Contains("Facebook app request \"Play with me\" data= to=21", run.log);
             // A ticked friend is asked for a life, a friend's request is answered with a life, and a friend's life is taken.
             Assert.Contains("Facebook app request \"Lives, please\" data=Request_Life to=11", run.log);
             Assert.Contains("avataName: \"Ben\"\n          message: \"Here is a life for you!\"", screens[1]);
