@@ -56,6 +56,8 @@ public class EpisodeInfoScrollview : MonoBehaviour, IEnhancedScrollerDelegate
     private void OnDisable()
     {
         enhancedScroller.ClearAll();
+        // A jump cut short by leaving the page never calls back.
+        isLoading = false;
     }
 
     void DelayCall()

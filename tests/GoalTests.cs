@@ -27,6 +27,14 @@ public class GoalTests {
         Assert.Contains("icon: [image tinted Purple]\n        TargetCounter\n          label: \"1\"\n          icon: [image tinted Orange]", screens[0]);
         Assert.Equal("1 1 1", Counters(screens[1]));
         Assert.Contains("page YouWin", screens[2]);
+
+        // A goal to clear every vertical line bomb counts one made in a move: the ninth drag here makes one.
+        using (Run run = Run.Level("SwapMode 3")) {
+            run.settings["GAME_SEED"] = "1";
+            string[] drags = { "Slot_1_11 Slot_2_11", "Slot_1_11 Slot_2_11", "Slot_1_11 Slot_2_11", "Slot_2_11 Slot_3_11", "Slot_1_2 Slot_2_2",
+                "Slot_0_5 Slot_1_5", "Slot_6_0 Slot_6_1", "Slot_0_3 Slot_0_4", "Slot_3_8 Slot_4_8" };
+            Assert.Equal("2", Counters(run.Replay(drags.SelectMany(d => new[] { "drag " + d, "wait 3" }))));
+        }
     }
 
     [Fact]

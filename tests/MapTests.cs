@@ -50,11 +50,15 @@ public class MapTests {
     [Fact]
     public void EpisodeListJumpsTheMapToAnOpenEpisode() {
         using (Run run = new Run()) {
-            var screens = run.Play(ToMap("drag minimap minimapTop", "wait 1", "tap 3 ~ 3", "wait 1", "screen", "tap 1 ~ 2", "wait 1", "screen"));
+            var screens = run.Play(ToMap("drag minimap minimapTop", "wait 1", "tap 3 ~ 3", "wait 1", "screen", "tap 1 ~ 2", "wait 1", "screen",
+                "drag minimap minimapTop", "wait 1", "tap 1 ~ 2", "tap backBtn", "wait 1", "tap justPlayBtn", "wait 1", "drag minimap minimapTop", "wait 1",
+                "tap 1 ~ 2", "wait 1", "screen"));
             Assert.Contains("bgImage: [locked]", screens[0]);
             Assert.Contains("Coming soon", screens[0]);
             Assert.DoesNotContain("Coming soon", screens[1]);
             Assert.Contains("levelNumber2: \"1\"", screens[1]);
+            // A jump cut short by leaving the map takes no card tap away.
+            Assert.Contains("levelNumber2: \"1\"", screens[2]);
         }
     }
 

@@ -267,6 +267,8 @@ namespace Yurowm.GameCore {
         // fails when the play cannot go on. True when it ended.
         protected IEnumerator EndOfMove(Action<bool> ended) {
             yield return StartCoroutine(WaitForEffects());
+            // The counters follow the board: a piece made in the move may be one that a goal clears.
+            foreach (ILevelGoal goal in session.GetGoals()) goal.ForceUpdateCounters();
             if (IsTargetReached()) {
                 Complete();
                 ended(true);
