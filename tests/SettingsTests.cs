@@ -69,11 +69,12 @@ public class SettingsTests {
                     { ""id"": ""32"", ""from"": { ""id"": ""12"", ""first_name"": ""Ben"" }, ""data"": ""Send_Life"" } ] },
                 ""32"": { ""success"": true } }");
             var screens = run.Play(toMap.Concat(new[] { "tap inviteBtn", "wait 1", "screen", "tap allCheckInviteBtn", "tap sendInviteBtn", "wait 1", "tap requestTab", "wait 1", "tap Anna", "tap sendRequestBtn", "wait 1",
-                "tap messageTab", "wait 1", "screen", "tap Anna", "tap sendMessageRequestBtn", "wait 1", "tap getGiftBtn", "wait 1", "screen" }).ToArray());
+                "tap messageTab", "wait 1", "screen", "tap Anna", "tap sendMessageRequestBtn", "wait 1", "tap getGiftBtn", "wait 1",
+                "tap sendTab", "wait 1", "tap messageTab", "wait 1", "tap getGiftBtn", "wait 1", "screen" }).ToArray());
             Assert.Contains("page SocialWindow", screens[0]);
             // The invite goes to the rows that the window's tick-all ticked.
             Assert.Contains("Facebook app request \"Play with me\" data= to=21", run.log);
-            // A ticked friend is asked for a life, a friend's request is answered with a life, and a friend's life is taken.
+            // A ticked friend is asked for a life, a friend's request is answered with a life, and a friend's life is taken, once.
             Assert.Contains("Facebook app request \"Lives, please\" data=Request_Life to=11", run.log);
             Assert.Contains("avataName: \"Ben\"\n          message: \"Here is a life for you!\"", screens[1]);
             Assert.Contains("Facebook app request \"A life for you\" data=Send_Life to=11", run.log);

@@ -2,11 +2,13 @@
 // log-in comes back cancelled (the player stays a guest), Graph API calls and app requests answer with
 // an error, unless FB.RepliesFile names a replies file: plain JSON { "<query's path>": <reply> }, where
 // the path is the query without its "?..." part (/me/friends, or a request's id for its DELETE). A path
-// missing from the file answers with the error; with the file, an app request of a signed-in player is
-// sent. Callbacks run at once, inside the call. The player's setting (GAME_FACEBOOK) or a test may
-// sign the player in (signedIn): then the player is logged in from the start, until LogOut.
+// missing from the file answers with the error; a request deleted is left out of the lists that follow;
+// with the file, an app request of a signed-in player is sent. Callbacks run at once, inside the call.
+// The player's setting (GAME_FACEBOOK) or a test may sign the player in (signedIn): then the player is
+// logged in from the start, until LogOut.
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
 
@@ -64,8 +66,13 @@ namespace Facebook.Unity {
                 return;
             }
             Debug.Log("Facebook API " + method + " " + query);
+            // A deleted request (a gift taken) is gone from the lists that follow.
+            if (method == HttpMethod.DELETE) deleted.Add(query.Split('?')[0]);
+            if ((reply as JObject)?["data"] is JArray list) foreach (JToken item in list.ToList()) if (deleted.Contains((string) item["id"])) item.Remove();
             if (callback != null) callback(new Result { RawResult = reply.ToString() });
         }
+
+        static readonly HashSet<string> deleted = new HashSet<string>();
 
         public static void AppRequest(string message, IEnumerable<string> to = null, IEnumerable<object> filters = null,
             IEnumerable<string> excludeIds = null, int? maxRecipients = null, string data = "", string title = "",
