@@ -58,7 +58,13 @@ public class MessageSlot : MonoBehaviour
     {
         if (MySocialManager.main)
             MySocialManager.main.ConsumeGiftItem(this);
-        PlayerPrefs.SetString(SendTimeKey + fromId, DateTime.UtcNow.Ticks.ToString());
+        RecordSend(fromId);
+    }
+
+    // A send to the friend: the next one waits for the limit.
+    public static void RecordSend(string friendId)
+    {
+        PlayerPrefs.SetString(SendTimeKey + friendId, DateTime.UtcNow.Ticks.ToString());
         PlayerPrefs.Save();
     }
 

@@ -620,7 +620,7 @@ public class MySocialManager : MonoBehaviour
 	    if (lastSlots.Count <= 0) return;
 
 	    StartCoroutine(ISendMessage(Send_Life, lastSlots.Select(x => x.targetFID).ToList()));
-	    lastSlots.ForEach(x => x.IsChecked = false);
+	    lastSlots.ForEach(x => { MessageSlot.RecordSend(x.targetFID); x.IsChecked = false; });
 	    UpdateSendSlotCheckCount();
     }
 

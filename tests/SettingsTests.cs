@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using Player;
 using SA.Android.GMS.Games;
 using UnityEngine;
@@ -63,19 +64,21 @@ public class SettingsTests {
             run.settings["GAME_FACEBOOK"] = "signed-in";
             Directory.CreateDirectory(run.data);
             File.WriteAllText(run.settings["GAME_FACEBOOK_REPLIES"] = Path.Combine(run.data, "facebook.json"), @"{
-                ""/me/friends"": { ""data"": [ { ""id"": ""11"", ""first_name"": ""Anna"" } ] },
+                ""/me/friends"": { ""data"": [ { ""id"": ""11"", ""first_name"": ""Anna"" }, { ""id"": ""13"", ""first_name"": ""Cy"" } ] },
                 ""/me/invitable_friends"": { ""data"": [ { ""id"": ""21"", ""first_name"": ""Cleo"", ""picture"": { ""data"": { ""url"": ""http://localhost:9/c.jpg?oh=0123456789"" } } } ] },
                 ""/me/apprequests"": { ""data"": [ { ""id"": ""31"", ""from"": { ""id"": ""11"", ""first_name"": ""Anna"" }, ""data"": ""Request_Life"" },
                     { ""id"": ""32"", ""from"": { ""id"": ""12"", ""first_name"": ""Ben"" }, ""data"": ""Send_Life"" } ] },
                 ""32"": { ""success"": true } }");
             var screens = run.Play(toMap.Concat(new[] { "tap inviteBtn", "wait 1", "screen", "tap allCheckInviteBtn", "tap sendInviteBtn", "wait 1", "tap requestTab", "wait 1", "tap Anna", "tap sendRequestBtn", "wait 1",
-                "tap messageTab", "wait 1", "screen", "tap Anna", "tap sendMessageRequestBtn", "wait 1", "tap getGiftBtn", "wait 1",
+                "tap sendTab", "wait 1", "tap Cy", "tap sendGiftBtn", "wait 1", "tap Cy", "tap sendGiftBtn", "wait 1", "tap messageTab", "wait 1", "screen", "tap Anna", "tap sendMessageRequestBtn", "wait 1", "tap getGiftBtn", "wait 1",
                 "tap sendTab", "wait 1", "tap messageTab", "wait 1", "tap getGiftBtn", "wait 1", "screen" }).ToArray());
             Assert.Contains("page SocialWindow", screens[0]);
             // The invite goes to the rows that the window's tick-all ticked.
             Assert.Contains("Facebook app request \"Play with me\" data= to=21", run.log);
-            // A ticked friend is asked for a life, a friend's request is answered with a life, and a friend's life is taken, once.
+            // A ticked friend is asked for a life, another is sent one once a day, a friend's request is answered with a life,
+            // and a friend's life is taken, once.
             Assert.Contains("Facebook app request \"Lives, please\" data=Request_Life to=11", run.log);
+            Assert.Single(Regex.Matches(run.log, "data=Send_Life to=13"));
             Assert.Contains("avataName: \"Ben\"\n          message: \"Here is a life for you!\"", screens[1]);
             Assert.Contains("Facebook app request \"A life for you\" data=Send_Life to=11", run.log);
             Assert.Contains("lifeCount: \"6\"", screens[2]);
