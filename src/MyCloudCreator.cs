@@ -122,6 +122,7 @@ public class MyCloudCreator : IBlock, ISounded, INeedToBeSetup, IMyExceptGravity
         // The list is static, so it must be emptied when a session or level ends or stale creators
         // would carry into the next board.
         all.Clear();
+        isCreatReaction = false;
     }
 
     void OnChipDestroyed(ISlotContent content)

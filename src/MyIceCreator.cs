@@ -53,6 +53,7 @@ public class MyIceCreator : IBlock,ISounded, INeedToBeSetup,IMyExceptGravitySlot
         // Clears the list of every creator at once, not just this one, when the session or level
         // ends.
         all.Clear();
+        isCreatReaction = false;
     }
 
     private void OnChipDestroyed(ISlotContent content)

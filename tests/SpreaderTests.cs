@@ -108,6 +108,12 @@ public class SpreaderTests {
             screen = Move(run, taps, Tap(screen, none, avoid, out _));
             Assert.Equal((2, 2), (Count(screen, "Ice"), Count(screen, "MyCloud")));
             Assert.DoesNotContain("Exception", run.log);
+
+            // A level restarted right after a creation makes one on its first move again.
+            run.Forget();
+            screen = run.Play("tap confirmBtn", "wait 3", "tap Slot_0_6", "wait 5", "tap pauseBtn", "wait 1", "tap restartBtn", "wait 3", "tap playBtn", "wait 3",
+                "tap Slot_2_6", "wait 5", "screen").Last();
+            Assert.Equal((1, 1), (Count(screen, "Ice"), Count(screen, "MyCloud")));
         }
     }
 }
