@@ -31,13 +31,26 @@ public class InviteFriendSlot : MonoBehaviour
     void Start()
     {
         if (MyFBFuction.main)
+        {
             MyFBFuction.main.OnChangeAllCheckBox += OnAllCheck;
+            MyFBFuction.main.OnSendInviteBtn += OnSendInvite;
+        }
     }
 
     void OnDestroy()
     {
         if (MyFBFuction.main)
+        {
             MyFBFuction.main.OnChangeAllCheckBox -= OnAllCheck;
+            MyFBFuction.main.OnSendInviteBtn -= OnSendInvite;
+        }
+    }
+
+    // MyFBFuction has sent its invites: a ticked friend's row goes.
+    void OnSendInvite()
+    {
+        if (IsChecked)
+            Disappear();
     }
 
     // MyFBFuction's check-all toggle ticks every row.

@@ -3,6 +3,7 @@
 // send a day to the same friend.
 using System;
 using System.Linq;
+using Facebook.Unity;
 using UnityEngine;
 using UnityEngine.UI;
 using Yurowm.GameCore;
@@ -53,11 +54,13 @@ public class MessageSlot : MonoBehaviour
         manager.UpdateMessageSlotCheckCount();
     }
 
-    // The message has been answered: it leaves the inbox and the send to its sender is recorded.
+    // The message has been answered: it leaves the inbox (its request is deleted) and the send to its
+    // sender is recorded.
     public void RemoveMessage()
     {
         if (MySocialManager.main)
             MySocialManager.main.ConsumeGiftItem(this);
+        FB.API(requestId, HttpMethod.DELETE);
         RecordSend(fromId);
     }
 

@@ -46,7 +46,7 @@ public class StarImageActivator : MonoBehaviour
 
             // The star shows once the score reaches the threshold, equality included. Example:
             // threshold 1000 and score 1000 light the star.
-            return score <= SessionInfo.current.GetScore();
+            return score <= (LevelAssistant.curMode == LevelAssistant.MyLevelMode.DailyMission ? DailyMissionGoal.count : SessionInfo.current.GetScore());
         }
         else
         {

@@ -110,6 +110,8 @@ public class MissionTests {
             string field = Do("tap startBtn", "wait 2");
             string played = Do(new Board(Player.Screen.Describe()).Group(), "wait 2");
             int first = DailyMissionGoal.count;
+            string paused = Do("tap pauseBtn", "wait 1");
+            Do("tap continueBtn", "wait 1");
             for (int i = 1; i < 3; i++) Do(new Board(Player.Screen.Describe()).Group(), "wait 2");
             string won = Do("wait 5");
             int score = DailyMissionGoal.count;
@@ -128,9 +130,10 @@ public class MissionTests {
             // The moves spent end the mission on the win page, its stars from the count (5, 10, 20).
             int stars = new[] { 5, 10, 20 }.Count(s => score >= s);
             Assert.Contains("page YouWin", won);
-            // The score bar and the logged stars follow the count too, not the points.
+            // The score bar, the pause page's stars and the logged stars follow the count too, not the points.
             Assert.Contains("scoreBar: [image" + (first < 20 ? " " + first * 5 + "%" : "") + "]", played);
             Assert.Matches("Level Complete Level=1, .* Stars=" + stars + ",", log);
+            Assert.Equal(new[] { 5, 10, 20 }.Count(s => first >= s), Regex.Matches(paused, "star\\d: \\[star\\]").Count);
             Assert.DoesNotContain("NoMoreMoveWindow", won);
             Assert.Equal(stars, Regex.Matches(won, "star\\d: \\[star\\]").Count);
             Assert.InRange(stars, 1, 3);

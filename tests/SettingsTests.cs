@@ -68,20 +68,23 @@ public class SettingsTests {
                 ""/me/invitable_friends"": { ""data"": [ { ""id"": ""21"", ""first_name"": ""Cleo"", ""picture"": { ""data"": { ""url"": ""http://localhost:9/c.jpg?oh=0123456789"" } } } ] },
                 ""/me/apprequests"": { ""data"": [ { ""id"": ""31"", ""from"": { ""id"": ""11"", ""first_name"": ""Anna"" }, ""data"": ""Request_Life"" },
                     { ""id"": ""32"", ""from"": { ""id"": ""12"", ""first_name"": ""Ben"" }, ""data"": ""Send_Life"" } ] },
-                ""32"": { ""success"": true } }");
-            var screens = run.Play(toMap.Concat(new[] { "tap inviteBtn", "wait 1", "screen", "tap allCheckInviteBtn", "tap sendInviteBtn", "wait 1", "tap requestTab", "wait 1", "tap Anna", "tap sendRequestBtn", "wait 1",
+                ""31"": { ""success"": true }, ""32"": { ""success"": true } }");
+            var screens = run.Play(toMap.Concat(new[] { "tap inviteBtn", "wait 1", "screen", "tap allCheckInviteBtn", "tap sendInviteBtn", "wait 1", "screen", "tap requestTab", "wait 1", "tap Anna", "tap sendRequestBtn", "wait 1",
                 "tap sendTab", "wait 1", "tap Cy", "tap sendGiftBtn", "wait 1", "tap Cy", "tap sendGiftBtn", "wait 1", "tap messageTab", "wait 1", "screen", "tap Anna", "tap sendMessageRequestBtn", "wait 1", "tap getGiftBtn", "wait 1",
                 "tap sendTab", "wait 1", "tap messageTab", "wait 1", "tap getGiftBtn", "wait 1", "screen" }).ToArray());
             Assert.Contains("page SocialWindow", screens[0]);
             // The invite goes to the rows that the window's tick-all ticked.
             Assert.Contains("Facebook app request \"Play with me\" data= to=21", run.log);
+            Assert.DoesNotContain("InviteFriendSlot", screens[1]);
             // A ticked friend is asked for a life, another is sent one once a day, a friend's request is answered with a life,
             // and a friend's life is taken, once.
             Assert.Contains("Facebook app request \"Lives, please\" data=Request_Life to=11", run.log);
             Assert.Single(Regex.Matches(run.log, "data=Send_Life to=13"));
-            Assert.Contains("avataName: \"Ben\"\n          message: \"Here is a life for you!\"", screens[1]);
+            Assert.Contains("avataName: \"Ben\"\n          message: \"Here is a life for you!\"", screens[2]);
             Assert.Contains("Facebook app request \"A life for you\" data=Send_Life to=11", run.log);
-            Assert.Contains("lifeCount: \"6\"", screens[2]);
+            Assert.Contains("lifeCount: \"6\"", screens[3]);
+            // An answered request is deleted, so it is not listed again.
+            Assert.DoesNotContain("Could you send me a life?", screens[3]);
         }
     }
 

@@ -1,6 +1,6 @@
 // Stand-in for the Facebook SDK for Unity (Facebook.Unity), which can't be reached here: Init works,
 // log-in comes back cancelled (the player stays a guest), Graph API calls and app requests answer with
-// an error, unless FB.RepliesFile names a replies file: plain JSON { "<query's path>": <reply> }, where
+// an error, unless FB.RepliesFile names a replies file and the player is signed in: plain JSON { "<query's path>": <reply> }, where
 // the path is the query without its "?..." part (/me/friends, or a request's id for its DELETE). A path
 // missing from the file answers with the error; a request deleted is left out of the lists that follow;
 // with the file, an app request of a signed-in player is sent. Callbacks run at once, inside the call.
@@ -60,7 +60,7 @@ namespace Facebook.Unity {
         public static void API(string query, HttpMethod method, FacebookDelegate<IGraphResult> callback = null, IDictionary<string, string> formData = null) {
             JObject replies = ReadReplies();
             JToken reply = null;
-            if (replies == null || !replies.TryGetValue(query.Split('?')[0], out reply)) {
+            if (!signedIn || replies == null || !replies.TryGetValue(query.Split('?')[0], out reply)) {
                 Debug.Log("Facebook API " + method + " " + query + ": " + unreachable);
                 if (callback != null) callback(new Result { Error = unreachable, RawResult = "" });
                 return;
