@@ -139,6 +139,14 @@ namespace Player {
         static GameObject Row<T>(string name) where T : Component {
             T row = Builder.Prefab<T>(name);
             row.gameObject.AddComponent<Button>().onClick.AddPersistentListener(row, "CheckClick");
+            // A request row goes at the end of its leaving clip, whose event calls DestroySelf.
+            if (row is RequestSlot) {
+                AnimationClip clip = new AnimationClip { name = "disappear", length = 0.3f };
+                clip.AddEvent(new AnimationEvent { time = 0.3f, functionName = "DestroySelf" });
+                Animation anim = row.gameObject.AddComponent<Animation>();
+                anim.clip = clip;
+                Builder.Set(row, "anim", anim);
+            }
             return row.gameObject;
         }
     }

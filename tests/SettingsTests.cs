@@ -69,7 +69,7 @@ public class SettingsTests {
                 ""/me/apprequests"": { ""data"": [ { ""id"": ""31"", ""from"": { ""id"": ""11"", ""first_name"": ""Anna"" }, ""data"": ""Request_Life"" },
                     { ""id"": ""32"", ""from"": { ""id"": ""12"", ""first_name"": ""Ben"" }, ""data"": ""Send_Life"" } ] },
                 ""31"": { ""success"": true }, ""32"": { ""success"": true } }");
-            var screens = run.Play(toMap.Concat(new[] { "tap inviteBtn", "wait 1", "screen", "tap allCheckInviteBtn", "tap sendInviteBtn", "wait 1", "screen", "tap requestTab", "wait 1", "tap Anna", "tap sendRequestBtn", "wait 1",
+            var screens = run.Play(toMap.Concat(new[] { "tap inviteBtn", "wait 1", "screen", "tap allCheckInviteBtn", "tap sendInviteBtn", "wait 1", "screen", "tap requestTab", "wait 1", "tap Anna", "tap sendRequestBtn", "wait 1", "screen",
                 "tap sendTab", "wait 1", "tap Cy", "tap sendGiftBtn", "wait 1", "tap Cy", "tap sendGiftBtn", "wait 1", "tap messageTab", "wait 1", "screen", "tap Anna", "tap sendMessageRequestBtn", "wait 1", "tap getGiftBtn", "wait 1",
                 "tap sendTab", "wait 1", "tap messageTab", "wait 1", "tap getGiftBtn", "wait 1", "screen" }).ToArray());
             Assert.Contains("page SocialWindow", screens[0]);
@@ -79,12 +79,13 @@ public class SettingsTests {
             // A ticked friend is asked for a life, another is sent one once a day, a friend's request is answered with a life,
             // and a friend's life is taken, once.
             Assert.Contains("Facebook app request \"Lives, please\" data=Request_Life to=11", run.log);
+            Assert.DoesNotContain("avataName: \"Anna\"", screens[2]);
             Assert.Single(Regex.Matches(run.log, "data=Send_Life to=13"));
-            Assert.Contains("avataName: \"Ben\"\n          message: \"Here is a life for you!\"", screens[2]);
+            Assert.Contains("avataName: \"Ben\"\n          message: \"Here is a life for you!\"", screens[3]);
             Assert.Contains("Facebook app request \"A life for you\" data=Send_Life to=11", run.log);
-            Assert.Contains("lifeCount: \"6\"", screens[3]);
+            Assert.Contains("lifeCount: \"6\"", screens[4]);
             // An answered request is deleted, so it is not listed again.
-            Assert.DoesNotContain("Could you send me a life?", screens[3]);
+            Assert.DoesNotContain("Could you send me a life?", screens[4]);
         }
     }
 

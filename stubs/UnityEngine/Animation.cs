@@ -1,6 +1,7 @@
 // Stand-in for Unity's legacy animation as a data holder: an Animation plays a clip for the clip's length
 // (advanced each frame by the scaled delta time while the component is enabled and live), then stops; a
-// clip of no length ends at once. AnimationCurve evaluates by linear interpolation between its keys.
+// clip of no length ends at once. A clip's events call their function on the object (SendMessage) when
+// the time passes them. AnimationCurve evaluates by linear interpolation between its keys.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -14,10 +15,15 @@ namespace UnityEngine {
 
         public float length { get { return m_Length; } set { m_Length = value; } }
         public WrapMode wrapMode { get { return m_WrapMode; } set { m_WrapMode = value; } }
+
+        [SerializeField] List<AnimationEvent> m_Events = new List<AnimationEvent>();
+        public AnimationEvent[] events { get { return m_Events.ToArray(); } }
+        public void AddEvent(AnimationEvent evt) { m_Events.Add(evt); }
     }
 
     public class AnimationEvent {
         public float time;
+        public string functionName;
     }
 
     public class AnimationState {
@@ -122,7 +128,10 @@ namespace UnityEngine {
                 bool any = false;
                 foreach (AnimationState s in a.States().Values) {
                     if (!s.enabled) continue;
+                    float from = s.time;
                     s.time += Time.deltaTime * s.speed;
+                    foreach (AnimationEvent e in s.clip.events)
+                        if (e.time > from && e.time <= s.time) a.SendMessage(e.functionName);
                     if (s.time >= s.length) {
                         if (s.wrapMode == WrapMode.Loop) s.time = s.length > 0f ? s.time % s.length : 0f;
                         else if (s.wrapMode == WrapMode.ClampForever) s.time = s.length;
