@@ -107,8 +107,15 @@ namespace Player {
         // asks Facebook for the invitable friends (MyFBFuction).
         static void BuildSocial(UIAssistant ui, Content content, Transform pages, CPanel levelList) {
             // The window hears OnShowPage, so the manager is the panel's own component.
+            // A request row goes at the end of its leaving clip, whose event calls DestroySelf.
+            GameObject requestRow = Row<RequestSlot>("RequestSlot");
+            AnimationClip leave = new AnimationClip { name = "disappear", length = 0.3f };
+            leave.AddEvent(new AnimationEvent { time = 0.3f, functionName = "DestroySelf" });
+            Animation anim = requestRow.AddComponent<Animation>();
+            anim.clip = leave;
+            Builder.Set(requestRow.GetComponent<RequestSlot>(), "anim", anim);
             MySocialManager social = Builder.Make<MySocialManager>(pages, "SocialWindow", "messageSlotPref", Row<MessageSlot>("MessageSlot"),
-                "requestSlotPref", Row<RequestSlot>("RequestSlot"), "sendSlotPref", Row<SendSlot>("SendSlot"), "inviteSlotPref", Row<InviteFriendSlot>("InviteFriendSlot"));
+                "requestSlotPref", requestRow, "sendSlotPref", Row<SendSlot>("SendSlot"), "inviteSlotPref", Row<InviteFriendSlot>("InviteFriendSlot"));
             CPanel window = social.gameObject.AddComponent<CPanel>();
             ui.panels.Add(window);
             social.gameObject.SetActive(false);
@@ -139,14 +146,6 @@ namespace Player {
         static GameObject Row<T>(string name) where T : Component {
             T row = Builder.Prefab<T>(name);
             row.gameObject.AddComponent<Button>().onClick.AddPersistentListener(row, "CheckClick");
-            // A request row goes at the end of its leaving clip, whose event calls DestroySelf.
-            if (row is RequestSlot) {
-                AnimationClip clip = new AnimationClip { name = "disappear", length = 0.3f };
-                clip.AddEvent(new AnimationEvent { time = 0.3f, functionName = "DestroySelf" });
-                Animation anim = row.gameObject.AddComponent<Animation>();
-                anim.clip = clip;
-                Builder.Set(row, "anim", anim);
-            }
             return row.gameObject;
         }
     }

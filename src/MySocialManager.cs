@@ -415,7 +415,7 @@ public class MySocialManager : MonoBehaviour
 			    if (gift.itemData.Split('~')[0] == Send_Life)
 			    {
 				    CurrentUser.main[ItemID.life] += 1;
-			    ItemCounter.RefreshAll();
+				    ItemCounter.RefreshAll();
 			    }
 			    ConsumeGiftItem(gift);
 			    gift.DestroySelf();

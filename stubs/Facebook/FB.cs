@@ -1,9 +1,10 @@
 // Stand-in for the Facebook SDK for Unity (Facebook.Unity), which can't be reached here: Init works,
 // log-in comes back cancelled (the player stays a guest), Graph API calls and app requests answer with
-// an error, unless FB.RepliesFile names a replies file and the player is signed in: plain JSON { "<query's path>": <reply> }, where
-// the path is the query without its "?..." part (/me/friends, or a request's id for its DELETE). A path
-// missing from the file answers with the error; a request deleted is left out of the lists that follow;
-// with the file, an app request of a signed-in player is sent. Callbacks run at once, inside the call.
+// an error, unless FB.RepliesFile names a replies file and the player is signed in: plain JSON
+// { "<query's path>": <reply> }, where the path is the query without its "?..." part (/me/friends, or a
+// request's id for its DELETE). A path missing from the file answers with the error; a request deleted
+// is left out of the lists that follow; with the file, an app request of a signed-in player is sent.
+// Callbacks run at once, inside the call.
 // The player's setting (GAME_FACEBOOK) or a test may sign the player in (signedIn): then the player is
 // logged in from the start, until LogOut.
 using System.Collections.Generic;
@@ -60,14 +61,15 @@ namespace Facebook.Unity {
         public static void API(string query, HttpMethod method, FacebookDelegate<IGraphResult> callback = null, IDictionary<string, string> formData = null) {
             JObject replies = ReadReplies();
             JToken reply = null;
-            if (!signedIn || replies == null || !replies.TryGetValue(query.Split('?')[0], out reply)) {
+            string path = query.Split('?')[0];
+            if (!signedIn || replies == null || !replies.TryGetValue(path, out reply)) {
                 Debug.Log("Facebook API " + method + " " + query + ": " + unreachable);
                 if (callback != null) callback(new Result { Error = unreachable, RawResult = "" });
                 return;
             }
             Debug.Log("Facebook API " + method + " " + query);
             // A deleted request (a gift taken) is gone from the lists that follow.
-            if (method == HttpMethod.DELETE) deleted.Add(query.Split('?')[0]);
+            if (method == HttpMethod.DELETE) deleted.Add(path);
             if ((reply as JObject)?["data"] is JArray list) foreach (JToken item in list.ToList()) if (deleted.Contains((string) item["id"])) item.Remove();
             if (callback != null) callback(new Result { RawResult = reply.ToString() });
         }
