@@ -48,8 +48,6 @@ namespace Player {
             EpisodeCurLevelCursor cursor = Builder.Make<EpisodeCurLevelCursor>(nodes.parent, "cursor");
             cursor.gameObject.AddComponent<LevelBtnTrigger>();
             cursor.gameObject.AddComponent<BoxCollider2D>().isTrigger = true;
-            // The cursor stands on level 1's node until it is moved: its trigger is under a level when the map opens.
-            cursor.transform.localPosition = new Vector3(0f, (float) Builder.Get(map, "episodeNodeSpacing"), 0f);
             Builder.Make<MapBackgroundSpawner>(nodes.parent, "background", "episodeBackgrounds",
                 new List<Sprite> { Resources.Load<Sprite>("meadow"), Resources.Load<Sprite>("forest") });
             map.masterScroller.container = map.masterScroller.transform;

@@ -13,6 +13,7 @@ public class EpisodeCurLevelCursor : MonoBehaviourAssistant<EpisodeCurLevelCurso
 
     public void SetCursor(int level, bool tween) {
         this.level = level;
+        LevelAssistant.LastEpisodeLevel = level;
         LevelButton button = LevelButton.all.Find(b => b.level == level);
         if (!button) return;
         transform.DOKill();

@@ -253,6 +253,7 @@ public class MyLevelMapDisplayer : MonoBehaviour, IEnhancedScrollerDelegate
             button.level = level;
             button.Initialize(0.1f * level);
         }
+        EpisodeCurLevelCursor.main.SetCursor(LevelAssistant.LastEpisodeLevel, false);
         SpawnGiftBoxes();
     }
 

@@ -44,6 +44,13 @@ public class MapTests {
             screens = run.Play(ToMap("tap Node3", "wait 1", "screen"));
             Assert.Contains("page LevelSelectedPopup", screens[0]);
             Assert.Contains("background: [forest]", screens[0]);
+
+            // After a restart the cursor, the background and the episode list are at the last level tapped.
+            Assert.Contains("background: [forest]", run.Play(ToMap("screen"))[0]);
+            run.SetBestScores("ClickMode", Enumerable.Repeat(100, 24).ToArray());
+            run.Play(ToMap("tap Node25", "wait 1"));
+            screens = run.Play(ToMap("screen"));
+            Assert.Contains("mapNumber: \"25 ~ 26\"", screens[0]);
         }
     }
 
