@@ -136,7 +136,7 @@ namespace Player {
 
             Transform inviteRoot = ((GameObject) Builder.Get(social, "inviteWindowRoot")).transform;
             MyFBFuction invite = Builder.Make<MyFBFuction>(inviteRoot, "invite");
-            SettingsButton(inviteRoot, "sendInviteBtn", "social/invite").onClick.AddPersistentListener(invite, "SendInviteBtn");
+            SettingsButton(inviteRoot, "sendInviteBtn", "social/invite").onClick.AddPersistentListener(social, "SendInviteBtn");
             GameScene.BackButton(window.transform, "closeBtn", true, null).onClick.AddPersistentListener(social, "OnDisableWindow");
             GameScene.Page(ui, "SocialWindow", levelList, window);
             SettingsButton(levelList.transform, "inviteBtn", "map/invite").onClick.AddPersistentListener(social, "OpenInviteMode");

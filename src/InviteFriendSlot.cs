@@ -2,12 +2,14 @@
 using System.Collections;
 using System.Linq;
 using UnityEngine;
+using UnityEngine.UI;
 using Yurowm.GameCore;
 
 public class InviteFriendSlot : MonoBehaviour
 {
     [SerializeField] GameObject checkbox;
     [SerializeField] Animation anim;
+    public Text avataName;
     [HideInInspector] public string targetFID;
     // The picture-derived id that invite rewards are counted by.
     [HideInInspector] public string identifyID;
@@ -76,11 +78,12 @@ public class InviteFriendSlot : MonoBehaviour
         return MySocialManager.main.lRequestInviteSlot.Count(x => x.IsChecked) < MySocialManager.maxCheckCount;
     }
 
-    // The invite has been sent: the slot leaves the lists at once and goes when its animation ends.
+    // The invite has been sent: the slot is unticked, leaves the lists at once and goes when its animation ends.
     public void Disappear()
     {
         if (isDestroying) return;
         isDestroying = true;
+        IsChecked = false;
         if (MySocialManager.main)
             MySocialManager.main.lRequestInviteSlot.Remove(this);
         if (MyFBFuction.main)

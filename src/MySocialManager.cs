@@ -326,6 +326,7 @@ public class MySocialManager : MonoBehaviour
 		    lRequestInviteSlot.Add(Instantiate(inviteSlotPref, inviteSlotParent).GetComponent<InviteFriendSlot>());
 		    lRequestInviteSlot.Last().targetFID  = f.fid;
 		    lRequestInviteSlot.Last().identifyID = f.identifyID;
+		    lRequestInviteSlot.Last().avataName.text = f.name;
 	    }
     }
 
@@ -336,7 +337,7 @@ public class MySocialManager : MonoBehaviour
     {
 	    yield return StartCoroutine(CheckLogIN("request_login"));
 	    if (!FB.IsLoggedIn) yield break;
-	    yield return StartCoroutine(MyFBFuction.main.ISendMessage(data, fids));
+	    yield return StartCoroutine(MyFBFuction.main.ISendMessage(data, fids, fURL));
 	    IsProcessing = false;
     }
 
@@ -816,6 +817,7 @@ public class MySocialManager : MonoBehaviour
 
     void RequestChangeValue(float f)
     {
+	    isRequestLife = f >= 0.5f;
     }
 
     /// <summary>
