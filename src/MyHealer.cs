@@ -297,7 +297,7 @@ public class MyHealer : IBlock, INeedToBeSetup, ILayered, IDestroyable, IMyMovin
     {
         List<IMyHealerTarget> blockList = ILiveContent.GetAll<ISlotContent>(x =>
         {
-            if (x != null && x.slot.IsMatchable && x.slot != this.slot)
+            if (x != null && x.slot && x.slot.IsMatchable && x.slot != this.slot)
             {
                 if (x is IBlock || x is IBigBlock)
                 {

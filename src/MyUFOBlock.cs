@@ -97,7 +97,7 @@ public class MyUFOBlock : IBlock, ILayered, IDestroyable, INeedToBeSetup, IMyMov
             all.Remove(this);
         }
 
-        if (parentChip)
+        if (parentChip && parentChip.slot)
         {
             parentChip.slot.DetachContent(this);
         }

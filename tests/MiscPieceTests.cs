@@ -1,6 +1,6 @@
-// The rest of the board's pieces. Click level 17: a healer (3 lives) at 0,0 and a 2x3 MyBigBlock (6
-// hearts) at 3,2; level 18: a UFO (4 lives) at 3,3; level 19: a painter (3 lives) at 0,0 under a pair
-// at 0,1-0,2, and a bucket at 6,0 under a pair of its own colour at 6,1-6,2.
+// The rest of the board's pieces. Click level 17: a healer (3 lives) at 0,0, a 2x3 MyBigBlock (6
+// hearts) at 3,2 and a grey rocket at 6,6; level 18: a UFO (4 lives) at 3,3; level 19: a painter (3
+// lives) at 0,0 under a pair at 0,1-0,2, and a bucket at 6,0 under a pair of its own colour at 6,1-6,2.
 using System.Collections.Generic;
 using System.Linq;
 using Xunit;
@@ -8,6 +8,7 @@ using Xunit;
 public class MiscPieceTests {
     internal static List<string> Play(string level, params string[] taps) {
         using (Run run = new Run { settings = { ["GAME_SEED"] = "7", ["GAME_TEST_LEVEL"] = level } }) {
+            if (taps.Contains("hammerBtn")) run.EditProfile(user => user["items"]["glove"] = 4);
             List<string> screens = run.Play(new[] { "tap confirmBtn", "wait 3", "screen" }
                 .Concat(taps.SelectMany(t => new[] { "tap " + t, "wait 4", "screen" })).ToArray());
             Assert.DoesNotContain("Exception", run.log);
@@ -35,6 +36,11 @@ public class MiscPieceTests {
         var screens = Play("ClickMode 17", "Slot_5_2", "Slot_1_5", "Slot_0_5");
         Assert.Equal(new[] { 6, 4, 4, 5 }, screens.Select(s => Piece(s, "MyBigBlock").Value.layer));
         Assert.All(screens, s => Assert.Contains("0,0 MyHealer layer 3", s));
+        // A hammer on the rocket: it hits the big block (4 to 3) while the healer, on its third turn,
+        // looks past it in flight and heals the big block back.
+        screens = Play("ClickMode 17", "Slot_5_2", "Slot_1_5", "hammerBtn", "Slot_6_5");
+        Assert.DoesNotContain("Gr", new Board(screens.Last()).cells.Values);
+        Assert.Equal(4, Piece(screens.Last(), "MyBigBlock").Value.layer);
     }
 
     [Fact]
@@ -48,6 +54,9 @@ public class MiscPieceTests {
         Assert.Equal(new[] { 4, 2, 2 }, ufo.Select(u => u.layer));
         Assert.Null(Piece(screens[3], "MyUFOBlock"));
         Assert.DoesNotContain("UF", new Board(screens[3]).cells.Values);
+        // Four hammers, following its hops, take it with the chip under it.
+        screens = Play("ClickMode 18", "hammerBtn", "Slot_3_3", "hammerBtn", "Slot_2_3", "hammerBtn", "Slot_2_2", "hammerBtn", "Slot_2_3");
+        Assert.Null(Piece(screens.Last(), "MyUFOBlock"));
         // Leaving the level with the UFO on the board reaches the map.
         Assert.Contains("page LevelList", Play("ClickMode 18", "pauseBtn", "quitBtn").Last());
     }
