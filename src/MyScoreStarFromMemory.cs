@@ -40,7 +40,9 @@ public class MyScoreStarFromMemory : MonoBehaviour {
     /// Each star threshold of the level's design that the best score meets adds one star.
     /// </summary>
     public static int HowManyStars(int level) {
-        LevelDesign design = MonoBehaviourAssistant<LevelAssistant>.main.GetDesign(level);
+        // The mode's designs may not be loaded yet, as while the map switches modes.
+        var designs = MonoBehaviourAssistant<LevelAssistant>.main.GetDesigns(LevelAssistant.curMode);
+        LevelDesign design = designs != null && designs.ContainsKey(level) ? designs[level] : null;
         if (design == null) return 0;
         int score = CurrentUser.main.GetScore(level);
         int stars = 0;

@@ -99,6 +99,11 @@ public class MapTests {
             // The last episode mode comes back after a restart.
             screens = run.Play(ToMap("screen"));
             Assert.Contains("levelNumber2: \"3\"", MapPart(screens[0]));
+
+            // Played levels' stars that come back into view while the switch loads the mode's levels count none for now.
+            run.SetBestScores("ClickMode", Enumerable.Repeat(600, 12).ToArray());
+            run.Play(ToMap("tap ClickModeBtn", "wait 2", "drag minimap minimapTop", "wait 1", "tap ChainModeBtn", "wait 2"));
+            Assert.DoesNotContain("Exception", run.log);
         }
     }
 
