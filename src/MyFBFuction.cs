@@ -121,6 +121,7 @@ public class MyFBFuction : MonoBehaviour
             // Dictionary.Add throws if the same friend id shows up twice.
             invitableFriendList.Add(d.Key, ifInfo);
         }
+        UpdateRequestInviteCount();
         OnInvitableFriendLoaded();
         yield return 0;
         onFinish?.Invoke();

@@ -69,27 +69,29 @@ public class SettingsTests {
                 ""/me/apprequests"": { ""data"": [ { ""id"": ""31"", ""from"": { ""id"": ""11"", ""first_name"": ""Anna"" }, ""data"": ""Request_Life"" },
                     { ""id"": ""32"", ""from"": { ""id"": ""12"", ""first_name"": ""Ben"" }, ""data"": ""Send_Life"" } ] },
                 ""31"": { ""success"": true }, ""32"": { ""success"": true } }");
-            var screens = run.Play(toMap.Concat(new[] { "tap inviteBtn", "wait 1", "screen", "tap sendInviteBtn", "wait 1", "tap allCheckInviteBtn", "tap sendInviteBtn", "wait 1", "tap sendInviteBtn", "wait 1", "screen",
+            var screens = run.Play(toMap.Concat(new[] { "tap inviteBtn", "wait 1", "screen", "tap Cleo", "tap requestTab", "wait 1", "tap inviteTab", "wait 1", "screen", "tap sendInviteBtn", "wait 1", "tap allCheckInviteBtn", "tap sendInviteBtn", "wait 1", "tap sendInviteBtn", "wait 1", "screen",
                 "tap requestTab", "wait 1", "tap Anna", "tap sendRequestBtn", "wait 1", "screen",
                 "tap sendTab", "wait 1", "tap Cy", "tap sendGiftBtn", "wait 1", "tap Cy", "tap sendGiftBtn", "wait 1", "tap messageTab", "wait 1", "screen", "tap Anna", "tap sendMessageRequestBtn", "wait 1", "tap getGiftBtn", "wait 1",
                 "tap sendTab", "wait 1", "tap messageTab", "wait 1", "tap getGiftBtn", "wait 1", "screen" }).ToArray());
             Assert.Contains("page SocialWindow", screens[0]);
             Assert.Contains("InviteFriendSlot(Clone): [button]\n          avataName: \"Cleo\"", screens[0]);
+            // The list made again has no row ticked, and neither count says one.
+            Assert.DoesNotContain("requestInviteCountLbl: \"1\"", screens[1]);
             // The invite goes to the rows that the window's tick-all ticked, once, and none with nothing ticked.
             Assert.Equal("\"Play with me\" data= to=21", Assert.Single(Regex.Matches(run.log, "\"Play with me\".*")).Value);
-            Assert.DoesNotContain("InviteFriendSlot", screens[1]);
-            Assert.DoesNotContain("requestInviteCountLbl: \"1\"", screens[1]);
-            Assert.Contains("curRequestLbl: \"Request : Life\"", screens[2]);
+            Assert.DoesNotContain("InviteFriendSlot", screens[2]);
+            Assert.DoesNotContain("requestInviteCountLbl: \"1\"", screens[2]);
+            Assert.Contains("curRequestLbl: \"Request : Life\"", screens[3]);
             // A ticked friend is asked for a life, another is sent one once a day, a friend's request is answered with a life,
             // and a friend's life is taken, once.
             Assert.Contains("Facebook app request \"Lives, please\" data=Request_Life to=11", run.log);
-            Assert.DoesNotContain("avataName: \"Anna\"", screens[2]);
+            Assert.DoesNotContain("avataName: \"Anna\"", screens[3]);
             Assert.Single(Regex.Matches(run.log, "data=Send_Life to=13"));
-            Assert.Contains("avataName: \"Ben\"\n          message: \"Here is a life for you!\"", screens[3]);
+            Assert.Contains("avataName: \"Ben\"\n          message: \"Here is a life for you!\"", screens[4]);
             Assert.Contains("Facebook app request \"A life for you\" data=Send_Life to=11", run.log);
-            Assert.Contains("lifeCount: \"6\"", screens[4]);
+            Assert.Contains("lifeCount: \"6\"", screens[5]);
             // An answered request is deleted, so it is not listed again.
-            Assert.DoesNotContain("Could you send me a life?", screens[4]);
+            Assert.DoesNotContain("Could you send me a life?", screens[5]);
         }
     }
 
