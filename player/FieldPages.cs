@@ -78,10 +78,12 @@ namespace Player {
 
         static void Register(Content content, Component prefab) { content.cItems.Add(prefab.gameObject); }
 
-        // Flies the coins of a reward to the coin counter, ten or one a piece.
+        // Flies the coins of a reward to the coin counter, ten or one a piece, under the reward's amount.
         public static Transform CoinRewardMakerPrefab() {
+            MyUITextEffect amount = Builder.Prefab<MyUITextEffect>("RewardText");
+            amount.animator.clips.Add(new ContentAnimator.Clip { name = "Effect", length = 1f });
             return Builder.Prefab<MyCoinRewardMaker>("CoinRewardMaker", "coin_10EffectPrefab", CoinEffectPrefab("Coins10"),
-                "coin_1EffectPrefab", CoinEffectPrefab("Coin1"), "tEffect", null).transform;
+                "coin_1EffectPrefab", CoinEffectPrefab("Coin1"), "tEffect", amount).transform;
         }
 
         static GameObject CoinEffectPrefab(string name) {

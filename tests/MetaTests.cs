@@ -42,7 +42,11 @@ public class MetaTests {
     [Fact]
     public void WinCoinsFlyToTheCounterWhichCountsUpToThePaidTotal() {
         using (Run run = Run.Level("SwapMode 1 ai")) {
-            var shown = Shown(run.Play(new[] { "tap confirmBtn", "wait 2", "tap answer0", "wait 3" }.Concat(Watch(60, "0.2")).ToArray()), "coinLbl");
+            var screens = run.Play(new[] { "tap confirmBtn", "wait 2", "tap answer0", "wait 3" }.Concat(Watch(60, "0.2")).ToArray());
+            // The reward's amount floats where the coins start, and goes.
+            Assert.Contains(screens, s => s.Contains("RewardText\n        label: \"300\""));
+            Assert.DoesNotContain("RewardText", screens.Last());
+            var shown = Shown(screens, "coinLbl");
             Assert.True(shown.Count > 2, string.Join(",", shown));
             Assert.Equal(shown.OrderBy(c => c), shown);
             Assert.Equal(300, shown.Last());
