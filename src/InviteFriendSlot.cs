@@ -24,7 +24,7 @@ public class InviteFriendSlot : MonoBehaviour
         {
             _isChecked = value;
             checkbox.SetActive(_isChecked);
-            // MyFBFuction's invite goes to the friends whose rows are ticked.
+            // MyFBFuction counts the ticked friends (its count, and its limit on ticks).
             if (MyFBFuction.main)
                 MyFBFuction.main.CheckInviteSlot(this);
         }
@@ -33,26 +33,13 @@ public class InviteFriendSlot : MonoBehaviour
     void Start()
     {
         if (MyFBFuction.main)
-        {
             MyFBFuction.main.OnChangeAllCheckBox += OnAllCheck;
-            MyFBFuction.main.OnSendInviteBtn += OnSendInvite;
-        }
     }
 
     void OnDestroy()
     {
         if (MyFBFuction.main)
-        {
             MyFBFuction.main.OnChangeAllCheckBox -= OnAllCheck;
-            MyFBFuction.main.OnSendInviteBtn -= OnSendInvite;
-        }
-    }
-
-    // MyFBFuction has sent its invites: a ticked friend's row goes.
-    void OnSendInvite()
-    {
-        if (IsChecked)
-            Disappear();
     }
 
     // MyFBFuction's check-all toggle ticks every row.
