@@ -310,11 +310,11 @@ public class MyBigRainbowBomb : IBigBlock, INeedToBeSetup, ILayered, IDestroyabl
 		List<ItemColor> iColorKey = (from x in info.parameters
 									 where x.name.Contains(ColorKeyPrefix)
 									 select x.ItemColor).ToList();
-		// Trims colour parameters beyond the layer count. The test is num > layer, so layer + 1
-		// entries survive, for example 4 entries when layer is 3.
+		// Trims colour parameters beyond the layer count, so layer entries survive, for example 3
+		// entries when layer is 3.
 		for (int num = iColorKey.Count - 1; num >= 0; num--)
 		{
-			if (num > layer)
+			if (num >= layer)
 			{
 				iColorKey.RemoveAt(num);
 			}

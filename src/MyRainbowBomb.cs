@@ -373,11 +373,11 @@ public class MyRainbowBomb : IBlock, INeedToBeSetup, ILayered, IDestroyable, IMy
 
         List<ItemColor> iColorKey = info.parameters.Where(x => x.name.Contains(ColorKeyPrefix)).Select(p => p.ItemColor).ToList();
 
-        // Keeps entries 0..layer, which is layer+1 colours at most; the Distinct and mask filters
+        // Keeps entries 0..layer-1, which is layer colours at most; the Distinct and mask filters
         // below can reduce this further.
         for (int i = iColorKey.Count - 1; i >= 0; i--)
         {
-            if (i > layer)
+            if (i >= layer)
             {
                 iColorKey.RemoveAt(i);
             }

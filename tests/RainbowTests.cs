@@ -4,7 +4,8 @@ using Xunit;
 
 // Click level 6: a rainbow bomb at 1,0 holding one colour, with a pair of it above; a colour lock at
 // 5,0 holding two colours, with a pair of the first above. Level 8: a big rainbow bomb over 2,0-3,2
-// holding two colours, with a pair of one at 1,0 and of the other at 4,0.
+// holding two colours, with a pair of one at 1,0 and of the other at 4,0. Each bomb's data names one
+// colour more than its layers, which it leaves out.
 public class RainbowTests {
     static List<string> Play(string level, params string[] taps) {
         using (Run run = new Run()) {
