@@ -336,7 +336,7 @@ public class BigJumpNMoveBlcok : IBigBlock, INeedToBeSetup, ILayered, IDestroyab
 
         var ldslots = BigObjectHelper.GetDestinyShapSlots(destiney, this);
         if (ldslots == null || ldslots.Count == 0)
-            yield return null;
+            yield break;
 
         for (int i = 0; i < ldslots.Count; i++)
         {
@@ -427,10 +427,10 @@ public class BigJumpNMoveBlcok : IBigBlock, INeedToBeSetup, ILayered, IDestroyab
             }
         }
 
-        // initalLayer keeps the raw saved value, and healing is capped at it. Layer is raised to
-        // at least 1, so a saved 0 gives 1.
-        initalLayer = layer = info["layer"].Int;
-        layer = Mathf.Max(1, layer);
+        // Layer is raised to at least 1, so a saved 0 gives 1; initalLayer keeps that value, and
+        // healing is capped at it.
+        layer = info["layer"].Int;
+        initalLayer = layer = Mathf.Max(1, layer);
 
 
         coolTimeCount = info[CoolTimeKey].Int;

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using Player;
 using UnityEngine;
 using Xunit;
@@ -23,6 +24,30 @@ public class InProcessTests {
 
     void Do(params string[] commands) {
         foreach (string c in commands) Game.Run(c, output);
+    }
+
+    // Starts, from the map, a click level that the game doesn't ship: a shipped one with its text changed
+    // (each text given, then what replaces it).
+    void PlayChanged(int number, params string[] changes) {
+        Start();
+        Do("tap confirmBtn", "wait 1", "tap justPlayBtn", "wait 1");
+        string level = File.ReadAllText(Path.Combine(Resources.root, "ClickMode", "_Num_" + number + ".xml"));
+        for (int i = 0; i < changes.Length; i += 2) {
+            Assert.Contains(changes[i], level);
+            level = level.Replace(changes[i], changes[i + 1]);
+        }
+        SessionAssistant.main.StartSession(LevelDesign.Preload(level));
+        Do("wait 3");
+    }
+
+    // A tap on a group of chips with none beside the cells of that piece.
+    static string TapAway(string screen, string piece) {
+        Board b = new Board(screen);
+        var cells = screen.Split('\n').Where(l => l.Contains(" " + piece + " layer ")).Select(l => l.Trim().Split(' ', ','))
+            .Select(p => (int.Parse(p[0]), int.Parse(p[1]))).ToList();
+        var tap = b.cells.Keys.First(k => char.IsUpper(b.cells[k][0]) && b.cells[k].Length == 1 && b.GroupAt(k).Count > 1
+            && !b.GroupAt(k).Any(g => Board.Near(cells, g)));
+        return "tap Slot_" + tap.x + "_" + tap.y;
     }
 
     [Fact]
@@ -98,5 +123,20 @@ public class InProcessTests {
 
         Assert.DoesNotContain("indicatorIcon: [hLineBomb]", seen[1]);
         Assert.Contains("indicatorIcon: [hLineBomb]", seen[4]);
+    }
+
+    [Fact]
+    public void AJumpingBlockSavedWithNoLayersKeepsItsOneLayerWhenTheHealerHealsNothing() {
+        // Click level 9 with its block saved with 0 layers, and a healer that acts on the third move.
+        PlayChanged(9, "layer=\"4\"", "layer=\"0\"", "<slot x=\"6\" y=\"0\"/>", "<slot x=\"6\" y=\"0\"><content name=\"MyHealer\" layer=\"3\"/></slot>");
+        List<string> screens = new List<string> { Player.Screen.Describe() };
+        for (int move = 0; move < 3; move++) {
+            Do(TapAway(screens.Last(), "BigJumpNMoveBlcok"), "wait 4");
+            screens.Add(Player.Screen.Describe());
+        }
+        Directory.Delete(data, true);
+
+        Assert.All(screens, s => Assert.Contains("BigJumpNMoveBlcok layer 1", s));
+        Assert.DoesNotContain("Exception", log.ToString());
     }
 }
