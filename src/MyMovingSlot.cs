@@ -209,10 +209,11 @@ public class MyMovingSlot : ILevelExtension, ISounded
                         }
                     }
                     // If no direction parameter matched, loop stays true with nothing advanced;
-                    // this check stops an endless loop when the next slot or its data is missing.
+                    // this check stops an endless loop when the next slot or its data is missing,
+                    // or its data names no direction.
                     if(loop)
                     {
-                        if(slotEx==null || deltaSlot == null)
+                        if(slotEx==null || deltaSlot == null || !Yurowm.GameCore.Utils.straightSides.Any(y => slotEx[y.ToString()].Bool))
                         {
                             Debug.LogError(" 4방향 모두 검색했는데 loop가 여전히 true이고 다음 슬롯이 검색안되었거나 확장이 검색되지 않았다면 오류이다");
                             return;

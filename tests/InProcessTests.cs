@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Threading.Tasks;
 using Player;
 using UnityEngine;
 using Xunit;
@@ -137,6 +138,20 @@ public class InProcessTests {
         Directory.Delete(data, true);
 
         Assert.All(screens, s => Assert.Contains("BigJumpNMoveBlcok layer 1", s));
+        Assert.DoesNotContain("Exception", log.ToString());
+    }
+
+    [Fact]
+    public void ABeltWhoseStartNamesNoDirectionLeavesTheLevelPlayable() {
+        // Click level 25 with the belt's start slot naming no direction; the level starts, with no belt.
+        Assert.True(Task.Run(() => PlayChanged(25, "StartKey=\"true\" Right=\"true\"", "StartKey=\"true\"")).Wait(TimeSpan.FromSeconds(60)));
+        string screen = Player.Screen.Describe();
+        Do(new Board(screen).Group(), "wait 4");
+        string after = Player.Screen.Describe();
+        Directory.Delete(data, true);
+
+        Assert.DoesNotContain(" belt ", screen);
+        Assert.Equal(new Board(screen).moves - 1, new Board(after).moves);
         Assert.DoesNotContain("Exception", log.ToString());
     }
 }
