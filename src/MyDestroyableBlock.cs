@@ -273,6 +273,7 @@ public class MyDestroyableBlock : IBlock, ILayered, IDestroyable, INeedToBeSetup
     {
         xContent.Add(new XAttribute(LayerKey, layer));
         xContent.Add(new XAttribute(ImagetypeKey, imagetype));
+        xContent.Add(new XAttribute(ShapeType, shapeType));
     }
     //SlotContentEditor에서 Chip 정보를 XML파일 형식으로 Write
 
@@ -280,6 +281,8 @@ public class MyDestroyableBlock : IBlock, ILayered, IDestroyable, INeedToBeSetup
     {
         slotContent["layer"].Int = int.Parse(xContent.Attribute(LayerKey).Value);
         slotContent[ImagetypeKey].Int = int.Parse(xContent.Attribute(ImagetypeKey).Value);
+        // Levels saved before the shape type was written have none: their blocks keep shape 0.
+        slotContent[ShapeType].Int = (int?) xContent.Attribute(ShapeType) ?? 0;
     }
     //SlotContentEditor에서 Chip 정보를 XML 데이터값에서 Read
 
