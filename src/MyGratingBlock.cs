@@ -215,8 +215,7 @@ public class MyGratingBlock :
             sound.Play("Hit");
             // Sprite index is layer-1, so blockImage needs one entry for each possible layer.
             blockRender.sprite = blockImage[layer - 1];
-            // The presence of destroyEffect decides whether layerDownEffect is spawned.
-            if (destroyEffect)
+            if (layerDownEffect)
                 MySpawnPool.main.GetItem(MySpawnPool.ItemType.Other, layerDownEffect).position = transform.position;
         }
         else

@@ -222,7 +222,7 @@ public class NonMovingNormalBlock : IBlock, ILayered, IDestroyable, INeedToBeSet
         else
         {
             sound.Play("Destroying");
-            sound.Play("Destroying");
+            animator.Play("Destroying");
             MyDestroy();
         }
     }
