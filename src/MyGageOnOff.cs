@@ -30,17 +30,16 @@ public class MyGageOnOff : MonoBehaviour
         }
         gageOnItem.TrimExcess();
 
-        // onTrans is still empty here, so a light that turns on now would fail on onTrans[i] in
-        // the scale animation.
-        SetGageOn(initCount);
-
-        // Grid layout waits a moment so the destroyed items are gone before repositioning.
-        Invoke("DelayInvoke", 0.01f);
-
         for (int i = 0; i < gageOnItem.Count; ++i)
         {
             onTrans.Add(gageOnItem[i].transform);
         }
+
+        // onTrans is filled first, so a light that turns on now plays its scale animation.
+        SetGageOn(initCount);
+
+        // Grid layout waits a moment so the destroyed items are gone before repositioning.
+        Invoke("DelayInvoke", 0.01f);
     }
 
     void DelayInvoke()
