@@ -61,13 +61,18 @@ public class MatchReactorSpawner : ILiveContent, IAnimated, ISounded
 
     }
 
+    Tween tw;
     /// <summary>
     /// Tweens the fill from the previous count to cv over 0.3 seconds; curValue is set at once so a
-    /// call made mid-tween starts from the new target.
+    /// call made mid-tween starts from the new target, and the running tween is killed.
     /// </summary>
     public void ChangeCount(int cv)
     {
-        DOVirtual.Float(curValue, cv, 0.3f, f =>
+        if (tw != null && tw.IsPlaying())
+        {
+            tw.Kill();
+        }
+        tw = DOVirtual.Float(curValue, cv, 0.3f, f =>
         {
             gage.fillAmount = ((float)f) * inv_Count;
         }).OnComplete(() =>

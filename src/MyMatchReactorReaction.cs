@@ -127,8 +127,9 @@ public class MyMatchReactorReaction : Reaction
 			{
 				MatchReactorSpawner.main.TrySpawn(false);
 			}
-			MatchClickRule.MyMatchingCount = 0;
 		}
+		// Cleared once added to the total, so a later pass does not count the same matches again.
+		MatchClickRule.MyMatchingCount = 0;
 		if (MyMatchReactor.all.Count > 0)
 		{
 			List<MyMatchReactor> reactorAll;
