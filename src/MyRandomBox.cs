@@ -103,7 +103,7 @@ public class MyRandomBox : IBlock, ILayered, IDestroyable, INeedToBeSetup,IMyMov
     public override void Initialize()
     {
         bodyMask = bodyRoot.GetComponent<MySpriteRendererMaskInterAction>();
-        // Listeners are removed in OnKill; onMySessionStart has no matching removal there.
+        // Listeners are removed in OnKill.
         Project.onSlotContentPrepareToDestroy.AddListener(OnContentDestroyed);
         Project.onPlayingModeChanged.AddListener(OnPlayingModeChanged);
         Project.onMySessionStart.AddListener(OnMySessionStart);
@@ -118,6 +118,7 @@ public class MyRandomBox : IBlock, ILayered, IDestroyable, INeedToBeSetup,IMyMov
         }
         Project.onSlotContentPrepareToDestroy.RemoveListener(OnContentDestroyed);
         Project.onPlayingModeChanged.RemoveListener(OnPlayingModeChanged);
+        Project.onMySessionStart.RemoveListener(OnMySessionStart);
         base.OnKill();
     }
     private void OnPlayingModeChanged(PlayingMode m)
