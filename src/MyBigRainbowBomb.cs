@@ -361,8 +361,8 @@ public class MyBigRainbowBomb : IBigBlock, INeedToBeSetup, ILayered, IDestroyabl
 			lslotBG.RemoveAt(lslotBG.Count - 1);
 			lslotBG.TrimExcess();
 		}
-		// This is integer division before the conversion to float: 360 / 7 gives 51, not 51.43.
-		float tAngle = 360 / slotCount;
+		// With 7 slots the step is 51.43 degrees.
+		float tAngle = 360f / slotCount;
 		int num2 = 0;
 		foreach (KeyValuePair<ItemColor, RainbowItem> item in dRainbowItem)
 		{

@@ -430,8 +430,8 @@ public class MyRainbowBomb : IBlock, INeedToBeSetup, ILayered, IDestroyable, IMy
             lslotBG.TrimExcess();
         }
 
-        // This is integer division: with count 7, 360/7 gives a step of 51 degrees, not 51.43.
-        float rotateStep = 360 / count;
+        // With count 7 the step is 51.43 degrees.
+        float rotateStep = 360f / count;
         int index = 0;
         foreach (KeyValuePair<ItemColor, RainbowItem> kv in dRainbowItem)
         {
