@@ -563,7 +563,7 @@ public class MyLeagueBase : MonoBehaviour
                     // hasError to true; a missing hasError counts as false.
                     if (response.HasErrors || (response.ScriptData.GetBoolean("hasError").HasValue ? response.ScriptData.GetBoolean("hasError").Value : false))
                     {
-                        Debug.LogError(leaderboardShortCode + "   " + response.Errors.JSON + "  hasError " + (response.ScriptData.GetBoolean("hasError").HasValue ? response.ScriptData.GetBoolean("hasError").Value : false));
+                        Debug.LogError(leaderboardShortCode + "   " + response.Errors?.JSON + "  hasError " + (response.ScriptData.GetBoolean("hasError").HasValue ? response.ScriptData.GetBoolean("hasError").Value : false));
                         isExist.Invoke(false);
                     }
                     else

@@ -71,6 +71,10 @@ public class EventModeTests {
             screens = Fresh(run, Leagues(ended), Then(toMap, "tap actionBtn", "wait 3", "screen"));
             Assert.Contains("page LevelList", screens[0]);
             Assert.DoesNotContain("The gold league has begun", screens[0]);
+            // A server that says a scored level's board doesn't exist: the league opens all the same.
+            string noBoard = @"{ ""GetLeagueInfo"": { ""LeagueDivision"": { ""levelScores"": ""{\""1\"": 280}"" } }, ""Ev_Check_Leaderboard_Exist"": { ""hasError"": true } }";
+            Assert.Contains("page LD GlobalLeaderboard", Fresh(run, Leagues(noBoard), Then(toMap, "tap actionBtn", "wait 3", "screen"))[0]);
+            Assert.DoesNotContain("CheckNGetLeaderboard", run.log);
         }
         using (Run run = new Run()) {
             var screens = run.Play(Then(toMap, "tap LeagueDivisionBtn", "wait 1", "screen", "tap answer0", "wait 3", "screen"));
