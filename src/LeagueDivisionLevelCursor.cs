@@ -26,6 +26,7 @@ public class LeagueDivisionLevelCursor : MonoBehaviourAssistant<LeagueDivisionLe
     [SerializeField]
     int curLevelNumber;
     bool isStarted;
+    bool isProtecting;
     public static bool isShowPopup;
 
     private void Awake() {
@@ -63,8 +64,10 @@ public class LeagueDivisionLevelCursor : MonoBehaviourAssistant<LeagueDivisionLe
 
     void OnDisable() {
         // Clearing isShowPopup here keeps a move interrupted by disabling from opening the level
-        // popup later.
+        // popup later; the page protection that the move set is lifted with it.
         isShowPopup = false;
+        if (isProtecting)
+            UIAssistant.ProtectPreviousPage = isProtecting = false;
         StopAllCoroutines();
         mTrans.DOKill();
     }
@@ -84,7 +87,7 @@ public class LeagueDivisionLevelCursor : MonoBehaviourAssistant<LeagueDivisionLe
         bool isWait = true;
         // ProtectPreviousPage blocks other page changes and clicks while the marker moves; it is
         // cleared after the tween plus 0.3 s.
-        UIAssistant.ProtectPreviousPage = true;
+        UIAssistant.ProtectPreviousPage = isProtecting = true;
 
         yield return StartCoroutine(IDoTween(new System.Action(() => {
             isWait = false;
@@ -94,7 +97,7 @@ public class LeagueDivisionLevelCursor : MonoBehaviourAssistant<LeagueDivisionLe
             yield return null;
 
         yield return new WaitForSeconds(0.3f);
-        UIAssistant.ProtectPreviousPage = false;
+        UIAssistant.ProtectPreviousPage = isProtecting = false;
 
         // The popup opens only when the request came from SetPlayLevel or MoveToPlayLevel, then
         // the flag is cleared.

@@ -3,6 +3,8 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using UnityEngine;
+using Yurowm.GameCore;
 using Newtonsoft.Json.Linq;
 using Xunit;
 
@@ -11,7 +13,7 @@ public class EventModeTests {
     // on its three built-in levels in division 2 of the gold league, the treasure hunt on its two,
     // and the squad with the player in the red team; a start message, and the saves that the server
     // takes.
-    static string Leagues(string more = "{}") {
+    internal static string Leagues(string more = "{}") {
         string period = "\"mapVersion\": 1, \"periodDay\": 7, \"isActiveState\": true, \"startTime\": "
             + DateTimeOffset.UtcNow.AddHours(-1).ToUnixTimeMilliseconds();
         JObject replies = JObject.Parse(@"{ ""GetLeagueInfo"": {
@@ -185,6 +187,45 @@ public class EventModeTests {
             Assert.Contains("page YouWin", screens[3]);
             Assert.True(red > 0);
             Assert.Contains("LeagueEndGame LeagueName=Squad Data={\"score\":" + red + "}", run.log);
+        }
+    }
+}
+
+// In the test process, where the test does what nothing in the game does: hides the league's menu
+// while its marker moves.
+[Collection("InProcess")]
+public class EventModeInProcessTests {
+    readonly string data = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
+    readonly StringWriter output = new StringWriter();
+
+    string Do(params string[] commands) {
+        foreach (string c in commands) Player.Game.Run(c, output);
+        return Player.Screen.Describe();
+    }
+
+    [Fact]
+    public void LeaguesComeBackFromAHiddenMenu() {
+        Directory.CreateDirectory(data);
+        File.WriteAllText(Path.Combine(data, "replies.json"), EventModeTests.Leagues(
+            @"{ ""LB_TreasureHunterTotal"": [ { ""rank"": 1, ""userName"": ""Tia"", ""userId"": ""u1"", ""externalIds"": {}, ""score"": 900 } ] }"));
+        Application.persistentDataPath = data;
+        Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+        Debug.output = new StringWriter();
+        GameSparks.Core.GS.RepliesFile = Path.Combine(data, "replies.json");
+        Facebook.Unity.FB.signedIn = true;
+        LevelAssistant.isInital = false;
+        try {
+            Player.Game.Start();
+            Do("tap confirmBtn", "wait 1", "tap justPlayBtn", "wait 1", "tap actionBtn", "wait 3", "tap closeBtn", "wait 1", "tap level1");
+            // A page shown while the marker moves (as a server message's window) hides the menu.
+            UIAssistant.main.ShowPage("LevelList");
+            string menu = Do("wait 2", "tap LeagueDivisionBtn", "wait 3");
+
+            Assert.Contains("page LeagueDivisionMenu", menu);
+        } finally {
+            Facebook.Unity.FB.signedIn = false;
+            GameSparks.Core.GS.RepliesFile = null;
+            Directory.Delete(data, true);
         }
     }
 }
