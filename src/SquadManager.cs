@@ -165,7 +165,8 @@ public class SquadManager : MyLeagueBase
 	IEnumerator ICheckExpireTime()
 	{
 		// Runs once a second. While true time is unknown the league counts as expired and shows
-		// offline, but the loop keeps going until the countdown passes zero.
+		// offline, until the time is known again; the loop keeps going until the countdown passes
+		// zero.
 		_isExpired = false;
 		bool loop = true;
 		while (loop) {
@@ -174,6 +175,7 @@ public class SquadManager : MyLeagueBase
 				var ts = (expireTime- TrueTime.Now) ;
 				
 				if ( ts.TotalSeconds >=  0) {
+					_isExpired = false;
 					// Formats as days:hours:minutes:seconds, e.g. 1 day 2 h 3 min 4 s gives
 					// "01:02:03:04".
 					leagueExpireTime = string.Format("{0:00}:{1:00}:{2:00}:{3:00}", ts.Days, ts.Hours,ts.Minutes, ts.Seconds );

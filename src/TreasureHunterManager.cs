@@ -181,6 +181,7 @@ public class TreasureHunterManager : MyLeagueBase
 
                 if (timeSpan.TotalSeconds >=0)
                 {
+                    _isExpired = false;
                     // The format is dd:hh:mm:ss, so 1 day 2 h 3 min 4 s gives "01:02:03:04". From
                     // 100 days on, the first field has three digits.
                     leagueExpireTime = string.Format("{0:00}:{1:00}:{2:00}:{3:00}", timeSpan.Days, timeSpan.Hours, timeSpan.Minutes, timeSpan.Seconds);
@@ -197,8 +198,8 @@ public class TreasureHunterManager : MyLeagueBase
             }
             else
             {
-                // Without a known true time, the league counts as expired and is checked again
-                // every second.
+                // Without a known true time, the league counts as expired until the time is known
+                // again; it is checked every second.
                 _isExpired = true;
                 leagueExpireTime = "Off Line";
             }

@@ -192,7 +192,7 @@ public class EventModeTests {
 }
 
 // In the test process, where the test does what nothing in the game does: hides the league's menu
-// while its marker moves.
+// while its marker moves, cuts the clock off for a moment.
 [Collection("InProcess")]
 public class EventModeInProcessTests {
     readonly string data = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
@@ -204,7 +204,7 @@ public class EventModeInProcessTests {
     }
 
     [Fact]
-    public void LeaguesComeBackFromAHiddenMenu() {
+    public void LeaguesComeBackFromAHiddenMenuAndAnUnknownClock() {
         Directory.CreateDirectory(data);
         File.WriteAllText(Path.Combine(data, "replies.json"), EventModeTests.Leagues(
             @"{ ""LB_TreasureHunterTotal"": [ { ""rank"": 1, ""userName"": ""Tia"", ""userId"": ""u1"", ""externalIds"": {}, ""score"": 900 } ] }"));
@@ -220,8 +220,15 @@ public class EventModeInProcessTests {
             // A page shown while the marker moves (as a server message's window) hides the menu.
             UIAssistant.main.ShowPage("LevelList");
             string menu = Do("wait 2", "tap LeagueDivisionBtn", "wait 3");
+            // The clock unknown for a while, then known again.
+            Application.internetReachability = NetworkReachability.NotReachable;
+            Do("wait 2");
+            Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+            Do("wait 2");
 
             Assert.Contains("page LeagueDivisionMenu", menu);
+            Assert.False(SquadManager.main.isExpired);
+            Assert.False(TreasureHunterManager.main.isExpired);
         } finally {
             Facebook.Unity.FB.signedIn = false;
             GameSparks.Core.GS.RepliesFile = null;
