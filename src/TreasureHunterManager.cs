@@ -258,7 +258,7 @@ public class TreasureHunterManager : MyLeagueBase
     {
         if (globalLeaderboard != null && globalLeaderboard.Count > 0 && !reload)
         {
-            gLeaderboard = globalLeaderboard;
+            gLeaderboard.AddRange(globalLeaderboard);
             yield break;
         }
         else

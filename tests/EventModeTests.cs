@@ -192,7 +192,7 @@ public class EventModeTests {
 }
 
 // In the test process, where the test does what nothing in the game does: hides the league's menu
-// while its marker moves, cuts the clock off for a moment.
+// while its marker moves, cuts the clock off for a moment, asks for a board a second time.
 [Collection("InProcess")]
 public class EventModeInProcessTests {
     readonly string data = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
@@ -225,10 +225,15 @@ public class EventModeInProcessTests {
             Do("wait 2");
             Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
             Do("wait 2");
+            // The treasure hunt's board asked for again, once the hunt holds its rows.
+            Do("tap backBtn", "wait 3", "tap TreasureHunterBtn", "wait 3");
+            List<LeaderboardResult> board = new List<LeaderboardResult>();
+            TreasureHunterManager.main.StartCoroutine(TreasureHunterManager.main.GetGloabelLeaderboard(board));
 
             Assert.Contains("page LeagueDivisionMenu", menu);
             Assert.False(SquadManager.main.isExpired);
             Assert.False(TreasureHunterManager.main.isExpired);
+            Assert.Equal("Tia", Assert.Single(board).userName);
         } finally {
             Facebook.Unity.FB.signedIn = false;
             GameSparks.Core.GS.RepliesFile = null;
