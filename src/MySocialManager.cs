@@ -682,14 +682,14 @@ public class MySocialManager : MonoBehaviour
 	    }
 	    Debug.Log(ss);
 
-	    // Only the deduplicated slots are removed here; earlier duplicates from the same sender
-	    // stay in the list.
-	    for (int i = lastSlots.Count() - 1; i >= 0; i--)
+	    // Every checked slot is removed here, earlier duplicates from the same sender too, since
+	    // the one send answers them all.
+	    for (int i = checkedSlot.Count() - 1; i >= 0; i--)
 	    {
-		    lastSlots[i].RemoveMessage();
-		    Debug.Log($"삭제 index:  {i}  {lastSlots[i].fromId}");
-		    lMessageSlot.Remove(lastSlots[i]);
-		    lastSlots[i].DestroySelf();
+		    checkedSlot[i].RemoveMessage();
+		    Debug.Log($"삭제 index:  {i}  {checkedSlot[i].fromId}");
+		    lMessageSlot.Remove(checkedSlot[i]);
+		    checkedSlot[i].DestroySelf();
 	    }
 
 	    // The remaining slots refresh their limit after the sends.

@@ -66,12 +66,13 @@ public class SettingsTests {
             File.WriteAllText(run.settings["GAME_FACEBOOK_REPLIES"] = Path.Combine(run.data, "facebook.json"), @"{
                 ""/me/friends"": { ""data"": [ { ""id"": ""11"", ""first_name"": ""Anna"" }, { ""id"": ""13"", ""first_name"": ""Cy"" } ] },
                 ""/me/invitable_friends"": { ""data"": [ { ""id"": ""21"", ""first_name"": ""Cleo"", ""picture"": { ""data"": { ""url"": ""http://localhost:9/c.jpg?oh=0123456789"" } } } ] },
-                ""/me/apprequests"": { ""data"": [ { ""id"": ""31"", ""from"": { ""id"": ""11"", ""first_name"": ""Anna"" }, ""data"": ""Request_Life"" },
+                ""/me/apprequests"": { ""data"": [ { ""id"": ""30"", ""from"": { ""id"": ""11"", ""first_name"": ""Anna"" }, ""data"": ""Request_Life"" },
+                    { ""id"": ""31"", ""from"": { ""id"": ""11"", ""first_name"": ""Anna"" }, ""data"": ""Request_Life"" },
                     { ""id"": ""32"", ""from"": { ""id"": ""12"", ""first_name"": ""Ben"" }, ""data"": ""Send_Life"" } ] },
-                ""31"": { ""success"": true }, ""32"": { ""success"": true } }");
+                ""30"": { ""success"": true }, ""31"": { ""success"": true }, ""32"": { ""success"": true } }");
             var screens = run.Play(toMap.Concat(new[] { "tap inviteBtn", "wait 1", "screen", "tap Cleo", "tap requestTab", "wait 1", "tap inviteTab", "wait 1", "screen", "tap sendInviteBtn", "wait 1", "tap allCheckInviteBtn", "tap sendInviteBtn", "wait 1", "tap sendInviteBtn", "wait 1", "screen",
                 "tap requestTab", "wait 1", "tap Anna", "tap sendRequestBtn", "wait 1", "screen",
-                "tap sendTab", "wait 1", "tap Cy", "tap sendGiftBtn", "wait 1", "tap Cy", "tap sendGiftBtn", "wait 1", "tap messageTab", "wait 1", "screen", "tap Anna", "tap sendMessageRequestBtn", "wait 1", "tap getGiftBtn", "wait 1",
+                "tap sendTab", "wait 1", "tap Cy", "tap sendGiftBtn", "wait 1", "tap Cy", "tap sendGiftBtn", "wait 1", "tap messageTab", "wait 1", "screen", "tap allCheckMessageBtn", "tap sendMessageRequestBtn", "wait 1", "tap getGiftBtn", "wait 1",
                 "tap sendTab", "wait 1", "tap messageTab", "wait 1", "tap getGiftBtn", "wait 1", "screen" }).ToArray());
             Assert.Contains("page SocialWindow", screens[0]);
             Assert.Contains("InviteFriendSlot(Clone): [button]\n          avataName: \"Cleo\"", screens[0]);
@@ -90,7 +91,7 @@ public class SettingsTests {
             Assert.Contains("avataName: \"Ben\"\n          message: \"Here is a life for you!\"", screens[4]);
             Assert.Contains("Facebook app request \"A life for you\" data=Send_Life to=11", run.log);
             Assert.Contains("lifeCount: \"6\"", screens[5]);
-            // An answered request is deleted, so it is not listed again.
+            // Answered requests are deleted, the same friend's earlier one too, so none is listed again.
             Assert.DoesNotContain("Could you send me a life?", screens[5]);
         }
     }
