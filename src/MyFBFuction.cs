@@ -329,9 +329,7 @@ public class MyFBFuction : MonoBehaviour
                    {
                        Debug.Log("InviteFriendsRoutine : Null Response\n");
                    }
-
-                   // result is still dereferenced here after the null check above.
-                   if (!string.IsNullOrEmpty(result.Error))
+                   else if (!string.IsNullOrEmpty(result.Error))
                    {
                        Debug.LogError("InviteFriendsRoutine : Error Response:\n" + result.Error);
                    }
@@ -411,8 +409,7 @@ public class MyFBFuction : MonoBehaviour
                        {
                            Debug.Log("ISendMessage : Null Response\n");
                        }
-                        
-                       if (!string.IsNullOrEmpty(result.Error))
+                       else if (!string.IsNullOrEmpty(result.Error))
                        {
                            Debug.LogError("ISendMessage : Error Response:\n" + result.Error);
                        }
