@@ -129,7 +129,8 @@ public class MyRewardItem : MonoBehaviour {
 
 		};
 
-		// Only Daily and Weekly send a claim request.
+		// Only Daily and Weekly send a claim request; other taps wait until it has answered.
+		isProcessing = true;
 		switch (type) {
 		case MyLeagueBase.LeagueType.Daily:
 			DailyMissionManager.main.GetRewardItem (true, itemIndex ,onReward );
