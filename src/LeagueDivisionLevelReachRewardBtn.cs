@@ -24,6 +24,10 @@ public class LeagueDivisionLevelReachRewardBtn : MonoBehaviour {
         ItemCounter.refresh += OnEnable;
     }
 
+    void OnDestroy() {
+        ItemCounter.refresh -= OnEnable;
+    }
+
     private void OnEnable() {
         // The button hides itself when the league has fewer levels than its reward level.
         if (LeagueDivisionManager.main.MaxLevelNumber() < canRewardLevelNumber) {
