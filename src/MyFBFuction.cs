@@ -43,6 +43,10 @@ public class MyFBFuction : MonoBehaviour
         // may not be ready when this object wakes.
         ItemCounter.refresh += OnItemChange;
     }
+    void OnDestroy()
+    {
+        ItemCounter.refresh -= OnItemChange;
+    }
     public System.Action OnSendInviteBtn = () => { };
     public System.Action<bool> OnChangeAllCheckBox = (bool a) => { };
     public System.Action OnInvitableFriendLoaded = () => { };

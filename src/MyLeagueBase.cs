@@ -145,6 +145,12 @@ public class MyLeagueBase : MonoBehaviour
         LevelAssistant.OnLevelAssistantisInital += OnLevelDataLoaded;
     }
 
+    protected virtual void OnDestroy()
+    {
+        ItemCounter.refresh -= OnRefresh;
+        LevelAssistant.OnLevelAssistantisInital -= OnLevelDataLoaded;
+    }
+
     void OnRefresh()
     {
         if (IsInitialized && MonoBehaviourAssistant<Online>.main.mode == FacebookMode.Offline)

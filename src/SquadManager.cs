@@ -83,6 +83,12 @@ public class SquadManager : MyLeagueBase
 		MonoBehaviourAssistant<SessionAssistant>.main.MyStartSession += MyStartSession;	
 		UIAssistant.onShowPage += OnPage;
 	}
+
+	protected override void OnDestroy()
+	{
+		base.OnDestroy();
+		UIAssistant.onShowPage -= OnPage;
+	}
 		
 	void MyStartSession()
 	{
