@@ -538,9 +538,8 @@ public class MyLeagueBase : MonoBehaviour
                 else
                 {
                     isWait = false;
-                    // This assigns only the local parameter, so the caller's list keeps its
-                    // previous contents.
-                    result = null;
+                    // The caller's list is emptied, so no earlier rows pass for this result.
+                    result.Clear();
                     Debug.Log(_LeagueName + "  " + leaderboardShortCode +  "   Error Retrieving Leaderboard Data..." +
                               response.Errors.JSON);
                 }
@@ -583,7 +582,7 @@ public class MyLeagueBase : MonoBehaviour
         }
         catch (Exception ex)
         {
-            // isWait is not cleared here, so if Send throws, the loop below keeps yielding.
+            isWait = false;
             isExist.Invoke(false);
             Debug.LogError(leaderboardShortCode + "  CheckNGetLeaderboard  " + ex.Message);
         }

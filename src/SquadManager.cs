@@ -373,9 +373,8 @@ public class SquadManager : MyLeagueBase
 				else
 				{	
 					isWait = false;
-					// This only rebinds the local parameter; the caller's list keeps its old
-					// entries.
-					result = null;
+					// The caller's list is emptied, so no earlier rows pass for this result.
+					result.Clear();
 					Debug.Log(_LeagueName + "  "+leaderboardShortCode + "   Error Retrieving Leaderboard Data..."+response.Errors.JSON);
 				}
 			});
