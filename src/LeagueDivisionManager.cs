@@ -125,7 +125,7 @@ public class LeagueDivisionManager : MyLeagueBase {
                 Debug.Log("SaveScore complete ");
                 // After a successful save the level leaderboard reloads so the new score appears.
                 if (b)
-                    StartCoroutine(ILoadLevelLeaderboard(curLevel_Number));
+                    StartCoroutine(ILoadLevelLeaderboard(d["level"]));
             });
         }
     }
