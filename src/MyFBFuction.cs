@@ -462,6 +462,8 @@ public class MyFBFuction : MonoBehaviour
         if (!string.IsNullOrEmpty(data.error))
         {
             Debug.LogError(data.error);
+            Destroy(texture);
+            data.Dispose();
             yield break;
         }
 

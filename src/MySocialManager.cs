@@ -464,6 +464,8 @@ public class MySocialManager : MonoBehaviour
 	    if (!string.IsNullOrEmpty(data.error))
 	    {
 		    Debug.LogError(data.error);
+		    Destroy(texture);
+		    data.Dispose();
 		    yield break;
 	    }
 	    data.LoadImageIntoTexture(texture);

@@ -38,8 +38,8 @@ public class RequestSlot : MonoBehaviour
 
     void Start()
     {
-	    // Subscribed in Start but unsubscribed in OnDisable, so a slot disabled and enabled again
-	    // gets no further change events; OnEnable sets the text itself.
+	    // Subscribed in Start and unsubscribed in OnDestroy, so a slot disabled and enabled again
+	    // still follows the change events; OnEnable sets the text itself too.
 	    MySocialManager.main.OnChangeRequestItem += ChangeItem;
     }
 
@@ -49,7 +49,7 @@ public class RequestSlot : MonoBehaviour
 	    OnLoadImage();
     }
 
-    private void OnDisable()
+    private void OnDestroy()
     {
 	    MySocialManager.main.OnChangeRequestItem -= ChangeItem;
     }
