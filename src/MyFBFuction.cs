@@ -43,6 +43,10 @@ public class MyFBFuction : MonoBehaviour
         // may not be ready when this object wakes.
         ItemCounter.refresh += OnItemChange;
     }
+    void OnDestroy()
+    {
+        ItemCounter.refresh -= OnItemChange;
+    }
     public System.Action OnSendInviteBtn = () => { };
     public System.Action<bool> OnChangeAllCheckBox = (bool a) => { };
     public System.Action OnInvitableFriendLoaded = () => { };
@@ -329,9 +333,7 @@ public class MyFBFuction : MonoBehaviour
                    {
                        Debug.Log("InviteFriendsRoutine : Null Response\n");
                    }
-
-                   // result is still dereferenced here after the null check above.
-                   if (!string.IsNullOrEmpty(result.Error))
+                   else if (!string.IsNullOrEmpty(result.Error))
                    {
                        Debug.LogError("InviteFriendsRoutine : Error Response:\n" + result.Error);
                    }
@@ -411,8 +413,7 @@ public class MyFBFuction : MonoBehaviour
                        {
                            Debug.Log("ISendMessage : Null Response\n");
                        }
-                        
-                       if (!string.IsNullOrEmpty(result.Error))
+                       else if (!string.IsNullOrEmpty(result.Error))
                        {
                            Debug.LogError("ISendMessage : Error Response:\n" + result.Error);
                        }
@@ -461,6 +462,8 @@ public class MyFBFuction : MonoBehaviour
         if (!string.IsNullOrEmpty(data.error))
         {
             Debug.LogError(data.error);
+            Destroy(texture);
+            data.Dispose();
             yield break;
         }
 

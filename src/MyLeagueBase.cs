@@ -145,6 +145,12 @@ public class MyLeagueBase : MonoBehaviour
         LevelAssistant.OnLevelAssistantisInital += OnLevelDataLoaded;
     }
 
+    protected virtual void OnDestroy()
+    {
+        ItemCounter.refresh -= OnRefresh;
+        LevelAssistant.OnLevelAssistantisInital -= OnLevelDataLoaded;
+    }
+
     void OnRefresh()
     {
         if (IsInitialized && MonoBehaviourAssistant<Online>.main.mode == FacebookMode.Offline)
@@ -532,9 +538,8 @@ public class MyLeagueBase : MonoBehaviour
                 else
                 {
                     isWait = false;
-                    // This assigns only the local parameter, so the caller's list keeps its
-                    // previous contents.
-                    result = null;
+                    // The caller's list is emptied, so no earlier rows pass for this result.
+                    result.Clear();
                     Debug.Log(_LeagueName + "  " + leaderboardShortCode +  "   Error Retrieving Leaderboard Data..." +
                               response.Errors.JSON);
                 }
@@ -563,7 +568,7 @@ public class MyLeagueBase : MonoBehaviour
                     // hasError to true; a missing hasError counts as false.
                     if (response.HasErrors || (response.ScriptData.GetBoolean("hasError").HasValue ? response.ScriptData.GetBoolean("hasError").Value : false))
                     {
-                        Debug.LogError(leaderboardShortCode + "   " + response.Errors.JSON + "  hasError " + (response.ScriptData.GetBoolean("hasError").HasValue ? response.ScriptData.GetBoolean("hasError").Value : false));
+                        Debug.LogError(leaderboardShortCode + "   " + response.Errors?.JSON + "  hasError " + (response.ScriptData.GetBoolean("hasError").HasValue ? response.ScriptData.GetBoolean("hasError").Value : false));
                         isExist.Invoke(false);
                     }
                     else
@@ -577,7 +582,7 @@ public class MyLeagueBase : MonoBehaviour
         }
         catch (Exception ex)
         {
-            // isWait is not cleared here, so if Send throws, the loop below keeps yielding.
+            isWait = false;
             isExist.Invoke(false);
             Debug.LogError(leaderboardShortCode + "  CheckNGetLeaderboard  " + ex.Message);
         }

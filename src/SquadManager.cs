@@ -83,6 +83,12 @@ public class SquadManager : MyLeagueBase
 		MonoBehaviourAssistant<SessionAssistant>.main.MyStartSession += MyStartSession;	
 		UIAssistant.onShowPage += OnPage;
 	}
+
+	protected override void OnDestroy()
+	{
+		base.OnDestroy();
+		UIAssistant.onShowPage -= OnPage;
+	}
 		
 	void MyStartSession()
 	{
@@ -165,7 +171,8 @@ public class SquadManager : MyLeagueBase
 	IEnumerator ICheckExpireTime()
 	{
 		// Runs once a second. While true time is unknown the league counts as expired and shows
-		// offline, but the loop keeps going until the countdown passes zero.
+		// offline, until the time is known again; the loop keeps going until the countdown passes
+		// zero.
 		_isExpired = false;
 		bool loop = true;
 		while (loop) {
@@ -174,6 +181,7 @@ public class SquadManager : MyLeagueBase
 				var ts = (expireTime- TrueTime.Now) ;
 				
 				if ( ts.TotalSeconds >=  0) {
+					_isExpired = false;
 					// Formats as days:hours:minutes:seconds, e.g. 1 day 2 h 3 min 4 s gives
 					// "01:02:03:04".
 					leagueExpireTime = string.Format("{0:00}:{1:00}:{2:00}:{3:00}", ts.Days, ts.Hours,ts.Minutes, ts.Seconds );
@@ -365,9 +373,8 @@ public class SquadManager : MyLeagueBase
 				else
 				{	
 					isWait = false;
-					// This only rebinds the local parameter; the caller's list keeps its old
-					// entries.
-					result = null;
+					// The caller's list is emptied, so no earlier rows pass for this result.
+					result.Clear();
 					Debug.Log(_LeagueName + "  "+leaderboardShortCode + "   Error Retrieving Leaderboard Data..."+response.Errors.JSON);
 				}
 			});

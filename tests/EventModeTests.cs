@@ -3,6 +3,8 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using UnityEngine;
+using Yurowm.GameCore;
 using Newtonsoft.Json.Linq;
 using Xunit;
 
@@ -11,7 +13,7 @@ public class EventModeTests {
     // on its three built-in levels in division 2 of the gold league, the treasure hunt on its two,
     // and the squad with the player in the red team; a start message, and the saves that the server
     // takes.
-    static string Leagues(string more = "{}") {
+    internal static string Leagues(string more = "{}") {
         string period = "\"mapVersion\": 1, \"periodDay\": 7, \"isActiveState\": true, \"startTime\": "
             + DateTimeOffset.UtcNow.AddHours(-1).ToUnixTimeMilliseconds();
         JObject replies = JObject.Parse(@"{ ""GetLeagueInfo"": {
@@ -71,6 +73,10 @@ public class EventModeTests {
             screens = Fresh(run, Leagues(ended), Then(toMap, "tap actionBtn", "wait 3", "screen"));
             Assert.Contains("page LevelList", screens[0]);
             Assert.DoesNotContain("The gold league has begun", screens[0]);
+            // A server that says a scored level's board doesn't exist: the league opens all the same.
+            string noBoard = @"{ ""GetLeagueInfo"": { ""LeagueDivision"": { ""levelScores"": ""{\""1\"": 280}"" } }, ""Ev_Check_Leaderboard_Exist"": { ""hasError"": true } }";
+            Assert.Contains("page LD GlobalLeaderboard", Fresh(run, Leagues(noBoard), Then(toMap, "tap actionBtn", "wait 3", "screen"))[0]);
+            Assert.DoesNotContain("CheckNGetLeaderboard", run.log);
         }
         using (Run run = new Run()) {
             var screens = run.Play(Then(toMap, "tap LeagueDivisionBtn", "wait 1", "screen", "tap answer0", "wait 3", "screen"));
@@ -181,6 +187,57 @@ public class EventModeTests {
             Assert.Contains("page YouWin", screens[3]);
             Assert.True(red > 0);
             Assert.Contains("LeagueEndGame LeagueName=Squad Data={\"score\":" + red + "}", run.log);
+        }
+    }
+}
+
+// In the test process, where the test does what nothing in the game does: hides the league's menu
+// while its marker moves, cuts the clock off for a moment, asks for a board a second time.
+[Collection("InProcess")]
+public class EventModeInProcessTests {
+    readonly string data = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
+    readonly StringWriter output = new StringWriter();
+
+    string Do(params string[] commands) {
+        foreach (string c in commands) Player.Game.Run(c, output);
+        return Player.Screen.Describe();
+    }
+
+    [Fact]
+    public void LeaguesComeBackFromAHiddenMenuAndAnUnknownClock() {
+        Directory.CreateDirectory(data);
+        File.WriteAllText(Path.Combine(data, "replies.json"), EventModeTests.Leagues(
+            @"{ ""LB_TreasureHunterTotal"": [ { ""rank"": 1, ""userName"": ""Tia"", ""userId"": ""u1"", ""externalIds"": {}, ""score"": 900 } ] }"));
+        Application.persistentDataPath = data;
+        Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+        Debug.output = new StringWriter();
+        GameSparks.Core.GS.RepliesFile = Path.Combine(data, "replies.json");
+        Facebook.Unity.FB.signedIn = true;
+        LevelAssistant.isInital = false;
+        try {
+            Player.Game.Start();
+            Do("tap confirmBtn", "wait 1", "tap justPlayBtn", "wait 1", "tap actionBtn", "wait 3", "tap closeBtn", "wait 1", "tap level1");
+            // A page shown while the marker moves (as a server message's window) hides the menu.
+            UIAssistant.main.ShowPage("LevelList");
+            string menu = Do("wait 2", "tap LeagueDivisionBtn", "wait 3");
+            // The clock unknown for a while, then known again.
+            Application.internetReachability = NetworkReachability.NotReachable;
+            Do("wait 2");
+            Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+            Do("wait 2");
+            // The treasure hunt's board asked for again, once the hunt holds its rows.
+            Do("tap backBtn", "wait 3", "tap TreasureHunterBtn", "wait 3");
+            List<LeaderboardResult> board = new List<LeaderboardResult>();
+            TreasureHunterManager.main.StartCoroutine(TreasureHunterManager.main.GetGloabelLeaderboard(board));
+
+            Assert.Contains("page LeagueDivisionMenu", menu);
+            Assert.False(SquadManager.main.isExpired);
+            Assert.False(TreasureHunterManager.main.isExpired);
+            Assert.Equal("Tia", Assert.Single(board).userName);
+        } finally {
+            Facebook.Unity.FB.signedIn = false;
+            GameSparks.Core.GS.RepliesFile = null;
+            Directory.Delete(data, true);
         }
     }
 }
