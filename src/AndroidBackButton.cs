@@ -15,6 +15,7 @@ public class AndroidBackButton : MonoBehaviour
     /// key triggers.
     /// </summary>
     public static List<AndroidBackButton> lList = new List<AndroidBackButton>();
+    static int handledFrame = -1;     // the frame whose back key press was handled
     public bool isShowPreviousPage;   //是否为回退到上一个界面的按钮
     public string pageName;           //界面名字
 
@@ -66,11 +67,13 @@ public class AndroidBackButton : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        if (Input.GetKeyDown(KeyCode.Escape))
+        // Every enabled instance sees the key; only the first to look this frame handles it.
+        if (Input.GetKeyDown(KeyCode.Escape) && handledFrame != Time.frameCount)
         {
             Debug.Log(this.name + "AndroidBackButton        ~~~~  ");
             if (CPanel.uiAnimation > 0 || UIAssistant.ProtectPreviousPage || MyGameSparkManager.IsSparkProcessing)
                 return;
+            handledFrame = Time.frameCount;
 
             // Never empty here, because this enabled instance added itself in OnEnable; the most
             // recently enabled button handles the key.

@@ -120,6 +120,11 @@ public class StartPageTests {
             Assert.DoesNotContain("LogoutConfirm", screens[1]);
             Assert.Contains("page LevelList", screens[1]);
             Assert.Contains("page LaunchMenu", screens[2]);
+
+            // With three back buttons on (the map's, the level popup's, the confirmation's), one press closes one thing.
+            screens = run.Play("tap confirmBtn", "wait 1", "tap justPlayBtn", "wait 1", "tap 1", "wait 1", "tap logoutBtn", "key escape", "wait 1", "screen");
+            Assert.DoesNotContain("LogoutConfirm", screens[0]);
+            Assert.Contains("page LevelSelectedPopup", screens[0]);
         }
     }
 }
