@@ -18,6 +18,7 @@ public class Leaderboard : MonoBehaviour
 	private Transform mTrans;
 	[SerializeField]
 	private Vector3 startOffsetPos = Vector3.right *500;
+	Vector3 restPos;
 	WaitForSeconds wfs;
 	public LevelAssistant.MyLevelMode levelMode;
 	[SerializeField]
@@ -26,6 +27,7 @@ public class Leaderboard : MonoBehaviour
 	void Awake () 
 	{
 		mTrans = transform;
+		restPos = mTrans.localPosition;
 		wfs = new WaitForSeconds(0.1f);
 	}
 	
@@ -48,8 +50,9 @@ public class Leaderboard : MonoBehaviour
 	private IEnumerator Loading () 
 	{
 	
-		// The list starts offset, 500 units right by default.
+		// The list starts offset, 500 units right by default, and slides back into its place.
 		mTrans.localPosition = startOffsetPos;
+		mTrans.DOLocalMove(restPos, 0.3f);
 		
 		int level = 0;
 		switch (levelMode)

@@ -89,9 +89,10 @@ public class MyInstanciateLevelType : MonoBehaviour
         if (destroyOnDisable && instanciatedGo)
             Destroy(instanciatedGo);
 
-        // The reference is cleared even when the object is kept, so the next enable makes a new
-        // copy.
-        instanciatedGo = null;
+        // The reference is cleared only with the copy destroyed; a kept copy is found again by the
+        // next enable.
+        if (destroyOnDisable)
+            instanciatedGo = null;
     }
 
 }

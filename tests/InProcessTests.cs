@@ -77,6 +77,23 @@ public class InProcessTests {
     }
 
     [Fact]
+    public void LevelPopupsBoardSlidesIntoPlaceAndAKeptRuleAnimationIsNotMadeAgain() {
+        Start();
+        Do("tap confirmBtn", "wait 1");
+        // The scene's rule animation goes with its popup; here it is kept, as a scene may set it.
+        CPanel popup = UIAssistant.main.panels.Find(p => p.name == "LevelSelectedPopup");
+        Builder.Set(popup.GetComponentInChildren<MyInstanciateLevelType>(true), "destroyOnDisable", false);
+        Do("tap justPlayBtn", "wait 1", "tap 1", "wait 1");
+        Vector3 board = popup.transform.Find("friendsBoard").localPosition;
+        Do("tap closeBtn", "wait 1", "tap 1", "wait 1");
+        int copies = popup.transform.Find("ruleIllustration").childCount;
+        Directory.Delete(data, true);
+
+        Assert.Equal(Vector3.zero, board);
+        Assert.Equal(1, copies);
+    }
+
+    [Fact]
     public void ChainIndicatorShowsTheBombThatTheChainWillMake() {
         Application.persistentDataPath = data;
         PlayerPrefs.SetString("TestFolder", "ChainMode");
