@@ -36,8 +36,10 @@ public class MyInstanciatePrefab : MonoBehaviour {
         if (destroyOnDisable && instanciatedGo)
             Destroy(instanciatedGo);
 
-        // Cleared in both cases, so the next enable instantiates again.
-        instanciatedGo = null;
+        // Cleared only with the copy destroyed, so the next enable instantiates again; a kept copy
+        // stays the one.
+        if (destroyOnDisable)
+            instanciatedGo = null;
     }
 
 

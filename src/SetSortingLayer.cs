@@ -90,7 +90,8 @@ public class SetSortingLayer : MonoBehaviour
                 for (int i = 0; i < targets.Length; i++)
                 {
                     if (targets[i] == null) continue;
-                    Renderer pr = targets[i].GetComponent<ParticleSystem>().GetComponent<Renderer>();
+                    // The particle system's renderer is on its object; a target without one has none.
+                    Renderer pr = targets[i].GetComponent<ParticleSystem>() ? targets[i].GetComponent<Renderer>() : null;
                     if (pr)
                     {
                         pr.sortingLayerID = sorting.layerID;

@@ -27,7 +27,7 @@ public class UIAnimationIssue : MonoBehaviour {
 
     void Update()
     {
-        if (anim.isPlaying || (panel && panel.isPlaying))
+        if ((anim && anim.isPlaying) || (panel && panel.isPlaying))
         {
             if (vertices)
                 graphic.SetVerticesDirty();

@@ -94,6 +94,32 @@ public class InProcessTests {
     }
 
     [Fact]
+    public void DisplayHelpersPassOverWhatTheirObjectsLackAndAKeptCopyIsNotMadeAgain() {
+        Start();
+        Do("tap confirmBtn", "wait 1", "tap justPlayBtn", "wait 1");
+        // What no scene of the game holds: a graphic under a panel with no Animation above it, a maker that keeps its copy
+        // when it goes off, a particle target without its particle system.
+        GameObject helpers = new GameObject("helpers");
+        helpers.SetActive(false);
+        helpers.transform.SetParent(GameObject.Find("LevelList").transform);
+        Builder.Make<UnityEngine.UI.Image>(helpers.transform, "graphic").gameObject.AddComponent<UIAnimationIssue>();
+        GameObject maker = Builder.Make<MyInstanciatePrefab>(helpers.transform, "maker", "prefab", new GameObject("copy"), "parent", null).gameObject;
+        helpers.SetActive(true);
+        Do("wait 0.1");
+        maker.SetActive(false);
+        maker.SetActive(true);
+        ParticleSystem sparks = new GameObject("sparks").AddComponent<ParticleSystem>();
+        SetSortingLayer sorter = Builder.Prefab<SetSortingLayer>("sorter", "type", SetSortingLayer.SortingLayerType.Particle,
+            "targets", new[] { new GameObject("plain"), sparks.gameObject }, "sorting", new SortingLayerAndOrder { layerID = 3 });
+        sorter.RefreshTarget();
+        Directory.Delete(data, true);
+
+        Assert.DoesNotContain("Exception", log.ToString());
+        Assert.Equal(1, maker.transform.childCount);
+        Assert.Equal(3, sparks.GetComponent<Renderer>().sortingLayerID);
+    }
+
+    [Fact]
     public void ChainIndicatorShowsTheBombThatTheChainWillMake() {
         Application.persistentDataPath = data;
         PlayerPrefs.SetString("TestFolder", "ChainMode");
