@@ -85,18 +85,20 @@ public class TopPanelBGDisplayer : MonoBehaviourAssistant<TopPanelBGDisplayer>
     }
 
     /// <summary>
-    /// The mode is read from LevelDesign.selected, so a level must be selected before this runs.
+    /// The mode is read from LevelDesign.selected, or with none selected from the numbered level's
+    /// design.
     /// </summary>
     void CreateLevel(int target_level_Number)
     {
         MyFieldTopPaneBG spawnBg = swapModeBG;
+        LevelDesign design = LevelDesign.selected ?? MonoBehaviourAssistant<LevelAssistant>.main.GetDesign(target_level_Number);
         
-        // Any rule type not listed here uses the swap-mode background.
-        if (LevelDesign.selected.type is MatchThreeSwapRule)
+        // Any rule type not listed here (or no design) uses the swap-mode background.
+        if (design?.type is MatchThreeSwapRule)
             spawnBg = swapModeBG;
-        else if(LevelDesign.selected.type is MatchClickRule)
+        else if(design?.type is MatchClickRule)
             spawnBg = clickModeBG;
-        else if (LevelDesign.selected.type is MatchChainRule)
+        else if (design?.type is MatchChainRule)
             spawnBg = chainModeBG;
         else
             spawnBg = swapModeBG;

@@ -120,6 +120,21 @@ public class InProcessTests {
     }
 
     [Fact]
+    public void FieldShownWithNoLevelSelectedTakesTheTopBarOfThePlayersLevel() {
+        Start();
+        Do("tap confirmBtn", "wait 1", "tap justPlayBtn", "wait 1");
+        bool none = LevelDesign.selected == null;
+        // The game shows the field only for a level that it selected: the test shows it with none.
+        UIAssistant.main.ShowPage("Field");
+        Do("wait 1");
+        Transform bar = GameObject.Find("topBar").transform.Find("root");
+        Directory.Delete(data, true);
+
+        Assert.True(none);
+        Assert.NotNull(bar.Find("clickTopBar(Clone)"));
+    }
+
+    [Fact]
     public void ChainIndicatorShowsTheBombThatTheChainWillMake() {
         Application.persistentDataPath = data;
         PlayerPrefs.SetString("TestFolder", "ChainMode");
