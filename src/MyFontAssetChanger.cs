@@ -16,13 +16,12 @@ public class MyFontAssetChanger : MonoBehaviour {
 		textMesh = GetComponent<TextMesh>();
 		tmpLabelUI = GetComponent<TextMeshProUGUI>();
 		tmpLabel = GetComponent<TextMeshPro>();
-
-		// Subscribed in Awake but removed in OnDisable. After the first disable, language changes
-		// are applied only by the OnEnable call.
-		LocalizationAssistant.OnChangeLanaguge += OnChangeLanaguge;
 	}
 
 	void OnEnable () {
+		// Subscribed on each enable and removed in OnDisable, so language changes reach it while it
+		// is active.
+		LocalizationAssistant.OnChangeLanaguge += OnChangeLanaguge;
 		OnChangeLanaguge(MonoBehaviourAssistant<LocalizationAssistant>.main.current_language);
 	}
 

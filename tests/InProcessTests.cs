@@ -135,6 +135,20 @@ public class InProcessTests {
     }
 
     [Fact]
+    public void SettingsOpenedAgainTakeTheFontOfTheLanguageChosenThere() {
+        Start();
+        Do("tap confirmBtn", "wait 1", "tap justPlayBtn", "wait 1");
+        // German gets a font of its own, which the game's two languages don't have.
+        Font german = new Font();
+        ((List<LangaugAsset>) Builder.Get(MonoBehaviourAssistant<MyGameAssistant>.main, "lLanguageAsset")).Find(a => a.lang == SystemLanguage.German).font = german;
+        Do("tap settingsBtn", "wait 1", "tap closeBtn", "wait 1", "tap settingsBtn", "wait 1", "tap next", "wait 0.5");
+        Font shown = GameObject.Find("languageName").GetComponent<UnityEngine.UI.Text>().font;
+        Directory.Delete(data, true);
+
+        Assert.Same(german, shown);
+    }
+
+    [Fact]
     public void ChainIndicatorShowsTheBombThatTheChainWillMake() {
         Application.persistentDataPath = data;
         PlayerPrefs.SetString("TestFolder", "ChainMode");
