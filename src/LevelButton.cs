@@ -144,8 +144,8 @@ public class LevelButton : IMapButton , IAnimated
 		MonoBehaviourAssistant<EpisodeCurLevelCursor>.main.MovingCursorNPopup(level, true);
 		
 		// The previously clicked button is reset before this one is recorded, so one clicked state
-		// is tracked.
-		if (clickedBtn)
+		// is tracked; the same button clicked again keeps its clicked state.
+		if (clickedBtn && clickedBtn != this)
 			clickedBtn.ResetAni();
 		
 		clickedBtn = this;

@@ -88,6 +88,11 @@ public class MyLevelButtonGroup : EnhancedScrollerCellView
         mc = null;
     }
 
+    void OnDestroy()
+    {
+        if (md) md.OnRefresh -= OnRefresh;
+    }
+
     void OnRefresh()
     {
         // Holds at most one invite character per floor until the cell is disabled.

@@ -150,6 +150,11 @@ public class MyLevelMapDisplayer : MonoBehaviour, IEnhancedScrollerDelegate
         inviteCharacterFloor.Clear();
     }
 
+    void OnDestroy()
+    {
+        ItemCounter.refresh -= Refresh;
+    }
+
     public int GerForcusedFloor(int levelNumber)
     {
         int col = 0;
