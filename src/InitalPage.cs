@@ -286,6 +286,7 @@ public class InitalPage : MonoBehaviour {
                             isUpdateVersion = false;  
                             // On timeout the coroutine ends with no update flagged and no final
                             // log line.
+                            versionUrl.Dispose();
                             yield break; 
                         }
                 }
@@ -318,6 +319,7 @@ public class InitalPage : MonoBehaviour {
                 else{
                     Debug.Log(  " internet connection failed or version server failed ~~~~~~~~~~~~~~~~~~~~    ");
                 }
+                versionUrl.Dispose();
         }
         Debug.Log(  " Game version Check   isUpdateVersion "+ isUpdateVersion  + "  localVersion  " + localVersion + "  serverVersion" + serverVersion );
     }

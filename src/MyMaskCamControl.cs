@@ -43,6 +43,12 @@ public class MyMaskCamControl : ILiveContent
         base.OnKill();
     }
 
+    // A pooled copy keeps its texture; it goes with the object.
+    void OnDestroy()
+    {
+        Destroy(myTexture);
+    }
+
     void SetScale()
     {
         cam.enabled = true;

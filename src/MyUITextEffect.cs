@@ -32,6 +32,7 @@ public class MyUITextEffect : AnimationEffect
 			MyUITextEffect item = Content.Emit(reference);
 			item.transform.SetParent(MonoBehaviourAssistant<MyGameAssistant>.main.effectPoolTrans);
 			item.transform.Reset();
+			item.transform.localScale = Vector3.one * scale;
 			item.transform.position = position;
 			item.label.color = color;
 			item.SetScore(message);
