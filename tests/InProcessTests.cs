@@ -103,6 +103,78 @@ public class InProcessTests {
     }
 
     [Fact]
+    public void LevelPopupsBoardSlidesIntoPlaceAndAKeptRuleAnimationIsNotMadeAgain() {
+        Start();
+        Do("tap confirmBtn", "wait 1");
+        // The scene's rule animation goes with its popup; here it is kept, as a scene may set it.
+        CPanel popup = UIAssistant.main.panels.Find(p => p.name == "LevelSelectedPopup");
+        Builder.Set(popup.GetComponentInChildren<MyInstanciateLevelType>(true), "destroyOnDisable", false);
+        Do("tap justPlayBtn", "wait 1", "tap 1", "wait 1");
+        Vector3 board = popup.transform.Find("friendsBoard").localPosition;
+        Do("tap closeBtn", "wait 1", "tap 1", "wait 1");
+        int copies = popup.transform.Find("ruleIllustration").childCount;
+        Directory.Delete(data, true);
+
+        Assert.Equal(Vector3.zero, board);
+        Assert.Equal(1, copies);
+    }
+
+    [Fact]
+    public void DisplayHelpersPassOverWhatTheirObjectsLackAndAKeptCopyIsNotMadeAgain() {
+        Start();
+        Do("tap confirmBtn", "wait 1", "tap justPlayBtn", "wait 1");
+        // What no scene of the game holds: a graphic under a panel with no Animation above it, a maker that keeps its copy
+        // when it goes off, a particle target without its particle system.
+        GameObject helpers = new GameObject("helpers");
+        helpers.SetActive(false);
+        helpers.transform.SetParent(GameObject.Find("LevelList").transform);
+        Builder.Make<UnityEngine.UI.Image>(helpers.transform, "graphic").gameObject.AddComponent<UIAnimationIssue>();
+        GameObject maker = Builder.Make<MyInstanciatePrefab>(helpers.transform, "maker", "prefab", new GameObject("copy"), "parent", null).gameObject;
+        helpers.SetActive(true);
+        Do("wait 0.1");
+        maker.SetActive(false);
+        maker.SetActive(true);
+        ParticleSystem sparks = new GameObject("sparks").AddComponent<ParticleSystem>();
+        SetSortingLayer sorter = Builder.Prefab<SetSortingLayer>("sorter", "type", SetSortingLayer.SortingLayerType.Particle,
+            "targets", new[] { new GameObject("plain"), sparks.gameObject }, "sorting", new SortingLayerAndOrder { layerID = 3 });
+        sorter.RefreshTarget();
+        Directory.Delete(data, true);
+
+        Assert.DoesNotContain("Exception", log.ToString());
+        Assert.Equal(1, maker.transform.childCount);
+        Assert.Equal(3, sparks.GetComponent<Renderer>().sortingLayerID);
+    }
+
+    [Fact]
+    public void FieldShownWithNoLevelSelectedTakesTheTopBarOfThePlayersLevel() {
+        Start();
+        Do("tap confirmBtn", "wait 1", "tap justPlayBtn", "wait 1");
+        bool none = LevelDesign.selected == null;
+        // The game shows the field only for a level that it selected: the test shows it with none.
+        UIAssistant.main.ShowPage("Field");
+        Do("wait 1");
+        Transform bar = GameObject.Find("topBar").transform.Find("root");
+        Directory.Delete(data, true);
+
+        Assert.True(none);
+        Assert.NotNull(bar.Find("clickTopBar(Clone)"));
+    }
+
+    [Fact]
+    public void SettingsOpenedAgainTakeTheFontOfTheLanguageChosenThere() {
+        Start();
+        Do("tap confirmBtn", "wait 1", "tap justPlayBtn", "wait 1");
+        // German gets a font of its own, which the game's two languages don't have.
+        Font german = new Font();
+        ((List<LangaugAsset>) Builder.Get(MonoBehaviourAssistant<MyGameAssistant>.main, "lLanguageAsset")).Find(a => a.lang == SystemLanguage.German).font = german;
+        Do("tap settingsBtn", "wait 1", "tap closeBtn", "wait 1", "tap settingsBtn", "wait 1", "tap next", "wait 0.5");
+        Font shown = GameObject.Find("languageName").GetComponent<UnityEngine.UI.Text>().font;
+        Directory.Delete(data, true);
+
+        Assert.Same(german, shown);
+    }
+
+    [Fact]
     public void ChainIndicatorShowsTheBombThatTheChainWillMake() {
         Application.persistentDataPath = data;
         PlayerPrefs.SetString("TestFolder", "ChainMode");
