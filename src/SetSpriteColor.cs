@@ -183,9 +183,12 @@ public class SetSpriteColor : MonoBehaviour
                 return null;
 
             case Action.ColoredBody:
-                // The previous body goes back to the pool before the new color is looked up.
+                // The previous body goes back to the pool before the new color is looked up; with
+                // no prefab for the new color none is kept.
                 if (spawnedBody)
                     spawnedBody.DespawnItem();
+                spawnedBody = null;
+                spawnedMask = null;
 
                 // info2 is a field that GetColorBodyPrefab also writes.
                 info2 = sprites.Find(x => x.color == itemColor);
@@ -257,8 +260,10 @@ public class SetSpriteColor : MonoBehaviour
     {
         if (spawnedBody)
             spawnedBody.DespawnItem();
-        // Cleared so that GetSpawnedBody returns null until the next ColoredBody spawn.
+        // Cleared so that GetSpawnedBody returns null and mask calls go to this object's own
+        // helper until the next ColoredBody spawn.
         spawnedBody = null;
+        spawnedMask = null;
     }
 
     /// <summary>

@@ -2,7 +2,9 @@
 // BigJumpNMoveBlcok with 4 hearts at 2,2 that jumps every 2 moves).
 using System.Collections.Generic;
 using System.Linq;
+using UnityEngine;
 using Xunit;
+using Yurowm.GameCore;
 
 public class BigBlockTests {
     // The cells that the big block covers, bottom row first.
@@ -71,6 +73,45 @@ public class BigBlockTests {
             Board b = new Board(screen);
             Assert.All(cells.Except(moved), c => Assert.Equal(1, b.cells[c].Length));
             Assert.DoesNotContain("Exception", run.log);
+        }
+    }
+}
+
+// In the test process: the carrier's rider is a coloured body from the pool (SetSpriteColor's
+// ColoredBody); here one colour has a body and another none, as nothing in the game's scene has.
+[Collection("InProcess")]
+public class ColoredBodyTests {
+    [Fact]
+    public void ABodyGivenBackToThePoolIsNoLongerHeldNorMasked() {
+        EngineLoop.Reset();
+        Player.Builder.Make<MySpawnPool>(null, "MySpawnPool");
+        // The pool item's own gameObject field is set by its Awake, which a prefab has not had.
+        GameObject rider = ((Component) Player.Builder.Prefab<MyPoolItem>("rider", "gameObject", null, "transform", null)).gameObject;
+        var riderMask = rider.AddComponent<MySpriteRendererMaskInterAction>();
+        riderMask.lGoActiveOnNoneAction = new GameObject[0];
+        riderMask.lSprite.Add(rider.AddComponent<SpriteRenderer>());
+        var paint = Player.Builder.Make<SetSpriteColor>(null, "paint", "action", SetSpriteColor.Action.ColoredBody,
+            "sprites", new List<SetSpriteColor.SpriteInfo> { new SetSpriteColor.SpriteInfo { color = ItemColor.Red, prefab = rider } });
+        paint.defaultMaskAction = paint.gameObject.AddComponent<MySpriteRendererMaskInterAction>();
+        paint.defaultMaskAction.lGoActiveOnNoneAction = new GameObject[0];
+        paint.defaultMaskAction.lSprite.Add(paint.gameObject.AddComponent<SpriteRenderer>());
+        MyMovingSlot.main = Player.Builder.Prefab<MyMovingSlot>("moving", "defaultSpriteMaterial", new Material());
+        try {
+            // Red takes a body, blue has none: the red one goes back and a carrier takes it again.
+            SpawnPoolItem red = paint.SetColor(ItemColor.Red);
+            paint.SetColor(ItemColor.Blue);
+            Assert.Null(paint.GetSpawnedBody());
+            Assert.Same(red, MySpawnPool.main.GetSpawnPoolItem(MySpawnPool.ItemType.Other, rider));
+            paint.Despawn();
+            Assert.True(red.isSpawned);
+            // A body given back: the mask goes to the object's own renderers.
+            SpawnPoolItem other = paint.SetColor(ItemColor.Red);
+            paint.Despawn();
+            paint.SetMaskInteraction(false);
+            Assert.Same(MyMovingSlot.main.defaultSpriteMaterial, paint.defaultMaskAction.lSprite[0].sharedMaterial);
+            Assert.NotSame(MyMovingSlot.main.defaultSpriteMaterial, other.GetComponent<MySpriteRendererMaskInterAction>().lSprite[0].sharedMaterial);
+        } finally {
+            MyMovingSlot.main = null;
         }
     }
 }
