@@ -71,7 +71,7 @@ public class MyBlockRandomAni : MyRandomAniBase
             // The extra 0.5 seconds leaves a gap before the next pick.
             yield return new WaitForSeconds(curIdle.animationTime + 0.5f);
             // Waits while the animator has no layers loaded yet before picking again.
-            while (animator.layerCount == 0)
+            while (animator && animator.layerCount == 0)
             { 
                 yield return null; 
             }

@@ -121,7 +121,7 @@ public class MyRandomAniBase : MonoBehaviour
 
             if (beforeState != stateValue)
             {
-                DOVirtual.Float(beforeState, stateValue, _transitionTime, (float a) =>
+                blendTween = DOVirtual.Float(beforeState, stateValue, _transitionTime, (float a) =>
                 {
                     if (animator && animator.isActiveAndEnabled)
                         animator.SetFloat(IdleState, a);
@@ -164,7 +164,7 @@ public class MyRandomAniBase : MonoBehaviour
 
             // Waits until the animator has layers again, for example after a rebind, before the
             // next pick.
-            while (animator.layerCount == 0)
+            while (animator && animator.layerCount == 0)
             {
                 yield return null;
             }
@@ -173,11 +173,17 @@ public class MyRandomAniBase : MonoBehaviour
     }
     public bool isDisableAnimatorOnDefaultState = false;
 
+    Coroutine idleRoutine;
+    Tweener blendTween;
+
     void PlayRandomIdle()
     {
         if (idleInfos == null || idleInfos.Length == 0) return;
 
-        StartCoroutine(IRandomIdle());
+        // One idle loop at a time: a new one stops the loop before it and the blend that it ran.
+        if (idleRoutine != null) StopCoroutine(idleRoutine);
+        blendTween.Kill();
+        idleRoutine = StartCoroutine(IRandomIdle());
     }
 
     public void SetState(StateType et)
@@ -187,14 +193,17 @@ public class MyRandomAniBase : MonoBehaviour
 
         if (et == StateType.Idle)
         {
-            // Idle only restarts the loop when it is not already in idle, so it does not start a
-            // second coroutine.
+            // Idle only restarts the loop when it is not already in idle; the restart replaces the
+            // loop that a hit or heal left running, so no second coroutine runs.
             if (curEvent == StateType.Idle) return;
             PlayRandomIdle();
             return;
         }
 
         curEvent = et;
+
+        // The idle loop may have turned the animator off on the default state; a trigger needs it on.
+        if (!animator.enabled) animator.enabled = true;
 
         switch (et)
         {

@@ -1,3 +1,6 @@
+using System.Collections;
+using Player;
+using UnityEngine;
 using Xunit;
 
 public class BlockerTests {
@@ -46,5 +49,42 @@ public class BlockerTests {
             Assert.DoesNotContain("MyAxeEffect", screens[1]);
             Assert.DoesNotContain("1,0 MyGratingBlock layer 2", screens[1]);
         }
+    }
+}
+
+// In the test process: a block's random idle with what the scene never sets, an animator that
+// sleeps on the default idle, and an idle asked for after a hit.
+[Collection("InProcess")]
+public class BlockIdleTests {
+    // An idle loop that counts the frames that it runs.
+    class CountingIdle : MyRandomAniBase {
+        public int frames;
+
+        protected override IEnumerator IRandomIdle() {
+            curEvent = StateType.Idle;
+            while (true) {
+                frames++;
+                yield return null;
+            }
+        }
+    }
+
+    [Fact]
+    public void AHitWakesTheSleepingAnimatorAndAnIdleAfterItRunsOneLoop() {
+        EngineLoop.Reset();
+        IdleStateInfo[] idle = { new IdleStateInfo() };
+        MyBlockRandomAni block = Object.Instantiate(Builder.Prefab<MyBlockRandomAni>("block", "idleInfos", idle, "isDisableAnimatorOnDefaultState", true));
+        Animator animator = (Animator) Builder.Get(block, "animator");
+        EngineLoop.Run(1f);
+        Assert.False(animator.enabled);
+        block.SetHit();
+        Assert.True(animator.enabled);
+
+        CountingIdle counting = Object.Instantiate(Builder.Prefab<CountingIdle>("counting", "idleInfos", idle));
+        counting.SetHit();
+        counting.SetState(MyRandomAniBase.StateType.Idle);
+        counting.frames = 0;
+        EngineLoop.Run(10 / 60f);
+        Assert.Equal(10, counting.frames);
     }
 }
