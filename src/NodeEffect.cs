@@ -56,8 +56,12 @@ public class NodeEffect : StrikeEffect {
         // At time 1 this is startPosition and at 0 it is targetPosition. The sideways offset fades
         // with time, e.g. at 0.5 the point is the midpoint plus a quarter of the offset.
         var p = Vector3.Lerp(targetPosition + offset * time, startPosition, time);
+        // The body faces the way it moves: its angle from the right, below it negative.
         if (isBodyRotate && bodyTrans)
-            bodyTrans.rotation = Quaternion.Euler(0, 0, Vector3.Angle(transform.position, p));
+        {
+            Vector3 dir = p - transform.position;
+            bodyTrans.rotation = Quaternion.Euler(0, 0, Vector3.Angle(Vector3.right, dir) * Mathf.Sign(dir.y));
+        }
 
         return p;
     }

@@ -35,7 +35,8 @@ public class RocketEffect : StrikeEffect {
         if (isBodyRotate && bodyTrans)
         {
             Vector3 dir = newPosition - bodyTrans.position;
-            angle = Vector3.Angle(Vector3.right, dir);
+            // Angle is unsigned, so a way down takes the sign of its y: -90 points straight down.
+            angle = Vector3.Angle(Vector3.right, dir) * Mathf.Sign(dir.y);
             bodyTrans.rotation = Quaternion.Euler(0, 0, angle);
         }
         return newPosition;

@@ -1,6 +1,9 @@
 using System.Collections.Generic;
 using System.Linq;
+using Player;
+using UnityEngine;
 using Xunit;
+using Yurowm.GameCore;
 
 // Click level 6: a rainbow bomb at 1,0 holding one colour, with a pair of it above; a colour lock at
 // 5,0 holding two colours, with a pair of the first above. Level 8: a big rainbow bomb over 2,0-3,2
@@ -62,5 +65,26 @@ public class RainbowTests {
         int chips = new Board(screens[0]).cells.Values.Count(c => c.Length == 1);
         Assert.True(Goal(screens[0]) - Goal(screens[1]) > chips);
         Assert.Equal(1, new Board(screens[1]).cells[(3, 1)].Length);
+    }
+}
+
+// In the test process: the firework and the strikes with a body that turns (isBodyRotate), which the
+// scene's have not, sent down and to the right.
+[Collection("InProcess")]
+public class FlightTests {
+    [Fact]
+    public void AFireworkAndAStrikeFaceTheWayTheyFly() {
+        EngineLoop.Reset();
+        EngineLoop.Step();
+        foreach (StrikeEffect effect in new StrikeEffect[] {
+            Builder.Make<RocketEffect>(null, "firework", "isBodyRotate", true, "_speed", 1f),
+            Builder.Make<NodeEffect>(null, "strike", "isBodyRotate", true, "_speed", 1f) }) {
+            effect.transform.position = new Vector3(1f, 1f, 0f);
+            Builder.Set(effect, "startPosition", effect.transform.position);
+            effect.GetNewPosition(new Vector3(2f, 0f, 0f));
+            // Down and to the right: -45 degrees.
+            Transform body = (Transform) Builder.Get(effect, "bodyTrans");
+            Assert.Equal(315f, body.rotation.eulerAngles.z, 1);
+        }
     }
 }
