@@ -48,10 +48,12 @@ public class MyCollectionGoal : CollectionGoal
                 effect.SetTarget(_counter.nodeTarget);
                 
                 // The count drops only when the flying effect reaches the counter, so the counter
-                // never falls ahead of the animation.
+                // never falls ahead of the animation; pieces destroyed before the effects arrive
+                // all pass the check above, so it stops at zero.
                 effect.onReach += () =>
                 {
-                    count--;
+                    if (count > 0)
+                        count--;
                     Control();
                 };
                 

@@ -2,10 +2,15 @@
 // a line bomb at 3,0 between them, a pair beside the first block; level 22: ingredients at 1,1 and
 // 5,1 over an exit row (the framework's holders at 0-3, the game's at 4-6) with a pair under each;
 // level 23: flooded under row 3, three life buoys to save.
+using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
+using Player;
+using UnityEngine;
 using Xunit;
+using Yurowm.GameCore;
 
 public class GoalTests {
     // What the goal counters show (a reached goal shows its mark, not a number).
@@ -64,5 +69,30 @@ public class GoalTests {
         Assert.Equal("1", Counters(screens[3]));
         Assert.Single(Pieces(screens[3], "LifeBuoyChip"));
         Assert.Contains("page YouWin", screens[4]);
+    }
+}
+
+// In the test process: a second red bucket on click level 21's bomb row, which the level lacks.
+[Collection("InProcess")]
+public class ColourGoalTests {
+    [Fact]
+    public void MoreBlocksOfAColourThanItsGoalLeftTakeItToNoneNotBelow() {
+        string data = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
+        Application.persistentDataPath = data;
+        Debug.output = new StringWriter();
+        PlayerPrefs.SetString("TestFolder", "ClickMode");
+        PlayerPrefs.SetInt("TestLevel", 21);
+        Game.Start();
+        Game.Run("tap confirmBtn", TextWriter.Null);
+        Game.Run("wait 3", TextWriter.Null);
+        MyBlockColorCollectionGoal goal = SessionInfo.current.GetGoals().OfType<MyBlockColorCollectionGoal>().Single();
+        MyColorChangeBucket red = ILiveContent.GetAll<MyColorChangeBucket>().Single(b => b.slot.position.x == 0);
+        FieldAssistant.main.Add(red.original as ISlotContent, Slot.all[new int2(5, 0)], red.color);
+        // The bomb's row takes both red buckets while the goal wants one.
+        Game.Run("tap Slot_3_0", TextWriter.Null);
+        Game.Run("wait 4", TextWriter.Null);
+        Directory.Delete(data, true);
+
+        Assert.Equal(0, goal.colorTarget[red.color]);
     }
 }
