@@ -31,7 +31,7 @@ public class MyAxeEffect : NodeEffect
         var angle = Random.Range(rotateAngleMin, rotateAngleMax);
         axeTrans.DORotate(Vector3.forward * angle * (isRight ? 1 : -1), 2, RotateMode.LocalAxisAdd);
         
-        if(isRight){ axeTrans.localScale = new Vector3(-1, 1, 1); }
+        axeTrans.localScale = new Vector3(isRight ? -1 : 1, 1, 1);
     }
 
     public override void OnKill()

@@ -27,6 +27,7 @@ public class MyFieldBgManager : MonoBehaviour
     DeepModeMasBg spawnedMaskBg;
     public SetDeepModeMask sMask;
     GameObject spawnedMask;
+    Tweener deepFade;
 
     void Awake()
     {
@@ -180,7 +181,7 @@ public class MyFieldBgManager : MonoBehaviour
         }
         
         // Used only as a 1.5 second timer; the update callback does nothing.
-        DOVirtual.Float(0f, 0.5f, _deepTime, (float v)=>
+        deepFade = DOVirtual.Float(0f, 0.5f, _deepTime, (float v)=>
         {
             
         }).OnComplete(()=>
@@ -215,6 +216,8 @@ public class MyFieldBgManager : MonoBehaviour
 
         if (copyedBg) Destroy(copyedBg);
         copyedBg = null;
+        // The fade's end would switch the background destroyed below; the next enable builds it again.
+        deepFade.Kill();
         // Iterates over a copy of the values, then clears the dictionary so the next CreateLevel
         // can add the same order again.
         foreach (MyFieldBGItem l in new List<MyFieldBGItem>(locationsList.Values)) {

@@ -117,7 +117,7 @@ public class MyGameAssistant : MonoBehaviourAssistant<MyGameAssistant>
             return null;
         }
 
-        if (layer > 4 || layer < 0)
+        if (layer > 3 || layer < 0)
         {
             Debug.LogError("장애물별 layer는 0,1,2,3 까지 이다");
             return null;
@@ -220,9 +220,8 @@ public class MyGameAssistant : MonoBehaviourAssistant<MyGameAssistant>
 
     public Transform GetPrefab(string key)
     {
-        // First throws when no entry has the key, so the null check below never handles a missing
-        // key.
-        PrefabInfo pI = lPrefabInfos.First(x => x.key == key);
+        // A missing key gives null.
+        PrefabInfo pI = lPrefabInfos.FirstOrDefault(x => x.key == key);
 
         if (pI != null)
             return pI.prefab;
@@ -231,7 +230,7 @@ public class MyGameAssistant : MonoBehaviourAssistant<MyGameAssistant>
 
     public Transform GetPrefab(MyPrefabType ptype)
     {
-        PrefabInfo pI = lPrefabInfos.First(x => x.ptype == ptype);
+        PrefabInfo pI = lPrefabInfos.FirstOrDefault(x => x.ptype == ptype);
 
         if (pI != null)
             return pI.prefab;

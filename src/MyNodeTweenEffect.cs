@@ -73,7 +73,7 @@ public class MyNodeTweenEffect : SpawnPoolItem {
             }
         }
 
-        if(sSpriteColor)
+        if(sSpriteColor && color != ItemColor.Uncolored)
         {
             sSpriteColor.SetColor(color);
         }
