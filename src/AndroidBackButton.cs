@@ -14,7 +14,7 @@ public class AndroidBackButton : MonoBehaviour
     /// Every enabled instance, in the order it was enabled; the last entry is the button the back
     /// key triggers.
     /// </summary>
-    public static List<AndroidBackButton> lList = new List<AndroidBackButton>();
+    public static List<AndroidBackButton> enabledButtons = new List<AndroidBackButton>();
     static int handledFrame = -1;     // the frame whose back key press was handled
     public bool isShowPreviousPage;   //是否为回退到上一个界面的按钮
     public string pageName;           //界面名字
@@ -56,12 +56,12 @@ public class AndroidBackButton : MonoBehaviour
 
     private void OnEnable()
     {
-        lList.Add(this);
+        enabledButtons.Add(this);
     }
 
     private void OnDisable()
     {
-        lList.Remove(this);
+        enabledButtons.Remove(this);
     }
 
     // Update is called once per frame
@@ -77,7 +77,7 @@ public class AndroidBackButton : MonoBehaviour
 
             // Never empty here, because this enabled instance added itself in OnEnable; the most
             // recently enabled button handles the key.
-            AndroidBackButton back = lList[lList.Count - 1];
+            AndroidBackButton back = enabledButtons[enabledButtons.Count - 1];
             if (back.isShowPreviousPage)
             {
                 UIAssistant.main.ShowPreviousPage();
