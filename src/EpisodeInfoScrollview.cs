@@ -22,7 +22,7 @@ public class EpisodeInfoScrollview : MonoBehaviour, IEnhancedScrollerDelegate
 
     bool isStarted;
 
-    int itemNumber;
+    int itemCount;
 
     public float viewItemSize = 170f;
     public int curEpisodeScrollViewIndex;
@@ -48,9 +48,9 @@ public class EpisodeInfoScrollview : MonoBehaviour, IEnhancedScrollerDelegate
         {
             return;
         }
-        itemNumber = LevelMapAssistant.main.lepisodeInfos[LevelAssistant.curEpisodeMode].Count;
+        itemCount = LevelMapAssistant.main.lepisodeInfos[LevelAssistant.curEpisodeMode].Count;
         LevelMapAssistant.main.UpdateEpisodeGroupState();
-        DelayCall();
+        JumpToFocusedEpisode();
     }
 
     private void OnDisable()
@@ -60,7 +60,7 @@ public class EpisodeInfoScrollview : MonoBehaviour, IEnhancedScrollerDelegate
         isLoading = false;
     }
 
-    void DelayCall()
+    void JumpToFocusedEpisode()
     {
         // The focused episode maps to its reversed row. With 10 episodes and focus 2, the row is
         // 7.
@@ -81,11 +81,11 @@ public class EpisodeInfoScrollview : MonoBehaviour, IEnhancedScrollerDelegate
 
 
         // Reversed mapping, clamped into range. With 10 items, row 0 shows episode 9.
-        var nIndex = (itemNumber - 1) - dataIndex;
-        nIndex = Mathf.Max(nIndex, 0);
-        nIndex = Mathf.Min(nIndex, itemNumber-1);
+        var episodeIndex = (itemCount - 1) - dataIndex;
+        episodeIndex = Mathf.Max(episodeIndex, 0);
+        episodeIndex = Mathf.Min(episodeIndex, itemCount-1);
 
-        cellView.SetInfo(LevelMapAssistant.main.lepisodeInfos[LevelAssistant.curEpisodeMode][nIndex], nIndex);
+        cellView.SetInfo(LevelMapAssistant.main.lepisodeInfos[LevelAssistant.curEpisodeMode][episodeIndex], episodeIndex);
         return cellView;
 
     }
@@ -98,14 +98,14 @@ public class EpisodeInfoScrollview : MonoBehaviour, IEnhancedScrollerDelegate
 
     public int GetNumberOfCells(EnhancedScroller scroller)
     {
-        return itemNumber;
+        return itemCount;
     }
 
 
 
 
 
-    public void ForcuseLevelMap(EpisodeInfo ei)
+    public void ForcuseLevelMap(EpisodeInfo episode)
     {
         if (isLoading)
         {
@@ -114,8 +114,7 @@ public class EpisodeInfoScrollview : MonoBehaviour, IEnhancedScrollerDelegate
         // Further taps are ignored until the jump's callback clears the flag.
         isLoading = true;
        
-        int levelNumber = ei.startLevelNumber;
-        mmDisplayer.JumpToLevel(levelNumber,()=> { isLoading = false; }, true);
+        mmDisplayer.JumpToLevel(episode.startLevelNumber,()=> { isLoading = false; }, true);
     }
 
 

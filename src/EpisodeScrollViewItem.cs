@@ -14,7 +14,7 @@ public class EpisodeScrollViewItem : EnhancedScrollerCellView {
     [SerializeField] Button btn;
     [SerializeField] Slider starSlider;
 
-    EpisodeInfo minfo;
+    EpisodeInfo episode;
     Transform bgImageTrans;
     bool canClick;
     GameObject spawnedIcon;
@@ -24,7 +24,7 @@ public class EpisodeScrollViewItem : EnhancedScrollerCellView {
         bgImageTrans = bgImage.transform;
     }
 
-    public void SetInfo(EpisodeInfo minfo, int episodeIndex)
+    public void SetInfo(EpisodeInfo episode, int episodeIndex)
     {
         // Recycled cells still hold the previous episode's icon, so it is destroyed before a new
         // one is spawned.
@@ -34,14 +34,14 @@ public class EpisodeScrollViewItem : EnhancedScrollerCellView {
         }
         spawnedIcon = null;
 
-        spawnedIcon = Instantiate(minfo.iconPrefab);
+        spawnedIcon = Instantiate(episode.iconPrefab);
         Transform t= spawnedIcon.transform;
         t.SetParent(bgImageTrans);
         t.Reset();
 
-        this.minfo = minfo;
+        this.episode = episode;
 
-        switch(minfo.mode)
+        switch(episode.mode)
         {
             case EpisodeInfo.Mode.Locked:
                 canClick = false;
@@ -58,12 +58,12 @@ public class EpisodeScrollViewItem : EnhancedScrollerCellView {
         }
         // Three stars per level, so 10 levels give a maximum of 30; a levelCount of zero makes the
         // slider value NaN or infinite.
-        int levelCount = minfo.levelCount * 3;
+        int maxStars = episode.levelCount * 3;
 
 
-        collectStarLbl.text = string.Format("{0}/{1}",minfo.collectStars, levelCount);
-        starSlider.value = (1f * minfo.collectStars) / levelCount;
-        mapNumber.text = string.Format("{0} ~ {1}", minfo.startLevelNumber, minfo.endLevelNumber);
+        collectStarLbl.text = string.Format("{0}/{1}",episode.collectStars, maxStars);
+        starSlider.value = (1f * episode.collectStars) / maxStars;
+        mapNumber.text = string.Format("{0} ~ {1}", episode.startLevelNumber, episode.endLevelNumber);
     }
 
     void OnClicked()
@@ -73,6 +73,6 @@ public class EpisodeScrollViewItem : EnhancedScrollerCellView {
         AudioAssistant.Shot("UIButton");
 
 
-        EpisodeInfoScrollview.main.ForcuseLevelMap(minfo);
+        EpisodeInfoScrollview.main.ForcuseLevelMap(episode);
     }
 }
