@@ -20,7 +20,6 @@ public class InitalPage : MonoBehaviour {
 	[SerializeField] Slider processBar;
 	[SerializeField] TextMeshProUGUI processLbl;
 
-	GameObject mGo;
 	bool isTestLevel;
 
     public bool isUpdateVersion;
@@ -30,7 +29,6 @@ public class InitalPage : MonoBehaviour {
 
     void Awake () {
 		main = this;
-		mGo = gameObject;
 		ItemCounter.refresh += Refresh;
 
         justPlayBtn.onClick.AddListener(OnClickedJustPlay);
@@ -68,7 +66,7 @@ public class InitalPage : MonoBehaviour {
 
         // When mustUpdate is set, either answer to the question ends in Application.Quit, so the
         // code below only runs on a non-forced update or on none.
-        if (isUpdateVersion == true){
+        if (isUpdateVersion){
             yield return StartCoroutine(IUpdateQestion()); 
               Debug.Log(  "  업데이트 버전이 있어서 유저의 선택을 대기중 .... ");
         }
@@ -104,17 +102,17 @@ public class InitalPage : MonoBehaviour {
     /// Static entry that does nothing when no start page exists, so other code may call it at any
     /// time.
     /// </summary>
-    public static void SetProcess(string m = null, float p = 0f, float duration = 0.2f){
+    public static void SetProcess(string message = null, float percent = 0f, float duration = 0.2f){
 		if (!main) return;
-		main._SetProcess (m, p, duration);
+		main._SetProcess (message, percent, duration);
 	}
 
-	public void _SetProcess(string m = null, float p = 0f, float duration = 0.2f){
+	public void _SetProcess(string message = null, float percent = 0f, float duration = 0.2f){
 		// Tweens from the bar's current value, so repeated calls continue smoothly instead of
-		// jumping back. For example, m "Check Update" and f 42.6 show "Check Update43%".
-		DOVirtual.Float (processBar.value, p, duration, delegate(float f) {
+		// jumping back. For example, message "Check Update" and f 42.6 show "Check Update43%".
+		DOVirtual.Float (processBar.value, percent, duration, delegate(float f) {
 			processBar.value = f;
-			processLbl.text = (string.IsNullOrEmpty (m) ? "" : m) + string.Format ("{0:f0}%", f);
+			processLbl.text = (string.IsNullOrEmpty (message) ? "" : message) + string.Format ("{0:f0}%", f);
 		}); 
 	}
 
@@ -185,9 +183,9 @@ public class InitalPage : MonoBehaviour {
     IEnumerator IUpdateQestion () {
 
         // The second button reads "later" normally, but "quit game" when the update is forced.
-        string tmKey = "update/later";
+        string secondAnswerKey = "update/later";
         if(mustUpdate){
-            tmKey = "update/gamequit";
+            secondAnswerKey = "update/gamequit";
         }
 
 
@@ -195,7 +193,7 @@ public class InitalPage : MonoBehaviour {
             MonoBehaviourAssistant<LocalizationAssistant>.main["update/title"],
             MonoBehaviourAssistant<LocalizationAssistant>.main["update/description"],
 			new string[] { MonoBehaviourAssistant<LocalizationAssistant>.main["update/yes"],  //"Yes"
-                            MonoBehaviourAssistant<LocalizationAssistant>.main[tmKey]   //"Later"
+                            MonoBehaviourAssistant<LocalizationAssistant>.main[secondAnswerKey]   //"Later"
                             } 
 		);
 		// Blocks the coroutine until the player answers the question.
@@ -266,7 +264,7 @@ public class InitalPage : MonoBehaviour {
                 WaitForSeconds wfs = new WaitForSeconds(0.1f);
                 Debug.Log(" Game version Check Start ~~~~~~~~~~~~~~~~~~~~~~~~~~~~~~~~~~~~~~~~~~~~~~~~~~~~~~~~~~~~~~ ");
 
-                WWW versionUrl = new WWW(MonoBehaviourAssistant<Project>.main.gameVersionUrl);  
+                WWW versionRequest = new WWW(MonoBehaviourAssistant<Project>.main.gameVersionUrl);  
 
                 bool isWait = true;
                 float waitTime = 0;
@@ -275,7 +273,7 @@ public class InitalPage : MonoBehaviour {
 
                 // Polls every 0.1 s for up to 10 s. The bar shows waitTime*10 percent, so 10 s
                 // maps to 100%.
-                while (isWait && !versionUrl.isDone){
+                while (isWait && !versionRequest.isDone){
                         yield return wfs;
                        SetProcess("Check Update", waitTime * 10, 0.2f);
 
@@ -286,7 +284,7 @@ public class InitalPage : MonoBehaviour {
                             isUpdateVersion = false;  
                             // On timeout the coroutine ends with no update flagged and no final
                             // log line.
-                            versionUrl.Dispose();
+                            versionRequest.Dispose();
                             yield break; 
                         }
                 }
@@ -294,12 +292,12 @@ public class InitalPage : MonoBehaviour {
                 double ver = 0;
                 serverVersion = -1;
                 
-                if (isWait && versionUrl.error == null) {  
+                if (isWait && versionRequest.error == null) {  
 
-                    Debug.Log(  "  CheckGameVersion    ~~~~~  " + versionUrl.text);
+                    Debug.Log(  "  CheckGameVersion    ~~~~~  " + versionRequest.text);
                     // The body is split on whitespace into "key~value" tokens, for example "ver~12
                     // must~true".
-                    string[] versionInfo = Regex.Split(versionUrl.text, @"\s");  
+                    string[] versionInfo = Regex.Split(versionRequest.text, @"\s");  
                     foreach(var vInfo in versionInfo){
                         Debug.Log(  "  CheckGameVersion    ~~~~~   ~~~~~~~~~~~    " + vInfo);
                         if (!Utils.IsNullOrEmpty(vInfo)){  
@@ -319,7 +317,7 @@ public class InitalPage : MonoBehaviour {
                 else{
                     Debug.Log(  " internet connection failed or version server failed ~~~~~~~~~~~~~~~~~~~~    ");
                 }
-                versionUrl.Dispose();
+                versionRequest.Dispose();
         }
         Debug.Log(  " Game version Check   isUpdateVersion "+ isUpdateVersion  + "  localVersion  " + localVersion + "  serverVersion" + serverVersion );
     }
