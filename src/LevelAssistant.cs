@@ -30,11 +30,11 @@ public class LevelAssistant : MonoBehaviourAssistant<LevelAssistant> {
 		}
 	}
 	public Dictionary<int, LevelDesign> GetDesigns(MyLevelMode mode) {
-		string n = GetFolderName(mode);
-		if (!myDesigns.ContainsKey(n)) {
+		string folderName = GetFolderName(mode);
+		if (!myDesigns.ContainsKey(folderName)) {
 			return null;
 		}
-		return myDesigns[n];
+		return myDesigns[folderName];
 	}
 
 	public string GetFolderName (MyLevelMode mode) {
@@ -160,7 +160,6 @@ public class LevelAssistant : MonoBehaviourAssistant<LevelAssistant> {
 	[SerializeField] MyLevelMapDisplayer lmDisplayer;
 
     int prefixCount = 0;
-    int resouceCount = 0;
 
     void Awake(){
     }
@@ -182,7 +181,6 @@ public class LevelAssistant : MonoBehaviourAssistant<LevelAssistant> {
 		LevelAssistant.curMode = _curEpisodeMode = (MyLevelMode)Enum.Parse (typeof(MyLevelMode), defMode);
 
         prefixCount = LevelNumberFilePrefix.Count();
-        resouceCount = "Resources/".Count();
 
         // Test runs skip the normal episode preload and launch menu, load the whole test folder
         // and start that level directly.
@@ -328,13 +326,13 @@ public class LevelAssistant : MonoBehaviourAssistant<LevelAssistant> {
             dLevelSource.Add(mode, lSources);
         }
 
-        var de = dLevelSource[mode];
+        var levelAssets = dLevelSource[mode];
         for (int i = 0; i < loadLevelNumArr.Count; i++) {
-            int tmpNum = loadLevelNumArr[i];
+            int levelNum = loadLevelNumArr[i];
             // Numbers with no bundled asset are skipped silently, so a range past the last level
             // simply loads fewer designs.
-            if (de.ContainsKey(tmpNum) && !designs.ContainsKey(tmpNum)) {
-                loadSources.Add(de[tmpNum].text);
+            if (levelAssets.ContainsKey(levelNum) && !designs.ContainsKey(levelNum)) {
+                loadSources.Add(levelAssets[levelNum].text);
             }
         }
 
@@ -355,7 +353,7 @@ public class LevelAssistant : MonoBehaviourAssistant<LevelAssistant> {
         if (CPanel.uiAnimation > 0) return;
         // Each selection gets a new seed in the range 9 to 998.
         Project.randomSeed = UnityEngine.Random.Range(9, 999);
-        var list = main.designs;
+        var designs = main.designs;
         LevelDesign.selected = main.GetDesign(levelNumber);
         if (LevelDesign.selected != null) {
             if (!LevelDesign.selected.IsLoaded())
@@ -363,7 +361,7 @@ public class LevelAssistant : MonoBehaviourAssistant<LevelAssistant> {
                 LevelDesign.selected = LevelDesign.selected.Load();
                 // Replaces the preloaded entry with the fully loaded design so later selections
                 // skip loading.
-                list[levelNumber] = LevelDesign.selected;
+                designs[levelNumber] = LevelDesign.selected;
             }
             if (CurrentUser.main.lifeSystem.HasLife())
                 UIAssistant.main.ShowPage("LevelSelectedPopup");
