@@ -12,10 +12,10 @@ public class LevelMapAvatars : MonoBehaviour
         {
             // IDs beyond the available slots are ignored.
             if (i >= avatars.Length) break;
-            var a = avatars[i].GetComponentInChildren<UserAvatar>(true);
-            if (a)
+            var avatar = avatars[i].GetComponentInChildren<UserAvatar>(true);
+            if (avatar)
             {
-                a.facebookUserID = userIDs[i];
+                avatar.facebookUserID = userIDs[i];
                 avatars[i].gameObject.SetActive(true);
             }
         }
