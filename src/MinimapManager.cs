@@ -40,7 +40,7 @@ public class MinimapManager : MonoBehaviour, IPointerUpHandler
 
         [SerializeField]
         RectTransform avataSpawnRoot;
-        void OnValueChange(float v)
+        void OnValueChange(float value)
         {
             if (sbar.interactable == false)
             {
@@ -48,7 +48,7 @@ public class MinimapManager : MonoBehaviour, IPointerUpHandler
             }
             // Level = ceil(maxLevel × value), at least 1. With maxLevel 100, a value of 0.005
             // shows 1, and a value of 0 is clamped to 1.
-            forcueseFloor.text = Math.Max(Mathf.CeilToInt(maxLevel * v), 1).ToString();
+            forcueseFloor.text = Math.Max(Mathf.CeilToInt(maxLevel * value), 1).ToString();
         }
 
 
@@ -109,8 +109,7 @@ public class MinimapManager : MonoBehaviour, IPointerUpHandler
             {
                 return;
             }
-            var stp = forcusedLevel * 1f / (maxLevel * 1f);
-            sbar.value = stp  ;
+            sbar.value = forcusedLevel * 1f / maxLevel;
             forcueseFloor.text = mmDisplayer.GetForcusedFloorLevel().ToString();
         }
 
