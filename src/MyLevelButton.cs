@@ -22,7 +22,7 @@ public class MyLevelButton : MonoBehaviour
     [SerializeField] MyLevelMapAvatars mAvataPrefab;
     public GameObject visualRoot;
     bool isActivate;
-    MyLevelMapDisplayer md;
+    MyLevelMapDisplayer mapDisplayer;
     bool isCanCharacterPos = false;
     bool isActivePosition = false;
 
@@ -30,7 +30,7 @@ public class MyLevelButton : MonoBehaviour
 
     void OnDestroy()
     {
-        if (md) md.OnRefresh -= Refresh;
+        if (mapDisplayer) mapDisplayer.OnRefresh -= Refresh;
     }
 
     void Initialize()
@@ -106,23 +106,23 @@ public class MyLevelButton : MonoBehaviour
     /// When isActivePosition is false the slot is reset: its avatar is removed, it unsubscribes and
     /// gets level -10 so no real level matches.
     /// </summary>
-    public void SetInfo(MyLevelMapDisplayer md, bool isActivePosition, int levelNum = 0)
+    public void SetInfo(MyLevelMapDisplayer mapDisplayer, bool isActivePosition, int levelNum = 0)
     {
-        this.md = md;
+        this.mapDisplayer = mapDisplayer;
         this.isActivePosition = isActivePosition;
         visualRoot.SetActive(isActivePosition);
         if (!isActivePosition)
         {
             DeleteAvata();
-            md.OnRefresh -= Refresh;
+            mapDisplayer.OnRefresh -= Refresh;
             isActivate = false;
             level_Num = -10;
             return;
         }
         
         // Removing before adding keeps a recycled button from subscribing twice.
-        md.OnRefresh -= Refresh;
-        md.OnRefresh += Refresh;
+        mapDisplayer.OnRefresh -= Refresh;
+        mapDisplayer.OnRefresh += Refresh;
 
         level_Num = levelNum;
 
@@ -133,8 +133,8 @@ public class MyLevelButton : MonoBehaviour
     {
         // Friends whose level is this button's level; when there are none, an avatar left from
         // earlier is kept.
-        var lResult = MonoBehaviourAssistant<Online>.main.players.Where(p => p.level == level_Num).Cast<User>().ToList();
-        if(lResult.Count > 0)
+        var friends = MonoBehaviourAssistant<Online>.main.players.Where(p => p.level == level_Num).Cast<User>().ToList();
+        if(friends.Count > 0)
         {
             if(!levelMapAvatar)
             {
@@ -143,7 +143,7 @@ public class MyLevelButton : MonoBehaviour
                 levelMapAvatar.transform.Reset();
             }
 
-            levelMapAvatar.Set(lResult.Select(x => x.facebookID).ToArray());
+            levelMapAvatar.Set(friends.Select(x => x.facebookID).ToArray());
         }
         
     }

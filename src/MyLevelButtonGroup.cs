@@ -9,7 +9,7 @@ using Yurowm.GameCore;
 /// </summary>
 public class MyLevelButtonGroup : EnhancedScrollerCellView
 {
-    MyLevelMapDisplayer md;
+    MyLevelMapDisplayer mapDisplayer;
 
     [SerializeField] GameObject commingSoon;
     [SerializeField] MyLevelButton[] lBtns;
@@ -19,33 +19,33 @@ public class MyLevelButtonGroup : EnhancedScrollerCellView
 
 
 
-    MyInviteCharacter mc;
+    MyInviteCharacter inviteCharacter;
 
 
     void Start()
     {
-        GameObject g = bgs.GetRandom();
+        GameObject shownBg = bgs.GetRandom();
         for (int i = 0; i < bgs.Length; i++)
         {
-            bgs[i].SetActive(g == bgs[i]);
+            bgs[i].SetActive(shownBg == bgs[i]);
         }
 
-        // Only subscribes if SetData has already run before Start; otherwise md is still null
+        // Only subscribes if SetData has already run before Start; otherwise mapDisplayer is still null
         // here.
-        if(md) md.OnRefresh += OnRefresh;
+        if(mapDisplayer) mapDisplayer.OnRefresh += OnRefresh;
     }
 
 
-    public void SetData(MyLevelMapDisplayer md,  FloorInfo data, bool isEnd, int scrollviewIndex)
+    public void SetData(MyLevelMapDisplayer mapDisplayer,  FloorInfo data, bool isEnd, int scrollviewIndex)
     {
-        this.md = md;
+        this.mapDisplayer = mapDisplayer;
         this.data = data;
         this.scrollviewIndex = scrollviewIndex;
         int i;
 
         for (i = 0; i < lBtns.Length; i++)
         {
-            lBtns[i].SetInfo(md, false); // this is a reset.
+            lBtns[i].SetInfo(mapDisplayer, false); // this is a reset.
         }
         
 
@@ -70,7 +70,7 @@ public class MyLevelButtonGroup : EnhancedScrollerCellView
                     if (j == data.activeGateIndex[i])
                     {
                         // The i-th active gate gets level startlevelNumber + i.
-                        lBtns[j].SetInfo(md, true, data.startlevelNumber + i);
+                        lBtns[j].SetInfo(mapDisplayer, true, data.startlevelNumber + i);
                         activeBtnIndex = j + 1;
                         break;
                     }
@@ -85,31 +85,31 @@ public class MyLevelButtonGroup : EnhancedScrollerCellView
 
     void OnDisable()
     {
-        mc = null;
+        inviteCharacter = null;
     }
 
     void OnDestroy()
     {
-        if (md) md.OnRefresh -= OnRefresh;
+        if (mapDisplayer) mapDisplayer.OnRefresh -= OnRefresh;
     }
 
     void OnRefresh()
     {
         // Holds at most one invite character per floor until the cell is disabled.
-        if (mc)  return;
+        if (inviteCharacter)  return;
 
-        mc = md.GetInviteCharacter(scrollviewIndex);
+        inviteCharacter = mapDisplayer.GetInviteCharacter(scrollviewIndex);
 
-        if (mc)
+        if (inviteCharacter)
         {
             // Invite characters only go on slots without a level.
             MyLevelButton btn = this.lBtns.Where(x => !x.visualRoot.activeSelf).GetRandom();
 
             if(btn)
             {
-                mc.mTrans.SetParent(btn.mTrans);
-                mc.mTrans.Reset();
-                mc.mGo.SetActive(true);
+                inviteCharacter.mTrans.SetParent(btn.mTrans);
+                inviteCharacter.mTrans.Reset();
+                inviteCharacter.mGo.SetActive(true);
             }
         }
     }
