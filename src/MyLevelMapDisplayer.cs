@@ -21,7 +21,7 @@ public class MyLevelMapDisplayer : MonoBehaviour, IEnhancedScrollerDelegate
 
     public int focuseFloorIndex;
     bool isStarted;
-    int MaxColumCount;
+    int floorCount;
 
     public System.Action OnRefresh = delegate () { };
 
@@ -39,7 +39,7 @@ public class MyLevelMapDisplayer : MonoBehaviour, IEnhancedScrollerDelegate
         main = this;
         Debug.Log("Screen.height   "+ Screen.height);
         // Needs MyLevelMapManager.main to be set before this Awake runs.
-        MaxColumCount = MyLevelMapManager.main.lFloorInfo.Count;
+        floorCount = MyLevelMapManager.main.lFloorInfo.Count;
     }
 
     void Start()
@@ -77,9 +77,9 @@ public class MyLevelMapDisplayer : MonoBehaviour, IEnhancedScrollerDelegate
                 {
                     if(fIDs.Count <= 0)break;
 
-                    string tempStr = fIDs.GetRandom<string>();
-                    lInviteCharacter[i].SetInfo(tempStr);
-                    fIDs.Remove(tempStr );
+                    string friendID = fIDs.GetRandom<string>();
+                    lInviteCharacter[i].SetInfo(friendID);
+                    fIDs.Remove(friendID );
                 }
             }
         }
@@ -112,17 +112,17 @@ public class MyLevelMapDisplayer : MonoBehaviour, IEnhancedScrollerDelegate
     void OnEnable()
     {
         if (!isStarted) return;
-        int col;
+        int floor;
         if (LevelDesign.selected == null)
         {
-            col = MyLevelMapManager.main.GetFloorIndex(CurrentUser.main.level, false);
+            floor = MyLevelMapManager.main.GetFloorIndex(CurrentUser.main.level, false);
             focuseFloorIndex = GerForcusedFloor(CurrentUser.main.level);
         }
         else
         {
             // After a win with isNextLevelPlay, the map focuses on the next level; the flag is
             // cleared at the end.
-            col = MyLevelMapManager.main.GetFloorIndex(LevelDesign.selected.number + (isNextLevelPlay ? 1 : 0), false);
+            floor = MyLevelMapManager.main.GetFloorIndex(LevelDesign.selected.number + (isNextLevelPlay ? 1 : 0), false);
             focuseFloorIndex = GerForcusedFloor(LevelDesign.selected.number + (isNextLevelPlay ? 1 : 0));
         }
 
@@ -130,16 +130,16 @@ public class MyLevelMapDisplayer : MonoBehaviour, IEnhancedScrollerDelegate
 
 
         // Loads the mode's levels on the map; the buttons and the star gauge refresh again once they are in.
-        int lastFloor = MaxColumCount - 1;
+        int lastFloor = floorCount - 1;
         MonoBehaviourAssistant<LevelAssistant>.main.LoadEpisodeLevel(1, MyLevelMapManager.main.lFloorInfo[lastFloor].startlevelNumber + MyLevelMapManager.main.lFloorInfo[lastFloor].activeGateIndex.Length - 1, () => { OnRefresh(); SpawnEpisodeNodes(); CollectStarRewardManager.main.CheckCollectStar(() => { }); });
 
         inviteCharacterFloor.Clear();
-        // The floor is kept in 2..MaxColumCount-2, so the invite floors either side (col-1, col+1)
+        // The floor is kept in 2..floorCount-2, so the invite floors either side (floor-1, floor+1)
         // stay inside the list.
-        col = Mathf.Max(2, col);
-        col = Mathf.Min(MaxColumCount - 2, col);
-        inviteCharacterFloor.Add(col - 1);
-        if (col + 1 < MaxColumCount) inviteCharacterFloor.Add(col + 1);
+        floor = Mathf.Max(2, floor);
+        floor = Mathf.Min(floorCount - 2, floor);
+        inviteCharacterFloor.Add(floor - 1);
+        if (floor + 1 < floorCount) inviteCharacterFloor.Add(floor + 1);
 
         OnRefresh();
         isNextLevelPlay = false;
@@ -157,26 +157,26 @@ public class MyLevelMapDisplayer : MonoBehaviour, IEnhancedScrollerDelegate
 
     public int GerForcusedFloor(int levelNumber)
     {
-        int col = 0;
+        int floor = 0;
 
-        col = MyLevelMapManager.main.GetFloorIndex(levelNumber, true);
+        floor = MyLevelMapManager.main.GetFloorIndex(levelNumber, true);
 
 
-        col -= MiniumOffset; // 스크롤 건너 뛰기 방지
-        col = Mathf.Max(col, 0);
+        floor -= MiniumOffset; // 스크롤 건너 뛰기 방지
+        floor = Mathf.Max(floor, 0);
 
         // Keeps at least four floors below the focused one; with fewer than four floors this goes
         // negative.
-        col = Mathf.Min(col, MaxColumCount - 4);
+        floor = Mathf.Min(floor, floorCount - 4);
 
-        Debug.Log("GerForcusedFloor " + col);
-        return col;
+        Debug.Log("GerForcusedFloor " + floor);
+        return floor;
     }
 
     public int GetNumberOfCells(EnhancedScroller scroller)
     {
         // One extra cell for the "coming soon" row.
-        return MaxColumCount + 1;
+        return floorCount + 1;
     }
     public float GetCellViewSize(EnhancedScroller scroller, int dataIndex)
     {
@@ -192,28 +192,28 @@ public class MyLevelMapDisplayer : MonoBehaviour, IEnhancedScrollerDelegate
         MyLevelButtonGroup cellView = scroller.GetCellView(LevelbtnGroupPrefab) as MyLevelButtonGroup;
         cellView.name = "Master Cell " + dataIndex.ToString();
 
-        // Data index d maps to floor MaxColumCount-d; d = 0 gives MaxColumCount, the "coming soon"
+        // Data index d maps to floor floorCount-d; d = 0 gives floorCount, the "coming soon"
         // cell, which passes floor 0 only as a placeholder.
-        int col = MaxColumCount - dataIndex;
-        col = Mathf.Max(col, 0);
-        col = Mathf.Min(col, MaxColumCount);
+        int floor = floorCount - dataIndex;
+        floor = Mathf.Max(floor, 0);
+        floor = Mathf.Min(floor, floorCount);
 
-        if (col >= MaxColumCount)
+        if (floor >= floorCount)
         {
-            cellView.SetData(this, MyLevelMapManager.main.lFloorInfo[0], true, col);
+            cellView.SetData(this, MyLevelMapManager.main.lFloorInfo[0], true, floor);
         }
         else
         {
-            cellView.SetData(this, MyLevelMapManager.main.lFloorInfo[col], false, col);
+            cellView.SetData(this, MyLevelMapManager.main.lFloorInfo[floor], false, floor);
         }
         return cellView;
     }
 
-    public void JumpToLevel(int index)
+    public void JumpToLevel(int level)
     {
         // Stops a running jump before a new one starts.
         masterScroller.StopAllCoroutines();
-        focuseFloorIndex = GerForcusedFloor(index);
+        focuseFloorIndex = GerForcusedFloor(level);
         masterScroller.JumpToDataIndex(focuseFloorIndex, 0, 0f, false, EnhancedScroller.TweenType.easeOutCubic, 0.5f, null, EnhancedScroller.LoopJumpDirectionEnum.Down);
     }
 
