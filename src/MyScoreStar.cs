@@ -18,15 +18,15 @@ public class MyScoreStar : MonoBehaviour {
     [SerializeField]
     private float intervalTime = 0.7f;
 
-    private WaitForSeconds d;
+    private WaitForSeconds starDelay;
 
     private void Awake()
     {
         // Hides all stars before the first enable, so every reveal starts from an empty row.
-        Ondisable();
+        HideStars();
         // Cached once because intervalTime is read here only; changing it after Awake has no
         // effect.
-        d = new WaitForSeconds(intervalTime);
+        starDelay = new WaitForSeconds(intervalTime);
     }
     
 
@@ -43,11 +43,11 @@ public class MyScoreStar : MonoBehaviour {
         {
             yield return null;
         }        
-        yield return d;
+        yield return starDelay;
         star1.SetActive( GetStar(StarType.First));
-        yield return d;
+        yield return starDelay;
         star2.SetActive(GetStar(StarType.Second));
-        yield return d;
+        yield return starDelay;
         star3.SetActive(GetStar(StarType.Third));
     }
     
@@ -56,7 +56,7 @@ public class MyScoreStar : MonoBehaviour {
     /// Stars are only cleared in Awake, not on every disable, so a re-enabled panel can briefly
     /// show the previous result.
     /// </summary>
-    private void Ondisable()
+    private void HideStars()
     {
         star1.SetActive(false);
         star2.SetActive(false);
