@@ -33,59 +33,59 @@ public class MyTermsOfUse : MonoBehaviour {
     
     void Start () {
         // Languages not listed below fall back to English.
-        SystemLanguage l = SystemLanguage.English;
+        SystemLanguage language = SystemLanguage.English;
         switch (Application.systemLanguage)
         {
             // Every listed language must have an entry in all four lists, or First throws in
             // SetLang.
             case SystemLanguage.English:
                 {
-                    l = SystemLanguage.English;
+                    language = SystemLanguage.English;
                     break;
                 }
             case SystemLanguage.French:
                 {
-                    l = SystemLanguage.French;
+                    language = SystemLanguage.French;
                     break;
                 }
             case SystemLanguage.German:
                 {
-                    l = SystemLanguage.German;
+                    language = SystemLanguage.German;
                     break;
                 }
             case SystemLanguage.Italian:
                 {
-                    l = SystemLanguage.Italian;
+                    language = SystemLanguage.Italian;
                     break;
                 }
             case SystemLanguage.Japanese:
                 {
-                    l = SystemLanguage.Japanese;
+                    language = SystemLanguage.Japanese;
                     break;
                 }
             case SystemLanguage.Korean:
                 {
-                    l = SystemLanguage.Korean;
+                    language = SystemLanguage.Korean;
                     break;
                 }
             case SystemLanguage.Portuguese:
                 {
-                    l = SystemLanguage.Portuguese;
+                    language = SystemLanguage.Portuguese;
                     break;
                 }
             case SystemLanguage.Russian:
                 {
-                    l = SystemLanguage.Russian;
+                    language = SystemLanguage.Russian;
                     break;
                 }
             case SystemLanguage.Spanish:
                 {
-                    l = SystemLanguage.Spanish;
+                    language = SystemLanguage.Spanish;
                     break;
                 }
             case SystemLanguage.Turkish:
                 {
-                    l = SystemLanguage.Turkish;
+                    language = SystemLanguage.Turkish;
                     break;
                 }
             default:
@@ -93,7 +93,7 @@ public class MyTermsOfUse : MonoBehaviour {
                     break;
                 }
         }
-        SetLang(l);
+        SetLang(language);
     }
 
     /// <summary>

@@ -47,9 +47,9 @@ public class MyTitleScene : MonoBehaviour {
             // Stretches the page to cover the whole screen so nothing behind it can be tapped.
             MyUtils.RectTransformUtils.RectTransFillEntireScreen(termPage);
 
-            MyTermsOfUse mot = termPage.GetComponent<MyTermsOfUse>();
-            mot.confirmBtn.onClick.AddListener(ConfirmBtn);
-            mot.detailViewBtn.onClick.AddListener(DetailViewBtn);            
+            MyTermsOfUse terms = termPage.GetComponent<MyTermsOfUse>();
+            terms.confirmBtn.onClick.AddListener(ConfirmBtn);
+            terms.detailViewBtn.onClick.AddListener(DetailViewBtn);            
         }
         else {
             yield return StartCoroutine(ILoading());                    
@@ -69,20 +69,20 @@ public class MyTitleScene : MonoBehaviour {
 
     IEnumerator ILoading()
     {
-        AsyncOperation ao = SceneManager.LoadSceneAsync(loadSceneName);
+        AsyncOperation loading = SceneManager.LoadSceneAsync(loadSceneName);
         // The bar and label are refreshed after each frame's yield, so they track progress until
         // the new scene replaces this one.
-        while (ao.isDone == false)
+        while (loading.isDone == false)
         {
             yield return null;
             if (processBar)
             {
-                processBar.value = ao.progress;
+                processBar.value = loading.progress;
             }
             if (processLbl)
             {
                 // e.g. progress 0.456 shows "Loading 45%"; the cast truncates rather than rounds.
-                processLbl.text = string.Format("Loading {0}%", (int)(ao.progress * 100));
+                processLbl.text = string.Format("Loading {0}%", (int)(loading.progress * 100));
             }
         }
     }
