@@ -25,11 +25,11 @@ public class QuestionWindow : MonoBehaviour {
 		}
 	}
 
-	public void SetResult (int i) {
+	public void SetResult (int answer) {
         // Clicks are ignored during page protection or panel animation.
         if (UIAssistant.ProtectPreviousPage || CPanel.uiAnimation > 0)
             return;
-		Question.main.SetResult(i);
+		Question.main.SetResult(answer);
 	}
 
     private void OnDisable()
