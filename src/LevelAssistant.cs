@@ -207,19 +207,19 @@ public class LevelAssistant : MonoBehaviourAssistant<LevelAssistant> {
 			// Preloads the episode holding the last played level plus its neighbours on each side,
 			// when they exist, so the map around the player shows without a wait.
 			int episode = LevelMapAssistant.main.GetLocationOrder(LastEpisodeLevel);
-			var lInfo = LevelMapAssistant.main.GetLocationInfo(episode);
-            firstConstructLevel = lInfo.firstLevel;
-			lastConstructLevel = Mathf.Max(lastConstructLevel, lInfo.lastLevel);
+			var locationInfo = LevelMapAssistant.main.GetLocationInfo(episode);
+            firstConstructLevel = locationInfo.firstLevel;
+			lastConstructLevel = Mathf.Max(lastConstructLevel, locationInfo.lastLevel);
 
 			if(episode - 1 >= 0){
-                lInfo = LevelMapAssistant.main.GetLocationInfo(episode - 1);
-                firstConstructLevel = Mathf.Min(firstConstructLevel,lInfo.firstLevel);
-				lastConstructLevel = Mathf.Max(lastConstructLevel, lInfo.lastLevel);
+                locationInfo = LevelMapAssistant.main.GetLocationInfo(episode - 1);
+                firstConstructLevel = Mathf.Min(firstConstructLevel,locationInfo.firstLevel);
+				lastConstructLevel = Mathf.Max(lastConstructLevel, locationInfo.lastLevel);
 			}
 			if(episode + 1 <= LevelMapAssistant.main.GetMaxLocationOrder()){
-				lInfo = LevelMapAssistant.main.GetLocationInfo(episode + 1);
-                firstConstructLevel = Mathf.Min(firstConstructLevel, lInfo.firstLevel);
-				lastConstructLevel = Mathf.Max(lastConstructLevel, lInfo.lastLevel);
+				locationInfo = LevelMapAssistant.main.GetLocationInfo(episode + 1);
+                firstConstructLevel = Mathf.Min(firstConstructLevel, locationInfo.firstLevel);
+				lastConstructLevel = Mathf.Max(lastConstructLevel, locationInfo.lastLevel);
 			}
 
             InitalPage.SetProcess("Loading Map Data .. ", 50, 0.2f);
