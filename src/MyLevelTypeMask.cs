@@ -33,9 +33,9 @@ public class MyLevelTypeMask : MonoBehaviour {
         }
     }
 
-    void SetActiveGo(bool isActive, GameObject[] go) {
-        for (int i = 0; i < go.Length; ++i){
-            go[i].SetActive(isActive);
+    void SetActiveGo(bool isActive, GameObject[] targets) {
+        for (int i = 0; i < targets.Length; ++i){
+            targets[i].SetActive(isActive);
         }
     }
 
