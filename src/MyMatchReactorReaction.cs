@@ -16,7 +16,7 @@ public class MyMatchReactorReaction : Reaction
 
 	private int requireMatchCount;
 
-	private int rMCount;
+	private int reactorMatchCount;
 
 	private MatchClickRule rule;
 
@@ -42,7 +42,7 @@ public class MyMatchReactorReaction : Reaction
 		set
 		{
 			this._totalMatchCount = value;
-			if ((bool)MatchReactorSpawner.main)
+			if (MatchReactorSpawner.main)
 			{
 				MatchReactorSpawner.main.ChangeCount(value);
 			}
@@ -80,46 +80,46 @@ public class MyMatchReactorReaction : Reaction
 		int waitCount = 0;
 		bool isSpawned = false;
 		// Reactor-triggered matches from the previous pass count toward the spawn threshold too.
-		this.totalMatchCount += MatchClickRule.MyMatchingCount + this.rMCount;
+		this.totalMatchCount += MatchClickRule.MyMatchingCount + this.reactorMatchCount;
 		// Spawning stops once five reactors exist, even if the threshold is met.
 		if (this.requireMatchCount <= this.totalMatchCount && this.MaxReactor > MyMatchReactor.all.Count)
 		{
 			// Spawns at most three; e.g. 9 matches gives a roll of 0..8, halved to 0..4, capped at
 			// 3, so a small roll spawns nothing.
-			int num = Mathf.Min(3, UnityEngine.Random.Range(0, MatchClickRule.MyMatchingCount + this.rMCount) / 2);
-			if (num > 0)
+			int spawnCount = Mathf.Min(3, UnityEngine.Random.Range(0, MatchClickRule.MyMatchingCount + this.reactorMatchCount) / 2);
+			if (spawnCount > 0)
 			{
 				List<Slot> slots;
-				int wCount;
+				int spawnWaitCount;
 				isSpawned = true;
 				this.totalMatchCount = 0;
 				// Only matchable slots holding a simple chip and no reactor yet are candidates, so
 				// two reactors never share a slot.
-				slots = Slot.allActive.Values.Where((Slot x) => x.IsMatchable && x.GetCurrentContent() is SimpleChip && !MyMatchReactor.all.Any((MyMatchReactor y) => y.parentChip.slot == x)).ToList().PickRandom(num).ToList ();
-				wCount =0;
+				slots = Slot.allActive.Values.Where((Slot x) => x.IsMatchable && x.GetCurrentContent() is SimpleChip && !MyMatchReactor.all.Any((MyMatchReactor y) => y.parentChip.slot == x)).ToList().PickRandom(spawnCount).ToList ();
+				spawnWaitCount =0;
 				for (int i = 0; i < slots.Count; i++) {
-					MatchReactorSpawnEffect miniCandy;
+					MatchReactorSpawnEffect spawnEffect;
 					MyMatchReactor prefab;
-					miniCandy = Content.Emit<MatchReactorSpawnEffect>();
-					if ((bool)miniCandy) {
+					spawnEffect = Content.Emit<MatchReactorSpawnEffect>();
+					if (spawnEffect) {
 						Slot slot;
-						wCount++;
+						spawnWaitCount++;
 						MatchReactorSpawner.main.TrySpawn(true);
-						miniCandy.transform.position = MatchReactorSpawner.main.spawnPos.position;
+						spawnEffect.transform.position = MatchReactorSpawner.main.spawnPos.position;
 						slot = slots [i];
-						miniCandy.SetTarget(slot.transform);
+						spawnEffect.SetTarget(slot.transform);
 						prefab = Content.GetPrefab<MyMatchReactor>((MyMatchReactor x) => true);
-						miniCandy.onReach = () =>
+						spawnEffect.onReach = () =>
 						{
 							MonoBehaviourAssistant<FieldAssistant>.main.Add(prefab, slot, ItemColor.Unknown);
 							// The wait below ends only after every effect has placed its reactor.
-							wCount--;
+							spawnWaitCount--;
 						};
-						miniCandy.Play();
+						spawnEffect.Play();
 						yield return this.wfs;
 					}
 				}
-				while (wCount > 0) {
+				while (spawnWaitCount > 0) {
 					yield return null;
 				}
 			}
@@ -133,64 +133,62 @@ public class MyMatchReactorReaction : Reaction
 		if (MyMatchReactor.all.Count > 0)
 		{
 			List<MyMatchReactor> reactorAll;
-			int num2;
+			int index;
 			waitCount = 0;
-			this.rMCount = 0;
+			this.reactorMatchCount = 0;
 			reactorAll = new List<MyMatchReactor>(from x in MyMatchReactor.all
 			where x.slot.IsMatchable
 			select x);
 			// Walks backwards because matched reactors are removed from the list while iterating;
 			// the index is clamped after each removal.
-			num2 = reactorAll.Count - 1;
-			while (num2 >= 0)
+			index = reactorAll.Count - 1;
+			while (index >= 0)
 			{
 				List<Slot> matchSlot;
-				Action hitReaction;
-				if (reactorAll.Count - 1 < num2)
+				if (reactorAll.Count - 1 < index)
 				{
-					num2 = reactorAll.Count - 1;
+					index = reactorAll.Count - 1;
 				}
 				if (reactorAll.Count > 0)
 				{
-					MyMatchReactor react = reactorAll [num2];
-					if (!(react == null || react.destroying || !(react.parentChip != null))) {
+					MyMatchReactor reactor = reactorAll [index];
+					if (!(reactor == null || reactor.destroying || reactor.parentChip == null)) {
 						matchSlot = new List<Slot>();
-						this.rule.MyMatcher(matchSlot, react.parentChip.slot);
+						this.rule.MyMatcher(matchSlot, reactor.parentChip.slot);
 						if (matchSlot.Count >= 2) {
 							// HitReaction
 							waitCount++;
 							// Reactors caught in this match are dropped so they are not fired
 							// again in the same pass.
 							reactorAll.RemoveAll((MyMatchReactor x) => matchSlot.Contains(x.slot));
-							Slot oSlot;
+							Slot reactorSlot;
 							int maxValue;
-							oSlot = react.parentChip.slot;
+							reactorSlot = reactor.parentChip.slot;
 							// Half the matched slots, rounded up, feed the next count; e.g. 5
 							// slots give 3, with a 10% chance of a bonus of 1..26.
-							maxValue = Mathf.CeilToInt((float)matchSlot.Count * 0.5f);
-							this.rMCount += maxValue + ((UnityEngine.Random.value > 0.9f) ? UnityEngine.Random.Range (1, maxValue * 9) : 0);
-							hitReaction = () =>
+							maxValue = Mathf.CeilToInt(matchSlot.Count * 0.5f);
+							this.reactorMatchCount += maxValue + ((UnityEngine.Random.value > 0.9f) ? UnityEngine.Random.Range (1, maxValue * 9) : 0);
+							reactor.HitReaction(() =>
 							{
-								this.rule.MyMatch(oSlot, matchSlot, () => waitCount--);
-							};
-							react.HitReaction(hitReaction);
+								this.rule.MyMatch(reactorSlot, matchSlot, () => waitCount--);
+							});
 							yield return this.wfs;
 						}
 					}
 				}
-				num2--;
+				index--;
 			}
 		}
 		else
 		{
-			this.rMCount = 0;
+			this.reactorMatchCount = 0;
 			yield break;
 		}
 		while (waitCount > 0) {
 			yield return null;
 		}
 		// Any reactor match or spawn requests gravity and another reaction pass.
-		if (this.rMCount > 0 || isSpawned)
+		if (this.reactorMatchCount > 0 || isSpawned)
 		{
 			SessionInfo.current.rule.matchDate += 1;
 			yield return ReactionResult.GravityAndRepeate;
