@@ -29,7 +29,7 @@ public class MatchReactorSpawner : ILiveContent, IAnimated, ISounded
         Project.onMySessionStart.AddListener(AwakeAnimation);
         // Precomputed reciprocal so the gauge fill is count times inv_Count; with a required count
         // of 4, a count of 3 fills 0.75.
-        inv_Count = 1f / (float)SessionInfo.current.design.requireMatchReactionCount;
+        inv_Count = 1f / SessionInfo.current.design.requireMatchReactionCount;
         base.Initialize();
     }
 
@@ -63,23 +63,23 @@ public class MatchReactorSpawner : ILiveContent, IAnimated, ISounded
 
     Tween tw;
     /// <summary>
-    /// Tweens the fill from the previous count to cv over 0.3 seconds; curValue is set at once so a
+    /// Tweens the fill from the previous count to newCount over 0.3 seconds; curValue is set at once so a
     /// call made mid-tween starts from the new target, and the running tween is killed.
     /// </summary>
-    public void ChangeCount(int cv)
+    public void ChangeCount(int newCount)
     {
         if (tw != null && tw.IsPlaying())
         {
             tw.Kill();
         }
-        tw = DOVirtual.Float(curValue, cv, 0.3f, f =>
+        tw = DOVirtual.Float(curValue, newCount, 0.3f, f =>
         {
-            gage.fillAmount = ((float)f) * inv_Count;
+            gage.fillAmount = f * inv_Count;
         }).OnComplete(() =>
         {
-            curValue = cv;
+            curValue = newCount;
         });
-        curValue = cv;
+        curValue = newCount;
     }
 
     /// <summary>
