@@ -17,9 +17,9 @@ public abstract class AIPlayer {
     public static AIPlayer Create(SessionInfo session) {
         // The first suitable prototype wins, and a fresh instance is returned so sessions share no
         // state.
-        AIPlayer p = players.FirstOrDefault(p2 => p2.IsSuitableFor(session));
-        if (p == null) return null;
-        return (AIPlayer)Activator.CreateInstance(p.GetType());
+        AIPlayer prototype = players.FirstOrDefault(player => player.IsSuitableFor(session));
+        if (prototype == null) return null;
+        return (AIPlayer)Activator.CreateInstance(prototype.GetType());
     }
 
     public abstract bool IsSuitableFor(SessionInfo session);

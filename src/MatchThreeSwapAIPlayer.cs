@@ -19,15 +19,15 @@ public class MatchThreeSwapAIPlayer : AIPlayer {
             case 0:
                 selector = moves => {
                     var goals = SessionInfo.current.GetGoals();
-                    foreach (var mode in goals) {
-                        if (mode.IsComplete())
+                    foreach (var goal in goals) {
+                        if (goal.IsComplete())
                             continue;
 
                         // Each unfinished goal adds its assessment of every affected slot, so
                         // potential sums over all incomplete goals; completed goals add nothing.
                         foreach (var move in moves)
                             move.solution.potential += move.solution.contents
-                                .Sum(c => mode.GetAssess(c.slot));
+                                .Sum(c => goal.GetAssess(c.slot));
                     }
 
                     return moves.GetMax(m => m.solution.potential);
