@@ -41,9 +41,9 @@ public class MyComboPower : ILiveContent, ILevelRuleExclusive, IAnimated, ISound
             starteMark.enabled = _isStart;
             if (!_isStart)
             {
-                var t = starteMarkImage.color;
-                t.a = 1f;
-                starteMarkImage.color = t;
+                var color = starteMarkImage.color;
+                color.a = 1f;
+                starteMarkImage.color = color;
             }
         }
     }
@@ -74,10 +74,10 @@ public class MyComboPower : ILiveContent, ILevelRuleExclusive, IAnimated, ISound
 
         isStart = false;
         isMade = false;
-        int t_count = SessionInfo.current.design.comboNumber;
+        int designCount = SessionInfo.current.design.comboNumber;
         // A design value of zero falls back to 4, which also keeps invComboCount from dividing by
         // zero.
-        comboCount = t_count != 0 ? t_count : 4;
+        comboCount = designCount != 0 ? designCount : 4;
         Project.onMySessionStart.AddListener(AwakeAnimation);
         invComboCount = 1f / comboCount;
         curComboCount = 0;
@@ -191,18 +191,18 @@ public class MyComboPower : ILiveContent, ILevelRuleExclusive, IAnimated, ISound
             {
                 lSlots.Remove(target);
                 spawnedItem++;
-                NodeEffect t_eft = Content.Emit(nodeEffect);
+                NodeEffect effect = Content.Emit(nodeEffect);
 
-                t_eft.transform.SetParent(FieldAssistant.main.sceneFolder);
-                t_eft.transform.Reset();
-                t_eft.transform.position = emitter.position;
+                effect.transform.SetParent(FieldAssistant.main.sceneFolder);
+                effect.transform.Reset();
+                effect.transform.position = emitter.position;
 
-                t_eft.SetTarget(target.transform);
-                t_eft.onReach = () => {
+                effect.SetTarget(target.transform);
+                effect.onReach = () => {
                     spawnedItem--;
                     FieldAssistant.main.Add(reference, target, ItemColor.Unknown);
                 };
-                t_eft.Play();
+                effect.Play();
                 cAnim.Play("Spawn");
                 cSound.Play("Spawn");
                 yield return wfs;
