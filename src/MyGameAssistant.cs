@@ -148,11 +148,11 @@ public class MyGameAssistant : MonoBehaviourAssistant<MyGameAssistant>
         return result;
     }
 
-    public Transform GetLevelBtn(LevelButtonType lt)
+    public Transform GetLevelBtn(LevelButtonType buttonType)
     {
         Transform result = null;
 
-        switch (lt)
+        switch (buttonType)
         {
             case LevelButtonType.LevelButtonLocked:
                 result = levelBtn_Locked;
@@ -221,19 +221,19 @@ public class MyGameAssistant : MonoBehaviourAssistant<MyGameAssistant>
     public Transform GetPrefab(string key)
     {
         // A missing key gives null.
-        PrefabInfo pI = lPrefabInfos.FirstOrDefault(x => x.key == key);
+        PrefabInfo info = lPrefabInfos.FirstOrDefault(x => x.key == key);
 
-        if (pI != null)
-            return pI.prefab;
+        if (info != null)
+            return info.prefab;
         return null;
     }
 
     public Transform GetPrefab(MyPrefabType ptype)
     {
-        PrefabInfo pI = lPrefabInfos.FirstOrDefault(x => x.ptype == ptype);
+        PrefabInfo info = lPrefabInfos.FirstOrDefault(x => x.ptype == ptype);
 
-        if (pI != null)
-            return pI.prefab;
+        if (info != null)
+            return info.prefab;
         return null;
     }
 
@@ -329,15 +329,15 @@ public class MyGameAssistant : MonoBehaviourAssistant<MyGameAssistant>
         }
     }
 
-    public Sprite GetChipSprite(ISlotContent ic, ItemColor color = ItemColor.Unknown)
+    public Sprite GetChipSprite(ISlotContent content, ItemColor color = ItemColor.Unknown)
     {
-        if (!dChipIcon.ContainsKey(ic))
+        if (!dChipIcon.ContainsKey(content))
         {
-            Debug.LogError((ic.GetType()).ToString() + " 없는 칩 타입이다 추가하자  ");
+            Debug.LogError((content.GetType()).ToString() + " 없는 칩 타입이다 추가하자  ");
             return null;
         }
 
-        if (dChipIcon[ic].lSpriteInfo.Count > 0)
+        if (dChipIcon[content].lSpriteInfo.Count > 0)
         {
           
 
@@ -345,7 +345,7 @@ public class MyGameAssistant : MonoBehaviourAssistant<MyGameAssistant>
             // other color takes the first sprite.
             if (color.IsPhysicalColor())
             {
-                SetSpriteColor.SpriteInfo info = dChipIcon[ic].lSpriteInfo.Where(x => x.color == color).FirstOrDefault();
+                SetSpriteColor.SpriteInfo info = dChipIcon[content].lSpriteInfo.Where(x => x.color == color).FirstOrDefault();
 
                 if (info == null)
                     return null;
@@ -354,7 +354,7 @@ public class MyGameAssistant : MonoBehaviourAssistant<MyGameAssistant>
             }
             else
             {
-                return dChipIcon[ic].lSpriteInfo.FirstOrDefault().sprite;
+                return dChipIcon[content].lSpriteInfo.FirstOrDefault().sprite;
             }
         }
 
@@ -459,7 +459,7 @@ public class MyGameAssistant : MonoBehaviourAssistant<MyGameAssistant>
         WaitForSeconds wfs = new WaitForSeconds(0.2f);
         yield return wfs;
 
-        int complete = count;
+        int remaining = count;
 
         while (count > 0)
         {
@@ -479,18 +479,18 @@ public class MyGameAssistant : MonoBehaviourAssistant<MyGameAssistant>
                 effectClone.onReach = () =>
                 {
                     SessionInfo.current.AddMove();
-                    --complete;
+                    --remaining;
                 };
                 effectClone.Play();
             }
             else
             {
-                SessionInfo.current.AddMove(); --complete;
+                SessionInfo.current.AddMove(); --remaining;
             }
 
             yield return wfs;
         }
-        while (complete > 0)
+        while (remaining > 0)
             yield return null;
     }
 
