@@ -11,9 +11,9 @@ public class MyFieldTopPaneBG : MonoBehaviour,IAnimated
     /// Plays the clip whose name is the enum value's name, so each clip name must match a
     /// TopPanelEvent value.
     /// </summary>
-    public void PlayAni(TopPanelEvent tpa)
+    public void PlayAni(TopPanelEvent panelEvent)
     {
-        ani.Play(tpa.ToString());
+        ani.Play(panelEvent.ToString());
     }
 
     public bool IsPlaying()

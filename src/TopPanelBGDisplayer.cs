@@ -74,14 +74,14 @@ public class TopPanelBGDisplayer : MonoBehaviourAssistant<TopPanelBGDisplayer>
     /// Events are dropped while the panel is inactive, before a background exists, or while an
     /// animation is playing, so events never queue.
     /// </summary>
-    void OnPanelEvent(TopPanelEvent te)
+    void OnPanelEvent(TopPanelEvent panelEvent)
     {
         if (!mGo.activeInHierarchy || spawnedBg == null )
             return;
 
         if (spawnedBg.IsPlaying())
             return;
-        spawnedBg.PlayAni(te);
+        spawnedBg.PlayAni(panelEvent);
     }
 
     /// <summary>
