@@ -220,8 +220,8 @@ public class MyFieldBgManager : MonoBehaviour
         deepFade.Kill();
         // Iterates over a copy of the values, then clears the dictionary so the next CreateLevel
         // can add the same order again.
-        foreach (MyFieldBGItem l in new List<MyFieldBGItem>(locationsList.Values)) {
-            if (l) DestroyImmediate(l.gameObject); }
+        foreach (MyFieldBGItem item in new List<MyFieldBGItem>(locationsList.Values)) {
+            if (item) DestroyImmediate(item.gameObject); }
         locationsList.Clear();
 
         if (content) content.gameObject.SetActive(false);

@@ -30,7 +30,7 @@ public class MyWinRewardWindow : MonoBehaviour {
     private float lblTweenTime = 0.2f;
 
     private Transform coinLblTrans;
-    private WaitForSeconds d;
+    private WaitForSeconds starDelay;
 
 
 
@@ -41,7 +41,7 @@ public class MyWinRewardWindow : MonoBehaviour {
         // hides.
         OnDisable();
         // Built once from intervalTime, so later inspector changes do not take effect.
-        d = new WaitForSeconds(intervalTime);
+        starDelay = new WaitForSeconds(intervalTime);
 
         coinLblTrans = coinLbl.transform;
     }
@@ -118,12 +118,12 @@ public class MyWinRewardWindow : MonoBehaviour {
 
     private IEnumerator IStarEffect()
     {
-        yield return d;
+        yield return starDelay;
 
         star1.SetActive( GetStar(StarType.First));
-        yield return d;
+        yield return starDelay;
         star2.SetActive(GetStar(StarType.Second));
-        yield return d;
+        yield return starDelay;
         star3.SetActive(GetStar(StarType.Third));
     }
 
