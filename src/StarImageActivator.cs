@@ -25,7 +25,7 @@ public class StarImageActivator : MonoBehaviour
     bool GetStar(StarType star)
     {
         // A star type not matched below keeps a threshold of 0.
-        float score = 0;
+        float threshold = 0;
 
         // During play the current session's level and score are used. Otherwise the selected level
         // and the user's saved score for it are used.
@@ -34,36 +34,36 @@ public class StarImageActivator : MonoBehaviour
             switch (star)
             {
                 case StarType.First:
-                    score = SessionInfo.current.design.firstStarScore;
+                    threshold = SessionInfo.current.design.firstStarScore;
                     break;
                 case StarType.Second:
-                    score = SessionInfo.current.design.secondStarScore;
+                    threshold = SessionInfo.current.design.secondStarScore;
                     break;
                 case StarType.Third:
-                    score = SessionInfo.current.design.thirdStarScore;
+                    threshold = SessionInfo.current.design.thirdStarScore;
                     break;
             }
 
             // The star shows once the score reaches the threshold, equality included. Example:
             // threshold 1000 and score 1000 light the star.
-            return score <= (LevelAssistant.curMode == LevelAssistant.MyLevelMode.DailyMission ? DailyMissionGoal.count : SessionInfo.current.GetScore());
+            return threshold <= (LevelAssistant.curMode == LevelAssistant.MyLevelMode.DailyMission ? DailyMissionGoal.count : SessionInfo.current.GetScore());
         }
         else
         {
             switch (star)
             {
                 case StarType.First:
-                    score = LevelDesign.selected.firstStarScore;
+                    threshold = LevelDesign.selected.firstStarScore;
                     break;
                 case StarType.Second:
-                    score = LevelDesign.selected.secondStarScore;
+                    threshold = LevelDesign.selected.secondStarScore;
                     break;
                 case StarType.Third:
-                    score = LevelDesign.selected.thirdStarScore;
+                    threshold = LevelDesign.selected.thirdStarScore;
                     break;
             }
 
-            return score <= CurrentUser.main.GetScore(LevelDesign.selected.number);
+            return threshold <= CurrentUser.main.GetScore(LevelDesign.selected.number);
         }
     }
 }
