@@ -81,7 +81,7 @@ public class MoveLowWarning : MonoBehaviour
         else
         {
             // The guard keeps a second flashing coroutine from starting.
-            if (isWarning == true)
+            if (isWarning)
             {
                 return;
             }

@@ -26,7 +26,7 @@ public class ScoreBar : MonoBehaviour {
 	}
 
 	void Update () {
-		image.fillAmount = 1f * (LevelAssistant.curMode == LevelAssistant.MyLevelMode.DailyMission ? DailyMissionGoal.count : SessionInfo.current.GetScore()) * inv_thirdStarScore;
+		image.fillAmount = (LevelAssistant.curMode == LevelAssistant.MyLevelMode.DailyMission ? DailyMissionGoal.count : SessionInfo.current.GetScore()) * inv_thirdStarScore;
 		// Fires onStarGet only when the star count rises; a jump of two stars fires once.
 		if (current < SessionInfo.current.GetStarCount()) {
 			current = SessionInfo.current.GetStarCount();

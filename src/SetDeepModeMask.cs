@@ -27,13 +27,12 @@ public class SetDeepModeMask : MonoBehaviour
         // Scales the full orthographic height by the ratio of wanted to currently visible height.
         var finalRateScreenHeight = GameCamera.camera.orthographicSize * 2 * (targetScreenHeight / currentScreenHeight);
 
-        var finalWidth = GameCamera.camera.orthographicSize * 2 * Screen.width / (float)Screen.height;
+        var finalWidth = GameCamera.camera.orthographicSize * 2 * Screen.width / Screen.height;
 
         smask.transform.position = new Vector3(0, posy);
         // Keeps only the computed y; x and z are zeroed locally.
         smask.transform.localPosition = new Vector3(0, smask.transform.localPosition.y, 0);
 
-        var finalScale = new Vector3(finalWidth, finalRateScreenHeight, 1);
-        smask.transform.localScale = finalScale;
+        smask.transform.localScale = new Vector3(finalWidth, finalRateScreenHeight, 1);
     }
 }

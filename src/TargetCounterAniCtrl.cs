@@ -64,7 +64,7 @@ public class TargetCounterAniCtrl : MyRandomAniBase
                         yield return wfef;
                         animator.enabled = false;
                     }
-                    else if (animator.enabled == false)
+                    else if (!animator.enabled)
                         animator.enabled = true;
                 }
             }
