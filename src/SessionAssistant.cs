@@ -119,16 +119,16 @@ public class SessionAssistant : MonoBehaviourAssistant<SessionAssistant> {
     /// With no session given, a new one is built from LevelDesign.selected, which must already be
     /// set; a null selection fails here.
     /// </summary>
-    public void StartSession(SessionInfo s = null) {
+    public void StartSession(SessionInfo session = null) {
         
         StopAllCoroutines();
-        if (s == null) { 
+        if (session == null) { 
             if (!LevelDesign.selected.IsLoaded()) {
                 LevelDesign.selected.Load();
             }
             SessionInfo.current = new SessionInfo(LevelDesign.selected);
         } else {
-            SessionInfo.current = s; 
+            SessionInfo.current = session; 
         }
         AudioAssistant.Shot("LevelPlay");
         SessionInfo.current.rule.Run();
@@ -169,9 +169,9 @@ public class SessionAssistant : MonoBehaviourAssistant<SessionAssistant> {
         // Only a plain quit counts as escaped; restart and next-level quits just add to
         // sessionCount.
         if (nStep == NextStep.JustQuit) {
-            CurrentUser.main.UpdateLevelStatistic(LevelAssistant.curMode, SessionInfo.current.level, o => {
-                o.totalCount++;
-                o.escapedCount++;
+            CurrentUser.main.UpdateLevelStatistic(LevelAssistant.curMode, SessionInfo.current.level, statistic => {
+                statistic.totalCount++;
+                statistic.escapedCount++;
             });
             BerryAnalytics.Event("Level Session Escaped", SessionInfo.current.SessionEventKeys());
         }
