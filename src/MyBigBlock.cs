@@ -165,7 +165,7 @@ public class MyBigBlock : IBigBlock, INeedToBeSetup, ILayered, IDestroyable, IMy
 	{
 		int tHit = hitCount;
 		int reachCount = 0;
-		if ((bool)destroyStartSlot && tHit > 0)
+		if (destroyStartSlot && tHit > 0)
 		{
 			// One axe is thrown per point of damage, 0.1 seconds apart. The heart display counts
 			// down as each axe lands.
@@ -176,11 +176,11 @@ public class MyBigBlock : IBigBlock, INeedToBeSetup, ILayered, IDestroyable, IMy
 				e.transform.position = destroyStartSlot.transform.position;
 				e.SetTarget(GetSlots().GetRandom().transform);
 				e.Play();
-				e.onReach = (Action)Delegate.Combine(e.onReach, (Action)delegate
+				e.onReach += delegate
 				{
 					reachCount++;
 					mbdAni.SetHeart(layer - reachCount);
-				});
+				};
 				yield return wfs;
 			}
 			// Waits until every axe has reported its arrival before the damage is applied.
@@ -279,7 +279,7 @@ public class MyBigBlock : IBigBlock, INeedToBeSetup, ILayered, IDestroyable, IMy
 		}
 		if ((flipMode == IBigBlock.FlipMode.Random && Random.value >= 0.5f) || flipMode == IBigBlock.FlipMode.Reverse)
 		{
-			if ((bool)flipRoot)
+			if (flipRoot)
 			{
 				Puppet2D.Puppet2D_GlobalControl tPuppet = flipRoot.GetComponent<Puppet2D.Puppet2D_GlobalControl>();
 				if (tPuppet != null)
@@ -293,7 +293,7 @@ public class MyBigBlock : IBigBlock, INeedToBeSetup, ILayered, IDestroyable, IMy
 		initalLayer = layer;
 		mbdAni.SetInit(layer);
 		OnSetup(slot, ItemColor.Unknown);
-		if (DailyMissionGoal.isActiveGoal && (bool)missionMarkParent)
+		if (DailyMissionGoal.isActiveGoal && missionMarkParent)
 		{
 			Transform tTrans = DailyMissionGoal.main.GetMissionMark();
 			tTrans.SetParent(missionMarkParent);

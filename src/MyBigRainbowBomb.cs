@@ -170,7 +170,7 @@ public class MyBigRainbowBomb : IBigBlock, INeedToBeSetup, ILayered, IDestroyabl
 	{
 		// The next steps wait for the axe effect to land before the segment is removed. The
 		// gravity lock holds chips in place until then.
-		if ((bool)destroyStartSlot)
+		if (destroyStartSlot)
 		{
 			ISlotContent.gravityLockers.Add(this);
 			MyAxeEffect e = Content.Emit(axeEffect);
@@ -179,10 +179,10 @@ public class MyBigRainbowBomb : IBigBlock, INeedToBeSetup, ILayered, IDestroyabl
 			e.SetTarget(GetSlots().GetRandom().transform);
 			e.Play();
 			bool isWait = true;
-			e.onReach = (Action)Delegate.Combine(e.onReach, (Action)delegate
+			e.onReach += delegate
 			{
 				isWait = false;
-			});
+			};
 			while (isWait)
 			{
 				yield return null;
@@ -244,7 +244,7 @@ public class MyBigRainbowBomb : IBigBlock, INeedToBeSetup, ILayered, IDestroyabl
 			e2.transform.position = firework.transform.position;
 			e2.SetTarget(item.transform);
 			e2.Play();
-			e2.onReach = (Action)Delegate.Combine(e2.onReach, (Action)item.HitAndScoreBooster);
+			e2.onReach += item.HitAndScoreBooster;
 		}
 		// Bumping matchDate makes the CanHit guards in other blocks see a new turn.
 		SessionInfo.current.rule.matchDate++;
@@ -294,7 +294,7 @@ public class MyBigRainbowBomb : IBigBlock, INeedToBeSetup, ILayered, IDestroyabl
 		}
 		if ((flipMode == IBigBlock.FlipMode.Random && Random.value >= 0.5f) || flipMode == IBigBlock.FlipMode.Reverse)
 		{
-			if ((bool)flipRoot)
+			if (flipRoot)
 			{
 				Puppet2D.Puppet2D_GlobalControl tPuppet = flipRoot.GetComponent<Puppet2D.Puppet2D_GlobalControl>();
 				if (tPuppet != null)
@@ -312,11 +312,11 @@ public class MyBigRainbowBomb : IBigBlock, INeedToBeSetup, ILayered, IDestroyabl
 									 select x.ItemColor).ToList();
 		// Trims colour parameters beyond the layer count, so layer entries survive, for example 3
 		// entries when layer is 3.
-		for (int num = iColorKey.Count - 1; num >= 0; num--)
+		for (int i = iColorKey.Count - 1; i >= 0; i--)
 		{
-			if (num >= layer)
+			if (i >= layer)
 			{
-				iColorKey.RemoveAt(num);
+				iColorKey.RemoveAt(i);
 			}
 		}
 		for (int i = 0; i < iColorKey.Count; i++)
@@ -363,19 +363,19 @@ public class MyBigRainbowBomb : IBigBlock, INeedToBeSetup, ILayered, IDestroyabl
 		}
 		// With 7 slots the step is 51.43 degrees.
 		float tAngle = 360f / slotCount;
-		int num2 = 0;
+		int index = 0;
 		foreach (KeyValuePair<ItemColor, RainbowItem> item in dRainbowItem)
 		{
-			Quaternion mAngle = Quaternion.Euler(0f, 0f, tAngle * (float)num2);
+			Quaternion mAngle = Quaternion.Euler(0f, 0f, tAngle * index);
 			item.Value.itemRoot.transform.rotation = mAngle;
-			num2++;
+			index++;
 		}
-		num2 = 0;
+		index = 0;
 		for (int i = 0; i < lslotBG.Count; i++)
 		{
-			Quaternion mAngle = Quaternion.Euler(0f, 0f, tAngle * (float)num2);
-			lslotBG[num2].rotation = mAngle;
-			num2++;
+			Quaternion mAngle = Quaternion.Euler(0f, 0f, tAngle * index);
+			lslotBG[index].rotation = mAngle;
+			index++;
 		}
 	}
 

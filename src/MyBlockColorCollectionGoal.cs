@@ -31,12 +31,12 @@ public class MyBlockColorCollectionGoal : ColorCollectionGoal
 					// With an effect, the counter drops only when the effect reaches its node, so
 					// the goal check waits for the animation. Blocks destroyed before the effects
 					// arrive all pass the check above, so the count stops at zero.
-					collectionEffect.onReach = (System.Action)System.Delegate.Combine( collectionEffect.onReach, new System.Action(() =>
+					collectionEffect.onReach += () =>
 					{
 						if (colorTarget[myBlockColored.color] > 0)
 							colorTarget[myBlockColored.color]--;
 						Control();
-					}));
+					};
 					collectionEffect.Play();
 				}
 				else
