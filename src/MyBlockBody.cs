@@ -52,7 +52,7 @@ public class MyBlockBody : MonoBehaviour
     {
         // Compared before curLayer changes: an equal or higher layer counts as a heal, a lower one
         // as a hit.
-        var isChangelayer = (curLayer <= layer);
+        var isHeal = (curLayer <= layer);
         curLayer = layer;
         SetHeart(curLayer);
         if (layer > 0)
@@ -64,7 +64,7 @@ public class MyBlockBody : MonoBehaviour
                 sma.frame = layer;
             }
 
-            if (isChangelayer)
+            if (isHeal)
             {
                 mrAni.SetState(MyRandomAniBase.StateType.Heal);
             }
