@@ -39,14 +39,14 @@ public class IngredientReaction : Reaction
         IngredientChip.lastDestroyDate = 0;
         // Only holders whose slot is matchable and holds an IngredientChip are hit; if none
         // qualify, the step ends without asking for gravity.
-        var alls = all.Where(x => x.slot.IsMatchable && x.slot.chip != null && x.slot.chip is IngredientChip).ToList();
-        if (alls.Count == 0)
+        var filledHolders = all.Where(x => x.slot.IsMatchable && x.slot.chip != null && x.slot.chip is IngredientChip).ToList();
+        if (filledHolders.Count == 0)
             yield break;
         HitContext context = new HitContext(HitReason.Reaction, Side.none);
-        for (int i = 0; i < alls.Count; i++)
+        for (int i = 0; i < filledHolders.Count; i++)
         {
-            alls[i].GetAnimation();
-            alls[i].slot.chip.Hit(context, false);
+            filledHolders[i].GetAnimation();
+            filledHolders[i].slot.chip.Hit(context, false);
         }
         // Requested only after at least one hit, so repeats stop once nothing qualifies.
         yield return ReactionResult.GravityAndRepeate;

@@ -38,15 +38,15 @@ public class MyEggNearReactionBlockReaction : Reaction
 		}
 
 
-		List<MyEggNearReactionBlock> itemss = MyEggNearReactionBlock.all.Where(x => x.slot.IsMatchable).ToList();
-		if (itemss.Count <= 0)
+		List<MyEggNearReactionBlock> blocks = MyEggNearReactionBlock.all.Where(x => x.slot.IsMatchable).ToList();
+		if (blocks.Count <= 0)
 		{
 			yield break;
 		}
 
 		// Distinct merges slots next to more than one reactor, so each slot can be taken only
 		// once.
-		List<Slot> matchSlots = itemss.SelectMany(x=>x.GetMatchNearSlot().Where(y => y != null && y.IsMatchable)).Distinct().ToList();
+		List<Slot> matchSlots = blocks.SelectMany(x=>x.GetMatchNearSlot().Where(y => y != null && y.IsMatchable)).Distinct().ToList();
 		if (matchSlots.Count <= 0)
 		{
 			Debug.Log("MyNearReactionBlockReaction     매치되는 슬롯이 하나도 없다  ");
@@ -54,11 +54,11 @@ public class MyEggNearReactionBlockReaction : Reaction
 		}
 		
 		// Shuffled so no block always picks first when two reactors share a target.
-		itemss.Shuffle();
+		blocks.Shuffle();
 
-		for (int i = 0; i < itemss.Count; i++)
+		for (int i = 0; i < blocks.Count; i++)
 		{ 
-			itemss[i].Reaction(matchSlots);
+			blocks[i].Reaction(matchSlots);
 		}
 
 		while (MyEggNearReactionBlock.ReactionCount > 0) yield return null;

@@ -41,9 +41,9 @@ public class MyHealerReaction : Reaction
             yield break;
         }
 
-        var list = MyHealer.all.Where(x => { return x.slot.IsMatchable; }).ToList();
+        var healers = MyHealer.all.Where(x => { return x.slot.IsMatchable; }).ToList();
 
-        if (list.Count <= 0)
+        if (healers.Count <= 0)
         {
             yield break;
         }
@@ -59,9 +59,9 @@ public class MyHealerReaction : Reaction
 
         curCount = 0;
 
-        MyHealer random = list.GetRandom();
+        MyHealer healer = healers.GetRandom();
 
-        if (random == null)
+        if (healer == null)
         {
             yield break;
         }
@@ -69,7 +69,7 @@ public class MyHealerReaction : Reaction
         Debug.Log("MyHealerReaction  리액션 시작 22  " + curCount);
 
 
-        yield return random.ICheckAndReaction();
+        yield return healer.ICheckAndReaction();
 
     }
 }

@@ -125,9 +125,9 @@ public class MyIceCreator : IBlock,ISounded, INeedToBeSetup,IMyExceptGravitySlot
                 yield break;
             }
             
-            var list = MyIceCreator.all.Where(x => { return x.slot.IsMatchable; }).ToList();
+            var creators = MyIceCreator.all.Where(x => { return x.slot.IsMatchable; }).ToList();
 
-            if (list.Count <= 0)
+            if (creators.Count <= 0)
             {
                 yield break;
             }
@@ -146,7 +146,7 @@ public class MyIceCreator : IBlock,ISounded, INeedToBeSetup,IMyExceptGravitySlot
                 yield break;
             }
 
-            MyIceCreator iceCreator = list.GetRandom();
+            MyIceCreator iceCreator = creators.GetRandom();
             
             
             if (iceCreator == null)

@@ -28,13 +28,13 @@ public class MyPainterBlockReaction : Reaction
     {
         Debug.Log("MyPainterBlockReaction  React ");
         if (MyPainterBlock.all.Count <= 0) yield break;
-        var list = MyPainterBlock.all.Where(x => x.slot.IsMatchable).ToList();
+        var painters = MyPainterBlock.all.Where(x => x.slot.IsMatchable).ToList();
 
-        if (list.Count <= 0) yield break;
+        if (painters.Count <= 0) yield break;
         var reactionCount =
-            list.Count(x => x.slot.IsMatchable && x.isReactionTarget);
+            painters.Count(x => x.slot.IsMatchable && x.isReactionTarget);
 
-        list.ForEach(x => x.isReactionTarget = false);
+        painters.ForEach(x => x.isReactionTarget = false);
 
         if (reactionCount <= 0) yield break;
 
@@ -57,16 +57,16 @@ public class MyPainterBlockReaction : Reaction
         {
             target = targets.Last();
 
-              var list2 = target.nearSlot.Values.Where(x => x!=null&&x.isTotalActiveSlot&&tSlots.Contains(x) )
+              var neighbours = target.nearSlot.Values.Where(x => x!=null&&x.isTotalActiveSlot&&tSlots.Contains(x) )
                 .ToList();
 
-             if (list2.Count == 0)
+             if (neighbours.Count == 0)
              {
                  target = tSlots.GetRandom();
              }
              else
              {
-                 target = list2.GetRandom();
+                 target = neighbours.GetRandom();
              }
             tSlots.Remove(target);
             targets.Add(target);

@@ -42,17 +42,17 @@ public class SodaGoalReaction : Reaction
 			yield break;
 		}
 		// Only simple chips on matchable slots at row FloodGoal.Count or above qualify.
-		IEnumerable<Slot> a = (from x in from y in Slot.allActive
+		IEnumerable<Slot> candidates = (from x in from y in Slot.allActive
 			where y.Value.IsMatchable && y.Value.GetCurrentContent() is SimpleChip
 			select y.Value
 		where x.position.y >= FloodGoal.Count
 		select x);
 		List<Slot> ltarget = new List<Slot>();
-		if (a.Count() > 0)
+		if (candidates.Count() > 0)
 		{
 			// At most two, capped by cells found and goal count left: 5 cells with 1 left gives
 			// one item.
-			ltarget = a.PickRandom(Mathf.Min(a.Count(), fGoal.GetRemainCount(), 2)).ToList();
+			ltarget = candidates.PickRandom(Mathf.Min(candidates.Count(), fGoal.GetRemainCount(), 2)).ToList();
 			
 		}
 		
