@@ -54,17 +54,17 @@ public class MovingSlotReaction : Reaction
         if (MyMovingSlot.lMovingSlotChain.Count <= 0)
             yield break;
 
-        List<List<Slot>> dSlots = new List<List<Slot>>();
+        List<List<Slot>> movableChains = new List<List<Slot>>();
         
         foreach(var iter in MyMovingSlot.lMovingSlotChain)
         {
             // A chain moves only as a whole; one blocked slot holds back the entire chain.
             bool isMovable = false == iter.Any(x=>false==CheckMovable(x) );
             if (isMovable)
-                dSlots.Add(iter);
+                movableChains.Add(iter);
         }
 
-        dSlots.ForEach(x =>
+        movableChains.ForEach(x =>
         {
             x.ForEach(y =>
             {
@@ -76,7 +76,7 @@ public class MovingSlotReaction : Reaction
             });
         });
 
-        dSlots.ForEach(x =>
+        movableChains.ForEach(x =>
         {
             x.ForEach(y =>
             {
@@ -89,27 +89,27 @@ public class MovingSlotReaction : Reaction
 
         // Runs at most once because of the break; it plays the sound only if some slot is actually
         // moving.
-        while (dSlots.Any(x=>x.Any(y=>y.IsProcessMovingSlot)))
+        while (movableChains.Any(x=>x.Any(y=>y.IsProcessMovingSlot)))
         {
             MyMovingSlot.main.sound.Play("moving");
             break;
         }
-        while (dSlots.Any(x => x.Any(y => y.IsProcessMovingSlot)))
+        while (movableChains.Any(x => x.Any(y => y.IsProcessMovingSlot)))
         {
             yield return null;
         }
 
-        foreach(var iter in dSlots)
+        foreach(var iter in movableChains)
         {
             if(iter.Count>0)
             { 
                 // The last slot's items are detached first and kept aside, so shifting backwards
                 // from the second-to-last does not overwrite them.
-                var refreshList = iter[iter.Count - 1].Content().Where(x => x is IMyMovingSlotItem).ToList();
-                for(int j=0;j<refreshList.Count;j++)
+                var lastItems = iter[iter.Count - 1].Content().Where(x => x is IMyMovingSlotItem).ToList();
+                for(int j=0;j<lastItems.Count;j++)
                 {
-                    refreshList[j].slot.DetachContent(refreshList[j]);
-                    refreshList[j].slot = null;
+                    lastItems[j].slot.DetachContent(lastItems[j]);
+                    lastItems[j].slot = null;
                 }
                 // Walks from the end toward the start so each item moves exactly one slot. Example
                 // with 3 slots: index 1 goes to 2, then 0 goes to 1, then the saved items go to 0.
@@ -124,10 +124,10 @@ public class MovingSlotReaction : Reaction
                         childList[j].slot = iter[i + 1];
                     }
                 }
-                for (int j = 0; j < refreshList.Count; j++)
+                for (int j = 0; j < lastItems.Count; j++)
                 {
-                    iter[0].AttachContent(refreshList[j]);
-                    refreshList[j].slot = iter[0];
+                    iter[0].AttachContent(lastItems[j]);
+                    lastItems[j].slot = iter[0];
                 }
 
             }
@@ -138,7 +138,7 @@ public class MovingSlotReaction : Reaction
         yield return null; // delay for falling
 
 
-        dSlots.ForEach(x =>
+        movableChains.ForEach(x =>
         {
             x.ForEach(y =>
             {
@@ -151,7 +151,7 @@ public class MovingSlotReaction : Reaction
         });
 
         // Falling paths are recalculated only when a moved item asks for it.
-        if (dSlots.SelectMany(x => x).SelectMany(x => x.Content()).Any(z => z is IMyRefreshCulculateFallingSlot))
+        if (movableChains.SelectMany(x => x).SelectMany(x => x.Content()).Any(z => z is IMyRefreshCulculateFallingSlot))
         {
             Slot.allActive.Where(x => x.Value.isTotalActiveSlot).ForEach(x =>
             {
@@ -162,13 +162,13 @@ public class MovingSlotReaction : Reaction
         yield return wfs;
         if(IngredientsGoal.IsActive)
         {
-            var rs = ILiveContent.GetAll<IngredientChip>(isSuit: null);
-            if (rs.Count > 0)
+            var ingredients = ILiveContent.GetAll<IngredientChip>(isSuit: null);
+            if (ingredients.Count > 0)
             {
                 bool isIngredientReaction = false;
-                for (int i = 0; i < rs.Count; i++)
+                for (int i = 0; i < ingredients.Count; i++)
                 {
-                    rs[i].CheckHolder(b => 
+                    ingredients[i].CheckHolder(b => 
                     { 
                         if (b) 
                             isIngredientReaction = true; 
