@@ -403,14 +403,14 @@ public class MyBigChangeContentWizard : IBigBlock, INeedToBeSetup, ILayered, IDe
         }).ToList();
 
         // At most makeItemCount slots are chosen. Fewer are used when the sample is smaller.
-        var temp = sample.PickRandom(sample.Count >= makeItemCount ? makeItemCount : sample.Count).ToList();
+        var picked = sample.PickRandom(sample.Count >= makeItemCount ? makeItemCount : sample.Count).ToList();
         // Chosen slots are removed from the shared list so another wizard in the same ReactionAll
         // cannot pick them too.
-        allTargets.RemoveAll(x => temp.Contains(x));
+        allTargets.RemoveAll(x => picked.Contains(x));
         // Gravity is locked while the lightning plays and items are spawned, and it is released
         // after the last spawn.
         ISlotContent.gravityLockers.Add(this);
-        foreach (var target in temp)
+        foreach (var target in picked)
         {
             yield return waitEfs;
             sound.Play("Fire");
@@ -684,12 +684,12 @@ public class MyBigChangeContentWizard : IBigBlock, INeedToBeSetup, ILayered, IDe
 
     public void OnSetup(Slot slot, ItemColor c)
     {
-        var allTargets = GetSlots();
+        var slots = GetSlots();
         // hitterSlots holds the straight neighbours of the block's cells that lie outside the
         // block.
-        hitterSlots = allTargets.SelectMany(s => s.nearSlot).Where(s => s.Key.IsStraight()).Select(s => s.Value)
+        hitterSlots = slots.SelectMany(s => s.nearSlot).Where(s => s.Key.IsStraight()).Select(s => s.Value)
             .Distinct().ToList();
-        hitterSlots.RemoveAll(s => allTargets.Contains(s));
+        hitterSlots.RemoveAll(s => slots.Contains(s));
     }
 
     public bool CanHeal()

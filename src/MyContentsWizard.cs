@@ -247,15 +247,15 @@ public class MyBigDirtCreator : IBigBlock, INeedToBeSetup, ILayered, IDestroyabl
 		if (!isForce && curCooltimeCount < coolTimeCount) yield break;
 		curCooltimeCount = 0;
 		// Picks at most makeItemCount slots; if fewer are available, all of them are used.
-		var temp = allTargets.PickRandom(allTargets.Count > makeItemCount ? makeItemCount : allTargets.Count).ToList();	
+		var picked = allTargets.PickRandom(allTargets.Count > makeItemCount ? makeItemCount : allTargets.Count).ToList();	
 		// Gravity stays locked while the effects fly, so target slots don't shift before the Dirt
 		// lands.
 		ISlotContent.gravityLockers.Add(this);	
-		for (var i = 0; i < temp.Count; i++) {
+		for (var i = 0; i < picked.Count; i++) {
 			sound.Play("Fire");
 			mbdAni.SetState(MyRandomAniBase.StateType.Heal);	
 			yield return waitEfs;
-			var s = temp[i];	
+			var s = picked[i];	
 			var eff = Content.Emit(nodeEffect);
 			eff.transform.position = transform.position;
 			eff.SetTarget(s.transform);
@@ -266,7 +266,7 @@ public class MyBigDirtCreator : IBigBlock, INeedToBeSetup, ILayered, IDestroyabl
 			yield return waitEfs;
 		}
 		mgage.SetGageOn(curCooltimeCount);
-		allTargets.RemoveAll(x => temp.Contains(x));
+		allTargets.RemoveAll(x => picked.Contains(x));
 		ISlotContent.gravityLockers.Remove(this);
 	}
 	/// <summary>
@@ -313,8 +313,8 @@ public class MyBigDirtCreator : IBigBlock, INeedToBeSetup, ILayered, IDestroyabl
 		var flipMode = FlipMode.None;
 		// The first flip parameter found sets the mode. Random flips about half the time.
 		for(var i = 0; i < FMode.Length; i++) {
-			string keyAll = string.Format(IBigBlock.FlipModePara, FMode[i].ToString());
-			if (info.HasParameter(keyAll))
+			string parameter = string.Format(IBigBlock.FlipModePara, FMode[i].ToString());
+			if (info.HasParameter(parameter))
 			{
 				flipMode = (FlipMode)i;
 				break;
@@ -344,14 +344,14 @@ public class MyBigDirtCreator : IBigBlock, INeedToBeSetup, ILayered, IDestroyabl
 		mgage.Initalize(coolTimeCount, 0);
 	}
 	public void OnSetup(Slot slot, ItemColor c) {
-		var myBlocks = GetSlots();
+		var slots = GetSlots();
 		// Hitter slots are the straight neighbours of every cell, without duplicates and excluding
 		// the block's own cells.
-		hitterSlots = myBlocks.SelectMany(s => s.nearSlot).Where(s => Utils.IsStraight(s.Key))
+		hitterSlots = slots.SelectMany(s => s.nearSlot).Where(s => Utils.IsStraight(s.Key))
 							   .Select(s => s.Value)
 							   .Distinct()
 							   .ToList();
-		hitterSlots.RemoveAll(s => myBlocks.Contains(s));
+		hitterSlots.RemoveAll(s => slots.Contains(s));
 	}
 
 	public bool CanHeal() {

@@ -278,27 +278,27 @@ public class MyDirtCreator : IBlock, INeedToBeSetup, ILayered, IDestroyable, IMy
         curCooltimeCount = 0;
         // Picks at most makeItemCount distinct slots, or every candidate if there are fewer. For
         // example, 5 candidates with makeItemCount 3 gives 3 picks.
-        var temp = new List<Slot>(allTargets).PickRandom(allTargets.Count > makeItemCount ? makeItemCount : allTargets.Count).ToList();
+        var picked = new List<Slot>(allTargets).PickRandom(allTargets.Count > makeItemCount ? makeItemCount : allTargets.Count).ToList();
         // Gravity stays locked while the effects fly so target slots do not shift. The lock is
         // released once every effect has been emitted, not when the effects arrive.
         ISlotContent.gravityLockers.Add(this);
-        for (int i = 0; i < temp.Count; i++)
+        for (int i = 0; i < picked.Count; i++)
         {
             sound.Play("Fire");
             mbdAni.SetState(MyRandomAniBase.StateType.Heal);
             yield return waitEfs;
-            var s = temp[i];
-            var f = Content.Emit(nodeEffect);
-            f.transform.position = ballStartPos.position;
-            f.SetTarget(s.transform);
-            f.Play();
-            f.onReach += () => { SpawnItem(s); };
+            var s = picked[i];
+            var effect = Content.Emit(nodeEffect);
+            effect.transform.position = ballStartPos.position;
+            effect.SetTarget(s.transform);
+            effect.Play();
+            effect.onReach += () => { SpawnItem(s); };
             yield return waitEfs;
         }
 
 
         mgage.SetGageOn(curCooltimeCount);
-        allTargets.RemoveAll(x => temp.Contains(x));
+        allTargets.RemoveAll(x => picked.Contains(x));
         ISlotContent.gravityLockers.Remove(this);
     }
 
@@ -309,10 +309,10 @@ public class MyDirtCreator : IBlock, INeedToBeSetup, ILayered, IDestroyable, IMy
     /// </summary>
     private void SpawnItem(Slot targetSlot)
     {
-        var m = targetSlot.GetAllModifier.FirstOrDefault(x => x is Dirt);
-        if (m)
+        var dirt = targetSlot.GetAllModifier.FirstOrDefault(x => x is Dirt);
+        if (dirt)
         {
-            (m as Dirt).AddLayer(1);
+            (dirt as Dirt).AddLayer(1);
             return;
         }
 

@@ -316,16 +316,16 @@ public class MyGlassCreator :
         curReactionCount = 0;
 
         // Picks at most makeItemCount slots; takes all targets if there are fewer.
-        var temp = allTargets.PickRandom(allTargets.Count > makeItemCount ? makeItemCount : allTargets.Count).ToList();
+        var picked = allTargets.PickRandom(allTargets.Count > makeItemCount ? makeItemCount : allTargets.Count).ToList();
         
         // Adds itself to gravityLockers while the spread effects fly and removes itself once the
         // last one has been sent off.
         gravityLockers.Add(this);
         WaitForSeconds effectEfs = new WaitForSeconds(0.3f), waitEfs = new WaitForSeconds(0.1f);
-        for (var i = 0; i < temp.Count; i++)
+        for (var i = 0; i < picked.Count; i++)
         {
             yield return waitEfs;
-            var s = temp[i];
+            var s = picked[i];
             var effect = Content.Emit(nodeEffect);
             effect.transform.position = transform.position;
             effect.SetTarget(s.transform);
@@ -338,7 +338,7 @@ public class MyGlassCreator :
             
         }
         mgage.SetGageOn(curReactionCount);
-        allTargets.RemoveAll(x => temp.Contains(x));
+        allTargets.RemoveAll(x => picked.Contains(x));
         gravityLockers.Remove(this);
     }
 
