@@ -219,12 +219,12 @@ public class BigJumpNMoveBlcok : IBigBlock, INeedToBeSetup, ILayered, IDestroyab
         else
         {
             sound.Play("Sleep");
-            var type = Content.Emit(carrierEffect);
-            type.SetTarget(GetSlots().GetRandom().transform.position, mbdAni.mTrans, () =>
+            var effect = Content.Emit(carrierEffect);
+            effect.SetTarget(GetSlots().GetRandom().transform.position, mbdAni.mTrans, () =>
             {
                 wait = false;
             });
-            type.Play();
+            effect.Play();
             yield return StartCoroutine(mbdAni.ICheckDestroyAni());
         }
 
@@ -248,12 +248,12 @@ public class BigJumpNMoveBlcok : IBigBlock, INeedToBeSetup, ILayered, IDestroyab
     {
         if (ssl != null)
         {
-            int layer = SortingLayer.NameToID(to);
+            int layerID = SortingLayer.NameToID(to);
             for (int i = 0; i < ssl.Length; i++)
             {
                 if (SortingLayer.IDToName(ssl[i].sorting.layerID) == from)
                 {
-                    ssl[i].sorting.layerID = layer;
+                    ssl[i].sorting.layerID = layerID;
                     ssl[i].RefreshTarget();
                 }
             }
@@ -283,7 +283,7 @@ public class BigJumpNMoveBlcok : IBigBlock, INeedToBeSetup, ILayered, IDestroyab
         // At most 10 random tries to find a destination that fits; after that the jump is skipped
         // and the cooldown is not reset.
         int count = 10;
-        List<Slot> ls = new List<Slot>();
+        List<Slot> checkedSlots = new List<Slot>();
         bool isCheckComplete = false;
         Slot destiney = null;
         while (count > 0)
@@ -296,7 +296,7 @@ public class BigJumpNMoveBlcok : IBigBlock, INeedToBeSetup, ILayered, IDestroyab
                 break;
             }
 
-            if (BigObjectHelper.CheckDestiney(destiney, ls, this))
+            if (BigObjectHelper.CheckDestiney(destiney, checkedSlots, this))
             {
                 isCheckComplete = true;
                 break;
@@ -334,13 +334,13 @@ public class BigJumpNMoveBlcok : IBigBlock, INeedToBeSetup, ILayered, IDestroyab
         for (int i= 0; i < GetSlots().Count; i++)
             GetSlots()[i].block = null;
 
-        var ldslots = BigObjectHelper.GetDestinyShapSlots(destiney, this);
-        if (ldslots == null || ldslots.Count == 0)
+        var landingSlots = BigObjectHelper.GetDestinyShapSlots(destiney, this);
+        if (landingSlots == null || landingSlots.Count == 0)
             yield break;
 
-        for (int i = 0; i < ldslots.Count; i++)
+        for (int i = 0; i < landingSlots.Count; i++)
         {
-            var chip = ldslots[i].chip;
+            var chip = landingSlots[i].chip;
             if (chip == null)
             {
                 continue;
@@ -355,10 +355,10 @@ public class BigJumpNMoveBlcok : IBigBlock, INeedToBeSetup, ILayered, IDestroyab
 
         yield return wfs_1f;
 
-        for (int i = 0; i < ldslots.Count; i++)
+        for (int i = 0; i < landingSlots.Count; i++)
         {
-            var chip = ldslots[i].chip;
-            ldslots[i].chip = null;
+            var chip = landingSlots[i].chip;
+            landingSlots[i].chip = null;
             if (chip)
                 chip.Hide();
         }
@@ -368,7 +368,7 @@ public class BigJumpNMoveBlcok : IBigBlock, INeedToBeSetup, ILayered, IDestroyab
         BigSetup(destiney);
         SetHitterSlots();
         // Removes the slots filled by CheckDestiney so later blocks don't land on the same area.
-        allTargets.RemoveAll(x => ls.Contains(x));
+        allTargets.RemoveAll(x => checkedSlots.Contains(x));
         mgage.SetGageOn(0);
     }
 
@@ -421,9 +421,9 @@ public class BigJumpNMoveBlcok : IBigBlock, INeedToBeSetup, ILayered, IDestroyab
         {
             if (flipRoot)
             {
-                var p2dr = flipRoot.GetComponent<Puppet2D_GlobalControl>();
-                if (p2dr != null)
-                    p2dr.flip = true;
+                var control = flipRoot.GetComponent<Puppet2D_GlobalControl>();
+                if (control != null)
+                    control.flip = true;
             }
         }
 
