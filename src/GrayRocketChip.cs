@@ -178,10 +178,10 @@ public class GrayRocketChip : IChip, IBomb, IDestroyable, INeedToBeSetup, IMixab
 			// Takes up to four distinct targets, fewer when candidates run out. If no best target
 			// is found, the mix ends with nothing launched.
 			while(targets.Count<count){
-				Slot nextTarget2 = dirtyTargets.GetMax(x => x.Value).Key;
-				if (!nextTarget2) yield break;
-				dirtyTargets.Remove(nextTarget2);
-				targets.Add(nextTarget2);
+				Slot nextTarget = dirtyTargets.GetMax(x => x.Value).Key;
+				if (!nextTarget) yield break;
+				dirtyTargets.Remove(nextTarget);
+				targets.Add(nextTarget);
 				if (dirtyTargets.Count==0) break;
 			}
 		} else {
