@@ -142,7 +142,7 @@ public class MyBigNearReactionBlock : IBigBlock, INeedToBeSetup, ILayered, IDest
             {
                 // Uncolored means any colour matches; otherwise the chip must be coloured with
                 // exactly nextColor and also share the target's prefab name.
-                if (nextColor == ItemColor.Uncolored || (x.GetCurrentContent() is IColored c && (x.GetCurrentContent() as IColored).color == nextColor ))
+                if (nextColor == ItemColor.Uncolored || (x.GetCurrentContent() is IColored c && c.color == nextColor ))
                 {
 
                     return    x.GetCurrentContent().name.Equals( targetContent.name );
@@ -308,10 +308,9 @@ public class MyBigNearReactionBlock : IBigBlock, INeedToBeSetup, ILayered, IDest
         else
         {
             sound.Play("Sleep");
-            BlockCarrierEffect bfe;
-            bfe = Content.Emit(carrierEffect);
-            bfe.SetTarget(GetSlots().GetRandom().transform.position, mbdAni.mTrans, () => wait = false);
-            bfe.Play();
+            BlockCarrierEffect effect = Content.Emit(carrierEffect);
+            effect.SetTarget(GetSlots().GetRandom().transform.position, mbdAni.mTrans, () => wait = false);
+            effect.Play();
             yield return StartCoroutine(mbdAni.ICheckDestroyAni());
 
 

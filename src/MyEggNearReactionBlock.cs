@@ -10,7 +10,7 @@ using Yurowm.GameCore;
 
 /// <summary>
 /// Egg block that counts adjacent chip matches, takes the last matched chip's colour when the count
-/// reaches hitCount, then hits same-colour neighbours once per reactor layer until it is destroyed.
+/// reaches maxHitCount, then hits same-colour neighbours once per reactor layer until it is destroyed.
 /// </summary>
 public class MyEggNearReactionBlock : IBlock, INeedToBeSetup, ILayered, IDestroyable, IMyMovingSlotItem,IMyBlockColored, IMyGetIcon, IMyBoosterException
 {
@@ -32,7 +32,7 @@ public class MyEggNearReactionBlock : IBlock, INeedToBeSetup, ILayered, IDestroy
     }
     
     private int matchData = -1;
-    private int hitCount = 3;
+    private int maxHitCount = 3;
     private bool isBeforeChange = true;
     private bool _isReaction;
     
@@ -183,7 +183,7 @@ public class MyEggNearReactionBlock : IBlock, INeedToBeSetup, ILayered, IDestroy
 		    return;
 	    // Once the egg is full, further adjacent matches are ignored and neither hit nor recolour
 	    // the block.
-	    if (curHitCount >= hitCount)
+	    if (curHitCount >= maxHitCount)
 		    return;
         if (content.context == null || content.context.reason != HitReason.Matching)
             return;
@@ -206,7 +206,7 @@ public class MyEggNearReactionBlock : IBlock, INeedToBeSetup, ILayered, IDestroy
 
         // Uses == rather than >=, so the colour is taken only once, from the match that fills the
         // egg.
-        if (curHitCount == this.hitCount)
+        if (curHitCount == this.maxHitCount)
         {
 	        targetChip = Content.GetPrefab<SimpleChip>(content.name);
 	        targetColor = (content as SimpleChip).color;
@@ -271,11 +271,11 @@ public class MyEggNearReactionBlock : IBlock, INeedToBeSetup, ILayered, IDestroy
 
 		    ISlotContent.gravityLockers.Remove(this);
 	    }
-		// Example: with hitCount 3, the gauge shows 1, 2 and then 3 as each qualifying match
+		// Example: with maxHitCount 3, the gauge shows 1, 2 and then 3 as each qualifying match
 		// lands.
 		mgage.SetGageOn(curHitCount);
 		
-		if (curHitCount == hitCount)
+		if (curHitCount == maxHitCount)
 		{
 			ISlotContent.gravityLockers.Add(this);
 			yield return StartCoroutine(IReactorActive());
@@ -419,11 +419,11 @@ public class MyEggNearReactionBlock : IBlock, INeedToBeSetup, ILayered, IDestroy
     public void OnSetupByContentInfo(Slot slot , SlotContent info)
     {
 	    all.Add(this);
-        hitCount = info[HitCount].Int;
+        maxHitCount = info[HitCount].Int;
         // Clamped to the range 1 to CoolTimeMaxCount, so a zero or negative setting still needs
         // one match.
-        hitCount = Mathf.Min(CoolTimeMaxCount, Mathf.Max(1,hitCount)) ;
-        mgage.Initalize(hitCount,0);
+        maxHitCount = Mathf.Min(CoolTimeMaxCount, Mathf.Max(1,maxHitCount)) ;
+        mgage.Initalize(maxHitCount,0);
         
         // Number of same-colour hits the reactor makes before it leaves the board.
         reactorLayer = info["layer"].Int;

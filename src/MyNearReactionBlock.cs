@@ -145,9 +145,9 @@ public class MyNearReactionBlock : IBlock, INeedToBeSetup, ILayered, IDestroyabl
         // matches; the throw itself happens in the reaction.
         if (slot.IsMatchable && SessionInfo.current.rule.GetMode() == PlayingMode.Wait)
         {
-            var randomBoxList = GetMatchNearSlot().Where(y=>y!=null&&y.IsMatchable).Distinct();
+            var matchNearSlots = GetMatchNearSlot().Where(y=>y!=null&&y.IsMatchable).Distinct();
             
-            var count = randomBoxList.Count();
+            var count = matchNearSlots.Count();
             if (count > 0)
             {
                 Debug.Log(this.name+"  MyNearReactionBlock     OnStartWaitingNextMove  "+slot.position);
@@ -220,8 +220,8 @@ public class MyNearReactionBlock : IBlock, INeedToBeSetup, ILayered, IDestroyabl
             return;
         }
 
-        float summs = cases.Sum(c => c.weight);
-        var rand = UnityEngine.Random.Range(0, summs);
+        float totalWeight = cases.Sum(c => c.weight);
+        var rand = UnityEngine.Random.Range(0, totalWeight);
         foreach (var c in cases)
         {
             rand -= c.weight;
