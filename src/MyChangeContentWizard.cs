@@ -356,12 +356,12 @@ public class MyChangeContentWizard : IBlock, INeedToBeSetup, ILayered, IDestroya
         ISlotContent targetContent = null;
         tCases.Shuffle();
         SlotContent sc = null;
-        foreach (var TConfigu in tCases)
+        foreach (var tCase in tCases)
         {
-            pickedValue -= TConfigu.weight;
+            pickedValue -= tCase.weight;
             if (pickedValue <= 0)
             {
-                sc = TConfigu.content.Clone();
+                sc = tCase.content.Clone();
                 if (!Content.GetPrefab<ISlotContent>(sc.name))
                 {
                     if (onFinish != null)
@@ -417,8 +417,8 @@ public class MyChangeContentWizard : IBlock, INeedToBeSetup, ILayered, IDestroya
             // Block contents may only land on slots without a block. Bombs are never replaced, and
             // only slots holding the same type as the chosen target are eligible.
             var contentIsBlockType = Content.GetPrefab<ISlotContent>(content.name) is IBlock;
-            List<Slot> tempCollect = new List<Slot>();
-            tempCollect = allTargets.Where(x =>
+            List<Slot> candidates = new List<Slot>();
+            candidates = allTargets.Where(x =>
             {
                 if (contentIsBlockType == false ||
                     (contentIsBlockType && x.block == null)) // 같은 타입의 이미 블럭이 아니라면. 보통은 그런 경우일 듯 하지만. 혹시나 해서 ㅡ ㅡ;
@@ -449,7 +449,7 @@ public class MyChangeContentWizard : IBlock, INeedToBeSetup, ILayered, IDestroya
             }).ToList();
             // Takes up to makeItemCount slots. It takes fewer when fewer are eligible, and none
             // when the list is empty.
-            var picked = tempCollect.PickRandom(tempCollect.Count >= makeItemCount ? makeItemCount : tempCollect.Count).ToList();
+            var picked = candidates.PickRandom(candidates.Count >= makeItemCount ? makeItemCount : candidates.Count).ToList();
 
             allTargets.RemoveAll(x => picked.Contains(x));
 

@@ -42,8 +42,8 @@ public class MyCloudCreator : IBlock, ISounded, INeedToBeSetup, IMyExceptGravity
             if (all==null || all.Count <= 0)
                 yield break;
 
-            List<MyCloudCreator> tempAll=all.Where(x=>x.slot.IsMatchable).ToList();
-            if (tempAll.Count <= 0)
+            List<MyCloudCreator> matchableCreators=all.Where(x=>x.slot.IsMatchable).ToList();
+            if (matchableCreators.Count <= 0)
                 yield break;
             
             // Only one cloud may exist at a time; any cloud on the board stops creation.
@@ -58,7 +58,7 @@ public class MyCloudCreator : IBlock, ISounded, INeedToBeSetup, IMyExceptGravity
                 yield break;
             }
 
-             MyCloudCreator iCreator = tempAll.GetRandom();
+             MyCloudCreator iCreator = matchableCreators.GetRandom();
             if (iCreator == null)
                 yield break;
 
@@ -69,13 +69,13 @@ public class MyCloudCreator : IBlock, ISounded, INeedToBeSetup, IMyExceptGravity
 
             // Targets must be active, hold some content, and hold nothing implementing
             // IMyInfectionExcept, so creators and other excepted blocks never receive a cloud.
-            List<Slot> lucky = surroundSlots.Where(x => x!=null && x.isTotalActiveSlot && x.Content().Count() > 0 && !x.Content().Any(y => y is IMyInfectionExcept)).ToList();
-            if (lucky.Count == 0)
+            List<Slot> candidates = surroundSlots.Where(x => x!=null && x.isTotalActiveSlot && x.Content().Count() > 0 && !x.Content().Any(y => y is IMyInfectionExcept)).ToList();
+            if (candidates.Count == 0)
                 yield break;
 
-            Slot luckyEgg = lucky.GetRandom();
+            Slot target = candidates.GetRandom();
             iCreator.CreatAnimation();
-            MonoBehaviourAssistant<FieldAssistant>.main.Add<MyCloud>(luckyEgg.position, ItemColor.Unknown);
+            MonoBehaviourAssistant<FieldAssistant>.main.Add<MyCloud>(target.position, ItemColor.Unknown);
 
             if (cGoal)
             cGoal.AddCount(1);
