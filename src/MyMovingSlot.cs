@@ -92,13 +92,13 @@ public class MyMovingSlot : ILevelExtension, ISounded
             return;
         Material mat = mCtrl.maskMaterial;
 
-        Vector2 vector = mat.GetTextureOffset("_AlphaTex");
+        Vector2 offset = mat.GetTextureOffset("_AlphaTex");
 
-        Debug.Log(deltaMove + " " + vector);
+        Debug.Log(deltaMove + " " + offset);
         // Scrolls the alpha mask texture by the camera's move fraction so the masked area moves
         // with the field.
-        vector.y += deltaMove;
-        mat.SetTextureOffset("_AlphaTex", vector);
+        offset.y += deltaMove;
+        mat.SetTextureOffset("_AlphaTex", offset);
     }
 
     private void OnMySessionStart()
@@ -149,7 +149,7 @@ public class MyMovingSlot : ILevelExtension, ISounded
                 List<Slot> myList = new List<Slot>();
                 iter.isStartMovingSlot = true;
                 Slot startSlot = iter;
-                Slot curSlot = iter;
+                Slot prevSlot = iter;
                 Slot deltaSlot = iter;
                 bool loop = true;
                 while (loop)
@@ -168,7 +168,7 @@ public class MyMovingSlot : ILevelExtension, ISounded
                             // The guide gets the incoming side (mirror of the previous slot's
                             // direction) and the outgoing side; on the first slot the previous
                             // slot is the start itself.
-                            mDGuide.SetDirection(curSlot.movingDirection.MirrorSide(), y);
+                            mDGuide.SetDirection(prevSlot.movingDirection.MirrorSide(), y);
                             deltaSlot.LocateMovingSlotEffect(mDGuide);
 
                             // An EndKey slot closes the chain and links back to the start so items
@@ -203,7 +203,7 @@ public class MyMovingSlot : ILevelExtension, ISounded
                                 deltaSlot.nextMovingSlot = startSlot;
                                 loop = false;
                             }
-                            curSlot = deltaSlot;
+                            prevSlot = deltaSlot;
                             deltaSlot = next;
                             break;
                         }
