@@ -187,7 +187,7 @@ public class MyCollectionGoal : CollectionGoal
         // one.
         if (FloodGoal.isActiveGoal)
         {
-            int maxIndex = 0;
+            int minIndex = 0;
             var minUpper = Utils.GetMin(all.Where(x=> x != null), t => GetMinSlotPosition(t));
 
             if (minUpper == null)
@@ -202,7 +202,7 @@ public class MyCollectionGoal : CollectionGoal
                 else
                 {
                     deep = GetMaxSlotPosition(minUpper);
-                    maxIndex = GetMinSlotPosition(minUpper);
+                    minIndex = GetMinSlotPosition(minUpper);
                     if (ILevelGoal.IsUnderWater(SessionInfo.current.deepIndex + ILevelGoal.HalfHeight) && deep <= SessionInfo.current.deepIndex + ILevelGoal.DHeight + ILevelGoal.HalfHeight)
                     {
                         _ChangeDeepIndex = deep - SessionInfo.current.deepIndex - ILevelGoal.HalfHeight;
@@ -219,9 +219,9 @@ public class MyCollectionGoal : CollectionGoal
                 
 
             deep = GetMaxSlotPosition(minUpper);
-            maxIndex = GetMinSlotPosition(minUpper);
+            minIndex = GetMinSlotPosition(minUpper);
             //  当所有操作元素在屏幕上半部分的时候往下走
-            if (IsUpperArea(deep) || (!IsUpperArea(deep + (deep - SessionInfo.current.deepIndex - ILevelGoal.HalfHeight))&& ILevelGoal.IsUnderWater(maxIndex) && maxIndex > SessionInfo.current.deepIndex+ ILevelGoal.HalfHeight))
+            if (IsUpperArea(deep) || (!IsUpperArea(deep + (deep - SessionInfo.current.deepIndex - ILevelGoal.HalfHeight))&& ILevelGoal.IsUnderWater(minIndex) && minIndex > SessionInfo.current.deepIndex+ ILevelGoal.HalfHeight))
             {
                 _ChangeDeepIndex = deep - SessionInfo.current.deepIndex - ILevelGoal.HalfHeight;
                 Debug.Log(this.name + "    222   " + _ChangeDeepIndex);
