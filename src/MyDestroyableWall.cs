@@ -202,27 +202,27 @@ public class MyDestroyableWall : ISlotModifier, INeedToBeSetup, IMyGravityGuard,
             if (slot.lDWallSide.Contains(selWallPart.side))
                 slot.lDWallSide.Remove(selWallPart.side);
             dWallPart.Remove(selWallPart);
-            Slot temp = selWallPart.nearSlot;
+            Slot neighbour = selWallPart.nearSlot;
 
 
-            if (temp)
+            if (neighbour)
             {
                 Side selSite = s; 
                 Side selOppSite = selSite.MirrorSide();
 
-                temp.nearSlot[selOppSite] = slot;
-                temp.nearStraightSlot[selOppSite] = slot;
-                slot.nearSlot[selSite] = temp;
-                slot.nearStraightSlot[selSite] = temp;
-                temp.CulculateFallingSlot();
+                neighbour.nearSlot[selOppSite] = slot;
+                neighbour.nearStraightSlot[selOppSite] = slot;
+                slot.nearSlot[selSite] = neighbour;
+                slot.nearStraightSlot[selSite] = neighbour;
+                neighbour.CulculateFallingSlot();
                 slot.CulculateFallingSlot();
             }
             
-            IEffect el = Content.Emit<IEffect>(destroyingEffect);
-            if(el)
+            IEffect effect = Content.Emit<IEffect>(destroyingEffect);
+            if(effect)
             {
-                el.transform.position = selWallPart.wallRender.transform.position;
-                el.Play();
+                effect.transform.position = selWallPart.wallRender.transform.position;
+                effect.Play();
             }
             // The sprite object is destroyed, so the same wall part cannot be shown again.
             Destroy(selWallPart.wallRender.gameObject);
@@ -230,7 +230,7 @@ public class MyDestroyableWall : ISlotModifier, INeedToBeSetup, IMyGravityGuard,
             
 
             
-            if (!lRequireCulculate.Contains(temp)&&temp) lRequireCulculate.Add(temp);
+            if (!lRequireCulculate.Contains(neighbour)&&neighbour) lRequireCulculate.Add(neighbour);
             if (!lRequireCulculate.Contains(slot)) lRequireCulculate.Add(slot);
         }
         else
@@ -283,10 +283,10 @@ public class MyDestroyableWall : ISlotModifier, INeedToBeSetup, IMyGravityGuard,
     {
         for (int i = 0; i < dWallPart.Count; i++)
         {
-            var temp = slot.nearSlot[dWallPart[i].side];
-            if (temp)
+            var neighbour = slot.nearSlot[dWallPart[i].side];
+            if (neighbour)
             {
-                dWallPart[i].nearSlot = temp;
+                dWallPart[i].nearSlot = neighbour;
             }
         }
     }
@@ -295,17 +295,17 @@ public class MyDestroyableWall : ISlotModifier, INeedToBeSetup, IMyGravityGuard,
     {
         for (int i = 0; i < dWallPart.Count; i++)
         {
-            var temp = slot.nearSlot[dWallPart[i].side];
+            var neighbour = slot.nearSlot[dWallPart[i].side];
             var selSite = dWallPart[i].side;
-            if (temp)
+            if (neighbour)
             {
                 slot.nearSlot[selSite] = null;
                 slot.nearStraightSlot[selSite] = null;
 
                 var selOppSite = selSite.MirrorSide();
 
-                temp.nearSlot[selOppSite] = null;
-                temp.nearStraightSlot[selOppSite] = null;
+                neighbour.nearSlot[selOppSite] = null;
+                neighbour.nearStraightSlot[selOppSite] = null;
             }
         }
     }
@@ -323,8 +323,8 @@ public class MyDestroyableWall : ISlotModifier, INeedToBeSetup, IMyGravityGuard,
 
         foreach (var x in sides)
         {
-            string keyx = string.Format(keyFormat, x.ToString());
-            if (info.HasParameter(keyx) && info[keyx].Bool)
+            string key = string.Format(keyFormat, x.ToString());
+            if (info.HasParameter(key) && info[key].Bool)
             {
                 if (slot.lDWallSide == null) slot.lDWallSide = new List<Side>();
                 switch (x)
@@ -335,11 +335,11 @@ public class MyDestroyableWall : ISlotModifier, INeedToBeSetup, IMyGravityGuard,
                             {
                                 // The message says the wall layer has not been set.
                                 if (!info.HasParameter(layerTKey)) Debug.LogError("wall의 layer가 셋팅되지 않았다" + x);
-                                int txx = info[layerTKey].Int;
-                                txx=Mathf.Max(1, txx);
-                                upWallRender.sprite = MyGameAssistant.main.wallTypeInfo[imagetype].layerSprite[txx-1];
+                                int wallLayer = info[layerTKey].Int;
+                                wallLayer=Mathf.Max(1, wallLayer);
+                                upWallRender.sprite = MyGameAssistant.main.wallTypeInfo[imagetype].layerSprite[wallLayer-1];
                                 upWallRender.gameObject.SetActive(true);
-                                dWallPart.Add(new WallPart() { layer = txx, side = Side.top , nearSlot=null, wallRender=upWallRender});
+                                dWallPart.Add(new WallPart() { layer = wallLayer, side = Side.top , nearSlot=null, wallRender=upWallRender});
                                 slot.lDWallSide.Add(Side.top);
                             }
                             break;
@@ -349,11 +349,11 @@ public class MyDestroyableWall : ISlotModifier, INeedToBeSetup, IMyGravityGuard,
                             if (slot.nearStraightSlot[Side.left])
                             {
                                 if (!info.HasParameter(layerRKey)) Debug.LogError("wall의 layer가 셋팅되지 않았다" + x);
-                                int Rxx = info[layerRKey].Int;
-                                Rxx = Mathf.Max(1, Rxx);
-                                rightWallRender.sprite = MyGameAssistant.main.wallTypeInfo[imagetype].layerSprite[Rxx - 1];
+                                int wallLayer = info[layerRKey].Int;
+                                wallLayer = Mathf.Max(1, wallLayer);
+                                rightWallRender.sprite = MyGameAssistant.main.wallTypeInfo[imagetype].layerSprite[wallLayer - 1];
                                 rightWallRender.gameObject.SetActive(true);
-                                dWallPart.Add(new WallPart() { layer = Rxx, side = Side.left, nearSlot = null, wallRender = rightWallRender });
+                                dWallPart.Add(new WallPart() { layer = wallLayer, side = Side.left, nearSlot = null, wallRender = rightWallRender });
                                 slot.lDWallSide.Add(Side.left);
                             }
                             break;

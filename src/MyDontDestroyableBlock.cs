@@ -19,7 +19,7 @@ public class MyDontDestroyableBlock : IBlock, IMyMovingSlotItem, IDontHitableBlo
 
     public override void Initialize()
     {
-        bodyMask = bodyRoot.gameObject.GetComponent<MySpriteRendererMaskInterAction>();
+        bodyMask = bodyRoot.GetComponent<MySpriteRendererMaskInterAction>();
         base.Initialize();
     }
 
