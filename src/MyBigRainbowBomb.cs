@@ -240,11 +240,11 @@ public class MyBigRainbowBomb : IBigBlock, INeedToBeSetup, ILayered, IDestroyabl
 		}
 		foreach (Slot item in targets)
 		{
-			StrikeEffect e2 = Content.Emit(spreadBombEffect);
-			e2.transform.position = firework.transform.position;
-			e2.SetTarget(item.transform);
-			e2.Play();
-			e2.onReach += item.HitAndScoreBooster;
+			StrikeEffect strike = Content.Emit(spreadBombEffect);
+			strike.transform.position = firework.transform.position;
+			strike.SetTarget(item.transform);
+			strike.Play();
+			strike.onReach += item.HitAndScoreBooster;
 		}
 		// Bumping matchDate makes the CanHit guards in other blocks see a new turn.
 		SessionInfo.current.rule.matchDate++;

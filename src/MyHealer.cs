@@ -339,13 +339,13 @@ public class MyHealer : IBlock, INeedToBeSetup, ILayered, IDestroyable, IMyMovin
         {
             var target = targets[i];
             
-            NodeEffect nodeEffect = Content.Emit(this.nodeEffect);
+            NodeEffect effect = Content.Emit(this.nodeEffect);
 
-            nodeEffect.transform.position =
+            effect.transform.position =
                 effectStartTrans.position;
-            nodeEffect.SetTarget(target.GetSlot().transform);
-            nodeEffect.Play();
-            nodeEffect.onReach += () =>
+            effect.SetTarget(target.GetSlot().transform);
+            effect.Play();
+            effect.onReach += () =>
             {
                 // The target is healed only when its effect arrives. A target destroyed in the
                 // meantime still receives the Heal call.

@@ -245,13 +245,13 @@ public class MyRainbowBomb : IBlock, INeedToBeSetup, ILayered, IDestroyable, IMy
         if (destroyStartSlot)
         {
             ISlotContent.gravityLockers.Add(this);
-            MyAxeEffect da = Content.Emit(axeEffect);
-            da.SetChipColor(destroyStartSlot.color);
-            da.transform.position = destroyStartSlot.transform.position;
-            da.SetTarget(slot.transform);
-            da.Play();
+            MyAxeEffect axe = Content.Emit(axeEffect);
+            axe.SetChipColor(destroyStartSlot.color);
+            axe.transform.position = destroyStartSlot.transform.position;
+            axe.SetTarget(slot.transform);
+            axe.Play();
             bool isWait = true;
-            da.onReach += () => { isWait = false; };
+            axe.onReach += () => { isWait = false; };
             while (isWait)
             {
                 yield return null;
@@ -315,11 +315,11 @@ public class MyRainbowBomb : IBlock, INeedToBeSetup, ILayered, IDestroyable, IMy
 
         foreach (Slot t in targets)
         {
-            StrikeEffect da = Content.Emit(spreadBombEffect);
-            da.transform.position = firework.transform.position;
-            da.SetTarget(t.transform);
-            da.Play();
-            da.onReach += t.HitAndScoreBooster;
+            StrikeEffect strike = Content.Emit(spreadBombEffect);
+            strike.transform.position = firework.transform.position;
+            strike.SetTarget(t.transform);
+            strike.Play();
+            strike.onReach += t.HitAndScoreBooster;
         }
         // Advancing matchDate opens a new hit step for CanHit on every listener, so blocks struck
         // by the explosion are not stopped by the step they already used.

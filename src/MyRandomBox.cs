@@ -152,18 +152,18 @@ public class MyRandomBox : IBlock, ILayered, IDestroyable, INeedToBeSetup,IMyMov
         foreach (var boxCase in cases)
         {
             SlotContent c = boxCase.content.Clone();
-            ISlotContent t = Content.GetPrefab<ISlotContent>(c.name);
-            if (!t)
+            ISlotContent prefab = Content.GetPrefab<ISlotContent>(c.name);
+            if (!prefab)
             {
                 Debug.LogError(this.name + " " +slot.position+"  IStartEffect    !chip  " +c.name);
                 continue;
             }
-            t.name = c.name;
+            prefab.name = c.name;
             // Resolves the icon colour the same way SpawnRandomItem resolves the spawned piece's
             // colour: a mapped physical colour, or otherwise a random colour from the session
             // mask.
             ItemColor color = ItemColor.Uncolored;
-            IColored colored = t as IColored;
+            IColored colored = prefab as IColored;
             if (colored != null)
             {
                 if (colored.color.IsColored() || c.HasParameter("color"))
