@@ -150,7 +150,7 @@ public class MyBigNearReactionBlock : IBigBlock, INeedToBeSetup, ILayered, IDest
 
                 }
             }
-            return false; }).Select(s=>s).ToList();
+            return false; }).ToList();
         return matchSlots;
     }
 

@@ -290,9 +290,9 @@ public class MyEggNearReactionBlock : IBlock, INeedToBeSetup, ILayered, IDestroy
     private IEnumerator IReactorActive()
     {
 	    eggbody.SetState(MyRandomAniBase.StateType.Destroy);
-	    IEffect deff = Content.Emit(eggDesroyEffect);
-	    deff.transform.position = transform.position;
-	    deff.Play();
+	    IEffect eggEffect = Content.Emit(eggDesroyEffect);
+	    eggEffect.transform.position = transform.position;
+	    eggEffect.Play();
 	    
 	    yield return new WaitForSeconds(0.2f);
 	    
@@ -321,7 +321,7 @@ public class MyEggNearReactionBlock : IBlock, INeedToBeSetup, ILayered, IDestroy
 		    .Where(x => x.chip is SimpleChip)
 		    .Where(x => (x.chip as SimpleChip).color == targetColor)
 		    .Where(x => !x.GetCurrentContent().destroying)
-		    .Select(s => s).ToList();
+		    .ToList();
 	    return matchSlots;
     }
 
@@ -375,9 +375,9 @@ public class MyEggNearReactionBlock : IBlock, INeedToBeSetup, ILayered, IDestroy
 	    if (reactorLayer <= 0)
 	    {
 		    DailyQuestManager.main.AddQuestCount(DailyQuestManager.QuestTarget.MyNearReactionBlock, 1);
-			IEffect bdes = Content.Emit(bodyDestroyEffect);
-		    bdes.transform.position = transform.position;
-		    bdes.Play();
+			IEffect bodyEffect = Content.Emit(bodyDestroyEffect);
+		    bodyEffect.transform.position = transform.position;
+		    bodyEffect.Play();
 		    
 		    yield return StartCoroutine(reactorBody.ICheckDestroyAni());
 		    

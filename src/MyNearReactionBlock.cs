@@ -201,7 +201,7 @@ public class MyNearReactionBlock : IBlock, INeedToBeSetup, ILayered, IDestroyabl
                 }
                 return false;
             })
-            .Select(s => s).ToList();
+            .ToList();
         return matchSlots;
     }
 
