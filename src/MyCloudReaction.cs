@@ -51,10 +51,10 @@ public class MyCloudReaction : Reaction
         // Only straight neighbours that are matchable, not already clouded, hold at least one
         // content and hold nothing marked IMyInfectionExcept; duplicates across clouds are
         // removed.
-        List<Slot> rSlot = cloudSlot.SelectMany(x => x.nearSlot.Where(y => y.Key.IsStraight()).Select(z => z.Value)).Distinct().Where(x => x != null && x.IsMatchable&&!cloudSlot.Contains(x)&&(x.Content().Count()>0&&!x.Content().Any(y => y is IMyInfectionExcept))).ToList();
-        if (rSlot.Count == 0) yield break;
-        Slot gSlot = rSlot.GetRandom();
-        FieldAssistant.main.Add<MyCloud>(gSlot.position,ItemColor.Unknown);
+        List<Slot> candidates = cloudSlot.SelectMany(x => x.nearSlot.Where(y => y.Key.IsStraight()).Select(z => z.Value)).Distinct().Where(x => x != null && x.IsMatchable&&!cloudSlot.Contains(x)&&(x.Content().Count()>0&&!x.Content().Any(y => y is IMyInfectionExcept))).ToList();
+        if (candidates.Count == 0) yield break;
+        Slot target = candidates.GetRandom();
+        FieldAssistant.main.Add<MyCloud>(target.position,ItemColor.Unknown);
         // A collection goal targeting clouds has its count raised so the new cloud must also be
         // cleared.
         if (cGoal) cGoal.AddCount(1);

@@ -146,7 +146,7 @@ public class MyMovingSlot : ILevelExtension, ISounded
                 // level data.
                 if (iter.isMovingSlot)
                     Debug.LogError(" 무빙슬롯의 흐름이 겹쳐져 있다 확인해보자 "+ iter.position);
-                List<Slot> myList = new List<Slot>();
+                List<Slot> chain = new List<Slot>();
                 iter.isStartMovingSlot = true;
                 Slot startSlot = iter;
                 Slot prevSlot = iter;
@@ -160,7 +160,7 @@ public class MyMovingSlot : ILevelExtension, ISounded
                     {
                         if (slotEx[y.ToString()].Bool)
                         {
-                            myList.Add(deltaSlot);
+                            chain.Add(deltaSlot);
                             deltaSlot.isMovingSlot = true;
                             deltaSlot.movingDirection = y;
                             deltaSlot.movingSlotRoot.localEulerAngles = Vector3.forward * Yurowm.GameCore.Utils.ToAngle(y);
@@ -188,7 +188,7 @@ public class MyMovingSlot : ILevelExtension, ISounded
                                 // The walk stops when the next slot has no level data, no
                                 // direction, or is this chain's own start slot already in the
                                 // list.
-                                if (slotEx == null || CheckAnyParam(slotEx) || ( myList.Contains(next)&& next.isStartMovingSlot ) )
+                                if (slotEx == null || CheckAnyParam(slotEx) || ( chain.Contains(next)&& next.isStartMovingSlot ) )
                                 {
                                     deltaSlot.isEndMovingSlot = true;
                                     deltaSlot.nextMovingSlot = startSlot;
@@ -220,30 +220,30 @@ public class MyMovingSlot : ILevelExtension, ISounded
                         }
                     }
                 }
-                var lastSlot = myList[myList.Count - 1];
+                var lastSlot = chain[chain.Count - 1];
                 // When the last slot points straight at the first, the chain is a closed ring, so
                 // it has no start or end and gets no masks.
-                if (lastSlot.nearStraightSlot[lastSlot.movingDirection] == myList[0])
+                if (lastSlot.nearStraightSlot[lastSlot.movingDirection] == chain[0])
                 {
-                    for (int i = 0; i < myList.Count; i++)
+                    for (int i = 0; i < chain.Count; i++)
                     {
-                        myList[i].isStartMovingSlot = false;
-                        myList[i].isEndMovingSlot = false;
+                        chain[i].isStartMovingSlot = false;
+                        chain[i].isEndMovingSlot = false;
                     }
                 }
                 else
                 {
-                    for (int i = 0; i < myList.Count; i++)
+                    for (int i = 0; i < chain.Count; i++)
                     {
                         // Open chains get masks at both ends so items sliding out or in are
                         // clipped at the edges.
-                        if (myList[i].isStartMovingSlot)
-                            CreateMask(myList[i], true);
-                        if (myList[i].isEndMovingSlot)
-                            CreateMask(myList[i], false);
+                        if (chain[i].isStartMovingSlot)
+                            CreateMask(chain[i], true);
+                        if (chain[i].isEndMovingSlot)
+                            CreateMask(chain[i], false);
                     }
                 }
-                lMovingSlotChain.Add(myList);
+                lMovingSlotChain.Add(chain);
             }
         }
         // 여기서는 색을 칠한다
