@@ -56,12 +56,12 @@ public class MovingSlotReaction : Reaction
 
         List<List<Slot>> movableChains = new List<List<Slot>>();
         
-        foreach(var iter in MyMovingSlot.lMovingSlotChain)
+        foreach(var chain in MyMovingSlot.lMovingSlotChain)
         {
             // A chain moves only as a whole; one blocked slot holds back the entire chain.
-            bool isMovable = false == iter.Any(x=>false==CheckMovable(x) );
+            bool isMovable = false == chain.Any(x=>false==CheckMovable(x) );
             if (isMovable)
-                movableChains.Add(iter);
+                movableChains.Add(chain);
         }
 
         movableChains.ForEach(x =>
@@ -99,13 +99,13 @@ public class MovingSlotReaction : Reaction
             yield return null;
         }
 
-        foreach(var iter in movableChains)
+        foreach(var chain in movableChains)
         {
-            if(iter.Count>0)
+            if(chain.Count>0)
             { 
                 // The last slot's items are detached first and kept aside, so shifting backwards
                 // from the second-to-last does not overwrite them.
-                var lastItems = iter[iter.Count - 1].Content().Where(x => x is IMyMovingSlotItem).ToList();
+                var lastItems = chain[chain.Count - 1].Content().Where(x => x is IMyMovingSlotItem).ToList();
                 for(int j=0;j<lastItems.Count;j++)
                 {
                     lastItems[j].slot.DetachContent(lastItems[j]);
@@ -113,21 +113,21 @@ public class MovingSlotReaction : Reaction
                 }
                 // Walks from the end toward the start so each item moves exactly one slot. Example
                 // with 3 slots: index 1 goes to 2, then 0 goes to 1, then the saved items go to 0.
-                for (int i=iter.Count-2; i >= 0; i--)
+                for (int i=chain.Count-2; i >= 0; i--)
                 {
-                    List<ISlotContent> childList = iter[i].Content().Where(x => x is IMyMovingSlotItem).ToList();
+                    List<ISlotContent> childList = chain[i].Content().Where(x => x is IMyMovingSlotItem).ToList();
                     for (int j = 0; j < childList.Count; j++)
                     {
-                        iter[i].DetachContent(childList[j]);
+                        chain[i].DetachContent(childList[j]);
                         childList[j].slot = null;
-                        iter[i + 1].AttachContent(childList[j]);
-                        childList[j].slot = iter[i + 1];
+                        chain[i + 1].AttachContent(childList[j]);
+                        childList[j].slot = chain[i + 1];
                     }
                 }
                 for (int j = 0; j < lastItems.Count; j++)
                 {
-                    iter[0].AttachContent(lastItems[j]);
-                    lastItems[j].slot = iter[0];
+                    chain[0].AttachContent(lastItems[j]);
+                    lastItems[j].slot = chain[0];
                 }
 
             }

@@ -137,20 +137,20 @@ public class MyMovingSlot : ILevelExtension, ISounded
             x.isStartMovingSlot = false; 
             x.isEndMovingSlot = false; 
         });
-        foreach(var iter in Slot.all.Values)
+        foreach(var slot in Slot.all.Values)
         {
-            var slotEx = info.GetSlot(iter.position);
+            var slotEx = info.GetSlot(slot.position);
             if(slotEx!=null && slotEx[StartKey].Bool)
             {
                 // A start slot already claimed by another chain means two flows overlap in the
                 // level data.
-                if (iter.isMovingSlot)
-                    Debug.LogError(" 무빙슬롯의 흐름이 겹쳐져 있다 확인해보자 "+ iter.position);
+                if (slot.isMovingSlot)
+                    Debug.LogError(" 무빙슬롯의 흐름이 겹쳐져 있다 확인해보자 "+ slot.position);
                 List<Slot> chain = new List<Slot>();
-                iter.isStartMovingSlot = true;
-                Slot startSlot = iter;
-                Slot prevSlot = iter;
-                Slot deltaSlot = iter;
+                slot.isStartMovingSlot = true;
+                Slot startSlot = slot;
+                Slot prevSlot = slot;
+                Slot deltaSlot = slot;
                 bool loop = true;
                 while (loop)
                 {
