@@ -92,13 +92,13 @@ public class MyMovingSlot : ILevelExtension, ISounded
             return;
         Material mat = mCtrl.maskMaterial;
 
-        Vector2 vector = mat.GetTextureOffset("_AlphaTex");
+        Vector2 offset = mat.GetTextureOffset("_AlphaTex");
 
-        Debug.Log(deltaMove + " " + vector);
+        Debug.Log(deltaMove + " " + offset);
         // Scrolls the alpha mask texture by the camera's move fraction so the masked area moves
         // with the field.
-        vector.y += deltaMove;
-        mat.SetTextureOffset("_AlphaTex", vector);
+        offset.y += deltaMove;
+        mat.SetTextureOffset("_AlphaTex", offset);
     }
 
     private void OnMySessionStart()
@@ -137,20 +137,20 @@ public class MyMovingSlot : ILevelExtension, ISounded
             x.isStartMovingSlot = false; 
             x.isEndMovingSlot = false; 
         });
-        foreach(var iter in Slot.all.Values)
+        foreach(var slot in Slot.all.Values)
         {
-            var slotEx = info.GetSlot(iter.position);
+            var slotEx = info.GetSlot(slot.position);
             if(slotEx!=null && slotEx[StartKey].Bool)
             {
                 // A start slot already claimed by another chain means two flows overlap in the
                 // level data.
-                if (iter.isMovingSlot)
-                    Debug.LogError(" 무빙슬롯의 흐름이 겹쳐져 있다 확인해보자 "+ iter.position);
-                List<Slot> myList = new List<Slot>();
-                iter.isStartMovingSlot = true;
-                Slot startSlot = iter;
-                Slot curSlot = iter;
-                Slot deltaSlot = iter;
+                if (slot.isMovingSlot)
+                    Debug.LogError(" 무빙슬롯의 흐름이 겹쳐져 있다 확인해보자 "+ slot.position);
+                List<Slot> chain = new List<Slot>();
+                slot.isStartMovingSlot = true;
+                Slot startSlot = slot;
+                Slot prevSlot = slot;
+                Slot deltaSlot = slot;
                 bool loop = true;
                 while (loop)
                 {
@@ -160,7 +160,7 @@ public class MyMovingSlot : ILevelExtension, ISounded
                     {
                         if (slotEx[y.ToString()].Bool)
                         {
-                            myList.Add(deltaSlot);
+                            chain.Add(deltaSlot);
                             deltaSlot.isMovingSlot = true;
                             deltaSlot.movingDirection = y;
                             deltaSlot.movingSlotRoot.localEulerAngles = Vector3.forward * Yurowm.GameCore.Utils.ToAngle(y);
@@ -168,7 +168,7 @@ public class MyMovingSlot : ILevelExtension, ISounded
                             // The guide gets the incoming side (mirror of the previous slot's
                             // direction) and the outgoing side; on the first slot the previous
                             // slot is the start itself.
-                            mDGuide.SetDirection(curSlot.movingDirection.MirrorSide(), y);
+                            mDGuide.SetDirection(prevSlot.movingDirection.MirrorSide(), y);
                             deltaSlot.LocateMovingSlotEffect(mDGuide);
 
                             // An EndKey slot closes the chain and links back to the start so items
@@ -188,7 +188,7 @@ public class MyMovingSlot : ILevelExtension, ISounded
                                 // The walk stops when the next slot has no level data, no
                                 // direction, or is this chain's own start slot already in the
                                 // list.
-                                if (slotEx == null || CheckAnyParam(slotEx) || ( myList.Contains(next)&& next.isStartMovingSlot ) )
+                                if (slotEx == null || CheckAnyParam(slotEx) || ( chain.Contains(next)&& next.isStartMovingSlot ) )
                                 {
                                     deltaSlot.isEndMovingSlot = true;
                                     deltaSlot.nextMovingSlot = startSlot;
@@ -203,7 +203,7 @@ public class MyMovingSlot : ILevelExtension, ISounded
                                 deltaSlot.nextMovingSlot = startSlot;
                                 loop = false;
                             }
-                            curSlot = deltaSlot;
+                            prevSlot = deltaSlot;
                             deltaSlot = next;
                             break;
                         }
@@ -220,30 +220,30 @@ public class MyMovingSlot : ILevelExtension, ISounded
                         }
                     }
                 }
-                var lastSlot = myList[myList.Count - 1];
+                var lastSlot = chain[chain.Count - 1];
                 // When the last slot points straight at the first, the chain is a closed ring, so
                 // it has no start or end and gets no masks.
-                if (lastSlot.nearStraightSlot[lastSlot.movingDirection] == myList[0])
+                if (lastSlot.nearStraightSlot[lastSlot.movingDirection] == chain[0])
                 {
-                    for (int i = 0; i < myList.Count; i++)
+                    for (int i = 0; i < chain.Count; i++)
                     {
-                        myList[i].isStartMovingSlot = false;
-                        myList[i].isEndMovingSlot = false;
+                        chain[i].isStartMovingSlot = false;
+                        chain[i].isEndMovingSlot = false;
                     }
                 }
                 else
                 {
-                    for (int i = 0; i < myList.Count; i++)
+                    for (int i = 0; i < chain.Count; i++)
                     {
                         // Open chains get masks at both ends so items sliding out or in are
                         // clipped at the edges.
-                        if (myList[i].isStartMovingSlot)
-                            CreateMask(myList[i], true);
-                        if (myList[i].isEndMovingSlot)
-                            CreateMask(myList[i], false);
+                        if (chain[i].isStartMovingSlot)
+                            CreateMask(chain[i], true);
+                        if (chain[i].isEndMovingSlot)
+                            CreateMask(chain[i], false);
                     }
                 }
-                lMovingSlotChain.Add(myList);
+                lMovingSlotChain.Add(chain);
             }
         }
         // 여기서는 색을 칠한다
