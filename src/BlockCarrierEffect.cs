@@ -81,16 +81,15 @@ public class BlockCarrierEffect : IEffect, ISounded, IAnimated
 
         // A target right of the camera centre makes the run start from the right edge, and the
         // reverse on the left.
-        bool isFromLeft = true;    
-        isFromLeft = targetPosition.x >= GameCamera.mTrans.position.x;
+        bool isFromRight = targetPosition.x >= GameCamera.mTrans.position.x;
 
         var leftPoint = MonoBehaviourAssistant<FieldAssistant>.main.GetCornerPosition(Side.left, 2);
         var rightPoint = MonoBehaviourAssistant<FieldAssistant>.main.GetCornerPosition(Side.right, 2);
 
-        startPosition = new Vector3((isFromLeft ? rightPoint : leftPoint).x, targetPosition.y, targetPosition.z);
-        endPostion = new Vector3((isFromLeft ? leftPoint : rightPoint).x, targetPosition.y, targetPosition.z);
+        startPosition = new Vector3((isFromRight ? rightPoint : leftPoint).x, targetPosition.y, targetPosition.z);
+        endPostion = new Vector3((isFromRight ? leftPoint : rightPoint).x, targetPosition.y, targetPosition.z);
 
-        if (!isFromLeft)
+        if (!isFromRight)
             animationRoot.rotation = Quaternion.Euler(0, 180, 0);
 
         transform.position = startPosition;
