@@ -15,13 +15,13 @@ public class CollectionEffect : NodeEffect {
     /// old 1x1 and new 2x1 gives min(0.5, 1) = 0.5. The scale multiplies the current one.
     /// </summary>
     public void SetIcon(Sprite sprite) {
-        Vector2? size1 = GetSpriteSize(icon.sprite);
-        Vector2? size2 = GetSpriteSize(sprite);
+        Vector2? oldSize = GetSpriteSize(icon.sprite);
+        Vector2? newSize = GetSpriteSize(sprite);
         icon.sprite = sprite;
-        if (size1 != null && size2 != null) {
-            float f = Mathf.Min(size1.Value.x / size2.Value.x,
-                size1.Value.y / size2.Value.y);
-            icon.transform.localScale *= f;
+        if (oldSize != null && newSize != null) {
+            float scale = Mathf.Min(oldSize.Value.x / newSize.Value.x,
+                oldSize.Value.y / newSize.Value.y);
+            icon.transform.localScale *= scale;
         }
     }
 
