@@ -15,8 +15,8 @@ public class LineExplosionEffect : ParticleEffect {
         transform.rotation = Quaternion.Euler(0,0,Utils.ToAngle(side));
         // speed is seconds per unit of distance. For example, 0.1 over 5 units gives a 0.5 s
         // sweep.
-        float decreeTimer = speed * Vector3.Magnitude(endPos -  transform.position);
-        transform.DOMove(endPos, decreeTimer).OnComplete(() => isTweenFinish = true);
+        float sweepTime = speed * Vector3.Magnitude(endPos -  transform.position);
+        transform.DOMove(endPos, sweepTime).OnComplete(() => isTweenFinish = true);
     }
 
     public override bool IsComplete()
