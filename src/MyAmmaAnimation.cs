@@ -56,7 +56,7 @@ public class MyAmmaAnimation : MonoBehaviour
         StopAllCoroutines();
     }
 
-    void SetState(AnimationState aT)
+    void SetState(AnimationState state)
     {
         // Every mood object is switched off first, so exactly one shows after the switch.
         normal.SetActive(false);
@@ -66,7 +66,7 @@ public class MyAmmaAnimation : MonoBehaviour
         greeting.SetActive(false);
         laugh.SetActive(false);
 
-        switch (aT)
+        switch (state)
         {
             case AnimationState.Normal:
                 normal.SetActive(true);
