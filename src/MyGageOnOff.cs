@@ -47,15 +47,15 @@ public class MyGageOnOff : MonoBehaviour
         mGrid.Reposition();
     }
 
-    public void SetGageOn(int courLayer)
+    public void SetGageOn(int onCount)
     {
         for (int i = 0; i < gageOnItem.Count; i++)
         {
             // Only lights turning on now play the pop animation; lights already on stay as they
             // are.
-            bool aniPlay = (!gageOnItem[i].activeSelf && i < courLayer);
+            bool aniPlay = (!gageOnItem[i].activeSelf && i < onCount);
 
-            gageOnItem[i].SetActive((i < courLayer));
+            gageOnItem[i].SetActive((i < onCount));
 
             if (aniPlay)
             {
