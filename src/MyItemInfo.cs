@@ -35,20 +35,20 @@ public class MyItemInfo
 
     KeyValuePair<GameObject, SpawnPoolItem> GetNewItem()
     {
-        // The prefab must have a SpawnPoolItem component; mit is used below without a null check.
+        // The prefab must have a SpawnPoolItem component; poolItem is used below without a null check.
         GameObject newObject = Object.Instantiate(prefab);
 
         newObject.transform.SetParent(parent);
 
-        SpawnPoolItem mit = newObject.GetComponent<SpawnPoolItem>();
-        mit.SetKey(itemType, prefab);
-        mit.isSpawned = false;
+        SpawnPoolItem poolItem = newObject.GetComponent<SpawnPoolItem>();
+        poolItem.SetKey(itemType, prefab);
+        poolItem.isSpawned = false;
         // The suffix is the count before adding, so the third instance is named like
         // "Bomb(Clone)(2)".
-        mit.gameObject.name = mit.gameObject.name + string.Format("({0})", spawnedItem.Count.ToString());
+        poolItem.gameObject.name = poolItem.gameObject.name + string.Format("({0})", spawnedItem.Count.ToString());
 
-        spawnedItem.Add(newObject, mit);
-        return new KeyValuePair<GameObject, SpawnPoolItem>(newObject, mit);
+        spawnedItem.Add(newObject, poolItem);
+        return new KeyValuePair<GameObject, SpawnPoolItem>(newObject, poolItem);
     }
 
     public Transform GetItem()
@@ -80,27 +80,27 @@ public class MyItemInfo
 
     public SpawnPoolItem GetSpawnPoolItem()
     {
-        SpawnPoolItem mit = null;
+        SpawnPoolItem poolItem = null;
         foreach (var v in spawnedItem)
         {
             if (!v.Value.isSpawned)
             {
-                mit = v.Value;
-                mit.gameObject.SetActive(true);
-                mit.isSpawned = true;
+                poolItem = v.Value;
+                poolItem.gameObject.SetActive(true);
+                poolItem.isSpawned = true;
                 break;
             }
         }
 
-        if (!mit)
+        if (!poolItem)
         {
             if (!prefab)
                 return null;
-            mit = GetNewItem().Value;
-            mit.isSpawned = true;
+            poolItem = GetNewItem().Value;
+            poolItem.isSpawned = true;
         }
 
-        return mit;
+        return poolItem;
     }
 
     public void RecalItem(SpawnPoolItem item)
