@@ -58,18 +58,18 @@ public class MyMaskCamControl : ILiveContent
         cam.orthographicSize = GameCamera.camera.orthographicSize;
 
         Vector3 leftTop = new Vector3(0, Screen.height);
-        Vector3 rightDown = new Vector3(Screen.width, Screen.height);
+        Vector3 rightTop = new Vector3(Screen.width, Screen.height);
         Vector3 leftBottom = new Vector3(0, 0);
-        Vector3 rightTop = new Vector3(Screen.width, 0);
+        Vector3 rightBottom = new Vector3(Screen.width, 0);
 
-        Vector3 scaleCalc = cam.ScreenToWorldPoint(leftTop);
-        Vector3 scaleCalc2 = cam.ScreenToWorldPoint(rightDown);
-        Vector3 scaleCalc3 = cam.ScreenToWorldPoint(leftBottom);
-        Vector3 scaleCalc4 = cam.ScreenToWorldPoint(rightTop);
+        Vector3 worldLeftTop = cam.ScreenToWorldPoint(leftTop);
+        Vector3 worldRightTop = cam.ScreenToWorldPoint(rightTop);
+        Vector3 worldLeftBottom = cam.ScreenToWorldPoint(leftBottom);
+        Vector3 worldRightBottom = cam.ScreenToWorldPoint(rightBottom);
 
-        // Only x from scaleCalc2 is used, so its y value has no effect.
-        mask.transform.localScale = new Vector3(Mathf.Abs(scaleCalc2.x - scaleCalc.x),
-           Mathf.Abs(scaleCalc.y - scaleCalc3.y), 1);
+        // Only x from worldRightTop is used, so its y value has no effect.
+        mask.transform.localScale = new Vector3(Mathf.Abs(worldRightTop.x - worldLeftTop.x),
+           Mathf.Abs(worldLeftTop.y - worldLeftBottom.y), 1);
     }
 
     public void SetMask(float delayDeactive, Action onMasked = null)
@@ -99,9 +99,9 @@ public class MyMaskCamControl : ILiveContent
         mGo.SetActive(false);
     }
 
-    public void SetActivate(bool b)
+    public void SetActivate(bool active)
     {
-        cam.enabled = b;
-        mGo.SetActive(b);
+        cam.enabled = active;
+        mGo.SetActive(active);
     }
 }
