@@ -13,13 +13,13 @@ public class MyNodeEffect : MyStrikeEffect
     public FloatRange speedTime;
     public Vector3 offsetRange;
 
-    private float _speed;
+    private float scatterTime;
     Vector3 offsetPos;
     public override void BeforeLauch()
     {
         // Randomises duration and scatter point each launch so grouped effects do not move in
         // lockstep.
-        _speed = UnityEngine.Random.Range(speedTime.min, speedTime.max);
+        scatterTime = UnityEngine.Random.Range(speedTime.min, speedTime.max);
         // DOMoveX/Y use these values as world coordinates. With offsetRange (2,1,0), the point
         // lies within x -2..2 and y -1..1.
         offsetPos = new Vector3(UnityEngine.Random.Range(-offsetRange.x, offsetRange.x), UnityEngine.Random.Range(-offsetRange.y, offsetRange.y), this.transform.localPosition.z);
@@ -32,8 +32,8 @@ public class MyNodeEffect : MyStrikeEffect
         transform.position = startPos;
         bool isTween = true;
         // Only the X tween signals completion; Y has the same duration, so both finish together.
-        transform.DOMoveX(offsetPos.x, _speed, false).SetEase(MyGameAssistant.GetRandomEase()).OnComplete(() => { isTween = false; });
-        transform.DOMoveY(offsetPos.y, _speed, false).SetEase(MyGameAssistant.GetRandomEase());
+        transform.DOMoveX(offsetPos.x, scatterTime, false).SetEase(MyGameAssistant.GetRandomEase()).OnComplete(() => { isTween = false; });
+        transform.DOMoveY(offsetPos.y, scatterTime, false).SetEase(MyGameAssistant.GetRandomEase());
         while (isTween)
         {
             yield return null;
