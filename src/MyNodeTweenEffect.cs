@@ -82,21 +82,21 @@ public class MyNodeTweenEffect : SpawnPoolItem {
         StartCoroutine(ITween(lTweenInfos));
     }
 
-    private IEnumerator ITween(List<TweenInfo> ti)
+    private IEnumerator ITween(List<TweenInfo> tweenInfos)
     {
         bool isWait = true;
-        for (int i = 0; i < ti.Count; i++)
+        for (int i = 0; i < tweenInfos.Count; i++)
         {
             isWait = true;
-            transform.DOMove(ti[i].targetPos, ti[i].moveTime).SetDelay(ti[i].startDelay).SetEase(ti[i].ease).OnComplete(() =>
+            transform.DOMove(tweenInfos[i].targetPos, tweenInfos[i].moveTime).SetDelay(tweenInfos[i].startDelay).SetEase(tweenInfos[i].ease).OnComplete(() =>
             {
                 isWait = false;
-                ti[i].onFinish?.Invoke();
+                tweenInfos[i].onFinish?.Invoke();
             });
 
             // Waits out the planned time first, then keeps waiting until the tween really
             // finishes.
-            yield return new WaitForSeconds(ti[i].totalTweenTime());
+            yield return new WaitForSeconds(tweenInfos[i].totalTweenTime());
             while (isWait) yield return null;
         }
 
