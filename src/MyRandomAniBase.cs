@@ -68,8 +68,8 @@ public class MyRandomAniBase : MonoBehaviour
     {
         curEvent = StateType.Idle;
         yield return null;
-        IdleStateInfo id = idleInfos[0];
-        float total = 0;
+        IdleStateInfo idle = idleInfos[0];
+        float roll = 0;
         int stateValue = 0;
         int beforeState = 0;
 
@@ -86,19 +86,19 @@ public class MyRandomAniBase : MonoBehaviour
 
                 // Weighted pick: subtract weights until the draw is used up. With weights {1,3} a
                 // draw of 2.5 picks the second entry.
-                total = Random.Range(0f, totalIdleWeight);
+                roll = Random.Range(0f, totalIdleWeight);
                 for (int i = 0; i < idleInfos.Length; i++)
                 {
-                    total -= idleInfos[i].weight;
+                    roll -= idleInfos[i].weight;
 
-                    if (total <= 0)
+                    if (roll <= 0)
                     {
-                        id = idleInfos[i];
+                        idle = idleInfos[i];
                         break;
                     }
                 }
 
-                stateValue = id.stateValue;
+                stateValue = idle.stateValue;
                 // A non-default state is not repeated back to back. After 20 redraws it falls back
                 // to idleInfos[DefaultIdleState], which uses index 0 as an array index.
                 if (stateValue != DefaultIdleState && beforeState == stateValue)
@@ -110,8 +110,8 @@ public class MyRandomAniBase : MonoBehaviour
                     }
                     else
                     {
-                        id = idleInfos[DefaultIdleState];
-                        stateValue = id.stateValue;
+                        idle = idleInfos[DefaultIdleState];
+                        stateValue = idle.stateValue;
                     }
                 }
                 break;
@@ -121,10 +121,10 @@ public class MyRandomAniBase : MonoBehaviour
 
             if (beforeState != stateValue)
             {
-                blendTween = DOVirtual.Float(beforeState, stateValue, _transitionTime, (float a) =>
+                blendTween = DOVirtual.Float(beforeState, stateValue, _transitionTime, (float value) =>
                 {
                     if (animator && animator.isActiveAndEnabled)
-                        animator.SetFloat(IdleState, a);
+                        animator.SetFloat(IdleState, value);
                 })
             .OnComplete(() => { isWait = false; });
 
@@ -160,7 +160,7 @@ public class MyRandomAniBase : MonoBehaviour
             }
 
             beforeState = stateValue;
-            yield return new WaitForSeconds(id.animationTime);
+            yield return new WaitForSeconds(idle.animationTime);
 
             // Waits until the animator has layers again, for example after a rebind, before the
             // next pick.
@@ -186,12 +186,12 @@ public class MyRandomAniBase : MonoBehaviour
         idleRoutine = StartCoroutine(IRandomIdle());
     }
 
-    public void SetState(StateType et)
+    public void SetState(StateType state)
     {
         // Destroy is final, so any later state request is ignored.
         if (curEvent == StateType.Destroy) return;
 
-        if (et == StateType.Idle)
+        if (state == StateType.Idle)
         {
             // Idle only restarts the loop when it is not already in idle; the restart replaces the
             // loop that a hit or heal left running, so no second coroutine runs.
@@ -200,12 +200,12 @@ public class MyRandomAniBase : MonoBehaviour
             return;
         }
 
-        curEvent = et;
+        curEvent = state;
 
         // The idle loop may have turned the animator off on the default state; a trigger needs it on.
         if (!animator.enabled) animator.enabled = true;
 
-        switch (et)
+        switch (state)
         {
             case StateType.Hit: animator.SetTrigger(HitTrigger); break;
             case StateType.Destroy: animator.SetTrigger(DestroyTrigger); break;
