@@ -63,7 +63,7 @@ public class MyBlockRandomAni : MyRandomAniBase
                         yield return wfef;
                         animator.enabled = false;
                     }
-                    else if (animator.enabled == false)
+                    else if (!animator.enabled)
                         animator.enabled = true;
                 }
             }
