@@ -23,18 +23,18 @@ public class MySpriteRendererMaskInterAction : MonoBehaviour
         }
     }
 
-    public void SetMaskInteraction(SpriteMaskInteraction sm)
+    public void SetMaskInteraction(SpriteMaskInteraction interaction)
     {
         for (int i = 0; i < lSprite.Count; i++)
         {
             // Destroyed renderers stay in the list and are skipped.
             if(lSprite[i])
-                lSprite[i].maskInteraction = sm;
+                lSprite[i].maskInteraction = interaction;
         }
         if (lGoActiveOnNoneAction != null)
         { 
             // The extra objects are shown only when masking is off.
-            var isOn = sm == SpriteMaskInteraction.None;
+            var isOn = interaction == SpriteMaskInteraction.None;
             for (int i = 0; i < lGoActiveOnNoneAction.Length; i++)
                 if (lGoActiveOnNoneAction[i])
                     lGoActiveOnNoneAction[i].SetActive(isOn);
