@@ -70,9 +70,7 @@ public class SetRandomSprite : MonoBehaviour
         // An empty list leaves the current sprite unchanged.
         if (sprites.Count == 0) return;
 
-        Sprite s = sprites.GetRandom();
-
-        sprite = s;
+        sprite = sprites.GetRandom();
     }
 
     Component GetComponent()
