@@ -190,14 +190,14 @@ public class SetSpriteColor : MonoBehaviour
                 spawnedBody = null;
                 spawnedMask = null;
 
-                // info2 is a field that GetColorBodyPrefab also writes.
-                info2 = sprites.Find(x => x.color == itemColor);
+                // bodyInfo is a field that GetColorBodyPrefab also writes.
+                bodyInfo = sprites.Find(x => x.color == itemColor);
 
-                if (info2 != null && info2.prefab != null)
+                if (bodyInfo != null && bodyInfo.prefab != null)
                 {
                     if (sprite)
-                        sprite = info2.sprite;
-                    spawnedBody = MySpawnPool.main.GetSpawnPoolItem(MySpawnPool.ItemType.Other, info2.prefab);
+                        sprite = bodyInfo.sprite;
+                    spawnedBody = MySpawnPool.main.GetSpawnPoolItem(MySpawnPool.ItemType.Other, bodyInfo.prefab);
                     spawnedBody.transform.SetParent(mTrans);
                     spawnedBody.transform.Reset();
                     // Scale is set after reparenting, so spawnScale is relative to this transform.
@@ -215,18 +215,18 @@ public class SetSpriteColor : MonoBehaviour
         }
     }
 
-    SpriteInfo info2;
+    SpriteInfo bodyInfo;
 
     public GameObject nonColoredBodyPrefab;
     public Sprite nonColoredBodySprite;
 
     public GameObject GetColorBodyPrefab(ItemColor itemColor)
     {
-        info2 = sprites.Find(x => x.color == itemColor);
+        bodyInfo = sprites.Find(x => x.color == itemColor);
 
-        if (info2 != null && info2.prefab != null)
+        if (bodyInfo != null && bodyInfo.prefab != null)
         {
-            return info2.prefab;
+            return bodyInfo.prefab;
         }
         else
             return null;
