@@ -25,13 +25,13 @@ public class MyAxeEffect : NodeEffect
         base.PreLaunch();
         axeTrans.rotation = Quaternion.identity;
         // The spin direction and the horizontal flip depend on which side the target is on. A
-        // target at the same x counts as right.
-        bool isRight = (target != null ? target.position.x : targetPosition.x) <= transform.position.x;
+        // target at the same x counts as left.
+        bool isTargetLeft = (target != null ? target.position.x : targetPosition.x) <= transform.position.x;
 
         var angle = Random.Range(rotateAngleMin, rotateAngleMax);
-        axeTrans.DORotate(Vector3.forward * angle * (isRight ? 1 : -1), 2, RotateMode.LocalAxisAdd);
+        axeTrans.DORotate(Vector3.forward * angle * (isTargetLeft ? 1 : -1), 2, RotateMode.LocalAxisAdd);
         
-        axeTrans.localScale = new Vector3(isRight ? -1 : 1, 1, 1);
+        axeTrans.localScale = new Vector3(isTargetLeft ? -1 : 1, 1, 1);
     }
 
     public override void OnKill()
