@@ -60,15 +60,15 @@ public class LeagueDivisionScoreStar: MonoBehaviour
 			return 0;
 		int stars = 0;
 
-		int kill = LeagueDivisionManager.main.GetScore(levelNumber);
+		int score = LeagueDivisionManager.main.GetScore(levelNumber);
 
-		if(kill >= info.firstStarScore)
+		if(score >= info.firstStarScore)
 			stars++;
 		
-		if(kill >= info.secondStarScore)
+		if(score >= info.secondStarScore)
 			stars++;
 
-		if(kill >= info.thirdStarScore)
+		if(score >= info.thirdStarScore)
 			stars++;
 		
 		return stars;
@@ -87,15 +87,13 @@ public class LeagueDivisionScoreStar: MonoBehaviour
 			return 0;
 		int stars = 0;
 
-		int kill = Score;
-
 		if(Score >= info.firstStarScore)
 			stars++;
 
-		if(kill >= info.secondStarScore)
+		if(Score >= info.secondStarScore)
 			stars++;
 
-		if(kill >= info.thirdStarScore)
+		if(Score >= info.thirdStarScore)
 			stars++;
 
 		return stars - HowManyStars(level);
