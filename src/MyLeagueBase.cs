@@ -95,11 +95,11 @@ public class MyLeagueBase : MonoBehaviour
         if (!isUseLevelData)
             yield break;
 
-        var ldi = MonoBehaviourAssistant<LevelAssistant>.main.GetLevelDesignInfo(_LeagueName);
+        var levelInfo = MonoBehaviourAssistant<LevelAssistant>.main.GetLevelDesignInfo(_LeagueName);
         // The saved cache is used only when its version is strictly greater than the built-in
         // version. Otherwise the version is reset to the built-in one and the built-in levels are
         // loaded.
-        if (ldi.Version < localSavedLevelVersion)
+        if (levelInfo.Version < localSavedLevelVersion)
         {
             Debug.Log((_LeagueName + "장치에 저장된 맵버전이 최신이라서 장치에서 로드 한다"));
             if (PlayerPrefs.HasKey(SaveLevelDataKey))
@@ -116,7 +116,7 @@ public class MyLeagueBase : MonoBehaviour
         }
         else
         {
-            localSavedLevelVersion = ldi.Version;
+            localSavedLevelVersion = levelInfo.Version;
             yield return StartCoroutine(
                 MonoBehaviourAssistant<LevelAssistant>.main.LoadLevel(_LeagueName,
                     d => { levelData = d.Values.ToList(); }, false));
@@ -131,11 +131,11 @@ public class MyLeagueBase : MonoBehaviour
     /// </summary>
     void OnLevelDataLoaded()
     {
-        var defaultldi = MonoBehaviourAssistant<LevelAssistant>.main.GetLevelDesignInfo(_LeagueName);
+        var defaultInfo = MonoBehaviourAssistant<LevelAssistant>.main.GetLevelDesignInfo(_LeagueName);
         if (PlayerPrefs.HasKey(SaveMapVersion))
             localSavedLevelVersion = PlayerPrefs.GetInt(SaveMapVersion);
         else
-            localSavedLevelVersion = defaultldi.Version;
+            localSavedLevelVersion = defaultInfo.Version;
     }
 
     protected virtual void Start()
@@ -168,11 +168,11 @@ public class MyLeagueBase : MonoBehaviour
             // silently.
             if (lData.Count >= orderedLevelNumber[i] && orderedLevelNumber[i] >= 1)
             {
-                var idx = lData.FirstOrDefault(x => x.number == orderedLevelNumber[i]);
+                var design = lData.FirstOrDefault(x => x.number == orderedLevelNumber[i]);
 
-                if (idx != null)
+                if (design != null)
                 {
-                    lReturn.Add(idx);
+                    lReturn.Add(design);
                 }
             }
         }
@@ -295,13 +295,13 @@ public class MyLeagueBase : MonoBehaviour
                 if (!string.IsNullOrEmpty(levelScore) && levelScore != "[]")
                 {
                     
-                    foreach (var l in (Dictionary<string, object>) JSONUtility.Deserialize(levelScore))
+                    foreach (var entry in (Dictionary<string, object>) JSONUtility.Deserialize(levelScore))
                     {
                         // The keys are level numbers held as strings and the values are longs. A
                         // repeated level number makes Add throw, which lands in the catch and
                         // leaves isSet false.
-                        var level_number = int.Parse(l.Key);
-                        var score = (int) (long) l.Value;
+                        var level_number = int.Parse(entry.Key);
+                        var score = (int) (long) entry.Value;
                         this.levelScore.Add(level_number, score);
                         Debug.Log(_LeagueName + "  ~~~~   level " + level_number + " score" + score);
                     }
@@ -521,14 +521,14 @@ public class MyLeagueBase : MonoBehaviour
                     result.Clear();
                     foreach (var entry in response.Data)
                     {
-                        var l = new LeaderboardResult();
-                        l.rank = (int) entry.Rank.Value;
-                        l.userName = entry.UserName;
-                        l.userId = ((GSTypedResponse) entry).JSONData["userId"].ToString();
-                        l.facebookID = ((GSData) ((GSTypedResponse) entry).JSONData["externalIds"]).GetString("FB");
-                        l.score = ((GSTypedResponse) entry).JSONData["score"].ToString();
-                        l.isMe = CurrentUser.main.userID == l.userId;
-                        result.Add(l);
+                        var row = new LeaderboardResult();
+                        row.rank = (int) entry.Rank.Value;
+                        row.userName = entry.UserName;
+                        row.userId = entry.JSONData["userId"].ToString();
+                        row.facebookID = ((GSData) entry.JSONData["externalIds"]).GetString("FB");
+                        row.score = entry.JSONData["score"].ToString();
+                        row.isMe = CurrentUser.main.userID == row.userId;
+                        result.Add(row);
                     }
 
 
@@ -624,7 +624,6 @@ public class MyLeagueBase : MonoBehaviour
                         }
 
                         isSuccess = true;
-                        var list = new List<string>();
                         // This refers to the levelData field; the foreach variable above was
                         // scoped to its own loop.
                         levelData.Clear();
