@@ -333,11 +333,11 @@ public class MySocialManager : MonoBehaviour
     /// <summary>
     /// Sends the app request with data to the friends, through MyFBFuction, once logged in.
     /// </summary>
-    IEnumerator ISendMessage(string data, List<string> fids, List<string> fURL = null)
+    IEnumerator ISendMessage(string data, List<string> fids, List<string> identifyIDs = null)
     {
 	    yield return StartCoroutine(CheckLogIN("request_login"));
 	    if (!FB.IsLoggedIn) yield break;
-	    yield return StartCoroutine(MyFBFuction.main.ISendMessage(data, fids, fURL));
+	    yield return StartCoroutine(MyFBFuction.main.ISendMessage(data, fids, identifyIDs));
 	    IsProcessing = false;
     }
 
@@ -584,17 +584,17 @@ public class MySocialManager : MonoBehaviour
     public void SendRequestBtn()
     {
 	    if (IsProcessing) return;
-	    var lastSlots = lRequestLifeSlot.Where(x => x.IsChecked).ToList();
-	    if (lastSlots.Count <= 0) return;
+	    var checkedSlots = lRequestLifeSlot.Where(x => x.IsChecked).ToList();
+	    if (checkedSlots.Count <= 0) return;
 	    
-	    var lFIDs = lastSlots.Select(x => x.targetFID).ToList();
+	    var lFIDs = checkedSlots.Select(x => x.targetFID).ToList();
 	    // The slider-driven flag picks between a life or key request.
 	    StartCoroutine(ISendMessage(isRequestLife ? Request_Life : Request_Key, lFIDs));
 	    // Disappear removes the slot from lRequestLifeSlot, so the loop works on the copied list,
 	    // not the live one.
-	    for (int i = lastSlots.Count() - 1; i >= 0; i--)
+	    for (int i = checkedSlots.Count() - 1; i >= 0; i--)
 	    {
-		    lastSlots[i].Disappear();
+		    checkedSlots[i].Disappear();
 	    }
 	    UpdateRequestLifeCount();
     }
@@ -602,16 +602,16 @@ public class MySocialManager : MonoBehaviour
     public void SendInviteBtn()
     {
 	    if (IsProcessing) return;
-	    var lastSlots = lRequestInviteSlot.Where(x => x.IsChecked).ToList();
-	    if (lastSlots.Count <= 0) return;
+	    var checkedSlots = lRequestInviteSlot.Where(x => x.IsChecked).ToList();
+	    if (checkedSlots.Count <= 0) return;
 	    
-	    var lFIDs = lastSlots.Select(x => x.targetFID).ToList();
+	    var lFIDs = checkedSlots.Select(x => x.targetFID).ToList();
 	    // identifyID values go in the optional third argument of ISendMessage.
-	    var lidIDs = lastSlots.Select(x => x.identifyID).ToList();
-	    StartCoroutine(ISendMessage(Invite_Friends, lFIDs, lidIDs));
-	    for (int i = lastSlots.Count() - 1; i >= 0; i--)
+	    var identifyIDs = checkedSlots.Select(x => x.identifyID).ToList();
+	    StartCoroutine(ISendMessage(Invite_Friends, lFIDs, identifyIDs));
+	    for (int i = checkedSlots.Count() - 1; i >= 0; i--)
 	    {
-		    lastSlots[i].Disappear();
+		    checkedSlots[i].Disappear();
 	    }
 	    UpdateRequestInviteCount();
     }
@@ -619,11 +619,11 @@ public class MySocialManager : MonoBehaviour
     public void SendGiftBtn()
     {
 	    if (IsProcessing) return;
-	    var lastSlots = lSendslot.Where(x => x.IsChecked).ToList();
-	    if (lastSlots.Count <= 0) return;
+	    var checkedSlots = lSendslot.Where(x => x.IsChecked).ToList();
+	    if (checkedSlots.Count <= 0) return;
 
-	    StartCoroutine(ISendMessage(Send_Life, lastSlots.Select(x => x.targetFID).ToList()));
-	    lastSlots.ForEach(x => { MessageSlot.RecordSend(x.targetFID); x.IsChecked = false; });
+	    StartCoroutine(ISendMessage(Send_Life, checkedSlots.Select(x => x.targetFID).ToList()));
+	    checkedSlots.ForEach(x => { MessageSlot.RecordSend(x.targetFID); x.IsChecked = false; });
 	    UpdateSendSlotCheckCount();
     }
 
@@ -654,13 +654,13 @@ public class MySocialManager : MonoBehaviour
 		    }
 		    return true;
 	    }).ToList();
-	    foreach (var msSlot in lastSlots)
+	    foreach (var slot in lastSlots)
 	    {
-		    Debug.Log($"lreslut 결과 목록 {msSlot.fromId} , {msSlot.isGift} , {msSlot.itemData} ");
+		    Debug.Log($"lreslut 결과 목록 {slot.fromId} , {slot.isGift} , {slot.itemData} ");
 	    }
-	    foreach (var msslot in checkedSlot)
+	    foreach (var slot in checkedSlot)
 	    {
-		    Debug.Log($"lDeletSlot 결과 목록 {msslot.fromId} , {msslot.isGift}, {msslot.itemData} ");
+		    Debug.Log($"lDeletSlot 결과 목록 {slot.fromId} , {slot.isGift}, {slot.itemData} ");
 	    }
 	    // One send per item type, so each ISendMessage carries one data string and all friends who
 	    // asked for it.
@@ -671,18 +671,18 @@ public class MySocialManager : MonoBehaviour
 		    fromIDs = group.Select(f => f.fromId)
 	    });
 	    Debug.Log("SendMessageRequestBtn  : 목록 ");
-	    string ss = "";
-	    foreach(var lgG in lGroups)
+	    string log = "";
+	    foreach(var group in lGroups)
 	    {
-		    ss += $"key : {lgG.Key}  id: ";
-		    foreach (var str in lgG.fromIDs)
+		    log += $"key : {group.Key}  id: ";
+		    foreach (var fromID in group.fromIDs)
 		    {
-			    ss += $"{str} , ";
+			    log += $"{fromID} , ";
 		    }
-		    ss += "\n";
-		    StartCoroutine(ISendMessage(lgG.Key, lgG.fromIDs.ToList()));
+		    log += "\n";
+		    StartCoroutine(ISendMessage(group.Key, group.fromIDs.ToList()));
 	    }
-	    Debug.Log(ss);
+	    Debug.Log(log);
 
 	    // Every checked slot is removed here, earlier duplicates from the same sender too, since
 	    // the one send answers them all.
