@@ -61,10 +61,10 @@ public class MyFBFuction : MonoBehaviour
         if (!MonoBehaviourAssistant<ProfileAssistant>.main) return;
         if (CurrentUser.main == null) return;
 
-        List<string> il;
-        if (CurrentUser.main.TryGetValue(IFLKey, out il))
+        List<string> savedIDs;
+        if (CurrentUser.main.TryGetValue(IFLKey, out savedIDs))
         {
-            invitedFriendIdentifyIDList = il;
+            invitedFriendIdentifyIDList = savedIDs;
         }
         // Marks already-loaded friends whose picture-derived ID is in the saved list, so the list
         // shows them as invited before.
@@ -92,7 +92,7 @@ public class MyFBFuction : MonoBehaviour
     /// </summary>
     public void UpdateRequestInviteCount()
     {
-        requestInviteFriend = invitableFriendList.Where(x => x.Value.isChecked == true).Count();
+        requestInviteFriend = invitableFriendList.Where(x => x.Value.isChecked).Count();
 
         requestInviteCountLbl.text = requestInviteFriend.ToString();
     }
@@ -216,8 +216,8 @@ public class MyFBFuction : MonoBehaviour
                    
                     if (node != null)
                     {
-                        var fid = node["id"].Value.ToString();
-                        string fname = node["first_name"].Value.ToString();
+                        var fid = node["id"].Value;
+                        string fname = node["first_name"].Value;
                         string fPictureURL = "";
 
                         if (isInvitable)
@@ -259,12 +259,12 @@ public class MyFBFuction : MonoBehaviour
         }
         if (invitableFriendList.Count <= 0) return;
 
-        var cfiList = invitableFriendList.Where(x => x.Value.isChecked == true).Select(x => x.Value).ToList();
+        var checkedFriends = invitableFriendList.Where(x => x.Value.isChecked).Select(x => x.Value).ToList();
         
         StartCoroutine(ISendMessage(
             MyFBFuction.Invite_Friends,
-            cfiList.Select(x => x.fid).ToList(),
-            cfiList.Select(x => x.identifyID).ToList()
+            checkedFriends.Select(x => x.fid).ToList(),
+            checkedFriends.Select(x => x.identifyID).ToList()
             )
             );
         // Runs right after the send has started, before the dialog answers.
@@ -366,25 +366,25 @@ public class MyFBFuction : MonoBehaviour
                        {
                            // Only IDs not recorded yet count toward the cap, so inviting the same
                            // friend again adds nothing.
-                           List<string> lbefore = identifyID.Except(invitedFriendIdentifyIDList).ToList();
-                           if (lbefore != null && lbefore.Count() > 0)
+                           List<string> newIDs = identifyID.Except(invitedFriendIdentifyIDList).ToList();
+                           if (newIDs != null && newIDs.Count() > 0)
                            {
                                // When there are more new IDs than slots, the earliest are dropped
                                // and the last LastCount are kept. For example, 9 new with 7 slots
                                // removes the first 2.
-                               if (lbefore.Count() > LastCount)
+                               if (newIDs.Count() > LastCount)
                                {
-                                   int rcount = lbefore.Count() - LastCount;
-                                   lbefore.RemoveRange(0, rcount);
-                                   Debug.Log(" 최대치 초과된 수만큼 제거 " + rcount);
+                                   int removeCount = newIDs.Count() - LastCount;
+                                   newIDs.RemoveRange(0, removeCount);
+                                   Debug.Log(" 최대치 초과된 수만큼 제거 " + removeCount);
 
                                }
-                               invitedFriendIdentifyIDList.AddRange(lbefore);
+                               invitedFriendIdentifyIDList.AddRange(newIDs);
                                // Saved at once so the capped list survives a restart.
                                SaveInvitedFriendList();
                                invitableFriendList.Where(x => invitedFriendIdentifyIDList.Contains(x.Value.identifyID)).ToList().ForEach(x => x.Value.beforeInvited = true);
 
-                               Debug.Log(" 초대 성공  새롭게 초대된 인원 " + lbefore.Count());
+                               Debug.Log(" 초대 성공  새롭게 초대된 인원 " + newIDs.Count());
                            }
                        }
 
@@ -469,21 +469,21 @@ public class MyFBFuction : MonoBehaviour
 
         data.LoadImageIntoTexture(texture);
 
-        Sprite s = Sprite.Create(texture, new Rect(0.0f, 0.0f, texture.width, texture.height), Vector2.one * 0.5f);
+        Sprite sprite = Sprite.Create(texture, new Rect(0.0f, 0.0f, texture.width, texture.height), Vector2.one * 0.5f);
 
         // Another download of the same URL may have finished while this one was waiting, so any
         // existing entry is replaced here.
         if (invitableUserAvatars.ContainsKey(url)) invitableUserAvatars.Remove(url);
-        invitableUserAvatars.Add(url, s);
+        invitableUserAvatars.Add(url, sprite);
     }
 
     public Dictionary<string, InvitabeFriendInfo> invitableFriendList = new Dictionary<string, InvitabeFriendInfo>();
-    public void CheckInviteSlot(InviteFriendSlot ifslot)
+    public void CheckInviteSlot(InviteFriendSlot slot)
     {
         // Slots whose id is not in the current list are ignored, but the count is still refreshed.
-        if (invitableFriendList.ContainsKey(ifslot.targetFID))
+        if (invitableFriendList.ContainsKey(slot.targetFID))
         {
-            invitableFriendList[ifslot.targetFID].isChecked = ifslot.IsChecked;
+            invitableFriendList[slot.targetFID].isChecked = slot.IsChecked;
         }
         UpdateRequestInviteCount();
     }
@@ -494,9 +494,9 @@ public class MyFBFuction : MonoBehaviour
     void CheckAllToggle(bool b)
     {
         isAllCheck = b;
-        foreach (var i in invitableFriendList)
+        foreach (var friend in invitableFriendList)
         {
-            i.Value.isChecked = isAllCheck;
+            friend.Value.isChecked = isAllCheck;
         }
         UpdateRequestInviteCount();
         OnChangeAllCheckBox(isAllCheck);
