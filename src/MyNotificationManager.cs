@@ -40,9 +40,9 @@ public class MyNotificationManager : MonoBehaviourAssistant<MyNotificationManage
     {
         // Saved state is loaded before the first gift is appended, so the gift joins the stored
         // messages instead of being replaced by them.
-        if (CurrentUser.main.TryGetValue<List<string>>(NotificationExpiredItemSaveKey, out var b))
+        if (CurrentUser.main.TryGetValue<List<string>>(NotificationExpiredItemSaveKey, out var expiredKeys))
         {
-            lExpiredItemKey = b;
+            lExpiredItemKey = expiredKeys;
         }
         LoadMessageItem();
         if (CurrentUser.main[ItemID.FirstGiftFromFakeUser]==0)
@@ -75,9 +75,9 @@ public class MyNotificationManager : MonoBehaviourAssistant<MyNotificationManage
             return;
         }
         isMessageItemLoaded = true;
-        if (CurrentUser.main.TryGetValue<List<MessageItemData>>(MessageItemSaveKey, out var c))
+        if (CurrentUser.main.TryGetValue<List<MessageItemData>>(MessageItemSaveKey, out var savedMessages))
         {
-            lMessage = c;
+            lMessage = savedMessages;
         }
     }
 
@@ -146,12 +146,12 @@ public class MyNotificationManager : MonoBehaviourAssistant<MyNotificationManage
         {
             return;
         }
-        var lc=ms.lcontent;
-        for (int i = 0; i < lc.Count; i++)
+        var contents=ms.lcontent;
+        for (int i = 0; i < contents.Count; i++)
         {
             MessageItemData mData= new MessageItemData();
-            mData.item = MyGameAssistant.main.GetItemID(lc[i].itemName);
-            mData.itemCount= lc[i].itemCount;
+            mData.item = MyGameAssistant.main.GetItemID(contents[i].itemName);
+            mData.itemCount= contents[i].itemCount;
             mData.message= ms.mssage;
             mData.fromFriendID = ms.identifiy;
             AddMessageItem(mData);
@@ -171,7 +171,7 @@ public class MyNotificationManager : MonoBehaviourAssistant<MyNotificationManage
     public void ConsumeItem(MyMessageItem mitem)
     {
         // Only entries still in the list are granted, so a repeated tap cannot claim a gift twice.
-        if (lMessage.Contains(mitem.mdata)==false)
+        if (!lMessage.Contains(mitem.mdata))
         {
             return;
         }
@@ -184,12 +184,12 @@ public class MyNotificationManager : MonoBehaviourAssistant<MyNotificationManage
         {
             CurrentUser.main[mitem.mdata.item] += mitem.mdata.itemCount;
         }
-        var c = Content.Emit(collectionEffect);
-        c.transform.Reset();
-        c.transform.position = mitem.getBtn.transform.position;
-        c.SetIcon(mitem.itemIcon.sprite);
-        c.SetTarget(ObjectTag.GetFirst("BottomDeep").transform);
-        c.Play();
+        var effect = Content.Emit(collectionEffect);
+        effect.transform.Reset();
+        effect.transform.position = mitem.getBtn.transform.position;
+        effect.SetIcon(mitem.itemIcon.sprite);
+        effect.SetTarget(ObjectTag.GetFirst("BottomDeep").transform);
+        effect.Play();
         // The entry is removed and saved after granting, then the row is destroyed.
         lMessage.Remove(mitem.mdata);
         SaveMessageItem();  
@@ -207,12 +207,12 @@ public class MyNotificationManager : MonoBehaviourAssistant<MyNotificationManage
         if (item is MyNotificationItemGiftItem)
         {
             MyNotificationItemGiftItem mitem = (item as MyNotificationItemGiftItem);
-            var c = Content.Emit(collectionEffect);
-            c.transform.Reset();
-            c.transform.position = item.OkBtn.transform.position;
-            c.SetIcon(MyGameAssistant.main.GetSprite(mitem.giftItem.ToString()));
-            c.SetTarget(ObjectTag.GetFirst("BottomDeep").transform);
-            c.Play();
+            var effect = Content.Emit(collectionEffect);
+            effect.transform.Reset();
+            effect.transform.position = item.OkBtn.transform.position;
+            effect.SetIcon(MyGameAssistant.main.GetSprite(mitem.giftItem.ToString()));
+            effect.SetTarget(ObjectTag.GetFirst("BottomDeep").transform);
+            effect.Play();
         }
 
         // A key is never removed from the expired list, so a dismissed notice stays hidden across
