@@ -51,13 +51,13 @@ public class LeagueDivisionLevelCursor : MonoBehaviourAssistant<LeagueDivisionLe
 
         curLevelNumber = LeagueDivisionManager.main.curLevel_Number;
 
-        var moveToPos = lBtns.Find(x => x.levelNumber == curLevelNumber);
-        if (!moveToPos) {
+        var curBtn = lBtns.Find(x => x.levelNumber == curLevelNumber);
+        if (!curBtn) {
             Debug.Log(" 현재 레벨의 버튼이 검색되지 않는다.. ");
             return;
         }
 
-        mTrans.position = moveToPos.mTrans.position;
+        mTrans.position = curBtn.mTrans.position;
         marker.SetActive(true);
         StartCoroutine(IProcess());
     }
@@ -112,9 +112,9 @@ public class LeagueDivisionLevelCursor : MonoBehaviourAssistant<LeagueDivisionLe
 
     IEnumerator IDoTween(System.Action OnFinish) {
         yield return null;
-        var moveToPos = lBtns.Find(x => x.levelNumber == PlayLevelNum);
+        var targetBtn = lBtns.Find(x => x.levelNumber == PlayLevelNum);
 
-        if (!moveToPos) {
+        if (!targetBtn) {
             Debug.Log(" 현재 레벨의 버튼이 검색되지 않는다.. ");
             OnFinish();
             yield break;
@@ -138,7 +138,7 @@ public class LeagueDivisionLevelCursor : MonoBehaviourAssistant<LeagueDivisionLe
         // change or menu reload.
         marker.SetActive(true);
 
-        mTrans.DOMove(moveToPos.mTrans.position, tweenTime).SetEase(Ease.InOutCubic).OnComplete(() => {
+        mTrans.DOMove(targetBtn.mTrans.position, tweenTime).SetEase(Ease.InOutCubic).OnComplete(() => {
             OnFinish();
         });
     }

@@ -23,14 +23,14 @@ public class LeagueDivisionRewardMessageWindow : GameSparkMessageWindow {
             return;
         }
 
-        foreach (var i in lRInfo[msg.lcontent[0].itemCount - 1].lRewardItems) {
+        foreach (var reward in lRInfo[msg.lcontent[0].itemCount - 1].lRewardItems) {
             MyItemCounter item = Content.GetItem<MyItemCounter>(this.item.name);
             item.mTrans.SetParent(root);
             item.mTrans.Reset();
-            item.Set(i.item.ToString(), i.itemCount);
+            item.Set(reward.item.ToString(), reward.itemCount);
             lSpawnedItem.Add(item);
 
-            Debug.Log("LeagueDivisionRewardMessageWindow   lSpawnedItem   " + i.item.ToString() + "   " + i.itemCount);
+            Debug.Log("LeagueDivisionRewardMessageWindow   lSpawnedItem   " + reward.item.ToString() + "   " + reward.itemCount);
         }
     }
 

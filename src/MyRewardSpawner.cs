@@ -39,10 +39,10 @@ public class MyRewardSpawner : MonoBehaviour {
 
 		for (int i = 0; i < rInfo.Count; i++) {
 
-			var go = Content.GetItem<MyRewardItem> (item.name);
-			go.Set (i,type,rInfo[i]);
-			go.transform.SetParent(root);
-			go.transform.Reset ();
+			var rewardItem = Content.GetItem<MyRewardItem> (item.name);
+			rewardItem.Set (i,type,rInfo[i]);
+			rewardItem.transform.SetParent(root);
+			rewardItem.transform.Reset ();
 		}
 	}
 	void OnDisable()

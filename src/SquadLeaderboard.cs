@@ -56,11 +56,11 @@ public class SquadLeaderboard : MonoBehaviour
 		for (int i=0;i<lData.Count;i++) {
 
 			// Teams without a matching item in the list are skipped.
-			var result = lLBItems.Find(x=> x.teamColor == lData[i].teamColor);
-			if ( result != null ) {
-				result.Set(i+1,maxBar ,lData[i].score );
-				result.transform.SetSiblingIndex(i);
-				result.transform.Reset ();
+			var item = lLBItems.Find(x=> x.teamColor == lData[i].teamColor);
+			if ( item != null ) {
+				item.Set(i+1,maxBar ,lData[i].score );
+				item.transform.SetSiblingIndex(i);
+				item.transform.Reset ();
 			}
 		}
 		// Toggling the layout off and on makes it rebuild with the new sibling order.
