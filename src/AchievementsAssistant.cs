@@ -114,8 +114,7 @@ public class AchievementsAssistant : MonoBehaviourAssistant<AchievementsAssistan
         }
         if (lEpisodeInfo != null && lAchievementInfo != null)
         {
-            int totalCount = 0;
-            totalCount = lEpisodeInfo.Sum(x => x.collectStars);
+            int totalCount = lEpisodeInfo.Sum(x => x.collectStars);
             for (int i = 0; i < lAchievementInfo.Count; i++)
             {
                 if (lAchievementInfo[i].requireCount <= totalCount)

@@ -39,7 +39,7 @@ public class LeagueDivisionGlobalLeaderboard : MonoBehaviour {
         mTrans.localPosition = Vector3.down * 700;
         Debug.Log("LeagueDivisionGlobalLeaderboard   ");
         yield return StartCoroutine(LeagueDivisionManager.main.GetGloabelLeaderboard(globalLeaderboard, true));
-        var lLB = globalLeaderboard ?? null;
+        var lLB = globalLeaderboard;
 
         if (lLB == null) {
             Debug.Log("globalLeaderboard  lLB == null   ");

@@ -207,8 +207,7 @@ public class LeagueDivisionManager : MyLeagueBase {
                 Dictionary<int, bool> _levelReachRewardStatus = JsonConvert.DeserializeObject<Dictionary<int, bool>>(strLevelReachReward);
 
                 foreach (var v in _levelReachRewardStatus) {
-                    var key = v.Key;
-                    levelReachRewardStatus.Add(key, v.Value);
+                    levelReachRewardStatus.Add(v.Key, v.Value);
                 }
                 var strlevelReachRewardStatus = "";
                 foreach (var v in levelReachRewardStatus) {

@@ -35,7 +35,7 @@ public class MyUIHelper : MonoBehaviourAssistant<MyUIHelper>
     {
         if (targetUI == HighlightTargetUI.None)
             return;
-        if (dHelpers.ContainsKey(targetUI) == false)
+        if (!dHelpers.ContainsKey(targetUI))
             return;
         curTargetUI = targetUI;
         // The previous helper is destroyed so only one highlight exists.

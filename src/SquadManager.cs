@@ -427,7 +427,7 @@ public class SquadManager : MyLeagueBase
 
 				if(response.HasErrors)
 				{
-					Debug.LogError(response.Errors.JSON.ToString());
+					Debug.LogError(response.Errors.JSON);
 					isSuccess (false);
 				}
 				else

@@ -20,7 +20,7 @@ public class ToggleSound : MonoBehaviour, ISounded {
     {
         // Only switching on plays a sound, so switching within a toggle group sounds once, not
         // twice.
-        if (b == false) return;
+        if (!b) return;
 
         // A ContentSound on this object is preferred. Otherwise the shared audio assistant plays
         // the sound.

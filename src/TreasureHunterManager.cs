@@ -399,7 +399,7 @@ public class TreasureHunterManager : MyLeagueBase
 
         // This is decided before the menu opens. Only a level cleared this session and not yet
         // claimed gets the reward window.
-        bool canClearReward = isClearLevel && IsCompletedLevel(curLevel_Number) == false;
+        bool canClearReward = isClearLevel && !IsCompletedLevel(curLevel_Number);
 
         //보상 창을 보여 줘라
         MonoBehaviourAssistant<UIAssistant>.main.ShowPage("TreasureHunterMenu");
