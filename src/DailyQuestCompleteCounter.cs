@@ -22,9 +22,9 @@ public class DailyQuestCompleteCounter : MonoBehaviour
 	/// <summary>
 	/// The badge is hidden when no quests are complete, so a zero is never shown.
 	/// </summary>
-	private void OnCompleteQuest(int c)
+	private void OnCompleteQuest(int count)
 	{
-		countLbl.text = c.ToString();
-		countLbl.gameObject.SetActive(c > 0);
+		countLbl.text = count.ToString();
+		countLbl.gameObject.SetActive(count > 0);
 	}
 }

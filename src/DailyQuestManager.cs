@@ -130,14 +130,14 @@ public class DailyQuestManager : MonoBehaviour
 	/// <summary>
 	/// Progress for targets with no active quest is dropped and not saved.
 	/// </summary>
-	public void AddQuestCount(QuestTarget t, int count)
+	public void AddQuestCount(QuestTarget target, int count)
 	{
-		if (!dActiveQuest.ContainsKey(t))
+		if (!dActiveQuest.ContainsKey(target))
 			return;
-		dActiveQuest[t].curCount += count;
-		CurrentUser.main[DailyQuestCountSaveKey + t.ToString()] = dActiveQuest[t].curCount.ToString();
+		dActiveQuest[target].curCount += count;
+		CurrentUser.main[DailyQuestCountSaveKey + target.ToString()] = dActiveQuest[target].curCount.ToString();
 		// The completed count is recomputed only when this quest reaches its target.
-		if (dActiveQuest[t].curCount >= dActiveQuest[t].quest.targetCount)
+		if (dActiveQuest[target].curCount >= dActiveQuest[target].quest.targetCount)
 		{
 			CheckCompleteQuestCount();
 		}

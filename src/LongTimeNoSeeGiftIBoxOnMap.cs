@@ -23,7 +23,7 @@ public class LongTimeNoSeeGiftIBoxOnMap : IMapButton
     [SerializeField]
     string targetPosTag;
     public int order;
-    MyLevelMapDisplayer lp;
+    MyLevelMapDisplayer displayer;
 
     private void Awake()
     {
@@ -51,12 +51,12 @@ public class LongTimeNoSeeGiftIBoxOnMap : IMapButton
     public override void OnClick()
     {
         // The displayer is told the box was consumed before the animation starts.
-        lp.ConsumeGiftBox(this);
+        displayer.ConsumeGiftBox(this);
         StartCoroutine(IAnimation());
     }
-    public void SetIndex(MyLevelMapDisplayer lp, int order)
+    public void SetIndex(MyLevelMapDisplayer displayer, int order)
     {
-        this.lp = lp;
+        this.displayer = displayer;
         this.order = order;
     }
 

@@ -28,9 +28,9 @@ public class MyMessageItem : MonoBehaviour
         // shown.
         fromFriendAvata.sprite = Online.main.GetOrOrderAvatar(mdata.fromFriendID, Callback) ?? MyGameAssistant.main.defaultAvata;
 
-        var u   =   Online.main.FriendList.Find((x)=>x.facebookID== mdata.fromFriendID);
+        var friend   =   Online.main.FriendList.Find((x)=>x.facebookID== mdata.fromFriendID);
         // If the sender is not in the friend list, the row shows the generic name.
-        nameLbl.text = u != null ? u.name : "friend";
+        nameLbl.text = friend != null ? friend.name : "friend";
         if (mdata.item == ItemID.ulifeminute)
         {
             // Unlimited-life gifts count minutes, so the number gets a unit. Other items show a

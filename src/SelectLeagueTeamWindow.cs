@@ -14,7 +14,7 @@ public class SelectSquadTeamWindow : MonoBehaviour {
 	[SerializeField] private Button submitBtn;
 
 	GridLayout gl;
-	ToggleInfo ti;
+	ToggleInfo selectedToggle;
 	void Awake()
 	{	
 		submitBtn.onClick.AddListener(OnSubmitCliced);
@@ -37,14 +37,14 @@ public class SelectSquadTeamWindow : MonoBehaviour {
 
 	public void OnToggle(ToggleInfo ti)
 	{
-		this.ti = ti;
+		this.selectedToggle = ti;
 	}
 	
 	void OnSubmitCliced()
 	{		
 		// Returns to the previous page only after the server answers, whether the join succeeded
 		// or failed.
-		SquadManager.main.SetTeam(ti.teamColor , (bool b) =>{ 
+		SquadManager.main.SetTeam(selectedToggle.teamColor , (bool b) =>{ 
 
 				MonoBehaviourAssistant<UIAssistant>.main.ShowPreviousPage();
 			
@@ -60,14 +60,14 @@ public class ToggleInfo
 
 	public string teamColor;
 
-	SelectSquadTeamWindow stw;
+	SelectSquadTeamWindow window;
 
 	Transform mTrans;
 
-	public void Inital(SelectSquadTeamWindow stw)
+	public void Inital(SelectSquadTeamWindow window)
 	{
 		mTrans = toggle.transform;
-		this.stw = stw; 
+		this.window = window; 
 		toggle.onValueChanged.AddListener(OnToggle);
 	}
 
@@ -77,7 +77,7 @@ public class ToggleInfo
 	public void OnToggle(bool b)
 	{
 		if (b)
-			stw.OnToggle (this);
+			window.OnToggle (this);
 	}
 
 

@@ -178,13 +178,13 @@ public class SquadManager : MyLeagueBase
 		while (loop) {
 			yield return wfsOneSecond;
 			if (TrueTime.IsKnown) {
-				var ts = (expireTime- TrueTime.Now) ;
+				var timeSpan = (expireTime- TrueTime.Now) ;
 				
-				if ( ts.TotalSeconds >=  0) {
+				if ( timeSpan.TotalSeconds >=  0) {
 					_isExpired = false;
 					// Formats as days:hours:minutes:seconds, e.g. 1 day 2 h 3 min 4 s gives
 					// "01:02:03:04".
-					leagueExpireTime = string.Format("{0:00}:{1:00}:{2:00}:{3:00}", ts.Days, ts.Hours,ts.Minutes, ts.Seconds );
+					leagueExpireTime = string.Format("{0:00}:{1:00}:{2:00}:{3:00}", timeSpan.Days, timeSpan.Hours,timeSpan.Minutes, timeSpan.Seconds );
 				}
 				else
 				{

@@ -214,14 +214,14 @@ public class TreasureHunterManager : MyLeagueBase
             // parsing throws, the list stays empty.
             lCompleteLevel.Clear();
 
-            string s = ScriptData.GetString("lCompleteLevel");
-            if (!string.IsNullOrEmpty(s)
-                && s != "[]")
+            string completeLevelJson = ScriptData.GetString("lCompleteLevel");
+            if (!string.IsNullOrEmpty(completeLevelJson)
+                && completeLevelJson != "[]")
             {
-                lCompleteLevel = Newtonsoft.Json.JsonConvert.DeserializeObject<List<int>>(s);
+                lCompleteLevel = Newtonsoft.Json.JsonConvert.DeserializeObject<List<int>>(completeLevelJson);
             }
 
-            Debug.Log(LeagueName + "  lCompleteLevel     " + s + "   " + lCompleteLevel.Count);
+            Debug.Log(LeagueName + "  lCompleteLevel     " + completeLevelJson + "   " + lCompleteLevel.Count);
         }
         catch (System.Exception e)
         {
@@ -371,7 +371,7 @@ public class TreasureHunterManager : MyLeagueBase
     public bool IsCompletedLevel(int levelNumber)
     {
         
-        bool b = false;
+        bool isCompleted = false;
        
     
         if(lCompleteLevel != null)
@@ -380,13 +380,13 @@ public class TreasureHunterManager : MyLeagueBase
             {
                 if (lCompleteLevel[i] == levelNumber)
                 {
-                    b = true;
+                    isCompleted = true;
                     break;
                 }
             }
         }
 
-        return b;
+        return isCompleted;
     }
 
     IEnumerator IRewardOpenMenu()

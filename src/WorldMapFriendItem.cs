@@ -43,20 +43,20 @@ public class WorldMapFriendItem : MonoBehaviour
 
     void Load()
     {
-        Sprite p = null;
+        Sprite face = null;
   
         if (playerFace)
         {
-            playerFace.sprite = p;
+            playerFace.sprite = face;
         }
         if (playerFaceSR)
         {
-            playerFaceSR.sprite = p;
+            playerFaceSR.sprite = face;
         }
         if (camomile)
         {
             // camomile is shown only when there is no face sprite.
-            camomile.SetActive(p == null);
+            camomile.SetActive(face == null);
         }
     }
 
