@@ -116,14 +116,14 @@ public class MyFBFuction : MonoBehaviour
 
         yield return 0;
 
-        foreach (var d in flist)
+        foreach (var friend in flist)
         {
-            InvitabeFriendInfo ifInfo = new InvitabeFriendInfo();
+            InvitabeFriendInfo friendInfo = new InvitabeFriendInfo();
             // Value[0] is the first name and Value[1] the picture URL, in the order GetFriendList
             // builds them.
-            ifInfo.SetInfo(d.Key, d.Value[0], d.Value[1]);
+            friendInfo.SetInfo(friend.Key, friend.Value[0], friend.Value[1]);
             // Dictionary.Add throws if the same friend id shows up twice.
-            invitableFriendList.Add(d.Key, ifInfo);
+            invitableFriendList.Add(friend.Key, friendInfo);
         }
         UpdateRequestInviteCount();
         OnInvitableFriendLoaded();
@@ -224,7 +224,7 @@ public class MyFBFuction : MonoBehaviour
                         {
                             // Only the invitable query asks for picture, so the URL is read only
                             // in that case.
-                            fPictureURL = (string)node["picture"]["data"]["url"];
+                            fPictureURL = node["picture"]["data"]["url"];
 
                             // Each avatar starts loading on its own and is not waited for here.
                             StartCoroutine(LoadInviatableFriendAvatar(fPictureURL));
@@ -360,9 +360,9 @@ public class MyFBFuction : MonoBehaviour
 
                     
                        // Slots left before the reward cap. For example, with MaxInviteFriend 10
-                       // and 4 recorded, LastCount is 7.
-                       int LastCount = ifReward.MaxInviteFriend + 1 - invitedFriendIdentifyIDList.Count;
-                       if (LastCount > 0)
+                       // and 4 recorded, slotsLeft is 7.
+                       int slotsLeft = ifReward.MaxInviteFriend + 1 - invitedFriendIdentifyIDList.Count;
+                       if (slotsLeft > 0)
                        {
                            // Only IDs not recorded yet count toward the cap, so inviting the same
                            // friend again adds nothing.
@@ -370,11 +370,11 @@ public class MyFBFuction : MonoBehaviour
                            if (newIDs != null && newIDs.Count() > 0)
                            {
                                // When there are more new IDs than slots, the earliest are dropped
-                               // and the last LastCount are kept. For example, 9 new with 7 slots
+                               // and the last slotsLeft are kept. For example, 9 new with 7 slots
                                // removes the first 2.
-                               if (newIDs.Count() > LastCount)
+                               if (newIDs.Count() > slotsLeft)
                                {
-                                   int removeCount = newIDs.Count() - LastCount;
+                                   int removeCount = newIDs.Count() - slotsLeft;
                                    newIDs.RemoveRange(0, removeCount);
                                    Debug.Log(" 최대치 초과된 수만큼 제거 " + removeCount);
 

@@ -206,7 +206,7 @@ public class SquadManager : MyLeagueBase
 		try
 		{
            
-            string tColor = ScriptData.GetString("MyTeam");
+            string myTeam = ScriptData.GetString("MyTeam");
 
 			 // Missing "score" or "division" values throw, and the catch skips the team parsing
 			 // below.
@@ -215,7 +215,7 @@ public class SquadManager : MyLeagueBase
 			division = (int)ScriptData.GetLong("division").Value;
 		
 			// An empty string, "[]" or "Non" means no team yet, so the join page is required.
-			if (string.IsNullOrEmpty(tColor) || tColor == "[]" || tColor == "Non")
+			if (string.IsNullOrEmpty(myTeam) || myTeam == "[]" || myTeam == "Non")
 			{
 				isRequireJoinTeam = true;
 			}
@@ -223,7 +223,7 @@ public class SquadManager : MyLeagueBase
 			{
 				isRequireJoinTeam = false;
 
-				_myTeamColor = GetTeamColor(tColor);
+				_myTeamColor = GetTeamColor(myTeam);
 
 				// Throws if lspriteInfo has no entry for the colour; the catch only logs it.
 				myTeamIcon = lspriteInfo.Find( x=> x.color == _myTeamColor  ).sprite;
@@ -390,10 +390,10 @@ public class SquadManager : MyLeagueBase
 	/// <summary>
 	/// Unmatched names, including null, map to ItemColor.Unknown.
 	/// </summary>
-	ItemColor GetTeamColor(string tColor)
+	ItemColor GetTeamColor(string teamName)
 	{
 		ItemColor ic = ItemColor.Unknown;
-		switch (tColor) {
+		switch (teamName) {
 		case "RedTeam":	ic = ItemColor.Red;		break;
 		case "BlueTeam": ic = ItemColor.Blue;		break;
 		case "YellowTeam":ic = ItemColor.Yellow;	break;
