@@ -97,7 +97,7 @@ public class MySocialManager : MonoBehaviour
 	/// One flag is shared by all four check-all buttons and is reset on every mode change, so each
 	/// new list starts from "check all".
 	/// </summary>
-	private bool requestAllChecked;
+	private bool allChecked;
 
 	enum Mode
 	{
@@ -143,7 +143,7 @@ public class MySocialManager : MonoBehaviour
 		Debug.Log("   RemoveItem    " + mode);
 
 		Transform parent = null;
-		requestAllChecked = false;
+		allChecked = false;
 		messageCheckCountLbl.text = "0";
 		sendCheckCountLbl.text = "0";
 		requestLifteCountLbl.text = "0";
@@ -481,15 +481,15 @@ public class MySocialManager : MonoBehaviour
 
     public void AllCheckMessageSlot()
     {
-	    requestAllChecked = !requestAllChecked;
+	    allChecked = !allChecked;
 	    int currentCount = 0;
 	    for (int i = 0; i < lMessageSlot.Count; i++)
 	    {
 		    // Only message slots that are not gifts and are send-ready can be checked, up to
 		    // maxCheckCount; every other slot is unchecked.
-		    if (currentCount < maxCheckCount && requestAllChecked && !lMessageSlot[i].isGift && lMessageSlot[i].isSendReady)
+		    if (currentCount < maxCheckCount && allChecked && !lMessageSlot[i].isGift && lMessageSlot[i].isSendReady)
 		    {
-			    lMessageSlot[i].IsChecked = requestAllChecked;
+			    lMessageSlot[i].IsChecked = allChecked;
 			    currentCount++;
 		    }
 		    else
@@ -502,13 +502,13 @@ public class MySocialManager : MonoBehaviour
 
     public void AllCheckSendSlot()
     {
-	    requestAllChecked = !requestAllChecked;
+	    allChecked = !allChecked;
 	    int currentCount = 0;
 	    for (int i = 0; i < lSendslot.Count; i++)
 	    {
-		    if (currentCount < maxCheckCount && requestAllChecked && lSendslot[i].isReady)
+		    if (currentCount < maxCheckCount && allChecked && lSendslot[i].isReady)
 		    {
-			    lSendslot[i].IsChecked = requestAllChecked;
+			    lSendslot[i].IsChecked = allChecked;
 			    currentCount++;
 		    }
 		    else
@@ -521,13 +521,13 @@ public class MySocialManager : MonoBehaviour
 
     public void AllCheckRequestLife()
     {
-	    requestAllChecked = !requestAllChecked;
+	    allChecked = !allChecked;
 	    int currentCount = 0;
 	    for (int i = 0; i < lRequestLifeSlot.Count; i++)
 	    {
-		    if (currentCount < maxCheckCount && requestAllChecked)
+		    if (currentCount < maxCheckCount && allChecked)
 		    {
-			    lRequestLifeSlot[i].IsChecked = requestAllChecked;
+			    lRequestLifeSlot[i].IsChecked = allChecked;
 			    currentCount++;
 		    }
 		    else
@@ -540,13 +540,13 @@ public class MySocialManager : MonoBehaviour
 
     public void AllCheckRequestInvite()
     {
-	    requestAllChecked = !requestAllChecked;
+	    allChecked = !allChecked;
 	    int currentCount = 0;
 	    for (int i = 0; i < lRequestInviteSlot.Count; i++)
 	    {
-		    if (currentCount < maxCheckCount && requestAllChecked)
+		    if (currentCount < maxCheckCount && allChecked)
 		    {
-			    lRequestInviteSlot[i].IsChecked = requestAllChecked;
+			    lRequestInviteSlot[i].IsChecked = allChecked;
 			    currentCount++;
 		    }
 		    else
