@@ -81,17 +81,17 @@ public class Leaderboard : MonoBehaviour
 				break;
             case LevelAssistant.MyLevelMode.DailyMission:
                 // DailyMission mode serves both boards. isWeeklyMission picks the weekly list.
-                List<LeaderboardResult> DMLB = isWeeklyMission ? DailyMissionManager.main.weeklyMissionLeaderboard : DailyMissionManager.main.dailyMissionLeaderboard;
-                if (DMLB == null)
+                List<LeaderboardResult> missionLB = isWeeklyMission ? DailyMissionManager.main.weeklyMissionLeaderboard : DailyMissionManager.main.dailyMissionLeaderboard;
+                if (missionLB == null)
                     yield break;
-                for (int place = 0; place < DMLB.Count; place++)
+                for (int place = 0; place < missionLB.Count; place++)
                 {
                     LeaderboardItem item = Content.GetItem<LeaderboardItem>(lbItem.name);
                     item.transform.SetParent(mTrans);
                     item.transform.Reset();
                     // Rank is treated as 1-based: rank 1 becomes place 0, matching the index used
                     // for levels.
-                    item.Set(DMLB[place].facebookID, DMLB[place].userName, DMLB[place].score, DMLB[place].rank - 1, DMLB[place].isMe);
+                    item.Set(missionLB[place].facebookID, missionLB[place].userName, missionLB[place].score, missionLB[place].rank - 1, missionLB[place].isMe);
                     yield return wfs;
                 }
                 break;

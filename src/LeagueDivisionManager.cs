@@ -204,9 +204,9 @@ public class LeagueDivisionManager : MyLeagueBase {
 
             if (!string.IsNullOrEmpty(strLevelReachReward) && strLevelReachReward != "[]") {
                 // The server sends the claim map as a JSON string keyed by level number.
-                Dictionary<int, bool> _levelReachRewardStatus = JsonConvert.DeserializeObject<Dictionary<int, bool>>(strLevelReachReward);
+                Dictionary<int, bool> serverStatus = JsonConvert.DeserializeObject<Dictionary<int, bool>>(strLevelReachReward);
 
-                foreach (var v in _levelReachRewardStatus) {
+                foreach (var v in serverStatus) {
                     levelReachRewardStatus.Add(v.Key, v.Value);
                 }
                 var strlevelReachRewardStatus = "";
@@ -320,10 +320,10 @@ public class LeagueDivisionManager : MyLeagueBase {
 
         StartCoroutine(ISaveLeagueData((bool b) => {
             if (b) {
-                var _lItems = LeagueDivisionLevelReachRewardBtn.current.lItems;
+                var rewardItems = LeagueDivisionLevelReachRewardBtn.current.lItems;
 
-                if (_lItems != null) {
-                    foreach (var item in _lItems) {
+                if (rewardItems != null) {
+                    foreach (var item in rewardItems) {
                         // Items are added only after the league data save succeeds, then the user
                         // data is saved.
                         CurrentUser.main[item.item] += item.itemCount;
