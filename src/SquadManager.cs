@@ -178,13 +178,13 @@ public class SquadManager : MyLeagueBase
 		while (loop) {
 			yield return wfsOneSecond;
 			if (TrueTime.IsKnown) {
-				var ts = (expireTime- TrueTime.Now) ;
+				var timeSpan = (expireTime- TrueTime.Now) ;
 				
-				if ( ts.TotalSeconds >=  0) {
+				if ( timeSpan.TotalSeconds >=  0) {
 					_isExpired = false;
 					// Formats as days:hours:minutes:seconds, e.g. 1 day 2 h 3 min 4 s gives
 					// "01:02:03:04".
-					leagueExpireTime = string.Format("{0:00}:{1:00}:{2:00}:{3:00}", ts.Days, ts.Hours,ts.Minutes, ts.Seconds );
+					leagueExpireTime = string.Format("{0:00}:{1:00}:{2:00}:{3:00}", timeSpan.Days, timeSpan.Hours,timeSpan.Minutes, timeSpan.Seconds );
 				}
 				else
 				{
@@ -206,7 +206,7 @@ public class SquadManager : MyLeagueBase
 		try
 		{
            
-            string tColor = ScriptData.GetString("MyTeam");
+            string myTeam = ScriptData.GetString("MyTeam");
 
 			 // Missing "score" or "division" values throw, and the catch skips the team parsing
 			 // below.
@@ -215,7 +215,7 @@ public class SquadManager : MyLeagueBase
 			division = (int)ScriptData.GetLong("division").Value;
 		
 			// An empty string, "[]" or "Non" means no team yet, so the join page is required.
-			if (string.IsNullOrEmpty(tColor) || tColor == "[]" || tColor == "Non")
+			if (string.IsNullOrEmpty(myTeam) || myTeam == "[]" || myTeam == "Non")
 			{
 				isRequireJoinTeam = true;
 			}
@@ -223,7 +223,7 @@ public class SquadManager : MyLeagueBase
 			{
 				isRequireJoinTeam = false;
 
-				_myTeamColor = GetTeamColor(tColor);
+				_myTeamColor = GetTeamColor(myTeam);
 
 				// Throws if lspriteInfo has no entry for the colour; the catch only logs it.
 				myTeamIcon = lspriteInfo.Find( x=> x.color == _myTeamColor  ).sprite;
@@ -390,10 +390,10 @@ public class SquadManager : MyLeagueBase
 	/// <summary>
 	/// Unmatched names, including null, map to ItemColor.Unknown.
 	/// </summary>
-	ItemColor GetTeamColor(string tColor)
+	ItemColor GetTeamColor(string teamName)
 	{
 		ItemColor ic = ItemColor.Unknown;
-		switch (tColor) {
+		switch (teamName) {
 		case "RedTeam":	ic = ItemColor.Red;		break;
 		case "BlueTeam": ic = ItemColor.Blue;		break;
 		case "YellowTeam":ic = ItemColor.Yellow;	break;
@@ -427,7 +427,7 @@ public class SquadManager : MyLeagueBase
 
 				if(response.HasErrors)
 				{
-					Debug.LogError(response.Errors.JSON.ToString());
+					Debug.LogError(response.Errors.JSON);
 					isSuccess (false);
 				}
 				else
