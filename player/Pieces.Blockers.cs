@@ -1,4 +1,4 @@
-// The layered blockers (J27) beside MyDestroyableBlock: the grating over a chip, the block that
+// The layered blockers beside MyDestroyableBlock: the grating over a chip, the block that
 // conveyors do not carry, the directional block, the block that hits pass by and the undead one.
 using System.Linq;
 using UnityEngine;

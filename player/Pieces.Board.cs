@@ -1,4 +1,4 @@
-// The board's modifiers and extensions (J37, J38): the breakable wall on a slot's top and left edges
+// The board's modifiers and extensions: the breakable wall on a slot's top and left edges
 // (MyGameAssistant's wall sprites, a layer each), the slot gate that a guard closes, the anti-gravity
 // extension with its arrow icon, and the conveyor extension (MyMovingSlot) with its belt tiles, the
 // direction guide on each belt slot, the masks at a belt's ends and the mask camera.

@@ -1,4 +1,4 @@
-// The goals of J39 and their pieces: the collection goals of the game (blocks, and coloured blocks by
+// The level goals and their pieces: the collection goals of the game (blocks, and coloured blocks by
 // colour) whose pieces fly to their counter as a CollectionEffect; the ingredient with the two kinds
 // of exit (the framework's holder and the game's); the flood level's goal with its life buoy.
 using System.Collections.Generic;

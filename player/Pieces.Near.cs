@@ -1,4 +1,4 @@
-// The pieces that act on their neighbours after a move (J30, J33): the near-reaction blocks (small,
+// The pieces that act on their neighbours after a move: the near-reaction blocks (small,
 // big 2 x 2, and the egg that hatches a reactor of the colour that filled it), each with the icon of
 // the piece that it throws; the content wizards (small, big 2 x 3) with their gauge, lightning and
 // preview; the random box with the preview of its pieces flying in; and the coin chip.

@@ -1,4 +1,4 @@
-// The spreading pieces (J31, J32): the dirt and glass creators (the big one covers 2 x 3 slots) with
+// The spreading pieces: the dirt and glass creators (the big one covers 2 x 3 slots) with
 // their cooldown gauge and the node that carries their Dirt or Glass to a slot; the ice, the cloud,
 // the lava and their creators; the dynamite.
 using System.Linq;

@@ -1,4 +1,4 @@
-// The goals of J39. Click level 21: two blocks (layer 1) at 2,0 and 4,0, buckets at 0,0 and 6,0 and
+// The level goals. Click level 21: two blocks (layer 1) at 2,0 and 4,0, buckets at 0,0 and 6,0 and
 // a line bomb at 3,0 between them, a pair beside the first block; level 22: ingredients at 1,1 and
 // 5,1 over an exit row (the framework's holders at 0-3, the game's at 4-6) with a pair under each;
 // level 23: flooded under row 3, three life buoys to save.
