@@ -176,7 +176,7 @@ namespace Player {
         }
 
         static void ActionButton(CPanel page, string name, SessionAssistant.NextStep step, bool burnLife, bool escape = false) {
-            MySessionActionBtn action = Builder.Make<MySessionActionBtn>(page.transform, name, "isBurnLife", burnLife, "Mode", step, "isIncludeEscape", escape);
+            Builder.Make<MySessionActionBtn>(page.transform, name, "isBurnLife", burnLife, "Mode", step, "isIncludeEscape", escape);
         }
     }
 }

@@ -177,8 +177,7 @@ namespace Player {
 
         // The rule's animated illustration: a block that plays its hit animation.
         static GameObject RuleAnimationPrefab(string name) {
-            MyBlockRandomAni ani = Builder.Prefab<MyBlockRandomAni>(name + "Animation", "idleInfos", new[] { new IdleStateInfo() });
-            return ani.gameObject;
+            return Builder.Prefab<MyBlockRandomAni>(name + "Animation", "idleInfos", new[] { new IdleStateInfo() }).gameObject;
         }
 
         static GameObject commingSoonObject(this MyLevelButtonGroup group) { return (GameObject) Builder.Get(group, "commingSoon"); }

@@ -9,7 +9,6 @@ using Yurowm.GameCore;
 namespace Player {
     public static partial class Pieces {
         static partial void BuildBigBlocks(Content content, MyGameAssistant assistant) {
-            MyAxeEffect axe = content.cItems.Select(x => x.GetComponent<MyAxeEffect>()).First(x => x);
             GameObject rider = ((Component) Builder.Prefab<MyPoolItem>("CarrierRider", "gameObject", null, "transform", null)).gameObject;
             rider.AddComponent<MySpriteRendererMaskInterAction>();
             rider.AddComponent<SpriteRenderer>().sprite = Resources.Load<Sprite>("carrierRider");

@@ -11,7 +11,6 @@ using Yurowm.GameCore;
 namespace Player {
     public static partial class Pieces {
         static partial void BuildNear(Content content, MyGameAssistant assistant) {
-            MyAxeEffect axe = content.cItems.Select(x => x.GetComponent<MyAxeEffect>()).First(x => x);
             BlockCarrierEffect carrier = content.cItems.Select(x => x.GetComponent<BlockCarrierEffect>()).First(x => x);
 
             MyNearReactionBlock near = Piece<MyNearReactionBlock>(content, "MyNearReactionBlock", "mbdAni", null, "msicon", null,

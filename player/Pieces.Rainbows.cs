@@ -8,7 +8,6 @@ using Yurowm.GameCore;
 namespace Player {
     public static partial class Pieces {
         static partial void BuildRainbows(Content content, MyGameAssistant assistant) {
-            MyAxeEffect axe = content.cItems.Select(x => x.GetComponent<MyAxeEffect>()).First(x => x);
             GameObject gemBreak = Burst("RainbowGemBreak");
 
             MyRainbowBlock block = Piece<MyRainbowBlock>(content, "MyRainbowBlock", "axeEffect", axe, "destroyEffect", Burst("RainbowBlockBreak"),

@@ -135,7 +135,7 @@ namespace Player {
                 Builder.Make<Button>(((GameObject) Builder.Get(social, btn[0])).transform, btn[1]).onClick.AddPersistentListener(social, btn[2]);
 
             Transform inviteRoot = ((GameObject) Builder.Get(social, "inviteWindowRoot")).transform;
-            MyFBFuction invite = Builder.Make<MyFBFuction>(inviteRoot, "invite");
+            Builder.Make<MyFBFuction>(inviteRoot, "invite");
             SettingsButton(inviteRoot, "sendInviteBtn", "social/invite").onClick.AddPersistentListener(social, "SendInviteBtn");
             GameScene.BackButton(window.transform, "closeBtn", true, null).onClick.AddPersistentListener(social, "OnDisableWindow");
             GameScene.Page(ui, "SocialWindow", levelList, window);
