@@ -94,21 +94,21 @@ namespace Player {
             MyLevelMapAvatars avatars = Builder.Prefab<MyLevelMapAvatars>("Avatars", "avatars", new GameObject[0]);
             MyLevelButton[] buttons = new MyLevelButton[gatesPerFloor];
             for (int i = 0; i < buttons.Length; i++) {
-                MyLevelButton b = Builder.Make<MyLevelButton>(group.transform, "gate" + i, "mAvataPrefab", avatars, "mTrans", null, "root", null);
-                Builder.Set(b.stars, "mGo", b.stars.gameObject);
-                b.mTrans = b.transform;
-                b.GetComponent<RectTransform>().anchoredPosition = new Vector2(i * 200f, 0f);
+                MyLevelButton button = Builder.Make<MyLevelButton>(group.transform, "gate" + i, "mAvataPrefab", avatars, "mTrans", null, "root", null);
+                Builder.Set(button.stars, "mGo", button.stars.gameObject);
+                button.mTrans = button.transform;
+                button.GetComponent<RectTransform>().anchoredPosition = new Vector2(i * 200f, 0f);
                 // The level's number shows on the button of a played level and on the current one.
-                ((GameObject) Builder.Get(b, "btnRoot")).transform.SetParent(b.visualRoot.transform, false);
-                ((GameObject) Builder.Get(b, "curBtnRoot")).transform.SetParent(b.visualRoot.transform, false);
-                ((GameObject) Builder.Get(b, "lockedBtnRoot")).transform.SetParent(b.visualRoot.transform, false);
-                b.levelNumber.transform.SetParent(((GameObject) Builder.Get(b, "btnRoot")).transform, false);
-                b.levelNumber2.transform.SetParent(((GameObject) Builder.Get(b, "curBtnRoot")).transform, false);
-                b.stars.transform.SetParent(((GameObject) Builder.Get(b, "btnRoot")).transform, false);
-                Stars(b.stars);
-                Button click = b.gameObject.AddComponent<Button>();
-                click.onClick.AddPersistentListener(b, "OnButtonClicked");
-                buttons[i] = b;
+                ((GameObject) Builder.Get(button, "btnRoot")).transform.SetParent(button.visualRoot.transform, false);
+                ((GameObject) Builder.Get(button, "curBtnRoot")).transform.SetParent(button.visualRoot.transform, false);
+                ((GameObject) Builder.Get(button, "lockedBtnRoot")).transform.SetParent(button.visualRoot.transform, false);
+                button.levelNumber.transform.SetParent(((GameObject) Builder.Get(button, "btnRoot")).transform, false);
+                button.levelNumber2.transform.SetParent(((GameObject) Builder.Get(button, "curBtnRoot")).transform, false);
+                button.stars.transform.SetParent(((GameObject) Builder.Get(button, "btnRoot")).transform, false);
+                Stars(button.stars);
+                Button click = button.gameObject.AddComponent<Button>();
+                click.onClick.AddPersistentListener(button, "OnButtonClicked");
+                buttons[i] = button;
             }
             Builder.Set(group, "lBtns", buttons);
             GameObject bg = new GameObject("bg", typeof(RectTransform));

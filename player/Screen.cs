@@ -50,8 +50,8 @@ namespace Player {
             sb.AppendLine();
             foreach (Slot slot in Slot.allActive.Values.OrderByDescending(s => s.position.y).ThenBy(s => s.position.x))
                 foreach (ISlotContent c in slot.Content().Where(c => !(c is SimpleChip)))
-                    sb.AppendLine("  " + slot.position.x + "," + slot.position.y + " " + c.GetType().Name + (c is ILayered l ? " layer " + l.layer : "") + (c is IColored k ? " " + k.color : "")
-                        + (c is MyNearReactionBlock n && n.targetContent != null ? " shows " + n.targetContent.name + " " + n.nextColor : ""));
+                    sb.AppendLine("  " + slot.position.x + "," + slot.position.y + " " + c.GetType().Name + (c is ILayered layered ? " layer " + layered.layer : "") + (c is IColored colored ? " " + colored.color : "")
+                        + (c is MyNearReactionBlock near && near.targetContent != null ? " shows " + near.targetContent.name + " " + near.nextColor : ""));
             // Then each slot's walls (on its sides), closed gate, belt direction and fall direction other than down.
             foreach (Slot slot in Slot.all.Values.OrderByDescending(s => s.position.y).ThenBy(s => s.position.x)) {
                 string facts = (slot.lDWallSide.Count > 0 ? " wall " + string.Join(" ", slot.lDWallSide) : "")
@@ -96,7 +96,7 @@ namespace Player {
                 else if (c is Image image) parts.Add("[" + (image.sprite ? image.sprite.name : "image")
                     + (image.fillAmount < 1f ? " " + Mathf.RoundToInt(image.fillAmount * 100f) + "%" : "")
                     + (image.color != Color.white ? " tinted" : "")
-                    + string.Concat(ItemColorUtils.physicalColors.Where(k => RealColors.Get(k) == image.color).Select(k => " " + k)) + "]");
+                    + string.Concat(ItemColorUtils.physicalColors.Where(color => RealColors.Get(color) == image.color).Select(color => " " + color)) + "]");
                 else if (c is SpriteRenderer sprite && sprite.sprite) parts.Add("[" + sprite.sprite.name + "]");
                 else if (c is IPointerClickHandler) parts.Add("[tap]");
             }
