@@ -246,8 +246,7 @@ namespace GameSparks.Api.Requests {
 
         public void Send(Action<LogEventResponse> callback) {
             UnityEngine.Debug.Log("GameSparks LogEventRequest " + eventKey + " " + string.Join(" ", attributes));
-            var response = new LogEventResponse(GS.Answer(".LogEventResponse", "eventKey", eventKey, "scriptData"));
-            callback?.Invoke(response);
+            callback?.Invoke(new LogEventResponse(GS.Answer(".LogEventResponse", "eventKey", eventKey, "scriptData")));
             GS.SendMessages();
         }
     }

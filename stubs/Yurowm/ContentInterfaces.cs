@@ -28,9 +28,7 @@ namespace Yurowm.GameCore {
     public interface IAnimated {
         IEnumerator GetAnimationNames();
     }
-}
 
-namespace Yurowm.GameCore {
     // Layered content whose layers the level editor does not set.
     public interface ILayeredEditorExclusive { }
 
