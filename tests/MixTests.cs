@@ -2,13 +2,6 @@ using System.Linq;
 using Xunit;
 
 public class MixTests {
-    static Run NewRun(string level) {
-        Run run = new Run();
-        run.settings["GAME_SEED"] = "7";
-        run.settings["GAME_TEST_LEVEL"] = level;
-        return run;
-    }
-
     static int Empty(Board board, int x) {
         return Enumerable.Range(0, 7).Count(y => board.cells[(x, y)] == ".");
     }
@@ -16,7 +9,7 @@ public class MixTests {
     // What a mix clears shows for a moment, before the generators of swap level 4 refill the board.
     [Fact]
     public void SwappingTwoBombsSetsOffTheirMixForAMove() {
-        using (Run run = NewRun("SwapMode 4")) {
+        using (Run run = Run.Level("SwapMode 4")) {
             var screens = run.Play("tap confirmBtn", "wait 3", "screen", "drag Slot_2_3 Slot_3_3", "wait 0.1", "screen", "wait 2", "screen");
             Board before = new Board(screens[0]), cross = new Board(screens[1]), after = new Board(screens[2]);
             Assert.Equal("Li", before.cells[(2, 3)]);
@@ -38,7 +31,7 @@ public class MixTests {
     // and three chips of the goal). After a restart each rocket has one pooled body: the killed ones gave theirs back.
     [Fact]
     public void TappedGrayRocketFliesToTheBestTargetAndHitsItForAMoveAndTwoSideBySideMix() {
-        using (Run run = NewRun("ClickMode 4")) {
+        using (Run run = Run.Level("ClickMode 4")) {
             var screens = run.Play("tap confirmBtn", "wait 3", "screen", "tap Slot_3_1", "wait 3", "screen", "tap Slot_5_5", "wait 3", "screen",
                 "tap pauseBtn", "wait 1", "tap restartBtn", "wait 3", "tap playBtn", "wait 4", "screen");
             Assert.Contains("3,1 GrayRocketChip", screens[0]);

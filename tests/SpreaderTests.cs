@@ -11,10 +11,10 @@ public class SpreaderTests {
     // the avoid cells.
     static string Tap(string screen, string[] touch, string[] avoid, out List<(int x, int y)> group) {
         Board b = new Board(screen);
-        var t = b.cells.Keys.Where(k => touch.Contains(b.cells[k])).ToList();
-        var a = b.cells.Keys.Where(k => avoid.Contains(b.cells[k])).ToList();
+        var touchCells = b.cells.Keys.Where(k => touch.Contains(b.cells[k])).ToList();
+        var avoidCells = b.cells.Keys.Where(k => avoid.Contains(b.cells[k])).ToList();
         var p = b.cells.Keys.First(k => Regex.IsMatch(b.cells[k], "^[A-Z]$") && b.GroupAt(k).Count > 1 && !b.GroupAt(k).Any(b.modified.Contains)
-            && !b.GroupAt(k).Any(g => Board.Near(a, g)) && (t.Count == 0 || b.GroupAt(k).Any(g => Board.Near(t, g))));
+            && !b.GroupAt(k).Any(g => Board.Near(avoidCells, g)) && (touchCells.Count == 0 || b.GroupAt(k).Any(g => Board.Near(touchCells, g))));
         group = b.GroupAt(p);
         return "tap Slot_" + p.x + "_" + p.y;
     }
