@@ -48,9 +48,8 @@ namespace Yurowm.GameCore {
             }
             SpriteRenderer sprite = GetComponent<SpriteRenderer>();
             if (sprite) {
-                Color s = c;
-                if (!changeAlpha) s.a = sprite.color.a;
-                sprite.color = s;
+                if (!changeAlpha) c.a = sprite.color.a;
+                sprite.color = c;
             }
         }
     }
