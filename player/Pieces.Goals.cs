@@ -8,15 +8,15 @@ using Yurowm.GameCore;
 namespace Player {
     public static partial class Pieces {
         static partial void BuildGoals(Content content, MyGameAssistant assistant) {
-            TargetCounter counter = Registered<TargetCounter>(content, "TargetCounter");
+            TargetCounter counter = Named<TargetCounter>(content, "TargetCounter");
             CollectionEffect effect = Node(Builder.Prefab<CollectionEffect>("CollectionEffect", "bodyTrans", null));
             Register(content, effect);
 
-            ISlotContent block = Registered<ISlotContent>(content, "MyDestroyableBlock");
+            ISlotContent block = Named<ISlotContent>(content, "MyDestroyableBlock");
             Register(content, Builder.Prefab<MyCollectionGoal>("MyCollectionGoal", "counter", counter, "collectionEffect", effect,
                 "target", block, "targets", new List<ISlotContent> { block }));
             Register(content, Builder.Prefab<MyBlockColorCollectionGoal>("MyBlockColorCollectionGoal", "counter", counter,
-                "collectionEffect", effect, "target", Registered<ISlotContent>(content, "MyColorChangeBucket")));
+                "collectionEffect", effect, "target", Named<ISlotContent>(content, "MyColorChangeBucket")));
 
             Piece<IngredientChip>(content, "IngredientChip");
             Piece<IngredientHolder>(content, "IngredientHolder");
@@ -25,10 +25,6 @@ namespace Player {
 
             Piece<LifeBuoyChip>(content, "LifeBuoyChip");
             Register(content, Builder.Prefab<FloodGoal>("FloodGoal", "counter", counter));
-        }
-
-        static T Registered<T>(Content content, string name) where T : Component {
-            return content.cItems.Find(x => x.name == name).GetComponent<T>();
         }
     }
 }
