@@ -1,4 +1,4 @@
-// The pieces that act on their neighbours after a move (J30, J33): the near-reaction blocks (small,
+// The pieces that act on their neighbours after a move: the near-reaction blocks (small,
 // big 2 x 2, and the egg that hatches a reactor of the colour that filled it), each with the icon of
 // the piece that it throws; the content wizards (small, big 2 x 3) with their gauge, lightning and
 // preview; the random box with the preview of its pieces flying in; and the coin chip.
@@ -11,7 +11,6 @@ using Yurowm.GameCore;
 namespace Player {
     public static partial class Pieces {
         static partial void BuildNear(Content content, MyGameAssistant assistant) {
-            MyAxeEffect axe = content.cItems.Select(x => x.GetComponent<MyAxeEffect>()).First(x => x);
             BlockCarrierEffect carrier = content.cItems.Select(x => x.GetComponent<BlockCarrierEffect>()).First(x => x);
 
             MyNearReactionBlock near = Piece<MyNearReactionBlock>(content, "MyNearReactionBlock", "mbdAni", null, "msicon", null,
